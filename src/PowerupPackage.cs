@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class PowerupPackage {
+    public bool superSpeedIfAlone = false;
+    public PowerupPackageTypes type;
+    public PowerupTypes[] powerups;
+}
