@@ -520,7 +520,7 @@ public class CharacterSelect : MonoBehaviour {
             var text = NetworkManager.playerNames[ playerNum ];
             var isJapanese = LocalizationDictionary.IsJapanese(text);
             LocalizationDictionary.RemoveUnknownCharacters(ref text, isJapanese);
-            var lang = isJapanese ? Language.japanese : Language.none;
+            var lang = isJapanese ? Language.Japanese : Language.none;
             nameText.GetComponent<LocalizedText>().Write(text, false, lang);
         } else if ( changeName ) {
             changeName = false;

@@ -7,19 +7,19 @@ public static class Cheats {
 	/// </summary>
 	public static void TryCode(string code) {
 		if(code == "I WANT IT ALL I WANT IT ALL I WANT IT ALL AND I WANT IT NOW") {
-			if(MenuObjectSettings.fun) {
+			if(MenuObjectSettings.fun == FunTypes.maximum) {
 			}
 		}else if(code == "I AM IMMORTAL") {
-			if(MenuObjectSettings.fun) {
+			if(MenuObjectSettings.fun == FunTypes.maximum) {
 			}
 		}else if(code == "THE SEVEN SEAS OF RHYE") {
-			if(MenuObjectSettings.fun) {
+			if(MenuObjectSettings.fun == FunTypes.maximum) {
 			}
 		}else if(code == "YOU DONT FOOL ME") {
-			if(MenuObjectSettings.fun) {
+			if(MenuObjectSettings.fun == FunTypes.maximum) {
 			}
 		}else if(code == "IM GOING SLIGHTLY MAD") {
-			if(MenuObjectSettings.fun) {
+			if(MenuObjectSettings.fun == FunTypes.maximum) {
 			}
 		}else if(code == "ANOTHER ONE BITES THE DUST") {
 			

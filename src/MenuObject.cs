@@ -665,7 +665,7 @@ public class MenuObject : MonoBehaviour
         }
     }
 
-    public void Jump(GameObject jumpTo, directions direction)
+    public void Jump(GameObject jumpTo, directions direction = directions.forward)
     {
         GameObject nextJumpTo = jumpTo;
         // The Japanese override replaces every jump target, in any direction.

@@ -45,7 +45,7 @@ public class MenuObjectRunbow : MenuObject
 				{
 					// Any state past open counts as ready. Unready slots are removed from the
 					// lists on all clients, so stale players do not stay in.
-					bool flag = characterSelect.state > CharacterSelect.playerStates.open;
+					bool flag = characterSelect.state > CharacterSelectStates.inactive;
 					photonView.RPC("SetReadyPlayers", PhotonTargets.MasterClient, new object[]
 					{
 						characterSelect.playerNum,

@@ -970,7 +970,7 @@ public class MovementController : Photon.MonoBehaviour {
     /// always accept, since the owner already checked.
     /// </summary>
     [PunRPC]
-    public void Punch(int atkNum, bool charging = false)
+    public void Punch(int atkNum = 0, bool charging = false)
     {
         if(((NetworkManager.instance != null && !photonView.isMine) || !(isStunned || isTaunting || attackTimer > 0 || (atkNum == 4 && !charging) || (atkNum == 2 && isGrounded) || maxWalk != startMaxWalk)))
         {
@@ -1029,7 +1029,7 @@ public class MovementController : Photon.MonoBehaviour {
     /// remote copy only plays the impact particle.
     /// </summary>
     [PunRPC]
-    public bool Hit(float stunTime, Vector2 forceDir, int newCode, bool waitGround = false, bool remote = false)
+    public bool Hit(float stunTime, Vector2 forceDir, int newCode = -1, bool waitGround = false, bool remote = false)
     {
         if (!IsInvuln() || CheckStunCode(newCode))
         {
@@ -1097,7 +1097,7 @@ public class MovementController : Photon.MonoBehaviour {
     /// <summary>
     /// startJump false is the button release, which enables jump damping in FixedUpdate.
     /// </summary>
-    public void jump(bool startJump)
+    public void jump(bool startJump = true)
     {
         if (startJump)
         {

@@ -1322,7 +1322,7 @@ public class NetworkManager : MonoBehaviour
 		LevelManager lm = FindObjectOfType<LevelManager>();
 		if (lm)
 		{
-			lm.TriggerAutoScroll();
+			lm.TriggerAutoScroll(true, 0, Vector3.zero);
 		}
 	}
 

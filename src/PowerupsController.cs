@@ -297,7 +297,7 @@ public class PowerupsController: MonoBehaviour
             {
                 currentPowerup = whichSpecificPowerup;
             }
-            else if (gameManager.powerupPackage != PlayerPrefManager.PowerupPackage.None && gameManager.gameMode != 2 && gameManager.gameMode != 4) //no rubberbanding
+            else if (gameManager.powerupPackage != PowerupPackageTypes.allPowerups && currentPackage != null && gameManager.gameMode != 2 && gameManager.gameMode != 4) //no rubberbanding
             {
                 //means that the person is alone!
                 if (players.Length == 1 && currentPackage.superSpeedIfAlone)

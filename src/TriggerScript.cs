@@ -108,14 +108,14 @@ public class TriggerScript : MonoBehaviour
                     // example, going from 5.02 to 4.98 crosses 5.
                     if (Mathf.Floor(cooldownCounter) != Mathf.Floor(cooldownCounter - Time.deltaTime))
                     {
-                        SoundManager.Play(buttonSounds[1], music: false, volume: buttonSoundRandom);
+                        SoundManager.Play(buttonSounds[1], false, buttonSoundRandom);
                     }
                 }
                 else if (cooldownCounter > 1)
                 {
                     if (Mathf.Floor(cooldownCounter * 2f) != Mathf.Floor((cooldownCounter - Time.deltaTime) * 2f))
                     {
-                        SoundManager.Play(buttonSounds[1], music: false, volume: buttonSoundRandom);
+                        SoundManager.Play(buttonSounds[1], false, buttonSoundRandom);
                     }
                 }
                 else
@@ -126,7 +126,7 @@ public class TriggerScript : MonoBehaviour
                         // not overlap the off sound.
                         if (cooldownCounter - Time.deltaTime > 0)
                         {
-                            SoundManager.Play(buttonSounds[1], music: false, volume: buttonSoundRandom);
+                            SoundManager.Play(buttonSounds[1], false, buttonSoundRandom);
                         }
                     }
                 }
@@ -246,7 +246,7 @@ public class TriggerScript : MonoBehaviour
 
         if (buttonSoundsEnabled)
         {
-            SoundManager.Play(buttonSounds[0], music: false, volume: buttonSoundRandom);
+            SoundManager.Play(buttonSounds[0], false, buttonSoundRandom);
         }
 
         if (spawnOnHit != null)
@@ -378,7 +378,7 @@ public class TriggerScript : MonoBehaviour
 
         if (buttonSoundsEnabled)
         {
-            SoundManager.Play(buttonSounds[2], music: false, volume: buttonSoundRandom);
+            SoundManager.Play(buttonSounds[2], false, buttonSoundRandom);
         }
 
         if (NetworkManager.instance && !commandFromAide && networkAide != null)
