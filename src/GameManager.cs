@@ -196,6 +196,8 @@ public class GameManager : Photon.MonoBehaviour {
 
         InputParser.Join(false );
 
+        SaveManager.CheckSave();
+
         var player = InputParser.GetPause( true );
         
         if ( pauseInstance || pauseBackInstance ) {

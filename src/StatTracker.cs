@@ -45,7 +45,7 @@ public static class StatTracker
         }
     }
 
-    private static Stat[] stats = new Stat[0];
+    internal static Stat[] stats = new Stat[0];
 
     private static bool initialized = false;
 
