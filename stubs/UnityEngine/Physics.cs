@@ -160,4 +160,23 @@ namespace UnityEngine
         public static bool GetIgnoreLayerCollision(int layer1, int layer2) => false;
     }
 
+    public struct RaycastHit
+    {
+        public Collider collider => null;
+        public Vector3 point { get; set; }
+        public Vector3 normal { get; set; }
+        public float distance { get; set; }
+        public Transform transform => null;
+        public Rigidbody rigidbody => null;
+    }
+
+    public struct LayerMask
+    {
+        public int value { get; set; }
+        public static int NameToLayer(string layerName) => 0;
+        public static string LayerToName(int layer) => null;
+        public static int GetMask(params string[] layerNames) => 0;
+        public static implicit operator int(LayerMask mask) => 0;
+        public static implicit operator LayerMask(int intVal) => default;
+    }
 }
