@@ -165,7 +165,7 @@ namespace UnityEngine
         }
         static readonly HashSet<(Collider, Collider)> ignored = new HashSet<(Collider, Collider)>(new PairComparer());
 
-        internal static void Reset() { gravity = defaultGravity; ignored.Clear(); }
+        static Physics() { Engine.Resetting += () => { gravity = defaultGravity; ignored.Clear(); }; }
 
         public static void IgnoreCollision(Collider collider1, Collider collider2) => IgnoreCollision(collider1, collider2, true);
         public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore)

@@ -1,450 +1,279 @@
-// SHAPE (to be replaced): rendering, audio, animation
+// Engine stand-in (not Unity): cameras, screen and quality settings, renderers, materials, textures, meshes,
+// text and particles. Nothing is drawn: each keeps what is set on it and answers it back.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public sealed class Camera : Behaviour
     {
-        public static Camera main => null;
-        public static Camera current => null;
-        public static Camera[] allCameras => null;
-        public float fieldOfView { get; set; }
-        public float orthographicSize { get; set; }
+        const float near = 0.3f;
+        public static Camera main
+        {
+            get
+            {
+                foreach (Camera c in Object.FindObjectsOfType<Camera>())
+                    if (c.enabled && c.tag == "MainCamera") return c;
+                return null;
+            }
+        }
         public bool orthographic { get; set; }
-        public float aspect { get; set; }
-        public float depth { get; set; }
-        public float nearClipPlane { get; set; }
-        public float farClipPlane { get; set; }
-        public Color backgroundColor { get; set; }
-        public int cullingMask { get; set; }
-        public Rect rect { get; set; }
-        public int pixelWidth => 0;
-        public int pixelHeight => 0;
-        public Vector3 WorldToScreenPoint(Vector3 position) => default;
-        public Vector3 WorldToViewportPoint(Vector3 position) => default;
-        public Vector3 ScreenToWorldPoint(Vector3 position) => default;
-        public Vector3 ViewportToWorldPoint(Vector3 position) => default;
-        public Vector3 ScreenToViewportPoint(Vector3 position) => default;
-        public Ray ScreenPointToRay(Vector3 pos) => default;
-        public Ray ViewportPointToRay(Vector3 pos) => default;
+        public float orthographicSize { get; set; } = 5;
+        public float fieldOfView { get; set; } = 60;
+        public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0);
+
+        float aspect => (float)Screen.width / Screen.height;
+        // Half the view's height at distance d in front of the camera.
+        float HalfHeight(float d) => orthographic ? orthographicSize : d * (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+
+        // Screen pixels (x, y) and z = distance in front of the camera, to world space.
+        public Vector3 ScreenToWorldPoint(Vector3 position)
+        {
+            float h = HalfHeight(position.z);
+            var local = new Vector3((position.x / Screen.width * 2 - 1) * h * aspect, (position.y / Screen.height * 2 - 1) * h, position.z);
+            return transform.position + transform.rotation * local;
+        }
+
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+            float h = HalfHeight(local.z);
+            if (h == 0) return new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, local.z);
+            return new Vector3((local.x / (h * aspect) + 1) * 0.5f * Screen.width, (local.y / h + 1) * 0.5f * Screen.height, local.z);
+        }
+
+        public Vector3 ViewportToWorldPoint(Vector3 position) => ScreenToWorldPoint(new Vector3(position.x * Screen.width, position.y * Screen.height, position.z));
+
+        public Ray ScreenPointToRay(Vector3 pos)
+        {
+            Vector3 start = ScreenToWorldPoint(new Vector3(pos.x, pos.y, near));
+            return new Ray(start, orthographic ? transform.rotation * Vector3.forward : start - transform.position);
+        }
+    }
+
+    public struct Resolution
+    {
+        public int width { get; set; }
+        public int height { get; set; }
+        public int refreshRate { get; set; }
+        public override string ToString() => width + " x " + height + " @ " + refreshRate + "Hz";
+    }
+
+    // The window: 1920x1080 full screen until SetResolution changes it.
+    public sealed class Screen
+    {
+        static readonly int[,] modes = { { 800, 600 }, { 1024, 768 }, { 1280, 720 }, { 1280, 800 }, { 1366, 768 }, { 1440, 900 }, { 1600, 900 }, { 1680, 1050 }, { 1920, 1080 } };
+        static int w = 1920, h = 1080;
+        static Screen() { Engine.Resetting += () => { w = 1920; h = 1080; fullScreen = true; }; }
+        public static int width => w;
+        public static int height => h;
+        public static bool fullScreen { get; set; } = true;
+        public static Resolution currentResolution => new Resolution { width = w, height = h, refreshRate = 60 };
+        public static Resolution[] resolutions
+        {
+            get
+            {
+                var r = new Resolution[modes.GetLength(0)];
+                for (int i = 0; i < r.Length; i++) r[i] = new Resolution { width = modes[i, 0], height = modes[i, 1], refreshRate = 60 };
+                return r;
+            }
+        }
+        public static void SetResolution(int width, int height, bool fullscreen)
+        {
+            if (width > 0 && height > 0) { w = width; h = height; }
+            fullScreen = fullscreen;
+        }
+    }
+
+    public sealed class QualitySettings
+    {
+        static readonly string[] levels = { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" };
+        const int defaultLevel = 3;
+        static int level = defaultLevel;
+        static QualitySettings() { Engine.Resetting += () => { level = defaultLevel; vSyncCount = 1; }; }
+        public static string[] names => (string[])levels.Clone();
+        public static int vSyncCount { get; set; } = 1;
+        public static int GetQualityLevel() => level;
+        public static void SetQualityLevel(int index) => SetQualityLevel(index, true);
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges) => level = Mathf.Clamp(index, 0, levels.Length - 1);
     }
 
     public class Renderer : Component
     {
-        public bool enabled { get; set; }
-        public Material material { get; set; }
-        public Material sharedMaterial { get; set; }
-        public Material[] materials { get; set; }
-        public Material[] sharedMaterials { get; set; }
-        public Bounds bounds => default;
-        public bool isVisible => false;
-        public int sortingOrder { get; set; }
-        public int sortingLayerID { get; set; }
-        public string sortingLayerName { get; set; }
-        public bool receiveShadows { get; set; }
+        Material m_Material;
+        int m_MaterialOwner;
+        public bool enabled { get; set; } = true;
+        // Like Unity: the first read gives this renderer its own copy of the material (a blank one if it has none).
+        public Material material
+        {
+            get
+            {
+                if (m_MaterialOwner != GetInstanceID())
+                {
+                    m_Material = m_Material != null ? new Material(m_Material) : new Material(Shader.Find("Standard"));
+                    m_MaterialOwner = GetInstanceID();
+                }
+                return m_Material;
+            }
+            set { m_Material = value; m_MaterialOwner = GetInstanceID(); }
+        }
     }
 
     public sealed class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
-        public Color color { get; set; }
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
+        public Color color { get; set; } = Color.white;
     }
 
     public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer { }
 
     public sealed class LineRenderer : Renderer
     {
-        public void SetPosition(int index, Vector3 position) { }
-        public void SetPositions(Vector3[] positions) { }
-        public void SetVertexCount(int count) { }
-        public void SetWidth(float start, float end) { }
-        public void SetColors(Color start, Color end) { }
-        public int positionCount { get; set; }
-        public float startWidth { get; set; }
-        public float endWidth { get; set; }
-        public Color startColor { get; set; }
-        public Color endColor { get; set; }
-        public bool useWorldSpace { get; set; }
+        Vector3[] m_Positions = new Vector3[2];
+        public Color startColor { get; private set; } = Color.white;
+        public Color endColor { get; private set; } = Color.white;
+        public int positionCount => m_Positions.Length;
+        public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
+        public void SetVertexCount(int count) => Array.Resize(ref m_Positions, Math.Max(0, count));
+        public void SetPosition(int index, Vector3 position) { if (index >= 0 && index < m_Positions.Length) m_Positions[index] = position; }
+        public Vector3 GetPosition(int index) => index >= 0 && index < m_Positions.Length ? m_Positions[index] : Vector3.zero;
     }
 
     public sealed class TrailRenderer : Renderer
     {
-        public float time { get; set; }
-        public float startWidth { get; set; }
-        public float endWidth { get; set; }
-        public void Clear() { }
+        public float time { get; set; } = 5;
     }
 
     public enum TextAnchor { UpperLeft = 0, UpperCenter = 1, UpperRight = 2, MiddleLeft = 3, MiddleCenter = 4, MiddleRight = 5, LowerLeft = 6, LowerCenter = 7, LowerRight = 8 }
-    public enum TextAlignment { Left = 0, Center = 1, Right = 2 }
     public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
 
     public sealed class TextMesh : Component
     {
-        public string text { get; set; }
+        public string text { get; set; } = "";
+        public Color color { get; set; } = Color.white;
         public Font font { get; set; }
         public int fontSize { get; set; }
-        public FontStyle fontStyle { get; set; }
-        public float offsetZ { get; set; }
-        public TextAlignment alignment { get; set; }
+        public float characterSize { get; set; } = 1;
         public TextAnchor anchor { get; set; }
-        public float characterSize { get; set; }
-        public float lineSpacing { get; set; }
-        public float tabSize { get; set; }
-        public bool richText { get; set; }
-        public Color color { get; set; }
+        public float lineSpacing { get; set; } = 1;
     }
 
-    public sealed class Font : Object
-    {
-        public Material material { get; set; }
-        public bool dynamic => false;
-        public int fontSize => 0;
-    }
-
-    public sealed class Sprite : Object
-    {
-        public Bounds bounds => default;
-        public Rect rect => default;
-        public Texture2D texture => null;
-        public Vector2 pivot => default;
-        public float pixelsPerUnit => 0;
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => null;
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) => null;
-    }
+    public sealed class Font : Object { }
+    public sealed class Sprite : Object { }
 
     public class Texture : Object
     {
-        public int width { get; set; }
-        public int height { get; set; }
-        public FilterMode filterMode { get; set; }
-        public TextureWrapMode wrapMode { get; set; }
+        public int width { get; protected set; }
+        public int height { get; protected set; }
     }
 
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-    public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
     public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7 }
 
+    // Pixels are kept in memory (blank until set); Apply has no GPU to upload to.
     public sealed class Texture2D : Texture
     {
-        public Texture2D(int width, int height) { }
-        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) { }
-        public static Texture2D whiteTexture => null;
-        public static Texture2D blackTexture => null;
-        public void SetPixel(int x, int y, Color color) { }
-        public Color GetPixel(int x, int y) => default;
-        public void SetPixels(Color[] colors) { }
-        public Color[] GetPixels() => null;
+        readonly Color[] pixels;
+        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
+        {
+            this.width = Math.Max(0, width); this.height = Math.Max(0, height);
+            pixels = new Color[this.width * this.height];
+        }
+        public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = color; }
+        public Color GetPixel(int x, int y) => x >= 0 && y >= 0 && x < width && y < height ? pixels[y * width + x] : Color.clear;
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
-    }
-
-    public class Material : Object
-    {
-        public Material(Shader shader) { }
-        public Material(Material source) { }
-        public Color color { get; set; }
-        public Shader shader { get; set; }
-        public Texture mainTexture { get; set; }
-        public Vector2 mainTextureOffset { get; set; }
-        public Vector2 mainTextureScale { get; set; }
-        public int renderQueue { get; set; }
-        public void SetColor(string name, Color value) { }
-        public Color GetColor(string name) => default;
-        public void SetFloat(string name, float value) { }
-        public float GetFloat(string name) => 0;
-        public void SetTexture(string name, Texture value) { }
-        public Texture GetTexture(string name) => null;
-        public void SetTextureOffset(string name, Vector2 value) { }
-        public Vector2 GetTextureOffset(string name) => default;
-        public void SetTextureScale(string name, Vector2 value) { }
-        public Vector2 GetTextureScale(string name) => default;
-        public void SetVector(string name, Vector4 value) { }
-        public Vector4 GetVector(string name) => default;
-        public bool HasProperty(string name) => false;
-        public void SetInt(string name, int value) { }
     }
 
     public sealed class Shader : Object
     {
-        public static Shader Find(string name) => null;
+        public static Shader Find(string name) => new Shader { name = name };
+    }
+
+    // Properties by name, as a shader would read them. color is "_Color", mainTexture "_MainTex".
+    public class Material : Object
+    {
+        Dictionary<string, object> m_Props = new Dictionary<string, object>();
+        int m_PropsOwner;
+        Dictionary<string, object> Props
+        {
+            get
+            {
+                if (m_PropsOwner != GetInstanceID()) { m_Props = new Dictionary<string, object>(m_Props); m_PropsOwner = GetInstanceID(); }
+                return m_Props;
+            }
+        }
+        public Material(Shader shader) { this.shader = shader; m_PropsOwner = GetInstanceID(); }
+        public Material(Material source) : this(source.shader) { name = source.name; m_Props = new Dictionary<string, object>(source.Props); }
+
+        public Shader shader { get; private set; }
+        public Color color { get => Get("_Color", Color.white); set => Props["_Color"] = value; }
+        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
+        T Get<T>(string key, T fallback) => Props.TryGetValue(key, out object v) && v is T t ? t : fallback;
+        public void SetTexture(string name, Texture value) => Props[name] = value;
+        public Texture GetTexture(string name) => Get<Texture>(name, null);
+        public void SetTextureScale(string name, Vector2 value) => Props[name + "_ST.scale"] = value;
+        public Vector2 GetTextureScale(string name) => Get(name + "_ST.scale", Vector2.one);
+        public void SetTextureOffset(string name, Vector2 value) => Props[name + "_ST.offset"] = value;
+        public Vector2 GetTextureOffset(string name) => Get(name + "_ST.offset", Vector2.zero);
+        public void SetVector(string name, Vector4 value) => Props[name] = value;
+        public Vector4 GetVector(string name) => Get(name, new Vector4(0, 0, 0, 0));
     }
 
     public sealed class Mesh : Object
     {
-        public Mesh() { }
-        public Vector3[] vertices { get; set; }
-        public Vector3[] normals { get; set; }
-        public Vector2[] uv { get; set; }
-        public int[] triangles { get; set; }
-        public Color[] colors { get; set; }
-        public Bounds bounds { get; set; }
-        public void RecalculateNormals() { }
-        public void RecalculateBounds() { }
-        public void Clear() { }
+        public Vector3[] vertices { get; set; } = new Vector3[0];
+        public int[] triangles { get; set; } = new int[0];
+        public Vector2[] uv { get; set; } = new Vector2[0];
+        public Vector3[] normals { get; private set; } = new Vector3[0];
+        public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; uv = new Vector2[0]; normals = new Vector3[0]; }
+        // Each vertex gets the normalised sum of its triangles' face normals.
+        public void RecalculateNormals()
+        {
+            var n = new Vector3[vertices.Length];
+            for (int i = 0; i + 2 < triangles.Length; i += 3)
+            {
+                int a = triangles[i], b = triangles[i + 1], c = triangles[i + 2];
+                if (a >= n.Length || b >= n.Length || c >= n.Length) continue;
+                Vector3 f = Vector3.Cross(vertices[b] - vertices[a], vertices[c] - vertices[a]);
+                n[a] += f; n[b] += f; n[c] += f;
+            }
+            for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
+            normals = n;
+        }
     }
 
     public sealed class MeshFilter : Component
     {
-        public Mesh mesh { get; set; }
-        public Mesh sharedMesh { get; set; }
-    }
-
-    public sealed class GUIStyle
-    {
-        public GUIStyle() { }
-        public GUIStyle(GUIStyle other) { }
-        public int fontSize { get; set; }
-        public FontStyle fontStyle { get; set; }
-        public TextAnchor alignment { get; set; }
-        public Font font { get; set; }
-        public bool wordWrap { get; set; }
-        public bool richText { get; set; }
-        public GUIStyleState normal { get; set; }
-        public GUIStyleState hover { get; set; }
-        public GUIStyleState active { get; set; }
-    }
-
-    public sealed class GUIStyleState
-    {
-        public Color textColor { get; set; }
-        public Texture2D background { get; set; }
-    }
-
-    public class GUIContent
-    {
-        public GUIContent() { }
-        public GUIContent(string text) { }
-        public string text { get; set; }
-    }
-
-    public class GUI
-    {
-        public static Color color { get; set; }
-        public static Color backgroundColor { get; set; }
-        public static Color contentColor { get; set; }
-        public static int depth { get; set; }
-        public static bool enabled { get; set; }
-        public static GUISkin skin { get; set; }
-        public static void Label(Rect position, string text) { }
-        public static void Label(Rect position, string text, GUIStyle style) { }
-        public static void Label(Rect position, Texture image) { }
-        public static void Label(Rect position, GUIContent content) { }
-        public static void Label(Rect position, GUIContent content, GUIStyle style) { }
-        public static bool Button(Rect position, string text) => false;
-        public static bool Button(Rect position, string text, GUIStyle style) => false;
-        public static bool Button(Rect position, Texture image) => false;
-        public static void Box(Rect position, string text) { }
-        public static void DrawTexture(Rect position, Texture image) { }
-        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { }
-        public static string TextField(Rect position, string text) => null;
-        public static bool Toggle(Rect position, bool value, string text) => false;
-        public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) => 0;
-    }
-
-    public enum ScaleMode { StretchToFill = 0, ScaleAndCrop = 1, ScaleToFit = 2 }
-
-    public sealed class GUISkin : ScriptableObject
-    {
-        public GUIStyle label { get; set; }
-        public GUIStyle button { get; set; }
-        public GUIStyle box { get; set; }
-    }
-
-    public sealed class GUILayoutOption { }
-
-    public class GUILayout
-    {
-        public static void Label(string text, params GUILayoutOption[] options) { }
-        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
-        public static bool Button(string text, params GUILayoutOption[] options) => false;
-        public static void BeginHorizontal(params GUILayoutOption[] options) { }
-        public static void EndHorizontal() { }
-        public static void BeginVertical(params GUILayoutOption[] options) { }
-        public static void EndVertical() { }
-        public static void BeginArea(Rect screenRect) { }
-        public static void EndArea() { }
-        public static void Space(float pixels) { }
-        public static void FlexibleSpace() { }
-        public static string TextField(string text, params GUILayoutOption[] options) => null;
-        public static GUILayoutOption Width(float width) => null;
-        public static GUILayoutOption Height(float height) => null;
-    }
-
-    public sealed class Animator : Behaviour
-    {
-        public float speed { get; set; }
-        public bool applyRootMotion { get; set; }
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-        public void SetTrigger(string name) { }
-        public void SetTrigger(int id) { }
-        public void ResetTrigger(string name) { }
-        public void SetBool(string name, bool value) { }
-        public void SetBool(int id, bool value) { }
-        public bool GetBool(string name) => false;
-        public void SetFloat(string name, float value) { }
-        public float GetFloat(string name) => 0;
-        public void SetInteger(string name, int value) { }
-        public int GetInteger(string name) => 0;
-        public void Play(string stateName) { }
-        public void Play(string stateName, int layer) { }
-        public void Play(string stateName, int layer, float normalizedTime) { }
-        public void Play(int stateNameHash) { }
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => default;
-        public static int StringToHash(string name) => 0;
-        public void Rebind() { }
-        public void Update(float deltaTime) { }
-    }
-
-    public class RuntimeAnimatorController : Object { }
-
-    public struct AnimatorStateInfo
-    {
-        public bool IsName(string name) => false;
-        public float normalizedTime => 0;
-        public float length => 0;
-        public int fullPathHash => 0;
-        public int nameHash => 0;
-        public int shortNameHash => 0;
-        public bool IsTag(string tag) => false;
-    }
-
-    public sealed class Animation : Behaviour, IEnumerable
-    {
-        public bool Play() => false;
-        public bool Play(string animation) => false;
-        public void Stop() { }
-        public bool isPlaying => false;
-        public IEnumerator GetEnumerator() => null;
-    }
-
-    public sealed class AudioClip : Object
-    {
-        public float length => 0;
-        public int samples => 0;
-        public int channels => 0;
-        public int frequency => 0;
-        public bool GetData(float[] data, int offsetSamples) => false;
-        public bool SetData(float[] data, int offsetSamples) => false;
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) => null;
-    }
-
-    public sealed class AudioSource : Behaviour
-    {
-        public AudioClip clip { get; set; }
-        public float volume { get; set; }
-        public float pitch { get; set; }
-        public bool loop { get; set; }
-        public bool mute { get; set; }
-        public bool playOnAwake { get; set; }
-        public bool isPlaying => false;
-        public float time { get; set; }
-        public int timeSamples { get; set; }
-        public float panStereo { get; set; }
-        public float spatialBlend { get; set; }
-        public int priority { get; set; }
-        public bool ignoreListenerPause { get; set; }
-        public bool ignoreListenerVolume { get; set; }
-        public void Play() { }
-        public void Play(ulong delay) { }
-        public void PlayDelayed(float delay) { }
-        public void PlayScheduled(double time) { }
-        public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
-        public void Stop() { }
-        public void Pause() { }
-        public void UnPause() { }
-        public void GetOutputData(float[] samples, int channel) { }
-        public void GetSpectrumData(float[] samples, int channel, FFTWindow window) { }
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
-    }
-
-    public enum FFTWindow { Rectangular = 0, Triangle = 1, Hamming = 2, Hanning = 3, Blackman = 4, BlackmanHarris = 5 }
-
-    public sealed class AudioListener : Behaviour
-    {
-        public static float volume { get; set; }
-        public static bool pause { get; set; }
-    }
-
-    public sealed class AudioHighPassFilter : Behaviour
-    {
-        public float cutoffFrequency { get; set; }
-    }
-
-    public sealed class AudioLowPassFilter : Behaviour
-    {
-        public float cutoffFrequency { get; set; }
-    }
-
-    public sealed class Microphone
-    {
-        public static string[] devices => null;
-        public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency) => null;
-        public static void End(string deviceName) { }
-        public static bool IsRecording(string deviceName) => false;
-        public static int GetPosition(string deviceName) => 0;
-        public static void GetDeviceCaps(string deviceName, out int minFreq, out int maxFreq) { minFreq = 0; maxFreq = 0; }
+        Mesh m_Mesh;
+        int m_MeshOwner;
+        // Like Unity: the first read gives this filter its own mesh.
+        public Mesh mesh
+        {
+            get
+            {
+                if (m_MeshOwner != GetInstanceID() || m_Mesh == null)
+                {
+                    var m = new Mesh();
+                    if (m_Mesh != null) { m.vertices = (Vector3[])m_Mesh.vertices.Clone(); m.triangles = (int[])m_Mesh.triangles.Clone(); m.uv = (Vector2[])m_Mesh.uv.Clone(); }
+                    m_Mesh = m; m_MeshOwner = GetInstanceID();
+                }
+                return m_Mesh;
+            }
+            set { m_Mesh = value; m_MeshOwner = GetInstanceID(); }
+        }
     }
 
     public sealed class ParticleSystem : Component
     {
-        public Color startColor { get; set; }
-        public float startSpeed { get; set; }
-        public float startSize { get; set; }
+        bool m_Playing = true;   // play on awake
+        public bool enableEmission { get; set; } = true;
+        public Color startColor { get; set; } = Color.white;
+        public float startSpeed { get; set; } = 5;
+        public float startSize { get; set; } = 1;
         public float startRotation { get; set; }
-        public float startLifetime { get; set; }
-        public float startDelay { get; set; }
-        public float emissionRate { get; set; }
-        public bool enableEmission { get; set; }
-        public int maxParticles { get; set; }
-        public bool loop { get; set; }
-        public bool playOnAwake { get; set; }
-        public float playbackSpeed { get; set; }
-        public float duration => 0;
-        public int particleCount => 0;
-        public bool isPlaying => false;
-        public bool isStopped => false;
-        public float time { get; set; }
-        public void Play() { }
-        public void Play(bool withChildren) { }
-        public void Stop() { }
-        public void Stop(bool withChildren) { }
-        public void Pause() { }
-        public void Clear() { }
-        public void Emit(int count) { }
-        public void Simulate(float t) { }
-        public bool IsAlive() => false;
+        public int maxParticles { get; set; } = 1000;
+        public bool isPlaying => m_Playing;
+        public void Play() => m_Playing = true;
+        public void Stop() => m_Playing = false;
     }
-
-    public sealed class Gizmos
-    {
-        public static Color color { get; set; }
-        public static void DrawLine(Vector3 from, Vector3 to) { }
-        public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawSphere(Vector3 center, float radius) { }
-        public static void DrawWireCube(Vector3 center, Vector3 size) { }
-        public static void DrawCube(Vector3 center, Vector3 size) { }
-        public static void DrawIcon(Vector3 center, string name) { }
-        public static void DrawRay(Vector3 from, Vector3 direction) { }
-    }
-
-    public sealed class Event
-    {
-        public static Event current => null;
-        public EventType type { get; set; }
-        public KeyCode keyCode { get; set; }
-        public bool isKey => false;
-        public bool isMouse => false;
-        public char character { get; set; }
-    }
-
-    public enum EventType { MouseDown = 0, MouseUp = 1, MouseMove = 2, MouseDrag = 3, KeyDown = 4, KeyUp = 5, ScrollWheel = 6, Repaint = 7, Layout = 8 }
-
 }
