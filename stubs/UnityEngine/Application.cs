@@ -3,7 +3,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Text.Json;
 
@@ -14,6 +13,7 @@ namespace UnityEngine
         public static int loadedLevel => Engine.loadedLevel;
         public static string loadedLevelName => Engine.loadedLevel >= 0 && Engine.loadedLevel < Engine.scenes.Length ? Engine.scenes[Engine.loadedLevel] : "";
         public static int levelCount => Engine.scenes.Length;
+        public static bool isLoadingLevel => Engine.loads.Count > 0;
         public static void LoadLevel(int index) => Engine.QueueLoad(index);
         public static void LoadLevel(string name) => Engine.QueueLoad(Index(name));
         public static AsyncOperation LoadLevelAsync(int index) => Engine.QueueLoad(index);
@@ -35,6 +35,7 @@ namespace UnityEngine
         static string FilePath => Path.Combine(Engine.DataPath, "PlayerPrefs.json");
 
         static Dictionary<string, object> Store => store ??= Read();
+        static readonly JsonSerializerOptions json = new() { WriteIndented = true, NumberHandling = System.Text.Json.Serialization.JsonNumberHandling.AllowNamedFloatingPointLiterals };
         internal static void Forget() => store = null;
 
         class Saved { public Dictionary<string, int> ints { get; set; } = new(); public Dictionary<string, float> floats { get; set; } = new(); public Dictionary<string, string> strings { get; set; } = new(); }
@@ -45,7 +46,7 @@ namespace UnityEngine
             if (!File.Exists(FilePath)) return d;
             try
             {
-                var s = JsonSerializer.Deserialize<Saved>(File.ReadAllText(FilePath));
+                var s = JsonSerializer.Deserialize<Saved>(File.ReadAllText(FilePath), json);
                 foreach (var kv in s.ints) d[kv.Key] = kv.Value;
                 foreach (var kv in s.floats) d[kv.Key] = kv.Value;
                 foreach (var kv in s.strings) d[kv.Key] = kv.Value;
@@ -65,7 +66,7 @@ namespace UnityEngine
                     case string t: s.strings[kv.Key] = t; break;
                 }
             Directory.CreateDirectory(Engine.DataPath);
-            File.WriteAllText(FilePath, JsonSerializer.Serialize(s, new JsonSerializerOptions { WriteIndented = true, NumberHandling = System.Text.Json.Serialization.JsonNumberHandling.AllowNamedFloatingPointLiterals }));
+            File.WriteAllText(FilePath, JsonSerializer.Serialize(s, json));
         }
 
         public static void SetInt(string key, int value) => Store[key] = value;
@@ -143,6 +144,7 @@ namespace UnityEngine
         internal readonly MonoBehaviour owner;
         internal readonly IEnumerator routine;
         internal object wait;
+        internal Coroutine waiter;
         internal bool done;
         internal int frame;
         internal float until;

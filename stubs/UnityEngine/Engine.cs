@@ -40,6 +40,7 @@ namespace UnityEngine
             Time.Reset();
             fixedAccumulator = 0;
             Input.Reset();
+            JoystickNames = new string[0];
             QuitRequested = false;
             Exceptions.Clear();
             PlayerPrefs.Forget();
@@ -101,7 +102,7 @@ namespace UnityEngine
             Each("LateUpdate");
             Each("OnGUI");
             ResumeRoutines(Phase.EndOfFrame);
-            FlushDestroys(false);
+            FlushDestroys();
             DoPendingLoad();
             Input.EndFrame();
         }
@@ -183,11 +184,18 @@ namespace UnityEngine
             bool more;
             try { more = co.routine.MoveNext(); }
             catch (Exception e) { Report(e); more = false; }
-            if (!more || co.done) { co.done = true; return; }
+            if (!more || co.done)
+            {
+                co.done = true;
+                // a coroutine waiting on this one goes on at once, as a nested call would
+                if (co.waiter is { done: false } p && ReferenceEquals(p.wait, co)) Advance(p);
+                return;
+            }
             var cur = co.routine.Current;
             co.frame = Time.frameCount;
             if (cur is WaitForSeconds w) co.until = Time.time + w.seconds;
             else if (cur is IEnumerator inner && cur is not CustomYieldInstruction) cur = StartRoutine(co.owner, inner);
+            if (cur is Coroutine child) child.waiter = co;
             co.wait = cur;
         }
 
@@ -218,13 +226,13 @@ namespace UnityEngine
         }
 
         // ---- destroy ----
-        internal static void FlushDestroys(bool all)
+        internal static void FlushDestroys()
         {
             for (int guard = 0; guard < 100; guard++)
             {
-                var due = pendingDestroys.FindAll(p => all || p.at <= Time.time);
+                var due = pendingDestroys.FindAll(p => p.at <= Time.time + 1e-5f);
                 if (due.Count == 0) return;
-                pendingDestroys.RemoveAll(p => all || p.at <= Time.time);
+                pendingDestroys.RemoveAll(p => p.at <= Time.time + 1e-5f);
                 foreach (var (obj, _) in due) DestroyNow(obj);
             }
         }
@@ -276,7 +284,7 @@ namespace UnityEngine
             var op = new AsyncOperation { scene = index };
             if (index < 0 || index >= scenes.Length)
             {
-                Debug.LogError($"Scene with build index {index} couldn't be loaded because it is not in the build list ({scenes.Length} scenes).");
+                if (index != -1) Debug.LogError($"Scene with build index {index} couldn't be loaded: the build list has {scenes.Length} scenes.");
                 op.isDone = true;
                 return op;
             }
@@ -297,7 +305,7 @@ namespace UnityEngine
 
         static void LoadScene(int index)
         {
-            FlushDestroys(true);
+            FlushDestroys();
             foreach (var g in objects.ToArray())
                 if (!g.destroyed && !g.asset && !g.dontDestroy && g.transform.parent is null) DestroyNow(g);
             loadedLevel = index;

@@ -7,8 +7,8 @@ namespace UnityEngine
     public class Transform : Component, IEnumerable
     {
         internal Vector3 lp;
-        internal Quaternion lr = new Quaternion(0, 0, 0, 1);
-        internal Vector3 ls = new Vector3(1, 1, 1);
+        internal Quaternion lr = Quaternion.identity;
+        internal Vector3 ls = Vector3.one;
         internal Transform par;
         internal readonly List<Transform> kids = new();
 
@@ -22,14 +22,14 @@ namespace UnityEngine
         }
         public Quaternion rotation
         {
-            get => par is null ? lr : Mul(par.rotation, lr);
-            set => lr = Norm(par is null ? value : Mul(Inv(par.rotation), value));
+            get => par is null ? lr : par.rotation * lr;
+            set => lr = Norm(par is null ? value : Quaternion.Inverse(par.rotation) * value);
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 lossyScale => par is null ? ls : Scale(par.lossyScale, ls);
-        public Vector3 up => Rot(rotation, new Vector3(0, 1, 0));
-        public Vector3 right => Rot(rotation, new Vector3(1, 0, 0));
-        public Vector3 forward => Rot(rotation, new Vector3(0, 0, 1));
+        public Vector3 lossyScale => par is null ? ls : Vector3.Scale(par.lossyScale, ls);
+        public Vector3 up => rotation * Vector3.up;
+        public Vector3 right => rotation * Vector3.right;
+        public Vector3 forward => rotation * Vector3.forward;
 
         public Transform parent { get => par; set => SetParentInternal(value, true); }
         public Transform root { get { var t = this; while (t.par is not null) t = t.par; return t; } }
@@ -51,7 +51,7 @@ namespace UnityEngine
             if (worldPositionStays)
             {
                 position = wp; rotation = wr;
-                var ps = p is null ? new Vector3(1, 1, 1) : p.lossyScale;
+                var ps = p is null ? Vector3.one : p.lossyScale;
                 ls = new Vector3(Div(wsc.x, ps.x), Div(wsc.y, ps.y), Div(wsc.z, ps.z));
             }
         }
@@ -78,54 +78,33 @@ namespace UnityEngine
             return false;
         }
 
-        public void Rotate(Vector3 axis, float angle) => lr = Norm(Mul(lr, AngleAxis(angle, axis)));
+        public void Rotate(Vector3 axis, float angle) => lr = Norm(lr * Quaternion.AngleAxis(angle, axis));
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
-            var q = AngleAxis(angle, axis);
-            position = point + Rot(q, position - point);
-            rotation = Mul(q, rotation);
+            var q = Quaternion.AngleAxis(angle, axis);
+            position = point + q * (position - point);
+            rotation = q * rotation;
         }
 
         public Vector3 TransformPoint(Vector3 p)
         {
-            var local = Rot(lr, Scale(ls, p)) + lp;
+            var local = lr * Vector3.Scale(ls, p) + lp;
             return par is null ? local : par.TransformPoint(local);
         }
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             var local = (par is null ? p : par.InverseTransformPoint(p)) - lp;
-            var v = Rot(Inv(lr), local);
+            var v = Quaternion.Inverse(lr) * local;
             return new Vector3(Div(v.x, ls.x), Div(v.y, ls.y), Div(v.z, ls.z));
         }
 
         public IEnumerator GetEnumerator() => kids.ToArray().GetEnumerator();
 
-        // quaternion and vector helpers (kept here so the transform does not depend on optional math members)
         static float Div(float a, float b) => b == 0 ? 0 : a / b;
-        static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-        static Quaternion Inv(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
         static Quaternion Norm(Quaternion q)
         {
             float m = (float)System.Math.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
             return m < 1e-6f ? new Quaternion(0, 0, 0, 1) : new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
-        }
-        static Quaternion Mul(Quaternion a, Quaternion b) => new Quaternion(
-            a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
-            a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
-            a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x,
-            a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
-        static Vector3 Rot(Quaternion q, Vector3 v)
-        {
-            var r = Mul(Mul(q, new Quaternion(v.x, v.y, v.z, 0)), Inv(q));
-            return new Vector3(r.x, r.y, r.z);
-        }
-        static Quaternion AngleAxis(float degrees, Vector3 axis)
-        {
-            float m = (float)System.Math.Sqrt(axis.x * axis.x + axis.y * axis.y + axis.z * axis.z);
-            if (m < 1e-6f) return new Quaternion(0, 0, 0, 1);
-            double h = degrees * System.Math.PI / 360.0;
-            float s = (float)System.Math.Sin(h) / m;
-            return new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)System.Math.Cos(h));
         }
     }
 }
