@@ -79,8 +79,6 @@ namespace UnityEngine
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) => Store.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         public static bool HasKey(string key) => Store.ContainsKey(key);
-        public static void DeleteKey(string key) => Store.Remove(key);
-        public static void DeleteAll() => Store.Clear();
     }
 
     public sealed class Resources

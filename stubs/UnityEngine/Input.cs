@@ -1,5 +1,4 @@
 // Engine stand-in (not Unity): Input answers from the state the host or a test set through Engine (keys, buttons, axes, mouse).
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -43,9 +42,6 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
-        public static bool GetKey(string name) => GetKey(Parse(name));
-        public static bool GetKeyDown(string name) => GetKeyDown(Parse(name));
-        public static bool GetKeyUp(string name) => GetKeyUp(Parse(name));
         public static bool GetButton(string buttonName) => buttons.Contains(buttonName);
         public static bool GetButtonDown(string buttonName) => buttonsDown.Contains(buttonName);
         public static bool GetButtonUp(string buttonName) => buttonsUp.Contains(buttonName);
@@ -57,22 +53,6 @@ namespace UnityEngine
         public static bool anyKey => held.Count > 0 || buttons.Count > 0;
         public static bool anyKeyDown => down.Count > 0 || buttonsDown.Count > 0;
         public static string[] GetJoystickNames() => Engine.JoystickNames ?? new string[0];
-
-        // Unity key names: "a", "space", "left shift", "up", "[1]", "joystick button 0", "joystick 2 button 3"
-        static KeyCode Parse(string name)
-        {
-            var n = (name ?? "").Trim().ToLowerInvariant();
-            var parts = n.Split(' ');
-            if (parts[0] == "joystick" && parts.Length >= 3 && int.TryParse(parts[^1], out int b))
-                return parts.Length == 4 && int.TryParse(parts[1], out int j) ? KeyCode.JoystickButton0 + 20 * j + b : KeyCode.JoystickButton0 + b;
-            if (n.Length == 1 && n[0] >= '0' && n[0] <= '9') return KeyCode.Alpha0 + (n[0] - '0');
-            if (n.Length == 3 && n[0] == '[' && n[1] >= '0' && n[1] <= '9') return KeyCode.Keypad0 + (n[1] - '0');
-            if (n is "up" or "down" or "left" or "right") n += "arrow";
-            if (n == "enter") n = "return";
-            if (n.StartsWith("mouse ")) n = "mouse" + n.Substring(6);
-            if (Enum.TryParse(n.Replace(" ", ""), true, out KeyCode k)) return k;
-            throw new ArgumentException($"Input Key named: {name} is unknown");
-        }
 
         internal static void Hold(KeyCode key, bool isDown)
         {

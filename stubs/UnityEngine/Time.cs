@@ -11,7 +11,6 @@ namespace UnityEngine
 
         public static float time => scaledTime;
         public static float deltaTime => inFixedStep ? Engine.FixedStep : delta;
-        public static float unscaledDeltaTime => Engine.FixedStep;
         public static float unscaledTime => realTime;
         public static float realtimeSinceStartup => realTime;
         public static float fixedDeltaTime => Engine.FixedStep;
@@ -33,7 +32,6 @@ namespace UnityEngine
     public class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
-        public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
         public static void LogError(object message) => Console.WriteLine("Error: " + message);
         public static void LogException(Exception exception) => Engine.Report(exception);
         public static void DrawLine(Vector3 start, Vector3 end) { }
