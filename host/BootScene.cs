@@ -65,8 +65,7 @@ public static class BootScene
 		GameObject network = Inactive("_NetworkManager", typeof(PhotonView), typeof(NetworkManager), typeof(NetworkSteam));
 
 		GameObject splash = Inactive("Splash", typeof(SplashScreen));
-		SplashScreen splashScreen = splash.GetComponent<SplashScreen>();
-		splashScreen.epicSettings = new EOSSettings { productName = "placeholder", productVersion = "1.0", productId = "placeholder-product",
+		splash.GetComponent<SplashScreen>().epicSettings = gm.epicSettings = new EOSSettings { productName = "placeholder", productVersion = "1.0", productId = "placeholder-product",
 			sandboxId = "placeholder-sandbox", deploymentId = "placeholder-deployment", clientId = "placeholder-client", clientSecret = "placeholder-secret" };
 
 		foreach (GameObject go in new[] { camera, gameManager, network, splash })

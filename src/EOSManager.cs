@@ -392,12 +392,12 @@ public static class EOSManager
         {
             return;
         }
-        InputParser.pause = false;
         completeWindow.gameObject.SetActive(true);
         completeWindow.Select(null);
         completeWindow.GetComponent<MenuDynamicText>().SetText("Login Failed: " + result);
         connectWindow.gameObject.SetActive(false);
         EnableEpicServices(false);
+        InputParser.pause = false;
         PlayerPrefs.Save();
     }
     #region Public API
