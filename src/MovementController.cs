@@ -990,7 +990,6 @@ public class MovementController : Photon.MonoBehaviour {
             }
 
 
-            gameManager.playerStats[playerNum].numPunch++;
 
             //throw punch in direction
             Punch punchScript = currPunch.GetComponent<Punch>();
@@ -1017,7 +1016,6 @@ public class MovementController : Photon.MonoBehaviour {
         else if(atkNum == 4 && !(isStunned || isTaunting) && maxWalk == startMaxWalk)
         {
             attackTimer = 0;
-            gameManager.playerStats[playerNum].numPunch++;
             Destroy(currPunch);
             Punch(4, true);
         }

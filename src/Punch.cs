@@ -351,7 +351,6 @@ public class Punch : MonoBehaviour {
 			//Other Misc stuff
 			if (success) {
 				PowerupHandler(tempPlayer);
-				GameManager.instance.playerStats[playerNum].numPunchLanded++;
 				if (tempPlayer.GetTaunting())GameManager.instance.playerStats[playerNum].numPunchLandedTaunt++;
 
 				//Hitsparks

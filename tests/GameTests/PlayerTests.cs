@@ -81,6 +81,7 @@ public class PlayerTests : GameTest
 		GameObject cursor = Prefab("OOSArrow", go => {
 			go.GetComponent<LookAtPlayer>().hueFace = Prefab("HueFace", null, typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(AnimationSetter));
 			go.GetComponent<LookAtPlayer>().valFace = Prefab("ValFace", null, typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(AnimationSetter));
+			go.GetComponent<ColoredObject>().textureBasedOnPlayer = new Sprite[0];
 		}, typeof(SpriteRenderer), typeof(LookAtPlayer), typeof(ColoredObject));
 		GameObject ghost = Prefab("Ghost", go => {
 			Child(go, "GhostHue", typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(AnimationSetter));
@@ -160,6 +161,144 @@ public class PlayerTests : GameTest
 		Engine.Step(3);
 		Tap(KeyCode.Z);
 		Assert.True(Velocity(mc).y < 11f);   // no third jump
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void LevelChallengesForceTheRunMirrorItAndLimitJumpsInTheForgivenessWindow()
+	{
+		Scene();
+		Make("JumpLimit", go => go.GetComponent<JumpLimit>().jumpLimit = 1, typeof(JumpLimit));
+		Make("InfiniteRunner", go => go.GetComponent<InfiniteRunner>().runDir = 3, typeof(InfiniteRunner));
+		Make("ForceShaken", go => go.GetComponent<ForceShaken>().shakenFrequency = new Vector2(1, 100), typeof(ForceShaken));
+		MovementController mc = Player(0, new Vector3(0, 1, 0));
+		Engine.Step(35);
+		Assert.Equal(6f, Velocity(mc).x, 3);   // runs right with no key held
+
+		mc.transform.position += Vector3.up * 3;   // off the ground: the forgiveness window opens
+		Engine.Step(2);
+		Tap(KeyCode.Z);
+		Assert.Equal(10f, Velocity(mc).y, 3);
+		Engine.Step(4);
+		Tap(KeyCode.Z);
+		Assert.True(Velocity(mc).y < 10f);   // the one allowed jump is spent
+
+		Engine.Step(20);   // shaken after 1 s: the run is mirrored
+		Assert.Equal(-6f, Velocity(mc).x, 3);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void GroundingFollowsTheSlopeAndAnUnrenewedUpTurnsBack()
+	{
+		Scene();
+		Camera.main.transform.position = new Vector3(40, 0, -10);
+		GameObject hill = new GameObject("Slope");
+		hill.layer = LayerMask.NameToLayer("Platform");
+		hill.transform.position = new Vector3(43, -10, 0);
+		hill.AddComponent<SphereCollider>().radius = 10;
+		MovementController onHill = Player(0, new Vector3(40, 0.6f, 0));
+		Engine.Step(3);
+
+		Assert.True(onHill.GetGrounded());
+		Assert.Equal(-0.28f, onHill.getGroundNorm().x, 1);   // the hill's surface leans 17 degrees
+		Assert.Equal(17f, onHill.transform.eulerAngles.z, 0);
+
+		onHill.SetUp(Vector3.left);   // as a force zone does each step
+		Assert.NotEqual(Vector3.up, onHill.GetUpDir());
+		Engine.Step(15);   // not renewed: eases back to up
+		Assert.Equal(Vector3.up, onHill.GetUpDir());
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void AttackKeysStartEachAttackWhichRunsWindupActiveAndCooldown()
+	{
+		Scene();
+		MovementController mc = Player(0, new Vector3(0, 1, 0));
+		Engine.Step(30);
+		Tap(KeyCode.X, 3);   // fires on release
+		Assert.Equal(0, mc.GetCurrPunch());
+		Assert.Equal(1, GameManager.instance.playerStats[0].numPunch);
+		Engine.Step(5);
+		Assert.Equal(-1, mc.GetCurrPunch());   // active 0.1 s
+		Assert.True(mc.GetAttackTimer() > 0);
+		Tap(KeyCode.X, 3);
+		Assert.Equal(-1, mc.GetCurrPunch());   // cooling down
+		Engine.Step(10);
+
+		Engine.Hold(KeyCode.DownArrow);
+		Tap(KeyCode.X, 3);
+		Assert.Equal(-1, mc.GetCurrPunch());   // no ground pound on the ground
+		Engine.Hold(KeyCode.DownArrow, false);
+		Engine.Hold(KeyCode.UpArrow);
+		Tap(KeyCode.X, 3);
+		Engine.Hold(KeyCode.UpArrow, false);
+		Assert.Equal(3, mc.GetCurrPunch());
+		Assert.True(mc.GetFrozen());   // windup
+		Engine.Step(5);
+		Assert.False(mc.GetFrozen());
+		Engine.Step(25);
+
+		mc.transform.position += Vector3.up * 5;
+		Tap(KeyCode.X, 3);
+		Assert.Equal(1, mc.GetCurrPunch());   // in the air
+		Engine.Step(20);
+		Engine.Hold(KeyCode.DownArrow);
+		Tap(KeyCode.X, 3);
+		Engine.Hold(KeyCode.DownArrow, false);
+		Assert.Equal(2, mc.GetCurrPunch());
+		mc.transform.position = new Vector3(0, 1, 0);
+		Engine.Step(30);
+		Assert.Equal(-1, mc.GetCurrPunch());   // landed, hit and over
+
+		int punches = GameManager.instance.playerStats[0].numPunch;
+		Engine.Hold(KeyCode.X);
+		Engine.Step(30);
+		Engine.Hold(KeyCode.X, false);
+		Engine.Step(2);
+		Assert.Equal(4, mc.GetCurrPunch());   // held past holdTime: the charge
+		Assert.Equal(punches + 1, GameManager.instance.playerStats[0].numPunch);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void PunchTouchingAPlayerKnocksBackStunsBlinksAndTakesHealthToDeath()
+	{
+		Scene();
+		MovementController attacker = Player(0, new Vector3(0, 1, 0));
+		MovementController victim = Player(1, new Vector3(1.5f, 1, 0), mc => mc.health = 2);
+		Engine.Step(30);
+		GameManager.instance.playersAlive[1] = true;
+		Tap(KeyCode.X, 3);
+		GameObject punch = attacker.transform.Find("Punch(Clone)").gameObject;
+		Engine.SendMessageTo(punch, "OnTriggerStay", victim.collider);
+
+		Assert.True(victim.getStunned());
+		Assert.True(victim.IsInvuln());
+		Assert.Equal(1, victim.health);
+		Assert.True(Velocity(victim).x > 0);   // pushed the way the attacker faces
+		Assert.Equal(1, GameManager.instance.playerStats[0].numPunchLanded);
+		Engine.SendMessageTo(punch, "OnTriggerStay", victim.collider);
+		Assert.Equal(1, victim.health);   // invulnerable
+		Engine.Step(55);   // blinks once the stun is over
+		float[] z = new float[3];
+		for (int i = 0; i < 3; i++, Engine.Step())
+		{
+			z[i] = victim.sprite.transform.localPosition.z;
+		}
+		Assert.Contains(-100f, z);
+
+		Engine.Step(75);
+		Assert.False(victim.IsInvuln());
+		Engine.Hold(KeyCode.UpArrow);   // player 1 holds nothing; player 0 uppercuts
+		Tap(KeyCode.X, 3);
+		Engine.Hold(KeyCode.UpArrow, false);
+		Engine.Step(5);
+		Engine.SendMessageTo(attacker.transform.Find("Punch(Clone)").gameObject, "OnTriggerStay", victim.collider);
+		Engine.Step();
+		Assert.True(victim == null);   // health 0: killed
+		Assert.False(GameManager.instance.playersAlive[1]);
 		Assert.Empty(Engine.Exceptions);
 	}
 }
