@@ -854,7 +854,7 @@ public class PowerupsController: MonoBehaviour
                         {
                             // Each other player takes on the user's look. PowerupStop has them
                             // mimic their own playerNum again.
-                            playerControllers[i].Mimic(playerNum, extraPunch[i]);
+                            playerControllers[i].Mimic(playerNum, extraPunch[playerControllers[i].playerNum]);
                         }
                     }
                 
@@ -974,7 +974,7 @@ public class PowerupsController: MonoBehaviour
                     if (i != controllerNum && playerControllers[i] && playerControllers[i].sprite)
                     {
                         playerControllers[i].sprite.enabled = true;
-                        if(playerControllers[i].sprite.GetComponent<AnimationSetter>().hasSuperPunch && !extraPunch[i]) playerControllers[i].sprite.GetComponent<AnimationSetter>().SuperPunch(false);
+                        if(playerControllers[i].sprite.GetComponent<AnimationSetter>().hasSuperPunch && !extraPunch[playerControllers[i].playerNum]) playerControllers[i].sprite.GetComponent<AnimationSetter>().SuperPunch(false);
                     }
                 }
                 break;

@@ -22,7 +22,7 @@ public class PowerupAndColourTests : GameTest
 			}
 		}, typeof(PhotonView), typeof(GameManager), typeof(CostumesManager), typeof(PlayerSpawner));
 		GameManager.instance.GetComponent<CostumesManager>().costumes = new[] {
-			new Costume { character = true, name = "Hue", code = "HUE", palette = new Color[10] },
+			new Costume { character = true, name = "Hue", code = "HUE", palette = Enumerable.Range(0, 10).Select(i => new Color(i / 10f, 0, 0, 1)).ToArray() },
 			new Costume { character = true, femaleSkeleton = true, name = "Val", code = "VAL", palette = new Color[10] } };
 		Engine.LoadNow(16);
 		Make("Main Camera", go => { go.tag = "MainCamera"; go.GetComponent<Camera>().orthographic = true; go.GetComponent<Camera>().orthographicSize = 13; go.transform.position = new Vector3(0, 0, -10); },
@@ -31,7 +31,8 @@ public class PowerupAndColourTests : GameTest
 		GameObject icon = Prefab("Icon", typeof(MeshRenderer), typeof(TextureFastSwitch), typeof(Suicide), typeof(SpriteFlicker));
 		icon.GetComponent<TextureFastSwitch>().textures = new Texture[2];
 		icon.GetComponent<TextureFastSwitch>().secondsForChange = new[] { 1f, 1f };
-		icon.GetComponent<Suicide>().seconds = 1;
+		icon.GetComponent<Suicide>().seconds = 5;
+		Make("Floor", go => { go.layer = LayerMask.NameToLayer("Platform"); go.transform.position = Vector3.down; go.GetComponent<BoxCollider>().size = new Vector3(40, 1, 4); }, typeof(BoxCollider));
 		GameObject particles = Prefab("Particles", typeof(ParticleSystem));
 		return Make("_LevelManager", go => {
 			LevelManager lm = go.GetComponent<LevelManager>();
@@ -119,6 +120,37 @@ public class PowerupAndColourTests : GameTest
 		PowerupBox late = Box(Vector3.up * 5);
 		Engine.Step(2);
 		Assert.False(late);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void LookPowerupsTakeHoldAndWearOffKeepingEachPlayersSuperPunch()
+	{
+		PowerupsController pc = Level(3, p => { p.superPunchSeconds = 20; p.grayscaleSeconds = 2; });
+		MovementController user = Player(2, Vector3.zero), other = Player(5, Vector3.right * 6);
+		AnimationSetter look = other.sprite.GetComponent<AnimationSetter>();
+		Engine.Step(2);
+		Color ownColour = other.playerColor;
+		pc.GetAPowerup(5, PowerupTypes.superPunch);
+		pc.GetAPowerup(2, PowerupTypes.grayScale);
+		Engine.Step(80);
+		Assert.True(pc.extraPunch[5] && look.hasSuperPunch);
+		Assert.NotNull(other.GetComponentInChildren<TextureFastSwitch>());
+		Assert.True(Camera.main.GetComponent<QuickGreyscale>().enabled);
+
+		pc.GetAPowerup(2, PowerupTypes.mimicry);
+		Engine.Step(80);
+		Assert.Equal(user.playerColor, other.playerColor);
+		Assert.True(look.hasSuperPunch);
+
+		pc.GetAPowerup(2, PowerupTypes.lightning);
+		Engine.Step(60);
+		Assert.False(other.sprite.enabled);
+		Assert.False(Camera.main.GetComponent<QuickGreyscale>().enabled);
+		Engine.Step(300);
+		Assert.True(other.sprite.enabled && look.hasSuperPunch);
+		Engine.Step(60);
+		Assert.Equal(ownColour, other.playerColor);
 		Assert.Empty(Engine.Exceptions);
 	}
 }
