@@ -47,6 +47,7 @@ public class Portal : MonoBehaviour {
 		if(spriteColor == Color.white)
         {
             spriteColor = gameObject.GetComponent<SpriteRenderer>().color;
+            particleEffects.Clear();
             Vector3 colVec = Vector3.zero;
             foreach(ParticleSystem part in gameObject.GetComponentsInChildren<ParticleSystem>())
             {

@@ -153,4 +153,114 @@ public class PowerupAndColourTests : GameTest
 		Assert.Equal(ownColour, other.playerColor);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	static BackPlane Back(int colour)
+	{
+		return Make("Back", go => {
+			go.layer = LayerMask.NameToLayer("BackPlane");
+			go.transform.position = new Vector3(0, 0, 10);
+			go.GetComponent<BoxCollider>().size = new Vector3(100, 100, 1);
+			BackPlane back = go.GetComponent<BackPlane>();
+			back.backNumber = colour;
+			back.followsCamera = back.moveBack = back.useDefaultAnimation = false;
+		}, typeof(MeshRenderer), typeof(BoxCollider), typeof(BackPlane)).GetComponent<BackPlane>();
+	}
+
+	static Platform ColourPlatform(string name, Vector3 position, int colour)
+	{
+		return Make(name, go => {
+			go.transform.position = position;
+			Platform platform = go.GetComponent<Platform>();
+			platform.isColored = true;
+			platform.specificColor = colour;
+		}, typeof(SpriteRenderer), typeof(BoxCollider), typeof(Platform)).GetComponent<Platform>();
+	}
+
+	[Fact]
+	public void PlatformTurnsOffOverItsOwnColourAndLetsPlayersJumpUpThrough()
+	{
+		Level(3);
+		Platform.ClearPlayerData();
+		BackPlane back = Back(1);
+		Platform platform = ColourPlatform("Platform", Vector3.zero, 1);
+		Collider solid = platform.GetComponent<Collider>();
+		Collider player = Make("Player", null, typeof(BoxCollider)).GetComponent<Collider>();
+		Engine.Step(4);
+		Assert.Equal(Palette[1], back.GetComponent<Renderer>().material.color);
+		Assert.Equal(Palette[1], platform.GetComponent<SpriteRenderer>().color);
+		Assert.False(solid.enabled);
+
+		back.SetColor(2);
+		Engine.Step(2);
+		Assert.True(solid.enabled);
+		Platform.SetPlayerData(0, Vector3.down * 1.5f, 1, player, Vector3.up);
+		Engine.Step(2);
+		Assert.True(Physics.GetIgnoreCollision(player, solid));
+		Platform.SetPlayerData(0, Vector3.up * 1.5f, 1, player, Vector3.up);
+		Engine.Step(2);
+		Assert.False(Physics.GetIgnoreCollision(player, solid));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void PortalSendsWhoIsInItToTheExitWhenTheBackplaneColourDiffers()
+	{
+		Level(3);
+		BackPlane back = Back(1);
+		GameObject exit = Make("Exit", go => go.transform.position = new Vector3(20, 5, 0), typeof(SpriteRenderer));
+		Portal portal = Make("Portal", go => go.GetComponent<Portal>().exit = exit, typeof(SpriteRenderer), typeof(BoxCollider), typeof(Platform), typeof(Portal)).GetComponent<Portal>();
+		portal.GetComponent<Platform>().isColored = true;
+		portal.GetComponent<Platform>().specificColor = 1;
+		GameObject enemy = Make("Enemy", go => go.tag = "Enemy", typeof(BoxCollider));
+		Engine.Step(4);
+		Engine.SendMessageTo(portal.gameObject, "OnTriggerEnter", enemy.GetComponent<Collider>());
+		Engine.Step(2);
+		Assert.Equal(Vector3.zero, enemy.transform.position);
+
+		back.SetColor(3);
+		Engine.Step(1);
+		Assert.Equal(exit.transform.position, enemy.transform.position);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void PaletteSetsTheColoursThatPlatformsAndTintsUse()
+	{
+		PowerupsController pc = Level(3);
+		GameManager gm = GameManager.instance;
+		Engine.Step(1);
+		Assert.True(gm.IsPaletteReady());
+		gm.SetPalette(ColourPalette.space);
+		Assert.Equal(gm.colourPalettes[4].colours[2], gm.getColor(2));
+		Assert.Equal(gm.colourPalettes[3].colours[2], gm.getColor(2, ColourPalette.nightmare));
+		int last = gm.getRandBackColor();
+		for (int i = 0; i < 20; i++)
+		{
+			int next = gm.getRandBackColor();
+			Assert.NotEqual(last, next);
+			Assert.InRange(gm.getRandColor(), 0, 3);
+			last = next;
+		}
+
+		GameObject splash = Prefab("Splash", typeof(BackPlane));
+		splash.GetComponent<BackPlane>().followsCamera = false;
+		GameObject ball = Make("Ball", go => go.GetComponent<PinbowBall>().splashObject = splash, typeof(SphereCollider), typeof(TrailRenderer), typeof(PinbowBall));
+		SpriteRenderer switching = Make("Switch", go => { go.GetComponent<SwitchColour>().seconds = 0.1f; go.GetComponent<SwitchColour>().colours = new[] { Color.red, Color.blue }; },
+			typeof(SpriteRenderer), typeof(SwitchColour)).GetComponent<SpriteRenderer>();
+		SpriteRenderer matching = Make("Match", go => go.GetComponent<MatchColor>().target = switching, typeof(SpriteRenderer), typeof(MatchColor)).GetComponent<SpriteRenderer>();
+		Engine.Step(1);
+		Assert.Equal(Color.red, matching.color);
+		Engine.Step(6);
+		Assert.Equal(Color.blue, matching.color);
+		Color ballColour = ball.GetComponent<TrailRenderer>().material.color;
+		Engine.Press(KeyCode.Alpha4);
+		Engine.Step(1);
+		int colour = System.Array.IndexOf(gm.colorSet, ball.GetComponent<TrailRenderer>().material.color);
+		Assert.Equal((System.Array.IndexOf(gm.colorSet, ballColour) + 1) % 4, colour);
+		Engine.Press(KeyCode.Alpha5);
+		Engine.Step(2);
+		Assert.False(ball);
+		Assert.Equal(colour, Object.FindObjectOfType<BackPlane>().backNumber);
+		Assert.Empty(Engine.Exceptions);
+	}
 }
