@@ -1,0 +1,127 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class MenuAndControlsTests : GameTest
+{
+	// The boot scene run until input is free: GameManager and the main camera are there.
+	static void Boot()
+	{
+		BootScene.Setup();
+		Engine.Step(150);
+	}
+
+	static T Item<T>(string name, Action<T> setup = null) where T : Component
+	{
+		return Make(name, go => setup?.Invoke(go.GetComponent<T>()), typeof(T)).GetComponent<T>();
+	}
+
+	static AudioClip Clip(string path)
+	{
+		AudioClip clip = AudioClip.Create(path, 441000, 1, 44100, false);
+		Engine.Register("Sound/" + path, clip);
+		return clip;
+	}
+
+	static float[] Pitches(AudioClip clip) =>
+		UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(s => s.clip == clip).Select(s => s.pitch).ToArray();
+
+	// GameManager's transition prefab: a screen (LevelTransition) under a root, with the two skeletons it hides.
+	static void TransitionPrefab()
+	{
+		GameObject root = new GameObject("Transition");
+		root.SetActive(false);
+		GameObject screen = new GameObject("Screen"), hue = new GameObject("Hue"), val = new GameObject("Val");
+		foreach (GameObject g in new[] { screen, hue, val })
+		{
+			g.transform.parent = root.transform;
+			g.AddComponent<SpriteRenderer>();
+		}
+		hue.AddComponent<SkeletonAnimation>();
+		val.AddComponent<SkeletonAnimation>();
+		screen.AddComponent<TextMesh>();
+		LevelTransition transition = screen.AddComponent<LevelTransition>();
+		transition.transitionLocalization = screen.AddComponent<LocalizedText>();
+		transition.hueObject = hue;
+		transition.valObject = val;
+		Engine.Register(null, root);
+		root.SetActive(true);
+		GameManager.instance.transition = root;
+		// inspector arrays are empty, not null, in a scene
+		GameManager.instance.fonts = new Font[0];
+		UnityEngine.Object.FindObjectOfType<NetworkManager>().disconnectRenderers = new Renderer[0];
+	}
+
+	[Fact]
+	public void ArrowsMoveTheSelectionAndNextBackActivateIt()
+	{
+		Boot();
+		AudioClip scroll = Clip("GUI/MenuScroll"), select = Clip("GUI/MenuSelect"), deselect = Clip("GUI/MenuDeselect");
+		MenuObject c = Item<MenuObject>("C");
+		MenuObject d = Item<MenuObject>("D", m => m.back = c.gameObject);
+		c.next = d.gameObject;
+		MenuObject b = Item<MenuObject>("B", m => { m.right = c.gameObject; m.cameraPos = new Vector3(5, 0, -10); });
+		MenuObject a = Item<MenuObject>("A", m => { m.selected = true; m.right = b.gameObject; m.down = c.gameObject; });
+
+		// Right wins over down; the first press moves at once, holding repeats after 0.75 s.
+		Engine.Hold(KeyCode.RightArrow);
+		Engine.Hold(KeyCode.DownArrow);
+		Engine.Step(8);
+		Assert.True(b.selected);
+		Assert.False(a.selected);
+		Assert.Equal(new Vector3(5, 0, -10), Camera.main.transform.position);
+		Assert.Equal(new[] { 0.95f }, Pitches(scroll));
+		Engine.Hold(KeyCode.DownArrow, false);
+		Engine.Step(30);
+		Assert.True(b.selected);
+		Engine.Step(20);
+		Assert.True(c.selected);
+		Engine.Hold(KeyCode.RightArrow, false);
+		Engine.Step(10);
+
+		Engine.Press(KeyCode.Z);
+		Engine.Step(10);
+		Assert.True(d.selected);
+		Assert.Single(Pitches(select));
+		Engine.Press(KeyCode.C);
+		Engine.Step(10);
+		Assert.True(c.selected);
+		Assert.Single(Pitches(deselect));
+		Engine.Press(KeyCode.Return);
+		Engine.Step(10);
+		Engine.Press(KeyCode.Escape);
+		Engine.Step(10);
+		Assert.True(c.selected);
+		Assert.Equal(2, Pitches(deselect).Length);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void ItemsActivateByThemselvesJumpToMenuQuitAndIdleBackToLogo()
+	{
+		Boot();
+		MenuObjectExit exit = Item<MenuObjectExit>("Exit", m => m.activateWithMenuNext = true);
+		MenuObject first = Item<MenuObject>("First", m => { m.afterXSeconds = exit.gameObject; m.XSeconds = 0.5f; });
+		MenuObjectJumpToMenu tutorial = Item<MenuObjectJumpToMenu>("Tutorial", m => {
+			m.selected = true; m.activateAutomatically = true; m.autoDelay = 0.2f; m.selectedFirst = first.gameObject; });
+		Engine.Step(5);
+		Assert.True(tutorial.selected);
+		Engine.Step(10);
+		Assert.True(first.selected);
+		Assert.False(tutorial.selected);
+		Engine.Step(30);
+		Assert.True(exit.selected);
+		Assert.False(Engine.QuitRequested);
+		Engine.Press(KeyCode.Return);
+		Engine.Step();
+		Assert.True(Engine.QuitRequested);
+
+		TransitionPrefab();
+		exit.selected = false;
+		Item<MenuObject>("Idle", m => { m.selected = true; m.restartGameAfter = 0.5f; });
+		Engine.Step(200);
+		Assert.Equal(1, Application.loadedLevel);
+		Assert.Empty(Engine.Exceptions);
+	}
+}
