@@ -14,6 +14,7 @@ public class MenuObjectTouchscreen : MonoBehaviour
 		{
 			switch (menuObjectTouchScenes)
 			{
+			case MenuObjectTouchScenes.GalleryBack:
 			case MenuObjectTouchScenes.GalleryRecords:
 			case MenuObjectTouchScenes.GalleryArt:
 			case MenuObjectTouchScenes.GalleryCharCharacter:
@@ -41,7 +42,7 @@ public class MenuObjectTouchscreen : MonoBehaviour
 				// leave and enter handling still runs.
 				if (MenuObject.GetCurrSelected() != null && MenuObject.GetCurrSelected() != this.menuObject)
 				{
-					MenuObject.GetCurrSelected().Jump(base.gameObject, directions.left);
+					MenuObject.GetCurrSelected().Jump(this.menuObject.gameObject, directions.left);
 				}
 				else
 				{

@@ -124,4 +124,49 @@ public class MenuAndControlsTests : GameTest
 		Assert.Equal(1, Application.loadedLevel);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	static T At<T>(T item, float x, float y) where T : Component
+	{
+		item.transform.position = new Vector3(x, y, 0);
+		item.gameObject.AddComponent<BoxCollider>();
+		return item;
+	}
+
+	static void Click(Component item)
+	{
+		Engine.SetMouse(Camera.main.WorldToScreenPoint(item.transform.position), true);
+		Engine.Step();
+		Engine.SetMouse(Vector3.zero, false);
+		Engine.Step(3);
+	}
+
+	[Fact]
+	public void ClicksAndHoverSelectAndActivateMenuItems()
+	{
+		Boot();
+		Camera.main.gameObject.AddComponent<ClickCheck>();
+		MenuObject u = Item<MenuObject>("U");
+		MenuObject t = Item<MenuObject>("T", m => m.right = u.gameObject);
+		MenuObjectExit exit = At(Item<MenuObjectExit>("Exit"), 0, 0);
+		At(Item<MenuObject>("S", m => m.selected = true), -5, 0);
+		MenuObjectTouchscreen hover = At(Item<MenuObjectTouchscreen>("Hover", p => { p.screen = MenuObjectTouchScenes.OnlineKey; p.menuObject = t; }), 5, 0);
+		MenuObjectTouchscreen arrow = At(Item<MenuObjectTouchscreen>("Arrow", p => {
+			p.screen = MenuObjectTouchScenes.GalleryRecords; p.direction = directions.right; p.menuObject = t; }), 0, -5);
+		Engine.Step(12);
+
+		// A first click selects, a second activates.
+		Click(exit);
+		Assert.True(exit.selected);
+		Assert.False(Engine.QuitRequested);
+		Click(exit);
+		Assert.True(Engine.QuitRequested);
+
+		// Hovering a touch proxy selects the item it fronts; a click on it acts for that selected item.
+		Engine.SendMessageTo(hover.gameObject, "OnMouseOver");
+		Assert.True(t.selected);
+		Assert.False(exit.selected);
+		Click(arrow);
+		Assert.True(u.selected);
+		Assert.Empty(Engine.Exceptions);
+	}
 }
