@@ -167,6 +167,19 @@ public class MenuAndControlsTests : GameTest
 		Assert.False(exit.selected);
 		Click(arrow);
 		Assert.True(u.selected);
+
+		SpriteRenderer tint = Make("Tint", go => go.GetComponent<MouseOverVisibility>().colourWhenSelected = Color.red,
+			typeof(SpriteRenderer), typeof(MouseOverVisibility)).GetComponent<SpriteRenderer>();
+		Engine.Step();
+		Engine.SendMessageTo(tint.gameObject, "OnMouseOver");
+		Engine.Step();
+		Assert.Equal(Color.red, tint.color);
+		Engine.Step();
+		Assert.Equal(new Color(0, 0, 0, 0), tint.color);
+		HoldBackTouch back = Item<HoldBackTouch>("Back", h => h.selectedSprite = tint);
+		Engine.Step();
+		Engine.SendMessageTo(back.gameObject, "OnMouseDown");
+		Assert.True(GameManager.instance.GetComponent<CostumesManager>().touchBackStart);
 		Assert.Empty(Engine.Exceptions);
 	}
 }
