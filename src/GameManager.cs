@@ -525,7 +525,7 @@ public class GameManager : Photon.MonoBehaviour {
 
 
             for (int i = 1; i < thePlayList.Length + 1; i++) {
-                int minLevel = Mathf.Max(0, i - numMaxLevels);
+                int minLevel = Mathf.Max(0, i + extraMinus - numMaxLevels + 1);
 
                 int highValueLevel = i + extraMinus;
 

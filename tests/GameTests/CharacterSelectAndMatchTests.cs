@@ -167,4 +167,27 @@ public class CharacterSelectAndMatchTests : GameTest
 		Assert.Equal(-1, slot.currentColour);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void PlayListPicksUnlockedLevelsByDifficultyCappingRepeatsThenVictory()
+	{
+		// Easy runs are 10 and 11; 11 is a space level, locked offline without the DLC, so every
+		// round is 10 and the repeat cap lets it repeat instead of searching forever.
+		gm.lockedLevelsSpace = new[] { 11 };
+		gm.levelDifficulty = LevelDifficulty.easy;
+		MenuObjectSettings.difficulty = LevelDifficulty.easy;
+		gm.limitRepeatedLevels = true;
+		gm.GeneratePlayList(new[] { -1, -1, -1 });
+		Assert.Equal(new[] { 3, 10, 10, 10, 20 }, gm.playList);
+
+		// With both unlocked, five rounds alternate without a repeat in a row.
+		gm.lockedLevelsSpace = null;
+		gm.GeneratePlayList(new[] { -1, -1, -1, -1, -1 });
+		Assert.All(gm.playList.Skip(1).Take(5), level => Assert.InRange(level, 10, 11));
+		for (int i = 2; i < 6; i++)
+		{
+			Assert.NotEqual(gm.playList[i - 1], gm.playList[i]);
+		}
+		Assert.Equal(new[] { 3, gm.playList[1], gm.playList[2] }, new[] { gm.GetNextLevel(), gm.GetNextLevel(), gm.GetNextLevel() });
+	}
 }
