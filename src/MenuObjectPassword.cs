@@ -7,7 +7,7 @@ public class MenuObjectPassword : MenuObject {
 	private int passwordNumber;	//the current password number this object is displaying
 	private TextMesh myText;	//the current password 
 
-	protected void AtStart () {
+	protected override void AtStart () {
 		myText = GetComponent<TextMesh> ();
 		myText.text = "0";
 	}

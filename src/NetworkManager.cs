@@ -845,7 +845,7 @@ public class NetworkManager : MonoBehaviour
 				}
 			}
 		}
-		if ((!found || i > 9) | tooManyPlayers)
+		if (!found | tooManyPlayers)
 		{
 			Debug.Log("found " + found + ", i " + i + ", tooManyPlayers " + tooManyPlayers);
 			GameManager gm = GameManager.instance;

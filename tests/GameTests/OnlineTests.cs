@@ -1,0 +1,188 @@
+using System;
+using System.Linq;
+using Steamworks;
+using UnityEngine;
+using Xunit;
+using Hashtable = ExitGames.Client.Photon.Hashtable;
+
+public class OnlineTests : GameTest
+{
+	GameObject transition;
+	NetworkManager nm;
+
+	// The boot objects (splash left out), the transition prefab, and the network manager's inspector values:
+	// its banner and the menu items it drives are its children, so they outlive scene loads as it does.
+	void Boot()
+	{
+		BootScene.Setup();
+		GameObject.Find("Splash").SetActive(false);
+		GameManager.instance.fonts = new Font[0];
+		GameManager.instance.colourPalettes = new ColourSet[0];
+		GameManager.instance.GetComponent<CostumesManager>().enabled = false;   // the character select screen is not built here
+		NetworkManager.instance = null;
+		NetworkManager.tryingToConnect = NetworkManager.waiting = NetworkManager.disconnecting = false;
+		Engine.SceneLoading = (index, name) =>
+		{
+			if (index != 3)
+			{
+				return;
+			}
+			foreach (string item in new[] { "ReadyOffline", "NotEnoughPlayers", "ReadyOnlineKeep", "ReadyOnlineSwitch" })
+			{
+				Make(item, null, typeof(MenuObject));
+			}
+			Make("ReadyOnlineBackground", null, typeof(SpriteRenderer));
+		};
+		transition = Transition();
+		GameManager.instance.transition = transition;
+		GameObject go = GameObject.Find("_NetworkManager");
+		nm = go.GetComponent<NetworkManager>();
+		nm.passwordLength = 4;
+		nm.errorMessageSeconds = 5;
+		nm.pressBackToDisconnectSeconds = 1;
+		nm.disconnectRenderers = new Renderer[0];
+		nm.errorMessageText = Part(go, "ErrorText", typeof(TextMesh), typeof(LocalizedText)).GetComponent<LocalizedText>();
+		nm.errorMessageSprite = Part(go, "ErrorSprite", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+		nm.errorMessageBackground = Part(go, "ErrorBackground", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+		nm.goBackToOnlineMenu = Part(go, "BackToOnline", typeof(MenuObjectRunbow)).GetComponent<MenuObjectRunbow>();
+		nm.goBackToOnlineMenu.playList = new[] { 5 };
+		nm.goToANewRoom = Part(go, "NewRoom", typeof(MenuObjectNetwork)).GetComponent<MenuObjectNetwork>();
+		nm.goToANewRoom.connect = true;
+		nm.goToANewRoom.transition = transition;
+		Engine.Step(2);
+	}
+
+	static GameObject Part(GameObject parent, string name, params Type[] components)
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		go.transform.parent = parent.transform;
+		foreach (Type type in components)
+		{
+			go.AddComponent(type);
+		}
+		go.SetActive(true);
+		return go;
+	}
+
+	static GameObject Transition()
+	{
+		GameObject root = new GameObject("Transition");
+		root.SetActive(false);
+		GameObject t = Part(root, "LevelTransition", typeof(MeshRenderer), typeof(LevelTransition));
+		LevelTransition lt = t.GetComponent<LevelTransition>();
+		lt.transitionLocalization = Part(t, "Text", typeof(TextMesh), typeof(LocalizedText)).GetComponent<LocalizedText>();
+		lt.hueObject = Part(t, "Hue", typeof(MeshRenderer), typeof(SkeletonAnimation));
+		lt.valObject = Part(t, "Val", typeof(MeshRenderer), typeof(SkeletonAnimation));
+		Engine.Register(null, root);
+		root.SetActive(true);
+		return root;
+	}
+
+	// A menu item of the online menu, selected, that Return activates.
+	MenuObjectNetwork MenuItem(Action<MenuObjectNetwork> setup)
+	{
+		return Make("Online", go =>
+		{
+			MenuObjectNetwork item = go.GetComponent<MenuObjectNetwork>();
+			item.selected = item.activateWithMenuNext = item.connect = true;
+			item.transition = transition;
+			setup(item);
+		}, typeof(MenuObjectNetwork)).GetComponent<MenuObjectNetwork>();
+	}
+
+	void PressOnMenu(KeyCode key)
+	{
+		Engine.Step(10);
+		Engine.Press(key);
+		Engine.Step();
+	}
+
+	[Fact]
+	public void LocalPlayRunsOfflineInALocalRoom()
+	{
+		Boot();
+		Assert.True(PhotonNetwork.offlineMode);
+		Assert.NotNull(PhotonNetwork.room);
+		Assert.True(PhotonNetwork.isMasterClient);
+		Assert.False(NetworkManager.instance);
+		nm.photonView.RPC("SyncPlayerCount", PhotonTargets.All, 3);
+		Assert.Equal(3, NetworkManager.numberOfPlayers);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void HostingAPrivateGameConnectsAndCreatesACodedRoomMirroredOnSteam()
+	{
+		Boot();
+		Engine.LoadNow(5);
+		MenuItem(item => { item.setPrivate = item.setHost = true; item.setGameMode = 2; item.setNumberOfPlayers = 1; });
+		PressOnMenu(KeyCode.Return);
+		Assert.True(NetworkManager.tryingToConnect);
+		Engine.Step(200);
+
+		Assert.Equal(3, Application.loadedLevel);
+		Assert.Same(nm, NetworkManager.instance);
+		Assert.False(PhotonNetwork.offlineMode);
+		Room room = PhotonNetwork.room;
+		Assert.Matches("^[0-9]{4}$", room.name);
+		Assert.Equal(room.name, nm.getPassword());
+		Assert.Equal("private", room.customProperties["mode"]);
+		Assert.Equal(1, room.customProperties["players"]);
+		Assert.Equal(2, GameManager.instance.gameMode);
+		Assert.True(NetworkManager.playersInGame[0] && NetworkManager.playersIControl[0]);
+		Assert.Equal(PhotonNetwork.player.ID, NetworkManager.playersControl[0]);
+		CSteamID lobby = nm.GetComponent<NetworkSteam>().GetSteamID();
+		Assert.True(SteamStandIn.IsMember(lobby));
+		Assert.Equal(room.name, SteamMatchmaking.GetLobbyData(lobby, "password"));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void JoiningByCodeFindsARoomThatAppearsLateAndTheMasterAssignsASlot()
+	{
+		Boot();
+		Engine.LoadNow(5);
+		MenuObjectPassword[] digits = new MenuObjectPassword[4];
+		for (int i = 0; i < 4; i++)
+		{
+			int slot = i;
+			digits[i] = Make("Digit" + i, go => go.GetComponent<MenuObjectPassword>().slotNumber = slot, typeof(TextMesh), typeof(MenuObjectPassword)).GetComponent<MenuObjectPassword>();
+		}
+		Engine.Step();
+		Assert.Equal("0", digits[1].GetComponent<TextMesh>().text);
+		digits[1].selected = true;
+		PressOnMenu(KeyCode.UpArrow);
+		Assert.Equal("1", digits[1].GetComponent<TextMesh>().text);
+		digits[1].selected = false;
+		MenuItem(item => { item.setJoin = item.setPassword = true; item.connect = false; item.setNumberOfPlayers = 1; });
+		PressOnMenu(KeyCode.Return);
+		Assert.Equal("0010", nm.getPassword());
+
+		Engine.Step(150);
+		Assert.Equal(3, Application.loadedLevel);
+		Engine.Step(220);   // the search looks every 0.5 s, ten times: the room turns up before the last look
+		Room room = PhotonServer.AddRoom("0010", new Hashtable { { "mode", "private" }, { "maxp", 4 }, { "players", 1 } }, lobby: "runbow");
+		Engine.Step(30);
+
+		Assert.Same(room, PhotonNetwork.room);
+		Assert.Equal(2, room.customProperties["players"]);
+		SentRpc ask = PhotonServer.SentRpcs.Single(r => r.Name == "JoinRoom");
+		Assert.Equal(PhotonTargets.MasterClient, ask.Targets);
+		Assert.Equal(new object[] { PhotonNetwork.player.ID, 1, "Player" }, ask.Args);
+		nm.AddPlayerToLists(1, PhotonNetwork.player.ID, "Player", 0);   // the master's answer
+		Assert.True(NetworkManager.playersIControl[1]);
+		Assert.Same(nm, NetworkManager.instance);
+		Assert.Equal("", GameManager.instance.GetErrorMessage() ?? "");
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void TheStoreButtonOpensTheStoreOverlay()
+	{
+		Boot();
+		Make("Eshop", go => go.GetComponent<MenuObjectEshop>().selected = go.GetComponent<MenuObjectEshop>().activateWithMenuNext = true, typeof(MenuObjectEshop));
+		PressOnMenu(KeyCode.Return);
+		Assert.Equal(new uint[] { 0 }, SteamStandIn.StoreOverlays);
+	}
+}
