@@ -98,6 +98,17 @@ public class OnlineTests : GameTest
 		Engine.Step();
 	}
 
+	// Hosts a private game from the online menu: on return, the character select scene is loaded and the room made.
+	void Host()
+	{
+		Boot();
+		Engine.LoadNow(5);
+		MenuItem(item => { item.setPrivate = item.setHost = true; item.setGameMode = 2; item.setNumberOfPlayers = 1; });
+		PressOnMenu(KeyCode.Return);
+		Assert.True(NetworkManager.tryingToConnect);
+		Engine.Step(200);
+	}
+
 	[Fact]
 	public void LocalPlayRunsOfflineInALocalRoom()
 	{
@@ -114,12 +125,7 @@ public class OnlineTests : GameTest
 	[Fact]
 	public void HostingAPrivateGameConnectsAndCreatesACodedRoomMirroredOnSteam()
 	{
-		Boot();
-		Engine.LoadNow(5);
-		MenuItem(item => { item.setPrivate = item.setHost = true; item.setGameMode = 2; item.setNumberOfPlayers = 1; });
-		PressOnMenu(KeyCode.Return);
-		Assert.True(NetworkManager.tryingToConnect);
-		Engine.Step(200);
+		Host();
 
 		Assert.Equal(3, Application.loadedLevel);
 		Assert.Same(nm, NetworkManager.instance);
@@ -184,5 +190,38 @@ public class OnlineTests : GameTest
 		Make("Eshop", go => go.GetComponent<MenuObjectEshop>().selected = go.GetComponent<MenuObjectEshop>().activateWithMenuNext = true, typeof(MenuObjectEshop));
 		PressOnMenu(KeyCode.Return);
 		Assert.Equal(new uint[] { 0 }, SteamStandIn.StoreOverlays);
+	}
+
+	[Fact]
+	public void TheDisconnectPromptLeavesTheRoomAndGoesBackOfflineToTheOnlineMenu()
+	{
+		Host();
+		Make("Prompt", null, typeof(DisconnectPrompt));
+		Engine.Press(KeyCode.Return);
+		Engine.Step(2);
+
+		Assert.True(PhotonNetwork.offlineMode);
+		Assert.False(NetworkManager.instance);
+		Assert.False(NetworkManager.playersInGame[0]);
+		Assert.True(NetworkManager.playersIControl[0]);
+		Engine.Step(200);
+		Assert.Equal(5, Application.loadedLevel);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void AnInviteThroughTheSteamOverlayJoinsTheHostsRoom()
+	{
+		Boot();
+		PhotonServer.AddRoom("1234", new Hashtable { { "mode", "private" }, { "maxp", 4 }, { "players", 1 } }, lobby: "runbow");
+		CSteamID lobby = SteamStandIn.AddFriendLobby("password", "1234", "lobbyType", "0");
+		SteamStandIn.InviteFromFriend(lobby);
+		Engine.Step(200);
+
+		Assert.True(NetworkManager.joinedThroughSteam);
+		Assert.True(SteamStandIn.IsMember(lobby));
+		Assert.Equal("1234", PhotonNetwork.room.name);
+		Assert.Same(nm, NetworkManager.instance);
+		Assert.Empty(Engine.Exceptions);
 	}
 }
