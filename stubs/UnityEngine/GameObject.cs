@@ -121,6 +121,7 @@ namespace UnityEngine
                 foreach (var t in req.types)
                     if (t != null && !t.IsAbstract && t != typeof(Collider) && GetComponent(t) is null) AddComponent(t);
             var c = (Component)Activator.CreateInstance(componentType, true);
+            if (c is MonoBehaviour) Serialized(c, 0);
             c.go = this;
             comps.Add(c);
             if (c is MonoBehaviour mb)
@@ -134,6 +135,27 @@ namespace UnityEngine
                 }
             }
             return c;
+        }
+
+        // As the engine's serializer leaves them: public arrays, lists and strings of a script are empty, not
+        // null, and its public [Serializable] class fields hold an instance.
+        static void Serialized(object o, int depth)
+        {
+            foreach (var f in o.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public))
+            {
+                if (f.IsInitOnly || f.GetValue(o) != null) continue;
+                var t = f.FieldType;
+                if (t == typeof(string)) f.SetValue(o, "");
+                else if (t.IsArray && t.GetArrayRank() == 1) f.SetValue(o, Array.CreateInstance(t.GetElementType(), 0));
+                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(t));
+                else if (depth < 3 && t.IsClass && t.IsSerializable && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t)
+                    && t.GetConstructor(Type.EmptyTypes) != null)
+                {
+                    var v = Activator.CreateInstance(t);
+                    Serialized(v, depth + 1);
+                    f.SetValue(o, v);
+                }
+            }
         }
 
         static IEnumerable<GameObject> Live()
