@@ -43,4 +43,30 @@ public class SaveAndOptionsTests : GameTest
 		Assert.False(AchievementTracker.GetAchievement("first"));
 		Assert.True(AchievementTracker.GetAchievement("second"));
 	}
+
+	[Fact]
+	public void DeleteSaveDataItemWipesTheSaveForGood()
+	{
+		Restart();
+		SaveManager.SaveBool("AdventureStartAnimSeen", true);
+		SaveManager.saveFile.adventureFirstTime = false;
+		UnlockTracker.SetUnlocked("POSTER_TEST");
+		StatTracker.SaveStats(true);
+		Engine.Step();
+
+		GameObject next = Make("Back", null, typeof(MenuObject));
+		Make("Delete", go => { MenuObject item = go.GetComponent<MenuObject>(); item.dELETESAVEDATA = true; item.next = next; item.selected = true; }, typeof(MenuObject));
+		Engine.Step(10);
+		Engine.Press(KeyCode.Return);
+		Engine.Step(2);
+		Assert.True(next.GetComponent<MenuObject>().selected);
+		Assert.False(SaveManager.LoadBool("AdventureStartAnimSeen"));
+		Assert.False(UnlockTracker.GetUnlocked("POSTER_TEST"));
+
+		Restart();
+		Assert.Empty(Engine.Exceptions);
+		Assert.False(SaveManager.LoadBool("AdventureStartAnimSeen"));
+		Assert.True(SaveManager.saveFile.adventureFirstTime);
+		Assert.False(UnlockTracker.GetUnlocked("POSTER_TEST"));
+	}
 }
