@@ -770,9 +770,8 @@ public class LocalizationDictionary
 			// have already checked that the string is not empty.
 			char firstLetter = char.ToUpper(original[0]);
 			indexString += (firstLetter >= 65 && firstLetter <= 90 ? firstLetter : '0').ToString();
-			// Index 0 and the values from 26 upward are not letter slots, so only 1 to 25 are
-			// matched here. A letter whose Index name is not in 1 to 25 falls back to index 0.
-			for (int i = 1; i < 26; i++)
+			// Slots 1 to 26 are the letters A to Z; any other first character stays at index 0.
+			for (int i = 1; i <= 26; i++)
 			{
 				if (firstLetter.ToString() == ((Index)i).ToString())
 					index = i;

@@ -177,7 +177,7 @@ public class LocalizedText : MonoBehaviour
 				return "Keypad.";
 			case "KeypadDivide":
 				return "Keypad/";
-			case "KeypadMultipy":
+			case "KeypadMultiply":
 				return "Keypad*";
 			case "KeypadMinus":
 				return "Keypad-";

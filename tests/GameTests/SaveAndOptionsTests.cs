@@ -7,9 +7,10 @@ using Xunit;
 public class SaveAndOptionsTests : GameTest
 {
 	// A restart: a fresh engine and save in memory, the trackers' once-a-run flags cleared, then the boot.
-	static void Restart()
+	static void Restart(Action beforeBoot = null)
 	{
 		Engine.Reset();
+		beforeBoot?.Invoke();
 		SaveManager.saveFile = new SaveFile();
 		foreach (Type tracker in new[] { typeof(StatTracker), typeof(AchievementTracker), typeof(UnlockTracker) })
 			tracker.GetField("initialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
@@ -68,5 +69,59 @@ public class SaveAndOptionsTests : GameTest
 		Assert.False(SaveManager.LoadBool("AdventureStartAnimSeen"));
 		Assert.True(SaveManager.saveFile.adventureFirstTime);
 		Assert.False(UnlockTracker.GetUnlocked("POSTER_TEST"));
+	}
+
+	// A word list under its Resources path; each entry is original, English, French, Japanese.
+	static void Words(string list, params string[] entries)
+	{
+		string xml = "<textCollection><texts>";
+		for (int i = 0; i < entries.Length; i += 4)
+			xml += $"<text original=\"{entries[i]}\"><English>{entries[i + 1]}</English><French>{entries[i + 2]}</French><Japanese>{entries[i + 3]}</Japanese></text>";
+		Engine.Register("Localization/" + list, new TextAsset(xml + "</texts></textCollection>"));
+	}
+
+	[Fact]
+	public void ChangingLanguageRewritesTextsFontsAndImages()
+	{
+		Sprite logo = new Sprite(), logoJa = new Sprite();
+		Restart(() =>
+		{
+			Words("DictionaryZ", "zero", "zero", "zéro", "ゼロ");
+			Words("DictionaryH", "hello", "hello", "bon%%jour", "こんにちは");
+			Words("DictionaryT", "TWO", "two", "deux", "に");
+			Words("CheersDictionary", "Bravo, @@@!", "Bravo, @@@!", "Bravo, @@@ !", "@@@ ブラボー!");
+			Words("JeersDictionary", "boo", "boo", "hou", "ブー");
+			Engine.Register("Sprites/Logo", logo);
+			Engine.Register("Sprites/Logo_JA", logoJa);
+		});
+		GameManager gm = GameManager.instance;
+		gm.fonts = new[] { new Font() };
+		gm.jpFonts = new[] { new Font() };
+		gm.fontMaterials = new Texture[] { new Texture2D(1, 1) };
+		gm.jpFontMaterials = new Texture[] { new Texture2D(1, 1) };
+		GameObject label = Make("Label", go => { go.GetComponent<TextMesh>().font = gm.fonts[0]; go.GetComponent<LocalizedText>().text = "zero"; },
+			typeof(TextMesh), typeof(MeshRenderer), typeof(LocalizedText));
+		GameObject key = Make("Key", go => { go.GetComponent<LocalizedText>().keyName = true; go.GetComponent<LocalizedText>().text = KeyCode.KeypadMultiply.ToString(); },
+			typeof(TextMesh), typeof(LocalizedText));
+		GameObject image = Make("Logo", go => go.GetComponent<LocalizedImage>().spriteName = "Logo", typeof(SpriteRenderer), typeof(LocalizedImage));
+		Engine.Step();
+		Assert.Equal("zero", label.GetComponent<TextMesh>().text);
+		Assert.Equal("Keypad*", key.GetComponent<TextMesh>().text);
+		Assert.Same(logo, image.GetComponent<SpriteRenderer>().sprite);
+
+		LocalizationDictionary.ChangeLanguage(Language.Japanese);
+		Assert.Equal("ゼロ", label.GetComponent<TextMesh>().text);
+		Assert.Same(gm.jpFonts[0], label.GetComponent<TextMesh>().font);
+		Assert.Same(gm.jpFontMaterials[0], label.GetComponent<MeshRenderer>().material.GetTexture("_MainTex"));
+		Assert.Same(logoJa, image.GetComponent<SpriteRenderer>().sprite);
+
+		LocalizationDictionary.ChangeLanguage(Language.French);
+		LocalizationDictionary.insertNameHere = "TWO";
+		Assert.Equal("zéro", label.GetComponent<TextMesh>().text);
+		Assert.Same(gm.fonts[0], label.GetComponent<TextMesh>().font);
+		Assert.Equal("bon\njour", LocalizationDictionary.Translate("hello"));
+		Assert.Equal("Bravo, deux !", LocalizationDictionary.PrepareCheer());
+		Assert.Equal("hou", LocalizationDictionary.PrepareJeer());
+		Assert.Empty(Engine.Exceptions);
 	}
 }
