@@ -6,7 +6,8 @@ using Xunit;
 
 public class SaveAndOptionsTests : GameTest
 {
-	// A restart: a fresh engine and save in memory, the trackers' once-a-run flags cleared, then the boot.
+	// A restart: a fresh engine and save in memory, the trackers' once-a-run flags cleared, then the boot
+	// (its game manager with one font and its Japanese match, as the scene has them).
 	static void Restart(Action beforeBoot = null)
 	{
 		Engine.Reset();
@@ -15,7 +16,12 @@ public class SaveAndOptionsTests : GameTest
 		foreach (Type tracker in new[] { typeof(StatTracker), typeof(AchievementTracker), typeof(UnlockTracker) })
 			tracker.GetField("initialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		BootScene.Setup();
-		GameManager.instance.GetComponent<AchievementViewer>().achievements = new[] {
+		GameManager gm = GameManager.instance;
+		gm.fonts = new[] { new Font() };
+		gm.jpFonts = new[] { new Font() };
+		gm.fontMaterials = new Texture[] { new Texture2D(1, 1) };
+		gm.jpFontMaterials = new Texture[] { new Texture2D(1, 1) };
+		gm.GetComponent<AchievementViewer>().achievements = new[] {
 			new AchievementViewer.Achievement("first", "First"), new AchievementViewer.Achievement("second", "Second") };
 		Engine.Step(150);
 	}
@@ -95,10 +101,6 @@ public class SaveAndOptionsTests : GameTest
 			Engine.Register("Sprites/Logo_JA", logoJa);
 		});
 		GameManager gm = GameManager.instance;
-		gm.fonts = new[] { new Font() };
-		gm.jpFonts = new[] { new Font() };
-		gm.fontMaterials = new Texture[] { new Texture2D(1, 1) };
-		gm.jpFontMaterials = new Texture[] { new Texture2D(1, 1) };
 		GameObject label = Make("Label", go => { go.GetComponent<TextMesh>().font = gm.fonts[0]; go.GetComponent<LocalizedText>().text = "zero"; },
 			typeof(TextMesh), typeof(MeshRenderer), typeof(LocalizedText));
 		GameObject key = Make("Key", go => { go.GetComponent<LocalizedText>().keyName = true; go.GetComponent<LocalizedText>().text = KeyCode.KeypadMultiply.ToString(); },
@@ -123,5 +125,50 @@ public class SaveAndOptionsTests : GameTest
 		Assert.Equal("Bravo, deux !", LocalizationDictionary.PrepareCheer());
 		Assert.Equal("hou", LocalizationDictionary.PrepareJeer());
 		Assert.Empty(Engine.Exceptions);
+	}
+
+	static MenuObjectSettings Item(MenuObjectSettings.Settings setting, GameObject down = null) =>
+		Make(setting.ToString(), go => { go.GetComponent<MenuObjectSettings>().setThis = setting; go.GetComponent<MenuObjectSettings>().down = down; },
+			typeof(PhotonView), typeof(MenuObjectSettings)).GetComponent<MenuObjectSettings>();
+
+	static void Tap(KeyCode key)
+	{
+		Engine.Press(key);
+		Engine.Step(15);
+	}
+
+	[Fact]
+	public void PlayerOptionsChangeShowApplyAndStaySaved()
+	{
+		Restart();
+		LocalizationDictionary.ChangeLanguage(Language.English);
+		MenuObjectSettings.fun = FunTypes.enabled;
+		MenuObjectSettings.musicVolume = 1f;
+		MenuObjectSettings volume = Item(MenuObjectSettings.Settings.musicVol);
+		MenuObjectSettings fun = Item(MenuObjectSettings.Settings.fun, volume.gameObject);
+		Item(MenuObjectSettings.Settings.language, fun.gameObject).selected = true;
+		GameObject label = Make("Language", go => go.GetComponent<SettingsVisibility>().getInfoFrom = Settings.language,
+			typeof(TextMesh), typeof(LocalizedText), typeof(SettingsVisibility));
+		GameObject slider = Make("Slider", go => go.GetComponent<SettingsVisibility>().sliderXAtOne = 10, typeof(SettingsVisibility));
+		slider.GetComponent<SettingsVisibility>().getInfoFrom = Settings.musicVol;
+		Engine.Step(10);
+
+		Tap(KeyCode.RightArrow);
+		Tap(KeyCode.DownArrow);
+		Tap(KeyCode.RightArrow);
+		Tap(KeyCode.DownArrow);
+		Tap(KeyCode.LeftArrow);
+		Assert.Equal(Language.French, LocalizationDictionary.language);
+		Assert.Equal("French", label.GetComponent<TextMesh>().text);
+		Assert.Equal(FunTypes.kawaii, MenuObjectSettings.fun);
+		Assert.Equal(0.9f, MusicManager.GetVolume(), 3);
+		Assert.Equal(9f, slider.transform.localPosition.x, 3);
+
+		MenuObjectSettings.fun = FunTypes.enabled;
+		Restart();
+		Assert.Empty(Engine.Exceptions);
+		Assert.Equal(Language.French, LocalizationDictionary.language);
+		Assert.Equal(FunTypes.kawaii, MenuObjectSettings.fun);
+		Assert.Equal(0.9f, MusicManager.GetVolume(), 3);
 	}
 }
