@@ -171,4 +171,44 @@ public class SaveAndOptionsTests : GameTest
 		Assert.Equal(FunTypes.kawaii, MenuObjectSettings.fun);
 		Assert.Equal(0.9f, MusicManager.GetVolume(), 3);
 	}
+
+	[Fact]
+	public void VideoOptionsChangePendingValuesThenApplyOrRestore()
+	{
+		Restart();
+		MenuObjectSettings quality = Item(MenuObjectSettings.Settings.quality);
+		MenuObjectSettings fullscreen = Item(MenuObjectSettings.Settings.fullscreen, quality.gameObject);
+		MenuObjectSettings vsync = Item(MenuObjectSettings.Settings.vsync, fullscreen.gameObject);
+		MenuObjectSettings resolution = Item(MenuObjectSettings.Settings.resolution, vsync.gameObject);
+		resolution.selected = true;
+		resolution.restoreQualitySettings = true;
+		resolution.next = vsync.gameObject;
+		quality.applyQualitySettings = true;
+		quality.next = resolution.gameObject;
+		GameObject label = Make("Resolution", go => go.GetComponent<SettingsVisibility>().getInfoFrom = Settings.resolution,
+			typeof(TextMesh), typeof(LocalizedText), typeof(SettingsVisibility));
+		Engine.Step(10);
+
+		foreach (KeyCode key in new[] { KeyCode.LeftArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.DownArrow, KeyCode.LeftArrow })
+			Tap(key);
+		Assert.Equal("1680 x 1050", label.GetComponent<TextMesh>().text);
+		Assert.Equal("off", QualityControl.GetVSyncString());
+		Assert.Equal("off", QualityControl.GetFullscreenString());
+		Assert.Equal("Medium", QualityControl.GetQuality());
+		Assert.Equal(1920, Screen.width);
+
+		Tap(KeyCode.Return);
+		Assert.True(resolution.selected);
+		Assert.Equal(1680, Screen.width);
+		Assert.False(Screen.fullScreen);
+		Assert.Equal(0, QualitySettings.vSyncCount);
+		Assert.Equal(2, QualitySettings.GetQualityLevel());
+
+		Tap(KeyCode.LeftArrow);
+		Assert.Equal("1600 x 900", label.GetComponent<TextMesh>().text);
+		Tap(KeyCode.Return);
+		Assert.Equal("1680 x 1050", label.GetComponent<TextMesh>().text);
+		Assert.Equal(1680, Screen.width);
+		Assert.Empty(Engine.Exceptions);
+	}
 }
