@@ -8,17 +8,26 @@ public class LevelAndModeTests : GameTest
 	GameManager gm;
 	GameObject levelManager;
 
-	// Loads build-list scene `scene` and builds what survives from the boot (the game manager with its
-	// spawner) and what a level holds (camera, _LevelManager), as the scene would.
-	GameManager Level(int scene, int mode, Action<LevelManager> setup = null)
+	// The game manager (with its spawner) as the menus leave it, with `players` ready, then build-list
+	// scene `scene` loaded with what a level holds: camera, _LevelManager and what `build` adds.
+	GameManager Level(int scene, int mode, int players = 2, Action build = null, Action<LevelManager> setup = null)
 	{
 		Engine.SetScenes(BootScene.Scenes);
-		Engine.LoadNow(scene);
+		Engine.LoadNow(2);
 		LocalizationDictionary.ChangeLanguage(Language.English);
 		Color[] palette = new Color[10];
 		for (int i = 0; i < palette.Length; i++)
 		{
 			palette[i] = new Color(i / 10f, 0, 0, 1);
+		}
+		GameObject music = new GameObject("_MusicPlayer");
+		music.SetActive(false);
+		music.AddComponent<MusicPlayer>().source = music.AddComponent<AudioSource>();
+		music.GetComponent<MusicPlayer>().fadeSource = music.AddComponent<AudioSource>();
+		Engine.Register("Music/_MusicPlayer", music);
+		foreach (string song in new[] { "MainLoop", "OptionsMenu" })
+		{
+			Engine.Register("Music/" + song, AudioClip.Create(song, 44100, 1, 44100, false));
 		}
 		GameObject transition = TransitionPrefab();
 		gm = Make("_GameManager", go => {
@@ -26,25 +35,37 @@ public class LevelAndModeTests : GameTest
 			g.colorSet = new[] { Color.red, Color.blue, Color.green, Color.yellow };
 			g.colourPalettes = new ColourSet[0];
 			g.fonts = g.jpFonts = new Font[0];
-			g.gameMode = mode;
 			g.victoryScreenNumber = 20;
 			g.randomRunEasyLow = 10; g.randomRunEasyHigh = 11; g.randomRunMediumLow = 12; g.randomRunMediumHigh = 13;
 			g.randomRunHardLow = 14; g.randomRunHardHigh = 15; g.randomArenaRangeLow = 16; g.randomArenaRangeHigh = 17;
 			g.randomKothRangeLow = 18; g.randomKothRangeHigh = 19;
 			g.transition = transition;
+			g.currentMusic = "MainLoop";
 			go.GetComponent<CostumesManager>().costumes = new[] {
 				new Costume { character = true, name = "Hue", code = "HUE", palette = palette },
 				new Costume { character = true, femaleSkeleton = true, name = "Val", code = "VAL", palette = (Color[])palette.Clone() } };
+			go.GetComponent<PlayerSpawner>().playerObject = PlayerPrefab();
 		}, typeof(PhotonView), typeof(GameManager), typeof(CostumesManager), typeof(PlayerSpawner)).GetComponent<GameManager>();
-		Make("Main Camera", go => { go.tag = "MainCamera"; go.GetComponent<Camera>().orthographic = true; go.GetComponent<Camera>().orthographicSize = 13; go.transform.position = new Vector3(0, 0, -10); }, typeof(Camera));
-		levelManager = Make("_LevelManager", go => {
-			go.GetComponent<LevelManager>().cameraWaypoint = new Transform[0];
-			PowerupsController powerups = go.GetComponent<PowerupsController>();
-			powerups.powerupPackages = new PowerupPackage[0];
-			powerups.extraPunch = new bool[9];
-			powerups.backwardsPunch = new bool[9];
-			setup?.Invoke(go.GetComponent<LevelManager>());
-		}, typeof(LevelManager), typeof(PowerupsController));
+		Engine.Step();
+		for (int i = 0; i < players; i++)
+		{
+			gm.GetComponent<CostumesManager>().SetReadyPlayers(i, true);
+		}
+		gm.gameMode = mode;
+		Engine.SceneLoading = (index, name) => {
+			Make("Main Camera", go => { go.tag = "MainCamera"; go.GetComponent<Camera>().orthographic = true; go.GetComponent<Camera>().orthographicSize = 13; go.transform.position = new Vector3(0, 0, -10); }, typeof(Camera));
+			levelManager = Make("_LevelManager", go => {
+				go.GetComponent<LevelManager>().cameraWaypoint = new Transform[0];
+				PowerupsController powerups = go.GetComponent<PowerupsController>();
+				powerups.powerupPackages = new PowerupPackage[0];
+				powerups.extraPunch = new bool[9];
+				powerups.backwardsPunch = new bool[9];
+				setup?.Invoke(go.GetComponent<LevelManager>());
+			}, typeof(LevelManager), typeof(PowerupsController));
+			build?.Invoke();
+		};
+		Engine.LoadNow(scene);
+		Engine.SceneLoading = null;
 		return gm;
 	}
 
@@ -83,6 +104,84 @@ public class LevelAndModeTests : GameTest
 		root.SetActive(true);
 		return root;
 	}
+
+	// A player prefab as "Prefabs/Player": body, input, the Hue skeleton and its death bursts.
+	static GameObject PlayerPrefab()
+	{
+		GameObject player = new GameObject("Player");
+		player.SetActive(false);
+		player.tag = "Player";
+		player.layer = LayerMask.NameToLayer("Player");
+		foreach (Type type in new[] { typeof(PhotonView), typeof(Rigidbody), typeof(BoxCollider), typeof(PlayerInput), typeof(MovementController) })
+		{
+			player.AddComponent(type);
+		}
+		GameObject hue = new GameObject("HueSprite");
+		hue.transform.parent = player.transform;
+		hue.AddComponent<MeshRenderer>();
+		hue.AddComponent<SkeletonAnimation>();
+		hue.AddComponent<Animator>();
+		hue.AddComponent<AnimationSetter>();
+		MovementController mc = player.GetComponent<MovementController>();
+		mc.sprite = hue.GetComponent<MeshRenderer>();
+		mc.collider = player.GetComponent<Collider>();
+		GameObject burst = new GameObject("Burst");
+		burst.AddComponent<ParticleSystem>();
+		Engine.Register(null, burst);
+		mc.deathParticles1 = mc.deathParticles2 = burst;
+		Engine.Register("Prefabs/Player", player);
+		player.SetActive(true);
+		return player;
+	}
+
+	static GameObject Spawnpoint(float x, float y) => Make("Spawnpoint", go => { go.tag = "Spawnpoint"; go.transform.position = new Vector3(x, y, 0); });
+
+	[Fact]
+	public void RoundStartSpawnsPlayersAndCountsDown()
+	{
+		StartingGrid grid = null;
+		Level(10, 1, 2, () => {
+			Spawnpoint(-3, 0);
+			Spawnpoint(3, 0);
+			Spawnpoint(9, 0);
+			grid = Make("StartingGrid", go => {
+				StartingGrid g = go.GetComponent<StartingGrid>();
+				g.scoreBoard = Make("ScoreBoard", null, typeof(SpriteRenderer));
+				g.modeSprites = new string[6];
+				g.levelNameOnlyText = Text("LevelName");
+				g.progressText = Text("Progress");
+				g.progressTotalText = Text("Total");
+				g.scorecardPrefab = Text("Scorecard").gameObject;
+				new GameObject("Scorebox").AddComponent<SpriteRenderer>().transform.parent = g.scorecardPrefab.transform;
+				g.countdownPrefab = Text("Countdown").gameObject;
+				g.goPrefab = Text("Go", typeof(LocalizedText)).gameObject;
+				foreach (GameObject prefab in new[] { g.scorecardPrefab, g.countdownPrefab, g.goPrefab })
+				{
+					Engine.Register(null, prefab);
+				}
+			}, typeof(StartingGrid)).GetComponent<StartingGrid>();
+		});
+		GameObject[] players = GameObject.FindGameObjectsWithTag("Player");
+		Assert.Equal(2, players.Length);
+		Engine.Step();
+		Assert.All(players, p => Assert.True(p.GetComponent<PlayerInput>().disableControl));
+		Assert.Equal(2, grid.scoreBoard.transform.childCount);
+		Engine.Step(60);
+		Assert.Equal("3", GameObject.Find("Countdown(Clone)").GetComponent<TextMesh>().text);
+		Assert.False(MusicManager.GetIsPlaying());
+		Engine.Step(150);
+		Assert.NotNull(GameObject.Find("Go(Clone)"));
+		Assert.All(players, p => Assert.False(p.GetComponent<PlayerInput>().disableControl));
+		Assert.Equal("MainLoop", MusicManager.GetWhatIsPlaying());
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	static TextMesh Text(string name, params Type[] more) => Make(name, go => {
+		foreach (Type type in more)
+		{
+			go.AddComponent(type);
+		}
+	}, typeof(TextMesh), typeof(MeshRenderer)).GetComponent<TextMesh>();
 
 	[Fact]
 	public void TransitionCheersWinnerLoadsNextLevelSavesAndSlidesOut()
