@@ -249,7 +249,7 @@ public class ColourMaster : MonoBehaviour
 			Collider[] allColliders = Physics.OverlapSphere(position, bombRadius);
 			for(int i=0; i < allColliders.Length; i++)
 			{
-				if(allColliders[i].gameObject.tag != "ForceZone" || allColliders[i].gameObject.tag != "AlignmentZone")
+				if(allColliders[i].gameObject.tag != "ForceZone" && allColliders[i].gameObject.tag != "AlignmentZone")
 				{
 					canPlace = true;
 				}
