@@ -14,6 +14,7 @@ public class LevelAndModeTests : GameTest
 	{
 		Engine.SetScenes(BootScene.Scenes);
 		Engine.LoadNow(2);
+		PhotonNetwork.offlineMode = true;
 		LocalizationDictionary.ChangeLanguage(Language.English);
 		Color[] palette = new Color[10];
 		for (int i = 0; i < palette.Length; i++)
@@ -52,6 +53,8 @@ public class LevelAndModeTests : GameTest
 			gm.GetComponent<CostumesManager>().SetReadyPlayers(i, true);
 		}
 		gm.gameMode = mode;
+		gm.playList = new[] { 3, scene, 20 };
+		gm.levelCount = 2;
 		Engine.SceneLoading = (index, name) => {
 			Make("Main Camera", go => { go.tag = "MainCamera"; go.GetComponent<Camera>().orthographic = true; go.GetComponent<Camera>().orthographicSize = 13; go.transform.position = new Vector3(0, 0, -10); }, typeof(Camera));
 			levelManager = Make("_LevelManager", go => {
@@ -129,6 +132,18 @@ public class LevelAndModeTests : GameTest
 		burst.AddComponent<ParticleSystem>();
 		Engine.Register(null, burst);
 		mc.deathParticles1 = mc.deathParticles2 = burst;
+		GameObject cursor = new GameObject("Cursor");
+		cursor.AddComponent<SpriteRenderer>();
+		GameObject face = new GameObject("Face");
+		face.AddComponent<MeshRenderer>();
+		face.AddComponent<SkeletonAnimation>();
+		face.AddComponent<AnimationSetter>();
+		Engine.Register(null, face);
+		cursor.AddComponent<LookAtPlayer>().hueFace = face;
+		cursor.GetComponent<LookAtPlayer>().valFace = face;
+		cursor.AddComponent<ColoredObject>();
+		Engine.Register(null, cursor);
+		mc.outOfScreenCursor = cursor;
 		Engine.Register("Prefabs/Player", player);
 		player.SetActive(true);
 		return player;
@@ -182,6 +197,30 @@ public class LevelAndModeTests : GameTest
 			go.AddComponent(type);
 		}
 	}, typeof(TextMesh), typeof(MeshRenderer)).GetComponent<TextMesh>();
+
+	// A starting grid with no countdown: the round is on at once, its GO over after a second.
+	static void QuickGrid() => Make("StartingGrid", go => {
+		go.GetComponent<StartingGrid>().startingTimer = 0;
+		go.GetComponent<StartingGrid>().adventureScorecard = Make("Scorecard", go2 => go2.GetComponent<SpriteRenderer>().enabled = false, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+	}, typeof(StartingGrid));
+
+	[Fact]
+	public void ArenaKillsPlayerLeftBehindAndLastStandingWins()
+	{
+		Level(16, 3, 2, () => { Spawnpoint(-3, 0); Spawnpoint(3, 0); QuickGrid(); }, lm => lm.lastStandingWins = true);
+		Engine.Step();
+		MovementController[] players = UnityEngine.Object.FindObjectsOfType<MovementController>();
+		Assert.Equal(2, players.Length);
+		players[0].transform.position = new Vector3(-40, 0, 0);
+		Engine.Step(2);
+		Assert.True(players[0] == null);
+		Assert.False(gm.playersAlive[players[0].playerNum]);
+		Assert.True(LevelTransition.instance == null);
+		Engine.Step(60);
+		Assert.Equal(players[1].playerNum, LevelTransition.instance.playerNumber);
+		Assert.Equal(1, gm.getScore(players[1].playerNum));
+		Assert.Empty(Engine.Exceptions);
+	}
 
 	[Fact]
 	public void TransitionCheersWinnerLoadsNextLevelSavesAndSlidesOut()
