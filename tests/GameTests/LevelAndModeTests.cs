@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -219,6 +220,44 @@ public class LevelAndModeTests : GameTest
 		Engine.Step(60);
 		Assert.Equal(players[1].playerNum, LevelTransition.instance.playerNumber);
 		Assert.Equal(1, gm.getScore(players[1].playerNum));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void RunCheckpointScoresAndLastLevelTieAddsArenaForTiedPlayers()
+	{
+		GameObject checkpoint = null;
+		Action build = () => { Spawnpoint(-3, 0); Spawnpoint(0, 0); Spawnpoint(3, 0); QuickGrid(); };
+		Level(11, 1, 3, () => {
+			build();
+			checkpoint = Make("Checkpoint", null, typeof(BoxCollider), typeof(Checkpoint));
+		});
+		gm.GeneratePlayList(new[] { 10, 11 });
+		gm.levelCount = 2;
+		gm.updateScore(1, 1);
+		Engine.Step();
+		MovementController finisher = UnityEngine.Object.FindObjectsOfType<MovementController>().First(m => m.playerNum == 0);
+		Engine.SendMessageTo(checkpoint, "OnTriggerEnter", finisher.collider);
+		Assert.Equal(1, gm.getScore(0));
+		Engine.Step();
+		Assert.Equal(0, LevelTransition.instance.playerNumber);
+		Assert.InRange(LevelTransition.instance.nextLevel, 16, 17);
+
+		Engine.SceneLoading = (index, name) => {
+			if (index != 9)
+			{
+				Make("Main Camera", go => { go.tag = "MainCamera"; go.GetComponent<Camera>().orthographic = true; }, typeof(Camera));
+				Make("_LevelManager", go => { go.GetComponent<LevelManager>().cameraWaypoint = new Transform[0]; go.GetComponent<PowerupsController>().powerupPackages = new PowerupPackage[0]; go.GetComponent<PowerupsController>().extraPunch = new bool[9]; }, typeof(LevelManager), typeof(PowerupsController));
+				build();
+			}
+		};
+		Engine.Step(250);
+		Engine.SceneLoading = null;
+		Assert.StartsWith("Arena", Application.loadedLevelName);
+		Assert.True(gm.isItTie());
+		int[] spawned = Array.ConvertAll(UnityEngine.Object.FindObjectsOfType<MovementController>(), m => m.playerNum);
+		Array.Sort(spawned);
+		Assert.Equal(new[] { 0, 1 }, spawned);
 		Assert.Empty(Engine.Exceptions);
 	}
 
