@@ -1,0 +1,299 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class LevelAndModeTests : GameTest
+{
+	GameManager gm;
+	GameObject levelManager;
+
+	// The game manager (with its spawner) as the menus leave it, with `players` ready, then build-list
+	// scene `scene` loaded with what a level holds: camera, _LevelManager and what `build` adds.
+	GameManager Level(int scene, int mode, int players = 2, Action build = null, Action<LevelManager> setup = null)
+	{
+		Engine.SetScenes(BootScene.Scenes);
+		Engine.LoadNow(2);
+		PhotonNetwork.offlineMode = true;
+		LocalizationDictionary.ChangeLanguage(Language.English);
+		Color[] palette = new Color[10];
+		for (int i = 0; i < palette.Length; i++)
+		{
+			palette[i] = new Color(i / 10f, 0, 0, 1);
+		}
+		GameObject music = new GameObject("_MusicPlayer");
+		music.SetActive(false);
+		music.AddComponent<MusicPlayer>().source = music.AddComponent<AudioSource>();
+		music.GetComponent<MusicPlayer>().fadeSource = music.AddComponent<AudioSource>();
+		Engine.Register("Music/_MusicPlayer", music);
+		foreach (string song in new[] { "MainLoop", "OptionsMenu" })
+		{
+			Engine.Register("Music/" + song, AudioClip.Create(song, 44100, 1, 44100, false));
+		}
+		GameObject transition = TransitionPrefab();
+		gm = Make("_GameManager", go => {
+			GameManager g = go.GetComponent<GameManager>();
+			g.colorSet = new[] { Color.red, Color.blue, Color.green, Color.yellow };
+			g.colourPalettes = new ColourSet[0];
+			g.fonts = g.jpFonts = new Font[0];
+			g.victoryScreenNumber = 20;
+			g.randomRunEasyLow = 10; g.randomRunEasyHigh = 11; g.randomRunMediumLow = 12; g.randomRunMediumHigh = 13;
+			g.randomRunHardLow = 14; g.randomRunHardHigh = 15; g.randomArenaRangeLow = 16; g.randomArenaRangeHigh = 17;
+			g.randomKothRangeLow = 18; g.randomKothRangeHigh = 19;
+			g.transition = transition;
+			g.currentMusic = "MainLoop";
+			go.GetComponent<CostumesManager>().costumes = new[] {
+				new Costume { character = true, name = "Hue", code = "HUE", palette = palette },
+				new Costume { character = true, femaleSkeleton = true, name = "Val", code = "VAL", palette = (Color[])palette.Clone() } };
+			go.GetComponent<PlayerSpawner>().playerObject = PlayerPrefab();
+		}, typeof(PhotonView), typeof(GameManager), typeof(CostumesManager), typeof(PlayerSpawner)).GetComponent<GameManager>();
+		Engine.Step();
+		for (int i = 0; i < players; i++)
+		{
+			gm.GetComponent<CostumesManager>().SetReadyPlayers(i, true);
+		}
+		gm.gameMode = mode;
+		gm.playList = new[] { 3, scene, 20 };
+		gm.levelCount = 2;
+		Engine.SceneLoading = (index, name) => {
+			Make("Main Camera", go => { go.tag = "MainCamera"; go.GetComponent<Camera>().orthographic = true; go.GetComponent<Camera>().orthographicSize = 13; go.transform.position = new Vector3(0, 0, -10); }, typeof(Camera));
+			levelManager = Make("_LevelManager", go => {
+				go.GetComponent<LevelManager>().cameraWaypoint = new Transform[0];
+				PowerupsController powerups = go.GetComponent<PowerupsController>();
+				powerups.powerupPackages = new PowerupPackage[0];
+				powerups.extraPunch = new bool[9];
+				powerups.backwardsPunch = new bool[9];
+				setup?.Invoke(go.GetComponent<LevelManager>());
+			}, typeof(LevelManager), typeof(PowerupsController));
+			build?.Invoke();
+		};
+		Engine.LoadNow(scene);
+		Engine.SceneLoading = null;
+		return gm;
+	}
+
+	// The transition prefab: a root holding the LevelTransition with its text, skeletons and emblems.
+	static GameObject TransitionPrefab()
+	{
+		GameObject root = new GameObject("Transition");
+		root.SetActive(false);
+		GameObject Part(string name, params Type[] types)
+		{
+			GameObject go = new GameObject(name);
+			go.transform.parent = root.transform;
+			foreach (Type type in types)
+			{
+				go.AddComponent(type);
+			}
+			return go;
+		}
+		GameObject screen = Part("Screen", typeof(MeshRenderer));
+		LevelTransition t = screen.AddComponent<LevelTransition>();
+		GameObject text = Part("Text", typeof(TextMesh), typeof(MeshRenderer), typeof(LocalizedText));
+		GameObject cmText = Part("CMText", typeof(TextMesh), typeof(MeshRenderer), typeof(LocalizedText));
+		t.transitionText = text.GetComponent<TextMesh>();
+		t.transitionLocalization = text.GetComponent<LocalizedText>();
+		t.colourmasterLocalization = cmText.GetComponent<LocalizedText>();
+		t.hueObject = Part("Hue", typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(AnimationSetter));
+		t.valObject = Part("Val", typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(AnimationSetter));
+		t.skull = Part("Skull", typeof(SpriteRenderer), typeof(Animator));
+		t.colourmaster = Part("Colourmaster", typeof(MeshRenderer));
+		t.runteam = Part("Runteam", typeof(MeshRenderer));
+		foreach (GameObject emblem in new[] { t.skull, t.colourmaster, t.runteam })
+		{
+			emblem.GetComponent<Renderer>().enabled = false;
+		}
+		Engine.Register(null, root);
+		root.SetActive(true);
+		return root;
+	}
+
+	// A player prefab as "Prefabs/Player": body, input, the Hue skeleton and its death bursts.
+	static GameObject PlayerPrefab()
+	{
+		GameObject player = new GameObject("Player");
+		player.SetActive(false);
+		player.tag = "Player";
+		player.layer = LayerMask.NameToLayer("Player");
+		foreach (Type type in new[] { typeof(PhotonView), typeof(Rigidbody), typeof(BoxCollider), typeof(PlayerInput), typeof(MovementController) })
+		{
+			player.AddComponent(type);
+		}
+		GameObject hue = new GameObject("HueSprite");
+		hue.transform.parent = player.transform;
+		hue.AddComponent<MeshRenderer>();
+		hue.AddComponent<SkeletonAnimation>();
+		hue.AddComponent<Animator>();
+		hue.AddComponent<AnimationSetter>();
+		MovementController mc = player.GetComponent<MovementController>();
+		mc.sprite = hue.GetComponent<MeshRenderer>();
+		mc.collider = player.GetComponent<Collider>();
+		GameObject burst = new GameObject("Burst");
+		burst.AddComponent<ParticleSystem>();
+		Engine.Register(null, burst);
+		mc.deathParticles1 = mc.deathParticles2 = burst;
+		GameObject cursor = new GameObject("Cursor");
+		cursor.AddComponent<SpriteRenderer>();
+		GameObject face = new GameObject("Face");
+		face.AddComponent<MeshRenderer>();
+		face.AddComponent<SkeletonAnimation>();
+		face.AddComponent<AnimationSetter>();
+		Engine.Register(null, face);
+		cursor.AddComponent<LookAtPlayer>().hueFace = face;
+		cursor.GetComponent<LookAtPlayer>().valFace = face;
+		cursor.AddComponent<ColoredObject>();
+		Engine.Register(null, cursor);
+		mc.outOfScreenCursor = cursor;
+		Engine.Register("Prefabs/Player", player);
+		player.SetActive(true);
+		return player;
+	}
+
+	static GameObject Spawnpoint(float x, float y) => Make("Spawnpoint", go => { go.tag = "Spawnpoint"; go.transform.position = new Vector3(x, y, 0); });
+
+	[Fact]
+	public void RoundStartSpawnsPlayersAndCountsDown()
+	{
+		StartingGrid grid = null;
+		Level(10, 1, 2, () => {
+			Spawnpoint(-3, 0);
+			Spawnpoint(3, 0);
+			Spawnpoint(9, 0);
+			grid = Make("StartingGrid", go => {
+				StartingGrid g = go.GetComponent<StartingGrid>();
+				g.scoreBoard = Make("ScoreBoard", null, typeof(SpriteRenderer));
+				g.modeSprites = new string[6];
+				g.levelNameOnlyText = Text("LevelName");
+				g.progressText = Text("Progress");
+				g.progressTotalText = Text("Total");
+				g.scorecardPrefab = Text("Scorecard").gameObject;
+				new GameObject("Scorebox").AddComponent<SpriteRenderer>().transform.parent = g.scorecardPrefab.transform;
+				g.countdownPrefab = Text("Countdown").gameObject;
+				g.goPrefab = Text("Go", typeof(LocalizedText)).gameObject;
+				foreach (GameObject prefab in new[] { g.scorecardPrefab, g.countdownPrefab, g.goPrefab })
+				{
+					Engine.Register(null, prefab);
+				}
+			}, typeof(StartingGrid)).GetComponent<StartingGrid>();
+		});
+		GameObject[] players = GameObject.FindGameObjectsWithTag("Player");
+		Assert.Equal(2, players.Length);
+		Engine.Step();
+		Assert.All(players, p => Assert.True(p.GetComponent<PlayerInput>().disableControl));
+		Assert.Equal(2, grid.scoreBoard.transform.childCount);
+		Engine.Step(60);
+		Assert.Equal("3", GameObject.Find("Countdown(Clone)").GetComponent<TextMesh>().text);
+		Assert.False(MusicManager.GetIsPlaying());
+		Engine.Step(150);
+		Assert.NotNull(GameObject.Find("Go(Clone)"));
+		Assert.All(players, p => Assert.False(p.GetComponent<PlayerInput>().disableControl));
+		Assert.Equal("MainLoop", MusicManager.GetWhatIsPlaying());
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	static TextMesh Text(string name, params Type[] more) => Make(name, go => {
+		foreach (Type type in more)
+		{
+			go.AddComponent(type);
+		}
+	}, typeof(TextMesh), typeof(MeshRenderer)).GetComponent<TextMesh>();
+
+	// A starting grid with no countdown: the round is on at once, its GO over after a second.
+	static void QuickGrid() => Make("StartingGrid", go => {
+		go.GetComponent<StartingGrid>().startingTimer = 0;
+		go.GetComponent<StartingGrid>().adventureScorecard = Make("Scorecard", go2 => go2.GetComponent<SpriteRenderer>().enabled = false, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+	}, typeof(StartingGrid));
+
+	[Fact]
+	public void ArenaKillsPlayerLeftBehindAndLastStandingWins()
+	{
+		Level(16, 3, 2, () => { Spawnpoint(-3, 0); Spawnpoint(3, 0); QuickGrid(); }, lm => lm.lastStandingWins = true);
+		Engine.Step();
+		MovementController[] players = UnityEngine.Object.FindObjectsOfType<MovementController>();
+		Assert.Equal(2, players.Length);
+		players[0].transform.position = new Vector3(-40, 0, 0);
+		Engine.Step(2);
+		Assert.True(players[0] == null);
+		Assert.False(gm.playersAlive[players[0].playerNum]);
+		Assert.True(LevelTransition.instance == null);
+		Engine.Step(60);
+		Assert.Equal(players[1].playerNum, LevelTransition.instance.playerNumber);
+		Assert.Equal(1, gm.getScore(players[1].playerNum));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void RunCheckpointScoresAndLastLevelTieAddsArenaForTiedPlayers()
+	{
+		GameObject checkpoint = null;
+		Action build = () => { Spawnpoint(-3, 0); Spawnpoint(0, 0); Spawnpoint(3, 0); QuickGrid(); };
+		Level(11, 1, 3, () => {
+			build();
+			checkpoint = Make("Checkpoint", null, typeof(BoxCollider), typeof(Checkpoint));
+		});
+		gm.GeneratePlayList(new[] { 10, 11 });
+		gm.levelCount = 2;
+		gm.updateScore(1, 1);
+		Engine.Step();
+		MovementController finisher = UnityEngine.Object.FindObjectsOfType<MovementController>().First(m => m.playerNum == 0);
+		Engine.SendMessageTo(checkpoint, "OnTriggerEnter", finisher.collider);
+		Assert.Equal(1, gm.getScore(0));
+		Engine.Step();
+		Assert.Equal(0, LevelTransition.instance.playerNumber);
+		Assert.InRange(LevelTransition.instance.nextLevel, 16, 17);
+
+		Engine.SceneLoading = (index, name) => {
+			if (index != 9)
+			{
+				Make("Main Camera", go => { go.tag = "MainCamera"; go.GetComponent<Camera>().orthographic = true; }, typeof(Camera));
+				Make("_LevelManager", go => { go.GetComponent<LevelManager>().cameraWaypoint = new Transform[0]; go.GetComponent<PowerupsController>().powerupPackages = new PowerupPackage[0]; go.GetComponent<PowerupsController>().extraPunch = new bool[9]; }, typeof(LevelManager), typeof(PowerupsController));
+				build();
+			}
+		};
+		Engine.Step(250);
+		Engine.SceneLoading = null;
+		Assert.StartsWith("Arena", Application.loadedLevelName);
+		Assert.True(gm.isItTie());
+		int[] spawned = Array.ConvertAll(UnityEngine.Object.FindObjectsOfType<MovementController>(), m => m.playerNum);
+		Array.Sort(spawned);
+		Assert.Equal(new[] { 0, 1 }, spawned);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void TransitionCheersWinnerLoadsNextLevelSavesAndSlidesOut()
+	{
+		Level(10, 1);
+		gm.playList = new[] { 3, 10, 11, 20 };
+		gm.levelCount = 2;
+		Engine.Step();
+
+		gm.CreateTransition(-10);
+		Engine.Step(2);
+		Assert.Equal("colourmaster wins!", LevelTransition.instance.colourmasterLocalization.GetComponent<TextMesh>().text);
+		Assert.True(LevelTransition.instance.colourmaster.GetComponent<Renderer>().enabled);
+		UnityEngine.Object.Destroy(LevelTransition.instance.transform.root.gameObject);
+		Engine.Step();
+		gm.CreateTransition(-5);
+		Engine.Step(2);
+		Assert.True(LevelTransition.instance.skull.GetComponent<Renderer>().enabled);
+		UnityEngine.Object.Destroy(LevelTransition.instance.transform.root.gameObject);
+		Engine.Step();
+		gm.levelCount = 2;
+
+		gm.CreateTransition(1);
+		Engine.Step(2);
+		Assert.Contains("Hue", LevelTransition.instance.transitionText.text);
+		Assert.True(InputParser.pause);
+		Engine.Step(40);
+		Assert.Equal("Loading", Application.loadedLevelName);
+		Engine.Step(100);
+		Assert.Equal("RunEasy2", Application.loadedLevelName);
+		Assert.True(File.Exists(SaveManager.FilePath()));
+		Engine.Step(20);
+		Assert.True(LevelTransition.instance == null);
+		Assert.False(InputParser.pause);
+		Assert.Empty(Engine.Exceptions);
+	}
+}
