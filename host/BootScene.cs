@@ -33,7 +33,7 @@ public static class BootScene
 		camera.GetComponent<Camera>().orthographicSize = 13;
 		camera.transform.position = new Vector3(0, 0, -10);
 
-		GameObject gameManager = Inactive("_GameManager", typeof(PhotonView), typeof(GameManager), typeof(CostumesManager), typeof(AchievementViewer));
+		GameObject gameManager = Inactive("_GameManager", typeof(PhotonView), typeof(GameManager), typeof(CostumesManager), typeof(AchievementViewer), typeof(PlayerSpawner));
 		GameManager gm = gameManager.GetComponent<GameManager>();
 		gm.colorSet = new[] { Color.red, Color.blue, Color.green, Color.yellow, Color.magenta, Color.cyan, Color.white, Color.grey, Color.black };
 		gm.onlineMenuNumber = 5;
