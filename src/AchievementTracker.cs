@@ -96,10 +96,8 @@ public static class AchievementTracker {
 	 * Sets achievement as Completed (From Index)
 	 */
 	public static bool CompleteAchievement(int index) {
-		// The index is read before the bounds check below, so an out-of-range index fails on this
-		// line rather than returning false.
-		if(!achievements [index].isComplete) {
-			if(index < achievements.Length) {
+		if(index < achievements.Length) {
+			if(!achievements [index].isComplete) {
 				achievements [index].isComplete = true;
 				Debug.Log (viewer.achievements [index].name + " completed.");
 

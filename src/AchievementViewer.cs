@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Queues achievement and unlock pop-ups and shows one at a time. In the backlog, a non-negative
-/// value is an achievement index and a negative value is the negated index of an achievement whose
+/// value is an achievement index and a negative value is the complement (~index) of an achievement whose
 /// first unlock is shown.
 /// </summary>
 public class AchievementViewer : MonoBehaviour {
@@ -49,9 +49,7 @@ public class AchievementViewer : MonoBehaviour {
 				if(currIndex >= 0) {
 					ShowDisplay(currIndex);
 				}else{
-					// An index of 0 is non-negative, so the unlock for achievement 0 can never be
-					// queued here.
-					if(!UnlockTracker.GetUnlocked(achievements[0 - currIndex].unlocks[0])) {
+					if(!UnlockTracker.GetUnlocked(achievements[~currIndex].unlocks[0])) {
 						ShowDisplayUnlock(currIndex);
 					}
 				}
@@ -74,7 +72,7 @@ public class AchievementViewer : MonoBehaviour {
 		// queued, if it is still locked.
 		if(achievements[index].name.Length < 2) {
 			if(!UnlockTracker.GetUnlocked(achievements[index].unlocks[0])) {
-				displayBackLog.Add(0 - index);
+				displayBackLog.Add(~index);
 			}
 		}else{
 			if(currDisplay == null && LevelTransition.instance == null) {
@@ -103,13 +101,13 @@ public class AchievementViewer : MonoBehaviour {
 				}
 
 				if(achievements[index].unlocks.Length == 1 && !UnlockTracker.GetUnlocked(achievements[index].unlocks[0])) {
-					displayBackLog.Add(0 - index);
+					displayBackLog.Add(~index);
 				}else if(achievements[index].unlocks.Length > 1) {
 					// Several unlocks queue the first unlock of each of the 17 achievements before
 					// this one, so this index must be at least 17.
 					for(int i = 17; i > 0; i--) {
 						if(!UnlockTracker.GetUnlocked(achievements[index - i].unlocks[0])) {
-							displayBackLog.Add(0 - index + i);
+							displayBackLog.Add(~(index - i));
 						}
 					}
 				}
@@ -128,7 +126,7 @@ public class AchievementViewer : MonoBehaviour {
 	public void ShowDisplayUnlock(int index) {
 		if(currDisplay == null && LevelTransition.instance == null) {
 			// The unlocks are granted when the notice appears, not when the achievement completes.
-			AchievementTracker.CheckUnlocks(achievements[0 - index].unlocks);
+			AchievementTracker.CheckUnlocks(achievements[~index].unlocks);
 
 			currDisplay = (GameObject)Instantiate (achievementDisplay);
 			
@@ -146,7 +144,7 @@ public class AchievementViewer : MonoBehaviour {
 
 			// Unlock keys are split on '_'; the first part selects character or art, the second
 			// names the costume and icon. A key without '_' fails at tempStr[1].
-			string[] tempStr = achievements [0 - index].unlocks [0].Split ('_');
+			string[] tempStr = achievements [~index].unlocks [0].Split ('_');
 			CostumesManager tempCostMan = GetComponent<CostumesManager> ();
 
 			if (tempStr [0] == "CHAR" && tempCostMan.GetCostume (tempStr [1]).character) {

@@ -23,7 +23,7 @@ public class StatsAndSoundTests : GameTest
 		return gm.GetComponent<AchievementViewer>();
 	}
 
-	static int Popups() => GameObject.FindObjectsOfType<Transform>().Length;
+	static int Popups() => System.Array.FindAll(GameObject.FindObjectsOfType<Transform>(), t => t.name.StartsWith("AchievementDisplay(")).Length;
 
 	[Fact]
 	public void StatsKeepInSteamAndWatchersCompleteAchievements()
@@ -41,6 +41,29 @@ public class StatsAndSoundTests : GameTest
 		Assert.True(AchievementTracker.GetAchievement("jumper"));
 		StatTracker.SetStat("numPunch", 5);
 		Assert.Equal(5, StatTracker.GetStat("numPunch"));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void AchievementsSaveSetSteamAndPopUpOneAtATimeThenGrantUnlock()
+	{
+		Boot(new AchievementViewer.Achievement("hue", "Hue Friend", "", new[] { "CHAR_HUE" }), new AchievementViewer.Achievement("two", "Second"));
+
+		Assert.True(AchievementTracker.CompleteAchievement("hue"));
+		Assert.True(AchievementTracker.CompleteAchievement("two"));
+		Assert.False(AchievementTracker.CompleteAchievement("hue"));
+		Assert.False(AchievementTracker.CompleteAchievement(5));
+		Assert.Equal(new[] { true, true }, SaveManager.LoadBoolArray("Achievements"));
+		Assert.True(SteamUserStats.GetAchievement("two", out bool achieved) && achieved);
+
+		Engine.Step();
+		Assert.Equal(1, Popups());
+		for (int frame = 0; frame < 600 && !UnlockTracker.GetUnlocked("CHAR_HUE"); frame++)
+		{
+			Engine.Step();
+			Assert.True(Popups() <= 1);
+		}
+		Assert.True(UnlockTracker.GetUnlocked("CHAR_HUE"));
 		Assert.Empty(Engine.Exceptions);
 	}
 }
