@@ -66,4 +66,31 @@ public class StatsAndSoundTests : GameTest
 		Assert.True(UnlockTracker.GetUnlocked("CHAR_HUE"));
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void UnlocksAreSavedAndDlcComesOnlyFromSteam()
+	{
+		Boot();
+		Assert.Equal(new[] { DownloadableContent.lilac }, UnlockTracker.dlcs);
+		Assert.True(UnlockTracker.GetUnlocked("CHAR_LILC_GUEST") && UnlockTracker.GetUnlocked("MUS_MainLoop"));
+		Assert.False(UnlockTracker.GetUnlocked("CHAR_SNOW") || UnlockTracker.GetUnlocked("CHAR_SPCE"));
+		Assert.True(UnlockTracker.SetUnlocked("ART_001 Run GMP Gallery"));
+		Assert.False(UnlockTracker.SetUnlocked("ART_001 Run GMP Gallery"));
+		Assert.True(UnlockTracker.SetUnlocked("ART_051 GMP Space"));
+		Assert.Equal(1, StatTracker.GetStat("numGalleryUnlocks"));
+		StatTracker.SaveStats();
+
+		SteamStandIn.InstallDlc(522170);
+		SteamStandIn.InstallDlc(505015);
+		StatTracker.ResetStats();
+		Assert.Contains("ART_051 GMP Space", SaveManager.saveFile.unlocks);
+		Assert.Contains(DownloadableContent.spaceAdventure, UnlockTracker.dlcs);
+		Assert.True(UnlockTracker.GetUnlocked("ART_001 Run GMP Gallery"));
+		foreach (string unlock in new[] { "CHAR_SNOW", "MUS_WinterLoop", "CHAR_DOCT", "CHAR_MAGC", "CHAR_STMP", "CHAR_SPCE", "MUS_SpaceBoss" })
+		{
+			Assert.True(UnlockTracker.GetUnlocked(unlock), unlock);
+		}
+		Assert.False(GameManager.instance.unlockAllCheat);
+		Assert.Empty(Engine.Exceptions);
+	}
 }
