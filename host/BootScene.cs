@@ -26,6 +26,7 @@ public static class BootScene
 		musicPlayer.GetComponent<MusicPlayer>().source = sources[0];
 		musicPlayer.GetComponent<MusicPlayer>().fadeSource = sources[1];
 		Engine.Register("Music/_MusicPlayer", musicPlayer);
+		musicPlayer.SetActive(true);
 
 		GameObject camera = Inactive("Main Camera", typeof(Camera));
 		camera.tag = "MainCamera";

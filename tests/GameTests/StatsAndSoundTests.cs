@@ -93,4 +93,43 @@ public class StatsAndSoundTests : GameTest
 		Assert.False(GameManager.instance.unlockAllCheat);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	static AudioClip Clip(string path, int samples)
+	{
+		AudioClip clip = AudioClip.Create(path.Substring(path.LastIndexOf('/') + 1), samples, 1, 44100, false);
+		Engine.Register(path, clip);
+		return clip;
+	}
+
+	[Fact]
+	public void MusicPlaysIntroThenLoopMatchesTimeAndCrossFades()
+	{
+		BootScene.Setup();
+		Clip("Music/MainIntro", 1000);
+		AudioClip loop = Clip("Music/MainLoop", 2000);
+		Clip("Music/Other", 4000);
+		MusicManager.SetVolume(0.5f);
+		MusicManager.SetPitch(1.2f);
+
+		Make("Setter", go => go.GetComponent<MusicSetter>().newSong = "MainIntro", typeof(MusicSetter));
+		Engine.Step();
+		MusicPlayer player = Object.FindObjectOfType<MusicPlayer>();
+		Assert.Equal("MainIntro", MusicManager.GetWhatIsPlaying());
+		Assert.Equal(1.2f, player.source.pitch);
+		player.source.timeSamples = 999;
+		Engine.Step();
+		Assert.Equal("MainLoop", MusicManager.GetWhatIsPlaying());
+		Assert.True(MusicManager.GetIsPlaying("MainIntro") && player.source.loop);
+
+		player.source.timeSamples = 1000;
+		MusicManager.Play("Other", true, 0, true);
+		Assert.Equal(2000, player.source.timeSamples);
+		MusicManager.Play("MainLoop", true, 0.5f);
+		Engine.Step(2);
+		Assert.Equal("Other", MusicManager.GetWhatIsPlaying());
+		Engine.Step(60);
+		Assert.Same(loop, player.source.clip);
+		Assert.Equal(0.5f, player.source.volume);
+		Assert.Empty(Engine.Exceptions);
+	}
 }
