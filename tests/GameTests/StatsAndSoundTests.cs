@@ -132,4 +132,32 @@ public class StatsAndSoundTests : GameTest
 		Assert.Equal(0.5f, player.source.volume);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	static AudioSource Playing(AudioClip clip) => System.Array.Find(Object.FindObjectsOfType<AudioSource>(), a => a.clip == clip && a.isPlaying);
+
+	[Fact]
+	public void SoundsPlayAtTheirVolumesAndMissingClipsAreHarmless()
+	{
+		SoundManager.sfxVol = 0.4f;
+		SoundManager.playerVol = 0.7f;
+		AudioClip scroll = Clip("Sound/GUI/MenuScroll", 4410);
+		AudioClip select = Clip("Sound/Player/STUR/STURSelect1", 4410);
+		AudioClip whoosh = Clip("Sound/Player/Combat/GroundSmashWhoosh", 4410);
+		Clip("Sound/Player/HUE/HUETaunt", 4410);
+
+		Assert.False(SoundManager.Play("Missing"));
+		Assert.False(SoundManager.PlayVoice("Select", false, 0, 0, "TIKI"));
+		Assert.Null(SoundManager.PlayTaunt(true));
+		Assert.True(SoundManager.PlayMenuScroll());
+		Assert.True(SoundManager.PlayVoice("Select", false, 0, 0, "SPST"));
+		Assert.True(SoundManager.PlayCombat(2));
+		Assert.Equal(0.7f, SoundManager.PlayTaunt(false, 0, "HUE").volume);
+		Assert.Equal(0.4f, Playing(scroll).volume);
+		Assert.Equal(0.7f, Playing(select).volume);
+		Assert.InRange(Playing(whoosh).pitch, 0.9f, 1.1f);
+
+		Engine.Step(20);
+		Assert.Empty(Object.FindObjectsOfType<AudioSource>());
+		Assert.Empty(Engine.Exceptions);
+	}
 }
