@@ -28,7 +28,7 @@ public class ControlsTests : GameTest
 		Assert.True(InputParser.GetJump(1, false));
 		Assert.False(CustomInput.lastWasKeyboard);
 		Assert.False(InputParser.GetJump(2, false));
-		Assert.Equal(1f, InputParser.GetHorizontal(0) + 1f);
+		Assert.Equal(0f, InputParser.GetHorizontal(0));
 		Engine.Hold(KeyCode.RightArrow);
 		Engine.Step();
 		Assert.Equal(1f, InputParser.GetHorizontal(false));
@@ -37,7 +37,7 @@ public class ControlsTests : GameTest
 		// The pause gate, and GetPause: Return is 99, a Start button names its player.
 		InputParser.pause = true;
 		Assert.Equal(0f, InputParser.GetHorizontal(false));
-		Assert.True(InputParser.GetHorizontal(true) == 1f);
+		Assert.Equal(1f, InputParser.GetHorizontal(true));
 		InputParser.pause = false;
 		Engine.Press(KeyCode.Return);
 		Engine.Step();
