@@ -121,11 +121,9 @@ public class Boss : MonoBehaviour {
     // Use this for initialization
     void Start () {
 
-		// Indexes into attacks use currAtk here rather than currSet; both start at 0, so they read
-		// the same set on the first frame.
 		if (attacks[currSet] != null && attacks[currSet].set[currAtk] != null) {
-            timer = attacks[currAtk].initialDelay;
-            freezeTimer = attacks[currAtk].playerDelay;
+            timer = attacks[currSet].initialDelay;
+            freezeTimer = attacks[currSet].playerDelay;
         }
 
     }
@@ -177,7 +175,7 @@ public class Boss : MonoBehaviour {
                 if (playersFrozen)
                 {
                     FreezePlayers(false);
-                    if (attacks[currSet].playAnimationAutomatically && attacks[currSet].set[0].animation != null) {
+                    if (attacks[currSet].playAnimationAutomatically && attacks[currSet].set[0].animation != "" && animator != null) {
 
                         animator.SetTrigger(attacks[currSet].set[0].animation);
 
@@ -287,7 +285,7 @@ public class Boss : MonoBehaviour {
                 animator.SetTrigger(hitAnim);
             }
         }
-        else if (attacks[currSet].playAnimationAutomatically && attacks[currSet].set[0].animation != null)
+        else if (attacks[currSet].playAnimationAutomatically && attacks[currSet].set[0].animation != "" && animator != null)
         {
             animator.SetTrigger(attacks[currSet].set[0].animation);
         }
