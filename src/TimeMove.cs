@@ -182,11 +182,11 @@ public class TimeMove : MonoBehaviour {
 						if (movements [current].function == MovementFunction.circular) {
 							// Circular, sin and cos paths set position absolutely from the
 							// counter; linear motion only adds direction times time.
-							child.position = transform.position + timeMoveHelper.getMovedSoFar () + movements [current].circularMovement.centrePoint + new Vector3 (movements [current].circularMovement.centrePoint.magnitude * Mathf.Sin (angle + counter * movements [current].circularMovement.speed / 10), movements [current].circularMovement.centrePoint.magnitude * Mathf.Cos (angle + counter * movements [current].circularMovement.speed / 10), child.position.z);
+							child.position = transform.position + timeMoveHelper.getMovedSoFar () + movements [current].circularMovement.centrePoint + new Vector3 (movements [current].circularMovement.centrePoint.magnitude * Mathf.Sin (angle + counter * movements [current].circularMovement.speed / 10), movements [current].circularMovement.centrePoint.magnitude * Mathf.Cos (angle + counter * movements [current].circularMovement.speed / 10), 0);
 						} else if (movements [current].function == MovementFunction.sin) {
-							child.position = transform.position + timeMoveHelper.getMovedSoFar () + new Vector3 (counter * movements [current].sinCosMovement.period, movements [current].sinCosMovement.amplitude * Mathf.Sin (counter * movements [current].sinCosMovement.speed / 10) / 2, child.position.z);
+							child.position = transform.position + timeMoveHelper.getMovedSoFar () + new Vector3 (counter * movements [current].sinCosMovement.period, movements [current].sinCosMovement.amplitude * Mathf.Sin (counter * movements [current].sinCosMovement.speed / 10) / 2, 0);
 						} else if (movements [current].function == MovementFunction.cos) {
-							child.position = transform.position + timeMoveHelper.getMovedSoFar () + new Vector3 (counter * movements [current].sinCosMovement.period, movements [current].sinCosMovement.amplitude * Mathf.Cos (counter * movements [current].sinCosMovement.speed / 10) / 2, child.position.z);
+							child.position = transform.position + timeMoveHelper.getMovedSoFar () + new Vector3 (counter * movements [current].sinCosMovement.period, movements [current].sinCosMovement.amplitude * Mathf.Cos (counter * movements [current].sinCosMovement.speed / 10) / 2, 0);
 						}
 						// Stored so riders standing on this child can copy the same displacement.
 						timeMoveHelper.lastMovement = child.position - previousPos;
@@ -220,11 +220,11 @@ public class TimeMove : MonoBehaviour {
 							}
 							previousPos = child.position;
 							if (movements [current].function == MovementFunction.circular) {
-								child.position = transform.position + timeMoveHelper.getMovedSoFar () + movements [current].circularMovement.centrePoint + new Vector3 (movements [current].circularMovement.centrePoint.magnitude * Mathf.Sin (angle + counter * movements [current].circularMovement.speed / 10), movements [current].circularMovement.centrePoint.magnitude * Mathf.Cos (angle + counter * movements [current].circularMovement.speed / 10), child.position.z);
+								child.position = transform.position + timeMoveHelper.getMovedSoFar () + movements [current].circularMovement.centrePoint + new Vector3 (movements [current].circularMovement.centrePoint.magnitude * Mathf.Sin (angle + counter * movements [current].circularMovement.speed / 10), movements [current].circularMovement.centrePoint.magnitude * Mathf.Cos (angle + counter * movements [current].circularMovement.speed / 10), 0);
 							} else if (movements [current].function == MovementFunction.sin) {
-								child.position = transform.position + timeMoveHelper.getMovedSoFar () + new Vector3 (counter * movements [current].sinCosMovement.period, movements [current].sinCosMovement.amplitude * Mathf.Sin (counter * movements [current].sinCosMovement.speed / 10) / 2, child.position.z);
+								child.position = transform.position + timeMoveHelper.getMovedSoFar () + new Vector3 (counter * movements [current].sinCosMovement.period, movements [current].sinCosMovement.amplitude * Mathf.Sin (counter * movements [current].sinCosMovement.speed / 10) / 2, 0);
 							} else if (movements [current].function == MovementFunction.cos) {
-								child.position = transform.position + timeMoveHelper.getMovedSoFar () + new Vector3 (counter * movements [current].sinCosMovement.period, movements [current].sinCosMovement.amplitude * Mathf.Cos (counter * movements [current].sinCosMovement.speed / 10) / 2, child.position.z);
+								child.position = transform.position + timeMoveHelper.getMovedSoFar () + new Vector3 (counter * movements [current].sinCosMovement.period, movements [current].sinCosMovement.amplitude * Mathf.Cos (counter * movements [current].sinCosMovement.speed / 10) / 2, 0);
 							}
 							timeMoveHelper.lastMovement = child.position - previousPos;
 						}

@@ -14,6 +14,8 @@ public class LevelObjectTests : GameTest
 	static Boss.AttackSet Set(float initialDelay, params GameObject[] prefabs) =>
 		new Boss.AttackSet { initialDelay = initialDelay, set = prefabs.Select(p => new Boss.Attack { prefab = p, delay = 10f }).ToArray() };
 
+	static void Near(Vector3 expected, Vector3 actual) => Assert.True(Vector3.Distance(expected, actual) < 1e-3f, $"expected {expected}, got {actual}");
+
 	static bool HasChild(GameObject go, string name) => go.GetComponentsInChildren<Transform>().Any(t => t.name == name + "(Clone)");
 
 	[Fact]
@@ -63,6 +65,44 @@ public class LevelObjectTests : GameTest
 		bossGo.GetComponent<Breakable>().Hit();
 		Engine.Step(8);
 		Assert.True(bossGo == null);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	// Serialized fields are never null in the editor, so every part of a step is filled.
+	static TimeMovement Movement(MovementFunction function, float rotation, Vector3 direction, CircularMovement circle = null, SinCosMovement wave = null) =>
+		new TimeMovement { time = 0.2f, function = function, rotation = rotation, linearMovement = new LinearMovement { direction = direction },
+			circularMovement = circle ?? new CircularMovement(), sinCosMovement = wave ?? new SinCosMovement() };
+
+	[Fact]
+	public void MoverWaitsForLevelStartThenRunsLinearRotatingCircularAndSinStepsOnItsPlaneAndStops()
+	{
+		GameObject blocker = new GameObject("Transition");
+		blocker.SetActive(false);
+		LevelTransition.instance = blocker.AddComponent<LevelTransition>();
+		GameObject platform = new GameObject("Platform");
+		GameObject mover = Make("Mover", go =>
+		{
+			go.transform.position = new Vector3(0, 0, 2);
+			platform.transform.parent = go.transform;
+			platform.transform.position = new Vector3(1, 0, 2);
+			go.GetComponent<TimeMove>().loop = false;
+			go.GetComponent<TimeMove>().movements = new[]
+			{
+				Movement(MovementFunction.linear, 90, new Vector3(5, 0, 0)),
+				Movement(MovementFunction.circular, 0, Vector3.zero, new CircularMovement { speed = 10, centrePoint = Vector3.up }),
+				Movement(MovementFunction.sin, 0, Vector3.zero, null, new SinCosMovement { speed = 10, amplitude = 2, period = 1 }),
+			};
+		}, typeof(TimeMove));
+		Engine.Step(5);
+		Assert.Equal(new Vector3(1, 0, 2), platform.transform.position);
+
+		LevelTransition.instance = null;
+		Engine.Step(10);
+		Assert.Equal(2f, platform.transform.position.x, 3);
+		Assert.Equal(18f, platform.transform.eulerAngles.z, 1);
+		Engine.Step(30);
+		Assert.False(mover.GetComponent<TimeMove>().enabled);
+		Near(new Vector3(2 + Mathf.Sin(Mathf.PI + 0.2f) + 0.2f, 1 + Mathf.Cos(Mathf.PI + 0.2f) + Mathf.Sin(0.2f), 2), platform.transform.position);
 		Assert.Empty(Engine.Exceptions);
 	}
 }
