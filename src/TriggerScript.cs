@@ -442,9 +442,9 @@ public class TriggerScript : MonoBehaviour
 
     public bool Hit()
     {
-        // A punch is ignored while on or cooling down. The else branch below cannot run, so a
-        // punch button is only switched off by disactivateAfterCooldown.
-        if (onPunch && cooldownCounter == 0 && !on)
+        // A punch is ignored while cooling down; a punch on a button that is on switches it off
+        // unless disactivateAfterCooldown does that.
+        if (onPunch && cooldownCounter == 0)
         {
             if (!on)
             {

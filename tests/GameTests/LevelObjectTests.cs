@@ -105,4 +105,45 @@ public class LevelObjectTests : GameTest
 		Near(new Vector3(2 + Mathf.Sin(Mathf.PI + 0.2f) + 0.2f, 1 + Mathf.Cos(Mathf.PI + 0.2f) + Mathf.Sin(0.2f), 2), platform.transform.position);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void ZoneRunsItsTargetWhilePlayersAreInsideAndAPunchButtonTogglesAfterItsCooldown()
+	{
+		TimeMove Mover() => Make("Mover", go =>
+		{
+			go.GetComponent<TimeMove>().movements = new[] { Movement(MovementFunction.linear, 0, Vector3.right) };
+			go.GetComponent<TimeMove>().enabled = false;
+		}, typeof(TimeMove)).GetComponent<TimeMove>();
+		TimeMove moved = Mover(), punched = Mover();
+		TriggerScript zone = Make("Zone", go => { go.GetComponent<TriggerScript>().triggerTimeMove = true; go.GetComponent<TriggerScript>().targets = new[] { moved.gameObject }; }, typeof(TriggerScript)).GetComponent<TriggerScript>();
+		TriggerScript button = Make("Button", go =>
+		{
+			TriggerScript t = go.GetComponent<TriggerScript>();
+			(t.onPunch, t.triggerTimeMove, t.cooldownSeconds, t.targets, t.buttonSounds) = (true, true, 0.1f, new[] { punched.gameObject }, new string[0]);
+		}, typeof(TriggerScript)).GetComponent<TriggerScript>();
+		Collider[] players = new Collider[2];
+		for (int i = 0; i < 2; i++)
+		{
+			players[i] = Make("Player" + i, go => go.tag = "Player", typeof(BoxCollider)).GetComponent<Collider>();
+		}
+		Engine.Step();
+
+		Engine.SendMessageTo(zone.gameObject, "OnTriggerEnter", players[0]);
+		Engine.SendMessageTo(zone.gameObject, "OnTriggerEnter", players[1]);
+		Assert.True(moved.enabled);
+		Engine.SendMessageTo(zone.gameObject, "OnTriggerExit", players[0]);
+		Assert.True(moved.enabled);
+		Object.Destroy(players[1].gameObject);
+		Engine.Step(2);
+		Assert.False(moved.enabled);
+
+		Assert.True(button.Hit());
+		Assert.True(punched.enabled);
+		Assert.False(button.Hit());
+		Engine.Step(6);
+		Assert.True(punched.enabled);
+		Assert.True(button.Hit());
+		Assert.False(punched.enabled);
+		Assert.Empty(Engine.Exceptions);
+	}
 }
