@@ -39,6 +39,7 @@ public class TimeScale : MonoBehaviour {
 				prevScale = (Vector2)transform.localScale;
 				counter = 0;
 				firstTime = 0;
+				t = 0;
 				return;
 			}
 			// onlyX and onlyY hold the other axis at its current value.

@@ -146,4 +146,24 @@ public class LevelObjectTests : GameTest
 		Assert.False(punched.enabled);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void TimeScaleGrowsFromNothingThenEasesThroughItsKeyframesAndLoops()
+	{
+		GameObject go = Make("Grower", g =>
+		{
+			TimeScale ts = g.GetComponent<TimeScale>();
+			(ts.firstTime, ts.firstScale, ts.times, ts.scales) = (0.09f, new Vector2(2, 2), new[] { 0.2f, 0.1f }, new[] { new Vector2(4, 2), new Vector2(1, 1) });
+		}, typeof(TimeScale));
+		Engine.Step();
+		Assert.True(go.transform.localScale.x < 1);
+		Engine.Step(5);
+		Near(new Vector3(2.2f, 2, 1), go.transform.localScale);
+		Engine.Step(10);
+		Near(new Vector3(4, 2, 1), go.transform.localScale);
+		Engine.Step(6);
+		Near(new Vector3(1, 1, 1), go.transform.localScale);
+		Engine.Step();
+		Near(new Vector3(1.3f, 1.1f, 1), go.transform.localScale);
+	}
 }
