@@ -100,7 +100,9 @@ public class FacePlayer : MonoBehaviour {
         if (Vector3.Angle(useRight ? Vector3.right : Vector3.up, currTarget) > maxFromVert)
         {
             currTarget = new Vector3(Mathf.Sin(maxFromVert * Mathf.Deg2Rad) * Mathf.Sign(currTarget.x), Mathf.Cos(maxFromVert * Mathf.Deg2Rad), 0f);
-            currTarget.Set(currTarget.y, -currTarget.x, currTarget.z);
+            if (useRight) {
+                currTarget.Set(currTarget.y, -currTarget.x, currTarget.z);
+            }
         }
         if (keepAway)
         {

@@ -166,4 +166,17 @@ public class LevelObjectTests : GameTest
 		Engine.Step();
 		Near(new Vector3(1.3f, 1.1f, 1), go.transform.localScale);
 	}
+
+	[Fact]
+	public void FacePlayerTurnsTowardTheTargetButNoFurtherThanItsLimitFromUp()
+	{
+		GameObject target = new GameObject("Target");
+		target.transform.position = new Vector3(1, 2, 0);
+		GameObject turret = Make("Turret", go => { FacePlayer f = go.GetComponent<FacePlayer>(); (f.maxSpeed, f.maxFromVert, f.targetOverride) = (1000, 45, target); }, typeof(FacePlayer));
+		Engine.Step(10);
+		Near(new Vector3(1, 2, 0).normalized, turret.transform.up);
+		target.transform.position = new Vector3(5, -1, 0);
+		Engine.Step(10);
+		Near(new Vector3(1, 1, 0).normalized, turret.transform.up);
+	}
 }
