@@ -179,4 +179,30 @@ public class LevelObjectTests : GameTest
 		Engine.Step(10);
 		Near(new Vector3(1, 1, 0).normalized, turret.transform.up);
 	}
+
+	[Fact]
+	public void BreakableTakesAllowedHitsOutsideItsInvulnerabilityThenDropsCountsAndDies()
+	{
+		Counter counter = Make("Counter", null, typeof(Counter)).GetComponent<Counter>();
+		GameObject drop = Prefab("Drop");
+		GameObject enemy = Make("Enemy", go =>
+		{
+			go.transform.position = new Vector3(3, 1, 0);
+			Breakable b = go.GetComponent<Breakable>();
+			(b.health, b.invulnTime, b.onlyAffectedBy, b.isCounted, b.spawnOnDeath) = (2, 0.1f, "3", true, new[] { drop });
+		}, typeof(Breakable), typeof(BoxCollider));
+		Breakable breakable = enemy.GetComponent<Breakable>();
+		Engine.Step();
+
+		Assert.False(breakable.Hit(1, 2));
+		Assert.True(breakable.Hit(1, 3));
+		Assert.False(breakable.Hit(1, 3));
+		Engine.Step(6);
+		Assert.True(breakable.Hit(1, 3));
+		Engine.Step();
+		Assert.True(enemy == null);
+		Assert.Equal(1, counter.currentCount);
+		Near(new Vector3(3, 1, 0), GameObject.Find("Drop(Clone)").transform.position);
+		Assert.Empty(Engine.Exceptions);
+	}
 }
