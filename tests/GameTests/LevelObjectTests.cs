@@ -205,4 +205,33 @@ public class LevelObjectTests : GameTest
 		Near(new Vector3(3, 1, 0), GameObject.Find("Drop(Clone)").transform.position);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void SpawnerSpawnsRotatedShortLivedChildrenOnItsTimerAndPausesDuringATransition()
+	{
+		GameObject crate = Prefab("Crate");
+		GameObject spawner = Make("Spawner", go =>
+		{
+			PrefabSpawner p = go.GetComponent<PrefabSpawner>();
+			(p.prefab, p.initialSpawn, p.spawnTime, p.customRotation, p.parentToSpawner, p.suicideTime, p.setColors) = (crate, 0.05f, 0.1f, new Vector3(0, 0, 30), true, 0.15f, new int[0]);
+		}, typeof(PrefabSpawner));
+		int Crates() => spawner.GetComponentsInChildren<Transform>().Count(t => t.name == "Crate(Clone)");
+		Engine.Step(4);
+		Assert.Equal(1, Crates());
+		Assert.Equal(30f, spawner.transform.GetChild(0).eulerAngles.z, 2);
+		Engine.Step(6);
+		Assert.Equal(2, Crates());
+
+		GameObject blocker = new GameObject("Transition");
+		blocker.SetActive(false);
+		LevelTransition.instance = blocker.AddComponent<LevelTransition>();
+		Engine.Step(20);
+		Assert.Equal(2, Crates());
+		LevelTransition.instance = null;
+		Engine.Step(3);
+		Assert.Equal(1, Crates());
+		Engine.Step(3);
+		Assert.Equal(2, Crates());
+		Assert.Empty(Engine.Exceptions);
+	}
 }
