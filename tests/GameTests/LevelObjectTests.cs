@@ -234,4 +234,23 @@ public class LevelObjectTests : GameTest
 		Assert.Equal(2, Crates());
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void SpringLaunchesABreakableAlongItsUpOnlyFromWithinItsAngle()
+	{
+		GameObject spring = Make("Spring", go =>
+		{
+			go.transform.rotation = Quaternion.Euler(0, 0, -90);
+			SpringJump s = go.GetComponent<SpringJump>();
+			(s.isInstant, s.useUp, s.maxIncomingAngle, s.appliedForce) = (true, true, 45, new Vector3(0, 10, 0));
+		}, typeof(SpringJump), typeof(BoxCollider));
+		Rigidbody Crate(Vector3 at) => Make("Crate", go => { go.tag = "Breakable"; go.transform.position = at; }, typeof(BoxCollider), typeof(Rigidbody)).GetComponent<Rigidbody>();
+		Rigidbody beside = Crate(new Vector3(1, 0, 0)), above = Crate(new Vector3(0, 1, 0));
+		Engine.Step();
+		Engine.SendMessageTo(spring, "OnCollisionStay", new Collision(beside.GetComponent<Collider>()));
+		Engine.SendMessageTo(spring, "OnCollisionStay", new Collision(above.GetComponent<Collider>()));
+		Near(new Vector3(10, 0, 0), beside.velocity);
+		Near(Vector3.zero, above.velocity);
+		Assert.Empty(Engine.Exceptions);
+	}
 }
