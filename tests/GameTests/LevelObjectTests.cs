@@ -253,4 +253,32 @@ public class LevelObjectTests : GameTest
 		Near(Vector3.zero, above.velocity);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void BombCountsDownHangingThenDropsAndExplodesOnceOnImpact()
+	{
+		GameObject label = new GameObject("Count");
+		label.AddComponent<TextMesh>();
+		Engine.Register(null, label);
+		GameObject bomb = Make("Bomb", go => (go.GetComponent<Bomb>().detonationTime, go.GetComponent<Bomb>().countdownPrefab, go.GetComponent<Bomb>().explosion) = (2, label, Prefab("Blast")),
+			typeof(Rigidbody), typeof(SpriteRenderer), typeof(BoxCollider), typeof(Bomb));
+		string Shown() => GameObject.Find("Count(Clone)")?.GetComponent<TextMesh>().text;
+		Engine.Step();
+		Assert.Equal("2", Shown());
+		Assert.False(bomb.GetComponent<Collider>().enabled || bomb.GetComponent<Rigidbody>().useGravity);
+		Engine.Step(25);
+		Assert.Equal("1", Shown());
+		Engine.Step(20);
+		Assert.Null(Shown());
+		Assert.True(bomb.GetComponent<Collider>().enabled && bomb.GetComponent<Rigidbody>().useGravity);
+
+		Engine.SendMessageTo(bomb, "OnCollisionEnter", new Collision());
+		Engine.SendMessageTo(bomb, "OnCollisionEnter", new Collision());
+		Engine.Step();
+		Assert.Single(Object.FindObjectsOfType<Transform>().Where(t => t.name == "Blast(Clone)"));
+		Assert.False(bomb.GetComponent<SpriteRenderer>().enabled);
+		Engine.Step(45);
+		Assert.True(bomb == null);
+		Assert.Empty(Engine.Exceptions);
+	}
 }
