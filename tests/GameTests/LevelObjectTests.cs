@@ -281,4 +281,45 @@ public class LevelObjectTests : GameTest
 		Assert.True(bomb == null);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void CollectablesScoreIntoTheCounterWhichShowsTheCountAndEndsTheRoundOnce()
+	{
+		Make("Camera", go => go.tag = "MainCamera", typeof(Camera));
+		GameObject transition = new GameObject("Transition");
+		GameObject inner = new GameObject("Inner");
+		inner.transform.parent = transition.transform;
+		inner.AddComponent<LevelTransition>().enabled = false;
+		Engine.Register(null, transition);
+		LevelTransition.instance = null; // set by the prefab's own Awake while it was built
+		GameObject managerGo = new GameObject("GameManager");
+		managerGo.SetActive(false);
+		GameManager.instance = managerGo.AddComponent<GameManager>();
+		GameManager.instance.transition = transition;
+		Counter counter = Make("Counter", go => go.GetComponent<Counter>().targetCount = 2, typeof(Counter), typeof(TextMesh)).GetComponent<Counter>();
+		GameObject respawning = Make("Coin", go => go.GetComponent<Collectable>().respawnTime = 0.1f, typeof(Collectable), typeof(BoxCollider));
+		GameObject single = Make("Coin", null, typeof(Collectable), typeof(BoxCollider));
+		GameObject player = new GameObject("Player");
+		player.SetActive(false);
+		player.tag = "Player";
+		player.AddComponent<MovementController>().playerNum = 1;
+		Collider touch = player.AddComponent<BoxCollider>();
+		Engine.Step();
+		Assert.Equal("0/2", counter.GetComponent<TextMesh>().text);
+
+		Engine.SendMessageTo(respawning, "OnTriggerStay", touch);
+		Engine.SendMessageTo(respawning, "OnTriggerStay", touch);
+		Assert.Equal("1/2", counter.GetComponent<TextMesh>().text);
+		Assert.False(respawning.GetComponent<Collider>().enabled);
+		Engine.Step(6);
+		Assert.True(respawning.GetComponent<Collider>().enabled);
+		Engine.SendMessageTo(single, "OnTriggerStay", touch);
+		Engine.SendMessageTo(respawning, "OnTriggerStay", touch);
+		Engine.Step();
+		Assert.True(single == null);
+		Assert.Equal("2/2", counter.GetComponent<TextMesh>().text);
+		Assert.Equal(1, LevelTransition.instance.playerNumber);
+		Assert.Single(Object.FindObjectsOfType<Transform>().Where(t => t.name == "Transition(Clone)"));
+		Assert.Empty(Engine.Exceptions);
+	}
 }
