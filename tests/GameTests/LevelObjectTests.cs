@@ -322,4 +322,20 @@ public class LevelObjectTests : GameTest
 		Assert.Single(Object.FindObjectsOfType<Transform>().Where(t => t.name == "Transition(Clone)"));
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void SceneryFollowsTheMovingCameraAtItsDepthOrOffset()
+	{
+		GameObject cam = Make("Camera", go => { go.tag = "MainCamera"; go.GetComponent<BackMover>().dir = new Vector3(2, 1, 0); }, typeof(Camera), typeof(BackMover));
+		GameObject layer = Make("Hills", go => { go.transform.position = new Vector3(0, 0, 10); go.GetComponent<Parallax>().lockY = true; }, typeof(Parallax));
+		GameObject follower = Make("Cloud", go =>
+		{
+			go.transform.position = new Vector3(0, 0, 5);
+			(go.GetComponent<FollowTarget>().target, go.GetComponent<FollowTarget>().offset) = (cam.transform, Vector3.right);
+		}, typeof(FollowTarget));
+		Engine.Step(10);
+		Near(new Vector3(0.4f, 0.2f, 0), cam.transform.position);
+		Near(new Vector3(0.2f, 0, 10), layer.transform.position);
+		Near(new Vector3(1.4f, 0.2f, 5), follower.transform.position);
+	}
 }
