@@ -338,4 +338,23 @@ public class LevelObjectTests : GameTest
 		Near(new Vector3(0.2f, 0, 10), layer.transform.position);
 		Near(new Vector3(1.4f, 0.2f, 5), follower.transform.position);
 	}
+
+	[Fact]
+	public void SpriteFlickersAfterItsDelayAndAnEffectMovesToItsTargetThenGoes()
+	{
+		Renderer sprite = Make("Ghost", go => (go.GetComponent<SpriteFlicker>().flickerTime, go.GetComponent<SpriteFlicker>().startAfter) = (0.1f, 0.1f), typeof(SpriteRenderer), typeof(SpriteFlicker)).GetComponent<Renderer>();
+		GameObject target = new GameObject("Target");
+		target.transform.position = new Vector3(3, 0, 0);
+		GameObject spark = Make("Spark", null, typeof(MoveTowards));
+		spark.GetComponent<MoveTowards>().Initialize(target, 10, true);
+		Engine.Step(10);
+		Assert.True(sprite.enabled);
+		Near(new Vector3(2, 0, 0), spark.transform.position);
+		Engine.Step(4);
+		Assert.True(spark == null);
+		Engine.Step(2);
+		Assert.False(sprite.enabled);
+		Engine.Step(5);
+		Assert.True(sprite.enabled);
+	}
 }
