@@ -1,0 +1,360 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class LevelObjectTests : GameTest
+{
+	static GameObject Prefab(string name)
+	{
+		GameObject go = new GameObject(name);
+		Engine.Register(null, go);
+		return go;
+	}
+
+	static Boss.AttackSet Set(float initialDelay, params GameObject[] prefabs) =>
+		new Boss.AttackSet { initialDelay = initialDelay, set = prefabs.Select(p => new Boss.Attack { prefab = p, delay = 10f }).ToArray() };
+
+	static void Near(Vector3 expected, Vector3 actual) => Assert.True(Vector3.Distance(expected, actual) < 1e-3f, $"expected {expected}, got {actual}");
+
+	static bool HasChild(GameObject go, string name) => go.GetComponentsInChildren<Transform>().Any(t => t.name == name + "(Clone)");
+
+	[Fact]
+	public void BossFiresSetsTauntsFreezesPlayersBetweenPhasesAndDies()
+	{
+		GameObject player = Make("Player", go => { go.tag = "Player"; go.GetComponent<PlayerInput>().enabled = false; }, typeof(PlayerInput));
+		// The connected boss starts on its second attack (its only set has two) and plays its set's animation on a step.
+		GameObject other = Make("Other", go =>
+		{
+			Boss b = go.GetComponent<Boss>();
+			b.attacks = new[] { Set(0.1f, Prefab("ShotC"), Prefab("ShotD")) };
+			b.attacks[0].playAnimationAutomatically = true;
+			b.currAtk = 1;
+			b.tauntAnim = "";
+		}, typeof(Boss));
+		GameObject bossGo = Make("Boss", go =>
+		{
+			Boss b = go.GetComponent<Boss>();
+			b.animation = go.GetComponent<SkeletonAnimation>();
+			b.attacks = new[] { Set(0.1f, Prefab("ShotA")), Set(0.1f, Prefab("ShotB")) };
+			b.attacks[1].playerDelay = 0.2f;
+			b.attacks[1].playAnimationAutomatically = true;
+			b.tauntTime = 0.05f;
+			b.freezePlayerOnNext = true;
+			b.connectedBosses = new[] { other.GetComponent<Boss>() };
+			b.hitEffectDelay = b.killDelay = 0.05f;
+			Breakable br = go.GetComponent<Breakable>();
+			br.health = 2;
+			br.invulnTime = 0f;
+		}, typeof(Boss), typeof(Breakable), typeof(SkeletonAnimation));
+		Boss boss = bossGo.GetComponent<Boss>();
+		Engine.Step(8);
+		Assert.True(HasChild(bossGo, "ShotA"));
+		Assert.True(HasChild(other, "ShotD"));
+		Assert.Equal("STUR_Taunt", boss.animation.AnimationName);
+
+		Assert.True(bossGo.GetComponent<Breakable>().Hit());
+		Engine.Step();
+		Assert.Equal(1, boss.currSet);
+		Assert.False(HasChild(bossGo, "ShotA"));
+		Assert.True(player.GetComponent<PlayerInput>().disableControl);
+		Assert.Equal("STUR_HitFront", boss.animation.AnimationName);
+		Engine.Step(12);
+		Assert.False(player.GetComponent<PlayerInput>().disableControl);
+		Assert.True(HasChild(bossGo, "ShotB"));
+
+		bossGo.GetComponent<Breakable>().Hit();
+		Engine.Step(8);
+		Assert.True(bossGo == null);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	// Serialized fields are never null in the editor, so every part of a step is filled.
+	static TimeMovement Movement(MovementFunction function, float rotation, Vector3 direction, CircularMovement circle = null, SinCosMovement wave = null) =>
+		new TimeMovement { time = 0.2f, function = function, rotation = rotation, linearMovement = new LinearMovement { direction = direction },
+			circularMovement = circle ?? new CircularMovement(), sinCosMovement = wave ?? new SinCosMovement() };
+
+	[Fact]
+	public void MoverWaitsForLevelStartThenRunsLinearRotatingCircularAndSinStepsOnItsPlaneAndStops()
+	{
+		GameObject blocker = new GameObject("Transition");
+		blocker.SetActive(false);
+		LevelTransition.instance = blocker.AddComponent<LevelTransition>();
+		GameObject platform = new GameObject("Platform");
+		GameObject mover = Make("Mover", go =>
+		{
+			go.transform.position = new Vector3(0, 0, 2);
+			platform.transform.parent = go.transform;
+			platform.transform.position = new Vector3(1, 0, 2);
+			go.GetComponent<TimeMove>().loop = false;
+			go.GetComponent<TimeMove>().movements = new[]
+			{
+				Movement(MovementFunction.linear, 90, new Vector3(5, 0, 0)),
+				Movement(MovementFunction.circular, 0, Vector3.zero, new CircularMovement { speed = 10, centrePoint = Vector3.up }),
+				Movement(MovementFunction.sin, 0, Vector3.zero, null, new SinCosMovement { speed = 10, amplitude = 2, period = 1 }),
+			};
+		}, typeof(TimeMove));
+		Engine.Step(5);
+		Assert.Equal(new Vector3(1, 0, 2), platform.transform.position);
+
+		LevelTransition.instance = null;
+		Engine.Step(10);
+		Assert.Equal(2f, platform.transform.position.x, 3);
+		Assert.Equal(18f, platform.transform.eulerAngles.z, 1);
+		Engine.Step(30);
+		Assert.False(mover.GetComponent<TimeMove>().enabled);
+		Near(new Vector3(2 + Mathf.Sin(Mathf.PI + 0.2f) + 0.2f, 1 + Mathf.Cos(Mathf.PI + 0.2f) + Mathf.Sin(0.2f), 2), platform.transform.position);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void ZoneRunsItsTargetWhilePlayersAreInsideAndAPunchButtonTogglesAfterItsCooldown()
+	{
+		TimeMove Mover() => Make("Mover", go =>
+		{
+			go.GetComponent<TimeMove>().movements = new[] { Movement(MovementFunction.linear, 0, Vector3.right) };
+			go.GetComponent<TimeMove>().enabled = false;
+		}, typeof(TimeMove)).GetComponent<TimeMove>();
+		TimeMove moved = Mover(), punched = Mover();
+		TriggerScript zone = Make("Zone", go => { go.GetComponent<TriggerScript>().triggerTimeMove = true; go.GetComponent<TriggerScript>().targets = new[] { moved.gameObject }; }, typeof(TriggerScript)).GetComponent<TriggerScript>();
+		TriggerScript button = Make("Button", go =>
+		{
+			TriggerScript t = go.GetComponent<TriggerScript>();
+			(t.onPunch, t.triggerTimeMove, t.cooldownSeconds, t.targets, t.buttonSounds) = (true, true, 0.1f, new[] { punched.gameObject }, new string[0]);
+		}, typeof(TriggerScript)).GetComponent<TriggerScript>();
+		Collider[] players = new Collider[2];
+		for (int i = 0; i < 2; i++)
+		{
+			players[i] = Make("Player" + i, go => go.tag = "Player", typeof(BoxCollider)).GetComponent<Collider>();
+		}
+		Engine.Step();
+
+		Engine.SendMessageTo(zone.gameObject, "OnTriggerEnter", players[0]);
+		Engine.SendMessageTo(zone.gameObject, "OnTriggerEnter", players[1]);
+		Assert.True(moved.enabled);
+		Engine.SendMessageTo(zone.gameObject, "OnTriggerExit", players[0]);
+		Assert.True(moved.enabled);
+		Object.Destroy(players[1].gameObject);
+		Engine.Step(2);
+		Assert.False(moved.enabled);
+
+		Assert.True(button.Hit());
+		Assert.True(punched.enabled);
+		Assert.False(button.Hit());
+		Engine.Step(6);
+		Assert.True(punched.enabled);
+		Assert.True(button.Hit());
+		Assert.False(punched.enabled);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void TimeScaleGrowsFromNothingThenEasesThroughItsKeyframesAndLoops()
+	{
+		GameObject go = Make("Grower", g =>
+		{
+			TimeScale ts = g.GetComponent<TimeScale>();
+			(ts.firstTime, ts.firstScale, ts.times, ts.scales) = (0.09f, new Vector2(2, 2), new[] { 0.2f, 0.1f }, new[] { new Vector2(4, 2), new Vector2(1, 1) });
+		}, typeof(TimeScale));
+		Engine.Step();
+		Assert.True(go.transform.localScale.x < 1);
+		Engine.Step(5);
+		Near(new Vector3(2.2f, 2, 1), go.transform.localScale);
+		Engine.Step(10);
+		Near(new Vector3(4, 2, 1), go.transform.localScale);
+		Engine.Step(6);
+		Near(new Vector3(1, 1, 1), go.transform.localScale);
+		Engine.Step();
+		Near(new Vector3(1.3f, 1.1f, 1), go.transform.localScale);
+	}
+
+	[Fact]
+	public void FacePlayerTurnsTowardTheTargetButNoFurtherThanItsLimitFromUp()
+	{
+		GameObject target = new GameObject("Target");
+		target.transform.position = new Vector3(1, 2, 0);
+		GameObject turret = Make("Turret", go => { FacePlayer f = go.GetComponent<FacePlayer>(); (f.maxSpeed, f.maxFromVert, f.targetOverride) = (1000, 45, target); }, typeof(FacePlayer));
+		Engine.Step(10);
+		Near(new Vector3(1, 2, 0).normalized, turret.transform.up);
+		target.transform.position = new Vector3(5, -1, 0);
+		Engine.Step(10);
+		Near(new Vector3(1, 1, 0).normalized, turret.transform.up);
+	}
+
+	[Fact]
+	public void BreakableTakesAllowedHitsOutsideItsInvulnerabilityThenDropsCountsAndDies()
+	{
+		Counter counter = Make("Counter", null, typeof(Counter)).GetComponent<Counter>();
+		GameObject drop = Prefab("Drop");
+		GameObject enemy = Make("Enemy", go =>
+		{
+			go.transform.position = new Vector3(3, 1, 0);
+			Breakable b = go.GetComponent<Breakable>();
+			(b.health, b.invulnTime, b.onlyAffectedBy, b.isCounted, b.spawnOnDeath) = (2, 0.1f, "3", true, new[] { drop });
+		}, typeof(Breakable), typeof(BoxCollider));
+		Breakable breakable = enemy.GetComponent<Breakable>();
+		Engine.Step();
+
+		Assert.False(breakable.Hit(1, 2));
+		Assert.True(breakable.Hit(1, 3));
+		Assert.False(breakable.Hit(1, 3));
+		Engine.Step(6);
+		Assert.True(breakable.Hit(1, 3));
+		Engine.Step();
+		Assert.True(enemy == null);
+		Assert.Equal(1, counter.currentCount);
+		Near(new Vector3(3, 1, 0), GameObject.Find("Drop(Clone)").transform.position);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void SpawnerSpawnsRotatedShortLivedChildrenOnItsTimerAndPausesDuringATransition()
+	{
+		GameObject crate = Prefab("Crate");
+		GameObject spawner = Make("Spawner", go =>
+		{
+			PrefabSpawner p = go.GetComponent<PrefabSpawner>();
+			(p.prefab, p.initialSpawn, p.spawnTime, p.customRotation, p.parentToSpawner, p.suicideTime, p.setColors) = (crate, 0.05f, 0.1f, new Vector3(0, 0, 30), true, 0.15f, new int[0]);
+		}, typeof(PrefabSpawner));
+		int Crates() => spawner.GetComponentsInChildren<Transform>().Count(t => t.name == "Crate(Clone)");
+		Engine.Step(4);
+		Assert.Equal(1, Crates());
+		Assert.Equal(30f, spawner.transform.GetChild(0).eulerAngles.z, 2);
+		Engine.Step(6);
+		Assert.Equal(2, Crates());
+
+		GameObject blocker = new GameObject("Transition");
+		blocker.SetActive(false);
+		LevelTransition.instance = blocker.AddComponent<LevelTransition>();
+		Engine.Step(20);
+		Assert.Equal(2, Crates());
+		LevelTransition.instance = null;
+		Engine.Step(3);
+		Assert.Equal(1, Crates());
+		Engine.Step(3);
+		Assert.Equal(2, Crates());
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void SpringLaunchesABreakableAlongItsUpOnlyFromWithinItsAngle()
+	{
+		GameObject spring = Make("Spring", go =>
+		{
+			go.transform.rotation = Quaternion.Euler(0, 0, -90);
+			SpringJump s = go.GetComponent<SpringJump>();
+			(s.isInstant, s.useUp, s.maxIncomingAngle, s.appliedForce) = (true, true, 45, new Vector3(0, 10, 0));
+		}, typeof(SpringJump), typeof(BoxCollider));
+		Rigidbody Crate(Vector3 at) => Make("Crate", go => { go.tag = "Breakable"; go.transform.position = at; }, typeof(BoxCollider), typeof(Rigidbody)).GetComponent<Rigidbody>();
+		Rigidbody beside = Crate(new Vector3(1, 0, 0)), above = Crate(new Vector3(0, 1, 0));
+		Engine.Step();
+		Engine.SendMessageTo(spring, "OnCollisionStay", new Collision(beside.GetComponent<Collider>()));
+		Engine.SendMessageTo(spring, "OnCollisionStay", new Collision(above.GetComponent<Collider>()));
+		Near(new Vector3(10, 0, 0), beside.velocity);
+		Near(Vector3.zero, above.velocity);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void BombCountsDownHangingThenDropsAndExplodesOnceOnImpact()
+	{
+		GameObject label = new GameObject("Count");
+		label.AddComponent<TextMesh>();
+		Engine.Register(null, label);
+		GameObject bomb = Make("Bomb", go => (go.GetComponent<Bomb>().detonationTime, go.GetComponent<Bomb>().countdownPrefab, go.GetComponent<Bomb>().explosion) = (2, label, Prefab("Blast")),
+			typeof(Rigidbody), typeof(SpriteRenderer), typeof(BoxCollider), typeof(Bomb));
+		string Shown() => GameObject.Find("Count(Clone)")?.GetComponent<TextMesh>().text;
+		Engine.Step();
+		Assert.Equal("2", Shown());
+		Assert.False(bomb.GetComponent<Collider>().enabled || bomb.GetComponent<Rigidbody>().useGravity);
+		Engine.Step(25);
+		Assert.Equal("1", Shown());
+		Engine.Step(20);
+		Assert.Null(Shown());
+		Assert.True(bomb.GetComponent<Collider>().enabled && bomb.GetComponent<Rigidbody>().useGravity);
+
+		Engine.SendMessageTo(bomb, "OnCollisionEnter", new Collision());
+		Engine.SendMessageTo(bomb, "OnCollisionEnter", new Collision());
+		Engine.Step();
+		Assert.Single(Object.FindObjectsOfType<Transform>().Where(t => t.name == "Blast(Clone)"));
+		Assert.False(bomb.GetComponent<SpriteRenderer>().enabled);
+		Engine.Step(45);
+		Assert.True(bomb == null);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void CollectablesScoreIntoTheCounterWhichShowsTheCountAndEndsTheRoundOnce()
+	{
+		Make("Camera", go => go.tag = "MainCamera", typeof(Camera));
+		GameObject transition = new GameObject("Transition");
+		GameObject inner = new GameObject("Inner");
+		inner.transform.parent = transition.transform;
+		inner.AddComponent<LevelTransition>().enabled = false;
+		Engine.Register(null, transition);
+		LevelTransition.instance = null; // set by the prefab's own Awake while it was built
+		GameObject managerGo = new GameObject("GameManager");
+		managerGo.SetActive(false);
+		GameManager.instance = managerGo.AddComponent<GameManager>();
+		GameManager.instance.transition = transition;
+		Counter counter = Make("Counter", go => go.GetComponent<Counter>().targetCount = 2, typeof(Counter), typeof(TextMesh)).GetComponent<Counter>();
+		GameObject respawning = Make("Coin", go => go.GetComponent<Collectable>().respawnTime = 0.1f, typeof(Collectable), typeof(BoxCollider));
+		GameObject single = Make("Coin", null, typeof(Collectable), typeof(BoxCollider));
+		GameObject player = new GameObject("Player");
+		player.SetActive(false);
+		player.tag = "Player";
+		player.AddComponent<MovementController>().playerNum = 1;
+		Collider touch = player.AddComponent<BoxCollider>();
+		Engine.Step();
+		Assert.Equal("0/2", counter.GetComponent<TextMesh>().text);
+
+		Engine.SendMessageTo(respawning, "OnTriggerStay", touch);
+		Engine.SendMessageTo(respawning, "OnTriggerStay", touch);
+		Assert.Equal("1/2", counter.GetComponent<TextMesh>().text);
+		Assert.False(respawning.GetComponent<Collider>().enabled);
+		Engine.Step(6);
+		Assert.True(respawning.GetComponent<Collider>().enabled);
+		Engine.SendMessageTo(single, "OnTriggerStay", touch);
+		Engine.SendMessageTo(respawning, "OnTriggerStay", touch);
+		Engine.Step();
+		Assert.True(single == null);
+		Assert.Equal("2/2", counter.GetComponent<TextMesh>().text);
+		Assert.Equal(1, LevelTransition.instance.playerNumber);
+		Assert.Single(Object.FindObjectsOfType<Transform>().Where(t => t.name == "Transition(Clone)"));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void SceneryFollowsTheMovingCameraAtItsDepthOrOffset()
+	{
+		GameObject cam = Make("Camera", go => { go.tag = "MainCamera"; go.GetComponent<BackMover>().dir = new Vector3(2, 1, 0); }, typeof(Camera), typeof(BackMover));
+		GameObject layer = Make("Hills", go => { go.transform.position = new Vector3(0, 0, 10); go.GetComponent<Parallax>().lockY = true; }, typeof(Parallax));
+		GameObject follower = Make("Cloud", go =>
+		{
+			go.transform.position = new Vector3(0, 0, 5);
+			(go.GetComponent<FollowTarget>().target, go.GetComponent<FollowTarget>().offset) = (cam.transform, Vector3.right);
+		}, typeof(FollowTarget));
+		Engine.Step(10);
+		Near(new Vector3(0.4f, 0.2f, 0), cam.transform.position);
+		Near(new Vector3(0.2f, 0, 10), layer.transform.position);
+		Near(new Vector3(1.4f, 0.2f, 5), follower.transform.position);
+	}
+
+	[Fact]
+	public void SpriteFlickersAfterItsDelayAndAnEffectMovesToItsTargetThenGoes()
+	{
+		Renderer sprite = Make("Ghost", go => (go.GetComponent<SpriteFlicker>().flickerTime, go.GetComponent<SpriteFlicker>().startAfter) = (0.1f, 0.1f), typeof(SpriteRenderer), typeof(SpriteFlicker)).GetComponent<Renderer>();
+		GameObject target = new GameObject("Target");
+		target.transform.position = new Vector3(3, 0, 0);
+		GameObject spark = Make("Spark", null, typeof(MoveTowards));
+		spark.GetComponent<MoveTowards>().Initialize(target, 10, true);
+		Engine.Step(10);
+		Assert.True(sprite.enabled);
+		Near(new Vector3(2, 0, 0), spark.transform.position);
+		Engine.Step(4);
+		Assert.True(spark == null);
+		Engine.Step(2);
+		Assert.False(sprite.enabled);
+		Engine.Step(5);
+		Assert.True(sprite.enabled);
+	}
+}
