@@ -14,7 +14,7 @@ public static class BootScene
 		"RunEasy1", "RunEasy2", "RunMedium1", "RunMedium2", "RunHard1", "RunHard2",
 		"Arena1", "Arena2", "Koth1", "Koth2",
 		"VictoryScreen", "MenuPressScore", "MenuCredits", "MenuCreditsSpace", "MenuWhitebox",
-		"MenuChallenge", "MenuChallengeSpace", "AdventureStartAnim", "SpaceStartAnim",
+		"MenuChallenge", "MenuSpace", "AdventureStartAnim", "SpaceStartAnim",
 		"BowhemothStartAnim", "Bowhemoth", "BowhemothEndAnim", "ExplainAdventure", "ExplainColourmaster"
 	};
 
