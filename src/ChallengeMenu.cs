@@ -566,7 +566,7 @@ public class ChallengeMenu : MonoBehaviour
         poster[3].transform.position -= Vector3.forward * 10.0f;
         gridCamera.transform.localPosition = -Vector3.forward * 10.0f;
         gridCamera.orthographicSize = 12.0f;
-        SaveManager.saveFile.adventureFirstTime = true;
+        SaveManager.saveFile.adventureFirstTime = false;
         SaveManager.saveWhenAble = true;
         yield return new WaitForSeconds(2.0f);
         float i = 1.0f;
@@ -646,9 +646,8 @@ public class ChallengeMenu : MonoBehaviour
         SaveManager.saveWhenAble = true;
         SaveManager.prioritySave = true;
         managerDone = true;
-        // After a poster, Satura is checked again so both unlocks can chain. This check uses
-        // (11,3) and (3,11), unlike the check in CompleteChallenge.
-        if (!isSpace && !saturaUnlocked && GetChallenge(new Vector2(5, 5)).complete && GetChallenge(new Vector2(11, 3)).complete && GetChallenge(new Vector2(3, 11)).complete && GetChallenge(new Vector2(11, 11)).complete)
+        // After a poster, Satura is checked again so both unlocks can chain.
+        if (!isSpace && !saturaUnlocked && GetChallenge(new Vector2(5, 5)).complete && GetChallenge(new Vector2(11, 0)).complete && GetChallenge(new Vector2(0, 11)).complete && GetChallenge(new Vector2(11, 11)).complete)
         {
             managerDone = false;
             StartCoroutine(UnlockSatura());

@@ -71,6 +71,98 @@ public class AdventureTests : GameTest
 		return prefab.GetComponent<ChallengeManager>();
 	}
 
+	static SpriteRenderer[] Sprites(GameObject parent, int count)
+	{
+		SpriteRenderer[] sprites = new SpriteRenderer[count];
+		for (int i = 0; i < count; i++)
+		{
+			sprites[i] = Child(parent, "Sprite" + i, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+		}
+		return sprites;
+	}
+
+	static Challenge Tile(GameObject parent, Vector2 coord, GameObject particle)
+	{
+		GameObject go = Child(parent, "Challenge" + coord, typeof(SpriteRenderer), typeof(Challenge));
+		Challenge c = go.GetComponent<Challenge>();
+		c.coord = coord;
+		c.difficulty = 1;
+		c.clearTimes = new float[] { 30, 20, 15 };
+		c.targetScene = "RunEasy1";
+		c.medalSprite = Sprites(go, 3);
+		c.medalParticle = particle;
+		go.transform.position = new Vector3(coord.x * 2, coord.y * 2, 0);
+		return c;
+	}
+
+	// The adventure map scene (MenuChallenge) with its 12x12 grid, Satura, display, cursor and posters.
+	static ChallengeMenu Map()
+	{
+		Engine.LoadNow(25);
+		GameManager.instance.colourPalettes = new ColourSet[5];
+		for (int i = 0; i < 5; i++)
+		{
+			GameManager.instance.colourPalettes[i] = new ColourSet { colours = new Color[4] };
+		}
+		GameObject particle = new GameObject("Particle");
+		Engine.Register(null, particle);
+		Make("Main Camera", go => { go.tag = "MainCamera"; go.GetComponent<UnityEngine.Camera>().orthographic = true; }, typeof(UnityEngine.Camera));
+		Make("_GridCamera", null, typeof(UnityEngine.Camera));
+		GameObject root = new GameObject("Map");
+		root.SetActive(false);
+		ChallengeMenu menu = root.AddComponent<ChallengeMenu>();
+		Child(root, "Cursor", typeof(Animator));
+		menu.forest = Child(root, "Forest"); menu.tropical = Child(root, "Tropical"); menu.prison = Child(root, "Prison"); menu.spooky = Child(root, "Spooky");
+		menu.satura = Tile(root, new Vector2(-1, -1), particle).gameObject;
+		menu.poster = Sprites(root, 4);
+		menu.challengeManager = ManagerPrefab().gameObject;
+		menu.pauseBack = particle;
+		GameObject grid = Child(root, "Grid");
+		for (int i = 0; i < 144; i++)
+		{
+			Tile(grid, new Vector2(i % 12, i / 12), particle);
+		}
+		GameObject d = Child(root, "Display", typeof(ChallengeDisplay));
+		ChallengeDisplay display = menu.display = d.GetComponent<ChallengeDisplay>();
+		display.challengeMenu = menu;
+		display.nameText = Child(d, "Name", typeof(TextMesh), typeof(LocalizedText)).GetComponent<LocalizedText>();
+		display.worldText = Child(d, "World", typeof(TextMesh), typeof(LocalizedText)).GetComponent<LocalizedText>();
+		display.descriptionText = Child(d, "Description", typeof(TextMesh), typeof(LocalizedText)).GetComponent<LocalizedText>();
+		display.clearTimesText = new[] { new GameObject().AddComponent<TextMesh>(), new GameObject().AddComponent<TextMesh>(), new GameObject().AddComponent<TextMesh>() };
+		display.recordText = Child(d, "Record", typeof(TextMesh)).GetComponent<TextMesh>();
+		display.medalsText = Child(d, "Medals", typeof(TextMesh)).GetComponent<TextMesh>();
+		display.recordMedals = Sprites(d, 3);
+		display.medalIcon = d;
+		display.medalParticle = particle;
+		display.difficultyColors = new[] { Color.green, Color.yellow, Color.red, Color.magenta };
+		display.coloredText = new TextMesh[0];
+		display.medals = new SpriteRenderer[0];
+		root.SetActive(true);
+		return menu;
+	}
+
+	// A save with the adventure arrays: (0,0) unlocked, the listed tiles cleared in 10.
+	static void Save(params int[] cleared)
+	{
+		SaveManager.saveFile = new SaveFile();
+		SaveManager.saveFile.adventureFirstTime = false;
+		SaveManager.saveFile.challengeUnlocked = new bool[145];
+		SaveManager.saveFile.challengeComplete = new bool[145];
+		SaveManager.saveFile.challengeRecord = new float[145];
+		SaveManager.saveFile.challengeUnlocked[0] = true;
+		for (int i = 0; i < 145; i++)
+		{
+			SaveManager.saveFile.challengeRecord[i] = -1;
+		}
+		foreach (int i in cleared)
+		{
+			SaveManager.saveFile.challengeUnlocked[i] = SaveManager.saveFile.challengeComplete[i] = true;
+			SaveManager.saveFile.challengeRecord[i] = 10;
+		}
+	}
+
+	static Challenge At(int x, int y) => Array.Find(UnityEngine.Object.FindObjectsOfType<Challenge>(), c => c.coord == new Vector2(x, y));
+
 	[Fact]
 	public void ChallengeTimerRunsResetsOnDeathAndEndsOnWinOrQuit()
 	{
@@ -111,6 +203,36 @@ public class AdventureTests : GameTest
 		Travel();
 		Assert.Equal("MenuChallenge", Application.loadedLevelName);
 		Assert.Equal(-1f, cm.timer);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void ReturnFromAClearGradesItUnlocksNeighboursPosterAndSaturaAndSaves()
+	{
+		// Every forest tile but (0,0) cleared, and the corners Satura needs in the other worlds.
+		System.Collections.Generic.List<int> cleared = new System.Collections.Generic.List<int> { 11, 132, 143 };
+		for (int i = 0; i < 144; i++)
+		{
+			if (i % 12 < 6 && i / 12 < 6 && i != 0) cleared.Add(i);
+		}
+		Save(cleared.ToArray());
+		ChallengeMenu.ClearStatics();
+		Game(0);
+		Engine.Step();
+		ChallengeManager back = UnityEngine.Object.Instantiate(ManagerPrefab().gameObject).GetComponent<ChallengeManager>();
+		back.Initialize(Vector2.zero, "RunEasy1", 0);
+		back.timer = 17.7f;
+		Engine.Step();
+		ChallengeMenu menu = Map();
+		Engine.Step(900);
+
+		Assert.Equal(1, At(0, 0).completeRating);           // 17 s: under 20, over 15
+		Assert.True(At(1, 0).unlocked && At(0, 1).unlocked);
+		Assert.Equal(2, menu.medals);
+		Assert.True(SaveManager.saveFile.posterUnlocked0);
+		Assert.True(SaveManager.saveFile.saturaUnlocked);
+		Assert.Equal(17f, SaveManager.saveFile.challengeRecord[0]);
+		Assert.True(SaveManager.saveFile.challengeComplete[0] && SaveManager.saveFile.challengeUnlocked[1] && SaveManager.saveFile.challengeUnlocked[12]);
 		Assert.Empty(Engine.Exceptions);
 	}
 }
