@@ -33,10 +33,10 @@ public class SaveIndicator : MonoBehaviour {
             guiStyle.fontSize = fontSize;
             guiStyle.normal.textColor = fontColor;
             guiStyle.alignment = TextAnchor.MiddleRight;
+            guiStyle.font = coop;
             if (LocalizationDictionary.language == Language.Japanese)
             {
-                // Japanese text uses the raglan font at a fifth of the size, but Update resets
-                // font and size every frame.
+                // Japanese text uses the raglan font at a fifth of the size.
                 guiStyle.fontSize /= 5;
                 guiStyle.font = raglan;
             }
@@ -52,8 +52,6 @@ public class SaveIndicator : MonoBehaviour {
     {
         if (GameManager.instance.gameMode != 5 && NetworkManager.instance == null)
         {
-            guiStyle.font = coop;
-            guiStyle.fontSize = fontSize;
             guiStyle.normal.textColor = fontColor;
             guiStyle.alignment = TextAnchor.MiddleRight;
             timer += Time.deltaTime;

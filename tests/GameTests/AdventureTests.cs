@@ -42,10 +42,11 @@ public class AdventureTests : GameTest
 			GameManager gm = go.GetComponent<GameManager>();
 			gm.transition = TransitionPrefab();
 			gm.fonts = gm.jpFonts = new Font[0];
+			gm.colourPalettes = new ColourSet[0];
 			gm.randomRunEasyLow = gm.scenesBeforeRun = 10;
 			gm.challengeMenuNumber = 25;
 			go.GetComponent<CostumesManager>().costumes = new[] { new Costume { character = true, name = "Hue", code = "HUE", palette = new Color[10] } };
-		}, typeof(PhotonView), typeof(GameManager), typeof(CostumesManager), typeof(PlayerSpawner));
+		}, typeof(PhotonView), typeof(GameManager), typeof(CostumesManager), typeof(PlayerSpawner), typeof(AchievementViewer));
 		return GameManager.instance;
 	}
 
@@ -57,7 +58,7 @@ public class AdventureTests : GameTest
 		{
 			Engine.Step();
 		}
-		Assert.True(LevelTransition.instance == null);
+		Assert.True(LevelTransition.instance == null, string.Join("\n", Engine.Exceptions));
 	}
 
 	static ChallengeManager ManagerPrefab()
@@ -233,6 +234,81 @@ public class AdventureTests : GameTest
 		Assert.True(SaveManager.saveFile.saturaUnlocked);
 		Assert.Equal(17f, SaveManager.saveFile.challengeRecord[0]);
 		Assert.True(SaveManager.saveFile.challengeComplete[0] && SaveManager.saveFile.challengeUnlocked[1] && SaveManager.saveFile.challengeUnlocked[12]);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void CutscenesMoveOnAndRecordThemPromptsWaitForAKeyAndSavesShowTheIndicator()
+	{
+		SaveManager.saveFile = new SaveFile();
+		GameManager gm = Game(0);
+		gm.GetComponent<AchievementViewer>().enabled = false;
+		gm.GetComponent<AchievementViewer>().achievements = new[] { new AchievementViewer.Achievement("animatic1", "animatic") };
+		AchievementTracker.ResetAchievements();
+		AchievementTracker.Init();
+		Engine.Step();
+
+		// First showing of the adventure animatic: no skip, it moves on after its time.
+		Engine.LoadNow(27);
+		Make("Animatic", go => { go.GetComponent<AutomaticTransition>().targetScene = "MenuChallenge"; go.GetComponent<AutomaticTransition>().targetTime = 1; }, typeof(SpriteRenderer), typeof(AutomaticTransition));
+		Engine.Step(2);
+		Engine.Press(KeyCode.Return);
+		Engine.Step(2);
+		Engine.Press(KeyCode.Return);
+		Engine.Step(2);
+		Assert.True(LevelTransition.instance == null);
+		Engine.Step(60);
+		Assert.True(SaveManager.LoadBool("AdventureStartAnimSeen"));
+		Assert.False(SaveManager.saveFile.adventureFirstTime);
+		Assert.True(AchievementTracker.GetAchievement("animatic1"));
+		Travel();
+		Assert.Equal("MenuChallenge", Application.loadedLevelName);
+
+		// Once seen, a second press skips it.
+		Engine.LoadNow(27);
+		Make("Animatic", go => go.GetComponent<AutomaticTransition>().targetTime = 100, typeof(SpriteRenderer), typeof(AutomaticTransition));
+		Engine.Step(2);
+		Engine.Press(KeyCode.Return);
+		Engine.Step(2);
+		Assert.True(LevelTransition.instance == null);
+		Engine.Press(KeyCode.Return);
+		Engine.Step(2);
+		Assert.True(LevelTransition.instance != null);
+		Travel();
+
+		// A prompt shows its text after its delay and then moves on at any key, to the next level of the play list.
+		gm.playList = new[] { 25 };
+		TextMesh prompt = Make("Prompt", go => { go.GetComponent<TextMesh>().text = "press any key"; go.GetComponent<PressToContinue>().leaveDelay = 0.5f; }, typeof(TextMesh), typeof(PressToContinue)).GetComponent<TextMesh>();
+		Engine.Step(2);
+		Engine.Press(KeyCode.Space);
+		Engine.Step(2);
+		Assert.Equal("", prompt.text);
+		Assert.True(LevelTransition.instance == null);
+		Engine.Step(30);
+		Assert.Equal("press any key", prompt.text);
+		Engine.Press(KeyCode.Space);
+		Engine.Step(2);
+		Assert.True(LevelTransition.instance != null);
+		Travel();
+		Assert.Equal("MenuChallenge", Application.loadedLevelName);
+
+		// Each write shows "saving" for three seconds, in the Japanese font when the game is in Japanese.
+		Engine.Step(180);
+		Font raglan = new Font();
+		GameObject prefab = new GameObject("SaveIndicator");
+		prefab.SetActive(false);
+		prefab.AddComponent<SaveIndicator>().raglan = raglan;
+		prefab.GetComponent<SaveIndicator>().coop = new Font();
+		Engine.Register("SaveIndicator", prefab);
+		prefab.SetActive(true);
+		LocalizationDictionary.language = Language.Japanese;
+		SaveManager.SaveData(true);
+		Engine.Step(10);
+		LocalizationDictionary.language = Language.English;
+		SaveIndicator indicator = UnityEngine.Object.FindObjectOfType<SaveIndicator>();
+		Assert.Same(raglan, ((GUIStyle)typeof(SaveIndicator).GetField("guiStyle", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(indicator)).font);
+		Engine.Step(180);
+		Assert.Null(UnityEngine.Object.FindObjectOfType<SaveIndicator>());
 		Assert.Empty(Engine.Exceptions);
 	}
 }
