@@ -112,6 +112,7 @@ public class AdventureTests : GameTest
 		GameObject root = new GameObject("Map");
 		root.SetActive(false);
 		ChallengeMenu menu = root.AddComponent<ChallengeMenu>();
+		menu.cursorSpeed = 0.2f;
 		Child(root, "Cursor", typeof(Animator));
 		menu.forest = Child(root, "Forest"); menu.tropical = Child(root, "Tropical"); menu.prison = Child(root, "Prison"); menu.spooky = Child(root, "Spooky");
 		menu.satura = Tile(root, new Vector2(-1, -1), particle).gameObject;
@@ -309,6 +310,46 @@ public class AdventureTests : GameTest
 		Assert.Same(raglan, ((GUIStyle)typeof(SaveIndicator).GetField("guiStyle", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(indicator)).font);
 		Engine.Step(180);
 		Assert.Null(UnityEngine.Object.FindObjectOfType<SaveIndicator>());
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void MapShowsTheSaveMovesTheCursorAndGoesToTheChallenge()
+	{
+		Save(0);
+		SaveManager.saveFile.challengeUnlocked[1] = true;
+		ChallengeMenu.ClearStatics();
+		Game(0);
+		Engine.Step();
+		ChallengeMenu menu = Map();
+		Engine.Step(5);
+		Assert.Equal(2, At(0, 0).completeRating);
+		Assert.True(At(0, 0).medalSprite[2].enabled);
+		Assert.True(At(1, 0).unlocked);
+		Assert.False(At(0, 1).unlocked);
+		Assert.Equal("0:10", menu.display.recordText.text);
+
+		Engine.Hold(KeyCode.UpArrow);                 // locked: the cursor stays
+		Engine.Step(30);
+		Engine.Hold(KeyCode.UpArrow, false);
+		Assert.Equal("0:10", menu.display.recordText.text);
+		Engine.Hold(KeyCode.RightArrow);
+		Engine.Step(30);
+		Engine.Hold(KeyCode.RightArrow, false);
+		Engine.Step(60);
+		Assert.Equal("---", menu.display.recordText.text);
+
+		Engine.Press(KeyCode.Escape);                 // back asks first; back again cancels
+		Engine.Step(2);
+		Assert.NotNull(GameObject.Find("Particle(Clone)"));
+		Engine.Press(KeyCode.Escape);
+		Engine.Step(2);
+		Assert.Null(GameObject.Find("Particle(Clone)"));
+
+		Engine.Press(KeyCode.Return);
+		Travel();
+		Assert.Equal("RunEasy1", Application.loadedLevelName);
+		Assert.Equal(new Vector2(1, 0), ChallengeManager.instance.challengeCoord);
 		Assert.Empty(Engine.Exceptions);
 	}
 }
