@@ -1,0 +1,162 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class MatchTests : GameTest
+{
+	GameManager gm;
+	CostumesManager cm;
+	readonly CharacterSelect[] slots = new CharacterSelect[9];
+	MenuObjectRunbow readyOffline;
+
+	// The boot's _GameManager (scene numbers of host/BootScene.cs) in PUN's offline room, with six
+	// costumes: the generic hue/val twins (0, 1), a locked and an unlocked character (2, 3), a
+	// locked and an unlocked generic hue look (4, 5).
+	public MatchTests()
+	{
+		Engine.SetScenes(BootScene.Scenes);
+		UnlockTracker.ResetUnlocks();
+		UnlockTracker.dlcs.Clear();
+		foreach (string unlock in new[] { "CHAR_DEFAULT", "CHAR_SAT", "CHAR_CAP", "MUS_MainLoop", "MUS_MainChill", "MUS_IslandGroove" })
+		{
+			UnlockTracker.SetUnlocked(unlock);
+		}
+		CustomInput.blockInputs = false;
+		InputParser.pause = false;
+		PhotonNetwork.offlineMode = true;
+		PhotonNetwork.CreateRoom("");
+		Color[] palette = Enumerable.Range(0, 10).Select(i => new Color(i / 10f, 0, 1, 1)).ToArray();
+		GameObject go = Make("_GameManager", g =>
+		{
+			gm = g.GetComponent<GameManager>();
+			gm.fonts = gm.jpFonts = new Font[0];
+			gm.colorSet = new Color[4];
+			gm.colourPalettes = Enumerable.Range(0, 6).Select(i => new ColourSet { palette = (ColourPalette)i,
+				colours = Enumerable.Range(0, 4).Select(c => new Color(i / 10f, c / 10f, 0, 1)).ToArray() }).ToArray();
+			gm.onlineMenuNumber = 5; gm.gameSettingsNumber = 6; gm.optionsNumber = 4; gm.galleryNumber = 7;
+			gm.victoryScreenNumber = 20; gm.explainColourmasterNumber = 33; gm.challengeMenuNumber = 25;
+			gm.randomRunEasyLow = 10; gm.randomRunEasyHigh = 11; gm.randomRunMediumLow = 12; gm.randomRunMediumHigh = 13;
+			gm.randomRunHardLow = 14; gm.randomRunHardHigh = 15; gm.randomArenaRangeLow = 16; gm.randomArenaRangeHigh = 17;
+			gm.randomKothRangeLow = 18; gm.randomKothRangeHigh = 19;
+			gm.secondsForBack = 0.5f;
+			gm.transition = Transition();
+			cm = g.GetComponent<CostumesManager>();
+			cm.costumes = new[] {
+				new Costume { code = "DEFAULT", name = "hue", palette = palette },
+				new Costume { code = "DEFAULT", name = "val", femaleSkeleton = true, palette = palette },
+				new Costume { code = "LCK", name = "locked", character = true, palette = palette },
+				new Costume { code = "SAT", name = "space queen satura", character = true, femaleSkeleton = true, palette = palette },
+				new Costume { code = "HAT", name = "hat", palette = palette },
+				new Costume { code = "CAP", name = "cap", palette = palette },
+			};
+		}, typeof(PhotonView), typeof(GameManager), typeof(CostumesManager));
+		LocalizationDictionary.ChangeLanguage(Language.English);   // as the splash does
+		Engine.Step();
+	}
+
+	// A transition prefab: the LevelTransition on a child, with its text and the two skeletons it hides.
+	static GameObject Transition()
+	{
+		GameObject root = new GameObject("Transition");
+		root.SetActive(false);
+		GameObject screen = Child(root, "LevelTransition", typeof(MeshRenderer), typeof(TextMesh));
+		LevelTransition transition = screen.AddComponent<LevelTransition>();
+		transition.transitionLocalization = screen.AddComponent<LocalizedText>();
+		transition.hueObject = Child(root, "Hue", typeof(MeshRenderer), typeof(SkeletonAnimation));
+		transition.valObject = Child(root, "Val", typeof(MeshRenderer), typeof(SkeletonAnimation));
+		Engine.Register(null, root);
+		root.SetActive(true);
+		return root;
+	}
+
+	static GameObject Child(GameObject parent, string name, params System.Type[] components)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		foreach (System.Type type in components)
+		{
+			go.AddComponent(type);
+		}
+		return go;
+	}
+
+	// Scene 3 as the character select scene holds it: nine slots and the start/not-enough items.
+	void CharacterSelectScene()
+	{
+		for (int p = 0; p < 9; p++)
+		{
+			int num = p;
+			GameObject slot = Make("Slot" + p, g =>
+			{
+				g.tag = "Player";
+				CharacterSelect cs = slots[num] = g.GetComponent<CharacterSelect>();
+				cs.playerNum = num;
+				Child(g, "SpriteHue", typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(AnimationSetter));
+				Child(g, "SpriteVal", typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(AnimationSetter));
+				cs.nameText = Child(g, "Name", typeof(MeshRenderer), typeof(TextMesh), typeof(LocalizedText)).GetComponent<TextMesh>();
+				cs.readySign = Child(g, "Ready", typeof(MeshRenderer), typeof(TextMesh), typeof(LocalizedText));
+				cs.animatedController = Child(g, "Controller", typeof(ControllerAppearance));
+				ControllerAppearance ca = cs.animatedController.GetComponent<ControllerAppearance>();
+				ca.channel = Child(cs.animatedController, "Channel", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+				ca.controller = Child(cs.animatedController, "Pad", typeof(SpriteRenderer), typeof(Animator)).GetComponent<SpriteRenderer>();
+				cs.controllerAppearance = new ControllerAppearance[0];
+			}, typeof(PhotonView), typeof(CharacterSelect));
+		}
+		readyOffline = Make("ReadyOffline", g => { MenuObjectRunbow r = g.GetComponent<MenuObjectRunbow>(); r.request = r.createPlayList = r.activateWithMenuNext = true; r.playList = new[] { -1, -1 }; }, typeof(MeshRenderer), typeof(MenuObjectRunbow)).GetComponent<MenuObjectRunbow>();
+		Make("NotEnoughPlayers", null, typeof(MeshRenderer), typeof(MenuObject));
+		Make("ReadyOnlineKeep", null, typeof(MenuObject));
+		Make("ReadyOnlineSwitch", null, typeof(MenuObject));
+		Make("ReadyOnlineBackground", null, typeof(MeshRenderer));
+	}
+
+	// As the menu item leading to character select sets them (MenuObjectRunbow.StartApproved).
+	void LoadCharacterSelect()
+	{
+		gm.setMinPlayers(2);
+		gm.setMaxPlayers(9);
+		Engine.SceneLoading = (index, name) => { if (index == 3) CharacterSelectScene(); };
+		Engine.LoadNow(3);
+		Engine.Step(2);
+	}
+
+	static void Tap(KeyCode key, int frames = 3)
+	{
+		Engine.Press(key);
+		Engine.Step(frames);
+	}
+
+	[Fact]
+	public void StartsWhenEnoughJoinedPlayersAreReadyAndHoldingBackLeaves()
+	{
+		LoadCharacterSelect();
+		MenuObject notEnough = GameObject.Find("NotEnoughPlayers").GetComponent<MenuObject>();
+
+		// One ready player of the two needed: the not-enough item shows, start does not.
+		Tap(KeyCode.Z);
+		Engine.Step(25);
+		Tap(KeyCode.Z);
+		Assert.True(notEnough.selected);
+		Assert.False(readyOffline.selected);
+
+		// A second player joins and readies: start is offered; Next asks CostumesManager, which approves.
+		Tap(KeyCode.Joystick1Button0);
+		Engine.Step(25);
+		Tap(KeyCode.Joystick1Button0);
+		Assert.True(readyOffline.selected);
+		Engine.Step(10);
+		Tap(KeyCode.Z);
+		Assert.Equal(3, gm.playList[0]);
+		Assert.Equal(20, gm.playList[3]);
+		Assert.NotNull(LevelTransition.instance);
+		Assert.Empty(Engine.Exceptions);
+
+		// Holding Back past secondsForBack leaves for the menu (the transition dropped, input unpaused as its end does).
+		Object.Destroy(LevelTransition.instance.transform.parent.gameObject);
+		InputParser.pause = false;
+		Engine.Hold(KeyCode.C);
+		Engine.Step(40);
+		Assert.Equal(new[] { 2 }, gm.playList);
+		Assert.Equal(2, LevelTransition.instance.nextLevel);
+		Assert.Empty(Engine.Exceptions);
+	}
+}
