@@ -159,4 +159,32 @@ public class MatchTests : GameTest
 		Assert.Equal(2, LevelTransition.instance.nextLevel);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void DifficultyItemStepsShowsAndAppliesWithItsRoundsPlayList()
+	{
+		gm.gameMode = 2;   // king of the hill: 5 rounds of random king levels
+		MenuObjectSettings item = Make("Difficulty", g =>
+		{
+			MenuObjectSettings m = g.GetComponent<MenuObjectSettings>();
+			m.setThis = MenuObjectSettings.Settings.difficulty;
+			m.selected = m.activateWithMenuNext = true;
+		}, typeof(MeshRenderer), typeof(PhotonView), typeof(MenuObjectSettings)).GetComponent<MenuObjectSettings>();
+		LocalizedText shown = Make("DifficultyText", g => g.GetComponent<SettingsVisibility>().getInfoFrom = Settings.difficulty,
+			typeof(MeshRenderer), typeof(TextMesh), typeof(LocalizedText), typeof(SettingsVisibility)).GetComponent<LocalizedText>();
+		Engine.Step(10);
+		Assert.Equal(LevelDifficulty.fullRandom, MenuObjectSettings.difficulty);
+
+		Engine.Hold(KeyCode.RightArrow);
+		Engine.Step(8);
+		Engine.Hold(KeyCode.RightArrow, false);
+		Engine.Step(2);
+		Assert.Equal(LevelDifficulty.easy, MenuObjectSettings.difficulty);
+		Assert.Equal("easy", shown.text);
+		Engine.Step(30);
+		Tap(KeyCode.Z);
+		Assert.Equal(LevelDifficulty.easy, gm.levelDifficulty);
+		Assert.Equal(new[] { -2, -2, -2, -2, -2 }, MenuObjectSettings.playList);
+		Assert.Empty(Engine.Exceptions);
+	}
 }
