@@ -187,4 +187,29 @@ public class MatchTests : GameTest
 		Assert.Equal(new[] { -2, -2, -2, -2, -2 }, MenuObjectSettings.playList);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	static T Item<T>(string name, System.Action<T> setup) where T : MenuObject =>
+		Make(name, g => { T m = g.GetComponent<T>(); m.activateWithMenuNext = true; setup?.Invoke(m); },
+			typeof(MeshRenderer), typeof(PhotonView), typeof(T)).GetComponent<T>();
+
+	[Fact]
+	public void ModeItemsJumpToTheStoreWithoutTheirDlcOrSetTheModeAndTransition()
+	{
+		// The space adventure item, unowned offline, jumps to the store button instead.
+		MenuObject store = Item<MenuObject>("Store", null);
+		Item<MenuObjectRunbow>("Space", m => { m.selected = true; m.gameMode = -1; m.needDlc = DownloadableContent.spaceAdventure; m.eShopButton = store; m.playList = new[] { -16 }; });
+		Engine.Step(10);
+		Tap(KeyCode.Z);
+		Assert.True(store.selected);
+		Assert.False(gm.spaceAdventure);
+
+		// Arena leads to the game settings scene (code -11) through a transition.
+		store.selected = false;
+		Item<MenuObjectRunbow>("Arena", m => { m.selected = true; m.gameMode = 3; m.playList = new[] { -11 }; });
+		Engine.Step(10);
+		Tap(KeyCode.Z);
+		Assert.Equal(3, gm.gameMode);
+		Assert.Equal(6, LevelTransition.instance.nextLevel);
+		Assert.Empty(Engine.Exceptions);
+	}
 }
