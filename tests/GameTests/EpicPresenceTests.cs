@@ -12,6 +12,8 @@ public class EpicPresenceTests : GameTest
 	static NetworkManager Boot()
 	{
 		PlayerPrefs.SetInt("epicEnabled", 1);
+		// A fresh process: presence registers its handlers with this run's (reset) Epic service.
+		typeof(EOSPresenceManager).GetField("initialized", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
 		BootScene.Setup();
 		Engine.Step(150);
 		Assert.True(EpicStandIn.Connected);

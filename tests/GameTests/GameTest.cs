@@ -14,6 +14,8 @@ public abstract class GameTest : IDisposable
 		Directory.CreateDirectory(dataPath);
 		Engine.DataPath = dataPath;
 		Engine.Reset();
+		UnityEngine.Random.seed = 1;
+		SaveManager.saveFile = new SaveFile();
 	}
 
 	// A scene object with these components, inspector values set by the caller before Awake runs.
