@@ -54,15 +54,16 @@ public class CharacterSelectAndMatchTests : GameTest
 		Engine.Step();
 	}
 
-	// A transition prefab: the LevelTransition sits on a child, as GameManager.CreateTransition expects.
+	// A transition prefab: the LevelTransition on a child, with its text and the two skeletons it hides.
 	static GameObject Transition()
 	{
 		GameObject root = new GameObject("Transition");
 		root.SetActive(false);
-		GameObject child = new GameObject("LevelTransition");
-		child.transform.parent = root.transform;
-		child.AddComponent<MeshRenderer>();
-		child.AddComponent<LevelTransition>();
+		GameObject screen = Child(root, "LevelTransition", typeof(MeshRenderer), typeof(TextMesh));
+		LevelTransition transition = screen.AddComponent<LevelTransition>();
+		transition.transitionLocalization = screen.AddComponent<LocalizedText>();
+		transition.hueObject = Child(root, "Hue", typeof(MeshRenderer), typeof(SkeletonAnimation));
+		transition.valObject = Child(root, "Val", typeof(MeshRenderer), typeof(SkeletonAnimation));
 		Engine.Register(null, root);
 		root.SetActive(true);
 		return root;
@@ -101,7 +102,7 @@ public class CharacterSelectAndMatchTests : GameTest
 				cs.controllerAppearance = new ControllerAppearance[0];
 			}, typeof(PhotonView), typeof(CharacterSelect));
 		}
-		readyOffline = Make("ReadyOffline", g => g.GetComponent<MenuObjectRunbow>().request = true, typeof(MeshRenderer), typeof(MenuObjectRunbow)).GetComponent<MenuObjectRunbow>();
+		readyOffline = Make("ReadyOffline", g => { MenuObjectRunbow r = g.GetComponent<MenuObjectRunbow>(); r.request = r.createPlayList = r.activateWithMenuNext = true; r.playList = new[] { -1, -1 }; }, typeof(MeshRenderer), typeof(MenuObjectRunbow)).GetComponent<MenuObjectRunbow>();
 		Make("NotEnoughPlayers", null, typeof(MeshRenderer), typeof(MenuObject));
 		Make("ReadyOnlineKeep", null, typeof(MenuObject));
 		Make("ReadyOnlineSwitch", null, typeof(MenuObject));
@@ -189,5 +190,93 @@ public class CharacterSelectAndMatchTests : GameTest
 			Assert.NotEqual(gm.playList[i - 1], gm.playList[i]);
 		}
 		Assert.Equal(new[] { 3, gm.playList[1], gm.playList[2] }, new[] { gm.GetNextLevel(), gm.GetNextLevel(), gm.GetNextLevel() });
+	}
+
+	[Fact]
+	public void StartsWhenEnoughJoinedPlayersAreReadyAndHoldingBackLeaves()
+	{
+		LoadCharacterSelect();
+		MenuObject notEnough = GameObject.Find("NotEnoughPlayers").GetComponent<MenuObject>();
+
+		// One ready player of the two needed: the not-enough item shows, start does not.
+		Tap(KeyCode.Z);
+		Engine.Step(25);
+		Tap(KeyCode.Z);
+		Assert.True(notEnough.selected);
+		Assert.False(readyOffline.selected);
+
+		// A second player joins and readies: start is offered; Next asks CostumesManager, which approves.
+		Tap(KeyCode.Joystick1Button0);
+		Engine.Step(25);
+		Tap(KeyCode.Joystick1Button0);
+		Assert.True(readyOffline.selected);
+		Engine.Step(10);
+		Tap(KeyCode.Z);
+		Assert.Equal(3, gm.playList[0]);
+		Assert.Equal(20, gm.playList[3]);
+		Assert.NotNull(LevelTransition.instance);
+		Assert.Empty(Engine.Exceptions);
+
+		// Holding Back past secondsForBack leaves for the menu (the transition dropped, input unpaused as its end does).
+		Object.Destroy(LevelTransition.instance.transform.parent.gameObject);
+		InputParser.pause = false;
+		Engine.Hold(KeyCode.C);
+		Engine.Step(40);
+		Assert.Equal(new[] { 2 }, gm.playList);
+		Assert.Equal(2, LevelTransition.instance.nextLevel);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void DifficultyItemStepsShowsAndAppliesWithItsRoundsPlayList()
+	{
+		gm.gameMode = 2;   // king of the hill: 5 rounds of random king levels
+		MenuObjectSettings item = Make("Difficulty", g =>
+		{
+			MenuObjectSettings m = g.GetComponent<MenuObjectSettings>();
+			m.setThis = MenuObjectSettings.Settings.difficulty;
+			m.selected = m.activateWithMenuNext = true;
+		}, typeof(MeshRenderer), typeof(PhotonView), typeof(MenuObjectSettings)).GetComponent<MenuObjectSettings>();
+		LocalizedText shown = Make("DifficultyText", g => g.GetComponent<SettingsVisibility>().getInfoFrom = Settings.difficulty,
+			typeof(MeshRenderer), typeof(TextMesh), typeof(LocalizedText), typeof(SettingsVisibility)).GetComponent<LocalizedText>();
+		Engine.Step(10);
+		Assert.Equal(LevelDifficulty.fullRandom, MenuObjectSettings.difficulty);
+
+		Engine.Hold(KeyCode.RightArrow);
+		Engine.Step(8);
+		Engine.Hold(KeyCode.RightArrow, false);
+		Engine.Step(2);
+		Assert.Equal(LevelDifficulty.easy, MenuObjectSettings.difficulty);
+		Assert.Equal("easy", shown.text);
+		Engine.Step(30);
+		Tap(KeyCode.Z);
+		Assert.Equal(LevelDifficulty.easy, gm.levelDifficulty);
+		Assert.Equal(new[] { -2, -2, -2, -2, -2 }, MenuObjectSettings.playList);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	static T Item<T>(string name, System.Action<T> setup) where T : MenuObject =>
+		Make(name, g => { T m = g.GetComponent<T>(); m.activateWithMenuNext = true; setup?.Invoke(m); },
+			typeof(MeshRenderer), typeof(PhotonView), typeof(T)).GetComponent<T>();
+
+	[Fact]
+	public void ModeItemsJumpToTheStoreWithoutTheirDlcOrSetTheModeAndTransition()
+	{
+		// The space adventure item, unowned offline, jumps to the store button instead.
+		MenuObject store = Item<MenuObject>("Store", null);
+		Item<MenuObjectRunbow>("Space", m => { m.selected = true; m.gameMode = -1; m.needDlc = DownloadableContent.spaceAdventure; m.eShopButton = store; m.playList = new[] { -16 }; });
+		Engine.Step(10);
+		Tap(KeyCode.Z);
+		Assert.True(store.selected);
+		Assert.False(gm.spaceAdventure);
+
+		// Arena leads to the game settings scene (code -11) through a transition.
+		store.selected = false;
+		Item<MenuObjectRunbow>("Arena", m => { m.selected = true; m.gameMode = 3; m.playList = new[] { -11 }; });
+		Engine.Step(10);
+		Tap(KeyCode.Z);
+		Assert.Equal(3, gm.gameMode);
+		Assert.Equal(6, LevelTransition.instance.nextLevel);
+		Assert.Empty(Engine.Exceptions);
 	}
 }

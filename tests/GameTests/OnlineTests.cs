@@ -12,10 +12,23 @@ public class OnlineTests : GameTest
 
 	// The boot objects (splash left out), the transition prefab, and the network manager's inspector values:
 	// its banner and the menu items it drives are its children, so they outlive scene loads as it does.
-	void Boot()
+	void Boot(bool epic = false)
 	{
-		BootScene.Setup();
-		GameObject.Find("Splash").SetActive(false);
+		if (epic)
+		{
+			// Signed in to Epic at boot (the splash waits for it); presence registers its handlers with
+			// this run's reset Epic service, as in a fresh process.
+			PlayerPrefs.SetInt("epicEnabled", 1);
+			typeof(EOSPresenceManager).GetField("initialized", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+			BootScene.Setup();
+			Engine.Step(150);
+			Assert.True(Epic.OnlineServices.EpicStandIn.Connected);
+		}
+		else
+		{
+			BootScene.Setup();
+			GameObject.Find("Splash").SetActive(false);
+		}
 		GameManager.instance.fonts = new Font[0];
 		GameManager.instance.colourPalettes = new ColourSet[0];
 		GameManager.instance.GetComponent<CostumesManager>().enabled = false;   // the character select screen is not built here
@@ -222,6 +235,40 @@ public class OnlineTests : GameTest
 		Assert.True(SteamStandIn.IsMember(lobby));
 		Assert.Equal("1234", PhotonNetwork.room.name);
 		Assert.Same(nm, NetworkManager.instance);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void HostingSetsPresenceAndInviteLeavingClearsThemAndAnAcceptedInviteJoins()
+	{
+		Boot(epic: true);
+		Engine.LoadNow(5);
+		MenuItem(item =>
+		{
+			item.setPrivate = item.setHost = true;
+			item.setGameMode = 2;
+			item.setNumberOfPlayers = 1;
+		});
+		Engine.Step(10);
+		Engine.Press(KeyCode.Return);
+		Engine.Step(200);
+		string code = PhotonNetwork.room.name;
+		Assert.Equal(code + " 0", Epic.OnlineServices.EpicStandIn.PresenceJoinInfo);
+		Assert.Equal(code + " 0", Epic.OnlineServices.EpicStandIn.InvitePayload);
+
+		Make("Prompt", null, typeof(DisconnectPrompt));
+		Engine.Press(KeyCode.Return);
+		Engine.Step(200);
+		Assert.Null(Epic.OnlineServices.EpicStandIn.PresenceJoinInfo);
+		Assert.Equal("", Epic.OnlineServices.EpicStandIn.InvitePayload);
+
+		PhotonServer.AddRoom("4321", new Hashtable { { "mode", "private" }, { "maxp", 4 }, { "players", 1 } }, lobby: "runbow");
+		Assert.Equal(1, Epic.OnlineServices.EpicStandIn.FireCustomInviteAccepted("4321 0"));
+		Engine.Step(200);
+		Assert.Equal("4321", PhotonNetwork.room.name);
+		Assert.Same(nm, NetworkManager.instance);
+		Assert.Equal("4321 0", Epic.OnlineServices.EpicStandIn.PresenceJoinInfo);
+		Assert.Equal(Epic.OnlineServices.Result.Success, Epic.OnlineServices.EpicStandIn.FinalizedInvites.Single().result);
 		Assert.Empty(Engine.Exceptions);
 	}
 }
