@@ -4,34 +4,6 @@ using Xunit;
 
 public class AdventureTests : GameTest
 {
-	static GameObject Child(GameObject parent, string name, params Type[] components)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		foreach (Type type in components)
-		{
-			go.AddComponent(type);
-		}
-		return go;
-	}
-
-	// The level transition prefab (root with the sliding panel), as GameManager.CreateTransition instantiates it.
-	static GameObject TransitionPrefab()
-	{
-		GameObject root = new GameObject("_Transition");
-		root.SetActive(false);
-		GameObject panel = Child(root, "Panel", typeof(MeshRenderer), typeof(TextMesh), typeof(LocalizedText), typeof(LevelTransition));
-		LevelTransition lt = panel.GetComponent<LevelTransition>();
-		lt.transitionText = panel.GetComponent<TextMesh>();
-		lt.transitionLocalization = panel.GetComponent<LocalizedText>();
-		lt.hueObject = Child(root, "Hue", typeof(MeshRenderer), typeof(SkeletonAnimation));
-		lt.valObject = Child(root, "Val", typeof(MeshRenderer), typeof(SkeletonAnimation));
-		lt.skull = Child(root, "Skull", typeof(SpriteRenderer), typeof(Animator));
-		Engine.Register(null, root);
-		root.SetActive(true);
-		return root;
-	}
-
 	// Offline game manager in the menus, with the transition prefab; the camera is the target scene's.
 	static GameManager Game(int scene)
 	{

@@ -39,7 +39,7 @@ public class CharacterSelectAndMatchTests : GameTest
 			gm.randomRunHardLow = 14; gm.randomRunHardHigh = 15; gm.randomArenaRangeLow = 16; gm.randomArenaRangeHigh = 17;
 			gm.randomKothRangeLow = 18; gm.randomKothRangeHigh = 19;
 			gm.secondsForBack = 0.5f;
-			gm.transition = Transition();
+			gm.transition = TransitionPrefab();
 			cm = g.GetComponent<CostumesManager>();
 			cm.costumes = new[] {
 				new Costume { code = "DEFAULT", name = "hue", palette = palette },
@@ -52,32 +52,6 @@ public class CharacterSelectAndMatchTests : GameTest
 		}, typeof(PhotonView), typeof(GameManager), typeof(CostumesManager));
 		LocalizationDictionary.ChangeLanguage(Language.English);   // as the splash does
 		Engine.Step();
-	}
-
-	// A transition prefab: the LevelTransition on a child, with its text and the two skeletons it hides.
-	static GameObject Transition()
-	{
-		GameObject root = new GameObject("Transition");
-		root.SetActive(false);
-		GameObject screen = Child(root, "LevelTransition", typeof(MeshRenderer), typeof(TextMesh));
-		LevelTransition transition = screen.AddComponent<LevelTransition>();
-		transition.transitionLocalization = screen.AddComponent<LocalizedText>();
-		transition.hueObject = Child(root, "Hue", typeof(MeshRenderer), typeof(SkeletonAnimation));
-		transition.valObject = Child(root, "Val", typeof(MeshRenderer), typeof(SkeletonAnimation));
-		Engine.Register(null, root);
-		root.SetActive(true);
-		return root;
-	}
-
-	static GameObject Child(GameObject parent, string name, params System.Type[] components)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		foreach (System.Type type in components)
-		{
-			go.AddComponent(type);
-		}
-		return go;
 	}
 
 	// Scene 3 as the character select scene holds it: nine slots and the start/not-enough items.

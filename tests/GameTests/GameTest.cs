@@ -32,6 +32,45 @@ public abstract class GameTest : IDisposable
 		return go;
 	}
 
+	// A child of parent with these components, added before any of them wakes.
+	protected static GameObject Child(GameObject parent, string name, params Type[] components)
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		go.transform.parent = parent.transform;
+		foreach (Type type in components)
+		{
+			go.AddComponent(type);
+		}
+		go.SetActive(true);
+		return go;
+	}
+
+	// The level transition prefab, as GameManager.CreateTransition instantiates it: a root holding the
+	// LevelTransition with its texts, skeletons and emblems.
+	protected static GameObject TransitionPrefab()
+	{
+		GameObject root = new GameObject("Transition");
+		root.SetActive(false);
+		LevelTransition t = Child(root, "Screen", typeof(MeshRenderer), typeof(LevelTransition)).GetComponent<LevelTransition>();
+		GameObject text = Child(root, "Text", typeof(TextMesh), typeof(MeshRenderer), typeof(LocalizedText));
+		t.transitionText = text.GetComponent<TextMesh>();
+		t.transitionLocalization = text.GetComponent<LocalizedText>();
+		t.colourmasterLocalization = Child(root, "CMText", typeof(TextMesh), typeof(MeshRenderer), typeof(LocalizedText)).GetComponent<LocalizedText>();
+		t.hueObject = Child(root, "Hue", typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(AnimationSetter));
+		t.valObject = Child(root, "Val", typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(AnimationSetter));
+		t.skull = Child(root, "Skull", typeof(SpriteRenderer), typeof(Animator));
+		t.colourmaster = Child(root, "Colourmaster", typeof(MeshRenderer));
+		t.runteam = Child(root, "Runteam", typeof(MeshRenderer));
+		foreach (GameObject emblem in new[] { t.skull, t.colourmaster, t.runteam })
+		{
+			emblem.GetComponent<Renderer>().enabled = false;
+		}
+		Engine.Register(null, root);
+		root.SetActive(true);
+		return root;
+	}
+
 	public void Dispose()
 	{
 		Engine.Reset();

@@ -73,42 +73,6 @@ public class LevelAndModeTests : GameTest
 		return gm;
 	}
 
-	// The transition prefab: a root holding the LevelTransition with its text, skeletons and emblems.
-	static GameObject TransitionPrefab()
-	{
-		GameObject root = new GameObject("Transition");
-		root.SetActive(false);
-		GameObject Part(string name, params Type[] types)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.parent = root.transform;
-			foreach (Type type in types)
-			{
-				go.AddComponent(type);
-			}
-			return go;
-		}
-		GameObject screen = Part("Screen", typeof(MeshRenderer));
-		LevelTransition t = screen.AddComponent<LevelTransition>();
-		GameObject text = Part("Text", typeof(TextMesh), typeof(MeshRenderer), typeof(LocalizedText));
-		GameObject cmText = Part("CMText", typeof(TextMesh), typeof(MeshRenderer), typeof(LocalizedText));
-		t.transitionText = text.GetComponent<TextMesh>();
-		t.transitionLocalization = text.GetComponent<LocalizedText>();
-		t.colourmasterLocalization = cmText.GetComponent<LocalizedText>();
-		t.hueObject = Part("Hue", typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(AnimationSetter));
-		t.valObject = Part("Val", typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(AnimationSetter));
-		t.skull = Part("Skull", typeof(SpriteRenderer), typeof(Animator));
-		t.colourmaster = Part("Colourmaster", typeof(MeshRenderer));
-		t.runteam = Part("Runteam", typeof(MeshRenderer));
-		foreach (GameObject emblem in new[] { t.skull, t.colourmaster, t.runteam })
-		{
-			emblem.GetComponent<Renderer>().enabled = false;
-		}
-		Engine.Register(null, root);
-		root.SetActive(true);
-		return root;
-	}
-
 	// A player prefab as "Prefabs/Player": body, input, the Hue skeleton and its death bursts.
 	static GameObject PlayerPrefab()
 	{

@@ -27,32 +27,6 @@ public class MenuAndControlsTests : GameTest
 	static float[] Pitches(AudioClip clip) =>
 		UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(s => s.clip == clip).Select(s => s.pitch).ToArray();
 
-	// GameManager's transition prefab: a screen (LevelTransition) under a root, with the two skeletons it hides.
-	static void TransitionPrefab()
-	{
-		GameObject root = new GameObject("Transition");
-		root.SetActive(false);
-		GameObject screen = new GameObject("Screen"), hue = new GameObject("Hue"), val = new GameObject("Val");
-		foreach (GameObject g in new[] { screen, hue, val })
-		{
-			g.transform.parent = root.transform;
-			g.AddComponent<SpriteRenderer>();
-		}
-		hue.AddComponent<SkeletonAnimation>();
-		val.AddComponent<SkeletonAnimation>();
-		screen.AddComponent<TextMesh>();
-		LevelTransition transition = screen.AddComponent<LevelTransition>();
-		transition.transitionLocalization = screen.AddComponent<LocalizedText>();
-		transition.hueObject = hue;
-		transition.valObject = val;
-		Engine.Register(null, root);
-		root.SetActive(true);
-		GameManager.instance.transition = root;
-		// inspector arrays are empty, not null, in a scene
-		GameManager.instance.fonts = new Font[0];
-		UnityEngine.Object.FindObjectOfType<NetworkManager>().disconnectRenderers = new Renderer[0];
-	}
-
 	[Fact]
 	public void ArrowsMoveTheSelectionAndNextBackActivateIt()
 	{
@@ -117,7 +91,7 @@ public class MenuAndControlsTests : GameTest
 		Engine.Step();
 		Assert.True(Engine.QuitRequested);
 
-		TransitionPrefab();
+		GameManager.instance.transition = TransitionPrefab();
 		exit.selected = false;
 		Item<MenuObject>("Idle", m => { m.selected = true; m.restartGameAfter = 0.5f; });
 		Engine.Step(200);

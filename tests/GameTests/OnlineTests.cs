@@ -46,7 +46,7 @@ public class OnlineTests : GameTest
 			}
 			Make("ReadyOnlineBackground", null, typeof(SpriteRenderer));
 		};
-		transition = Transition();
+		transition = TransitionPrefab();
 		GameManager.instance.transition = transition;
 		GameObject go = GameObject.Find("_NetworkManager");
 		nm = go.GetComponent<NetworkManager>();
@@ -54,42 +54,15 @@ public class OnlineTests : GameTest
 		nm.errorMessageSeconds = 5;
 		nm.pressBackToDisconnectSeconds = 1;
 		nm.disconnectRenderers = new Renderer[0];
-		nm.errorMessageText = Part(go, "ErrorText", typeof(TextMesh), typeof(LocalizedText)).GetComponent<LocalizedText>();
-		nm.errorMessageSprite = Part(go, "ErrorSprite", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
-		nm.errorMessageBackground = Part(go, "ErrorBackground", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
-		nm.goBackToOnlineMenu = Part(go, "BackToOnline", typeof(MenuObjectRunbow)).GetComponent<MenuObjectRunbow>();
+		nm.errorMessageText = Child(go, "ErrorText", typeof(TextMesh), typeof(LocalizedText)).GetComponent<LocalizedText>();
+		nm.errorMessageSprite = Child(go, "ErrorSprite", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+		nm.errorMessageBackground = Child(go, "ErrorBackground", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+		nm.goBackToOnlineMenu = Child(go, "BackToOnline", typeof(MenuObjectRunbow)).GetComponent<MenuObjectRunbow>();
 		nm.goBackToOnlineMenu.playList = new[] { 5 };
-		nm.goToANewRoom = Part(go, "NewRoom", typeof(MenuObjectNetwork)).GetComponent<MenuObjectNetwork>();
+		nm.goToANewRoom = Child(go, "NewRoom", typeof(MenuObjectNetwork)).GetComponent<MenuObjectNetwork>();
 		nm.goToANewRoom.connect = true;
 		nm.goToANewRoom.transition = transition;
 		Engine.Step(2);
-	}
-
-	static GameObject Part(GameObject parent, string name, params Type[] components)
-	{
-		GameObject go = new GameObject(name);
-		go.SetActive(false);
-		go.transform.parent = parent.transform;
-		foreach (Type type in components)
-		{
-			go.AddComponent(type);
-		}
-		go.SetActive(true);
-		return go;
-	}
-
-	static GameObject Transition()
-	{
-		GameObject root = new GameObject("Transition");
-		root.SetActive(false);
-		GameObject t = Part(root, "LevelTransition", typeof(MeshRenderer), typeof(LevelTransition));
-		LevelTransition lt = t.GetComponent<LevelTransition>();
-		lt.transitionLocalization = Part(t, "Text", typeof(TextMesh), typeof(LocalizedText)).GetComponent<LocalizedText>();
-		lt.hueObject = Part(t, "Hue", typeof(MeshRenderer), typeof(SkeletonAnimation));
-		lt.valObject = Part(t, "Val", typeof(MeshRenderer), typeof(SkeletonAnimation));
-		Engine.Register(null, root);
-		root.SetActive(true);
-		return root;
 	}
 
 	// A menu item of the online menu, selected, that Return activates.

@@ -19,17 +19,6 @@ public class PlayerTests : GameTest
 		return go;
 	}
 
-	static GameObject Child(GameObject parent, string name, params Type[] components)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		foreach (Type type in components)
-		{
-			go.AddComponent(type);
-		}
-		return go;
-	}
-
 	static Color[] Palette(float blue)
 	{
 		Color[] palette = new Color[10];
