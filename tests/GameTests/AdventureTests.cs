@@ -13,8 +13,6 @@ public class AdventureTests : GameTest
 		Make("_GameManager", go => {
 			GameManager gm = go.GetComponent<GameManager>();
 			gm.transition = TransitionPrefab();
-			gm.fonts = gm.jpFonts = new Font[0];
-			gm.colourPalettes = new ColourSet[0];
 			gm.randomRunEasyLow = gm.scenesBeforeRun = 10;
 			gm.challengeMenuNumber = 25;
 			go.GetComponent<CostumesManager>().costumes = new[] { new Costume { character = true, name = "Hue", code = "HUE", palette = new Color[10] } };
@@ -109,8 +107,6 @@ public class AdventureTests : GameTest
 		display.medalIcon = d;
 		display.medalParticle = particle;
 		display.difficultyColors = new[] { Color.green, Color.yellow, Color.red, Color.magenta };
-		display.coloredText = new TextMesh[0];
-		display.medals = new SpriteRenderer[0];
 		root.SetActive(true);
 		return menu;
 	}

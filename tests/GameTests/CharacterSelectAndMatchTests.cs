@@ -29,7 +29,6 @@ public class CharacterSelectAndMatchTests : GameTest
 		GameObject go = Make("_GameManager", g =>
 		{
 			gm = g.GetComponent<GameManager>();
-			gm.fonts = gm.jpFonts = new Font[0];
 			gm.colorSet = new Color[4];
 			gm.colourPalettes = Enumerable.Range(0, 6).Select(i => new ColourSet { palette = (ColourPalette)i,
 				colours = Enumerable.Range(0, 4).Select(c => new Color(i / 10f, c / 10f, 0, 1)).ToArray() }).ToArray();
@@ -73,7 +72,6 @@ public class CharacterSelectAndMatchTests : GameTest
 				ControllerAppearance ca = cs.animatedController.GetComponent<ControllerAppearance>();
 				ca.channel = Child(cs.animatedController, "Channel", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
 				ca.controller = Child(cs.animatedController, "Pad", typeof(SpriteRenderer), typeof(Animator)).GetComponent<SpriteRenderer>();
-				cs.controllerAppearance = new ControllerAppearance[0];
 			}, typeof(PhotonView), typeof(CharacterSelect));
 		}
 		readyOffline = Make("ReadyOffline", g => { MenuObjectRunbow r = g.GetComponent<MenuObjectRunbow>(); r.request = r.createPlayList = r.activateWithMenuNext = true; r.playList = new[] { -1, -1 }; }, typeof(MeshRenderer), typeof(MenuObjectRunbow)).GetComponent<MenuObjectRunbow>();

@@ -35,8 +35,6 @@ public class LevelAndModeTests : GameTest
 		gm = Make("_GameManager", go => {
 			GameManager g = go.GetComponent<GameManager>();
 			g.colorSet = new[] { Color.red, Color.blue, Color.green, Color.yellow };
-			g.colourPalettes = new ColourSet[0];
-			g.fonts = g.jpFonts = new Font[0];
 			g.victoryScreenNumber = 20;
 			g.randomRunEasyLow = 10; g.randomRunEasyHigh = 11; g.randomRunMediumLow = 12; g.randomRunMediumHigh = 13;
 			g.randomRunHardLow = 14; g.randomRunHardHigh = 15; g.randomArenaRangeLow = 16; g.randomArenaRangeHigh = 17;
@@ -59,9 +57,7 @@ public class LevelAndModeTests : GameTest
 		Engine.SceneLoading = (index, name) => {
 			Make("Main Camera", go => { go.tag = "MainCamera"; go.GetComponent<Camera>().orthographic = true; go.GetComponent<Camera>().orthographicSize = 13; go.transform.position = new Vector3(0, 0, -10); }, typeof(Camera));
 			levelManager = Make("_LevelManager", go => {
-				go.GetComponent<LevelManager>().cameraWaypoint = new Transform[0];
 				PowerupsController powerups = go.GetComponent<PowerupsController>();
-				powerups.powerupPackages = new PowerupPackage[0];
 				powerups.extraPunch = new bool[9];
 				powerups.backwardsPunch = new bool[9];
 				setup?.Invoke(go.GetComponent<LevelManager>());
@@ -211,7 +207,7 @@ public class LevelAndModeTests : GameTest
 			if (index != 9)
 			{
 				Make("Main Camera", go => { go.tag = "MainCamera"; go.GetComponent<Camera>().orthographic = true; }, typeof(Camera));
-				Make("_LevelManager", go => { go.GetComponent<LevelManager>().cameraWaypoint = new Transform[0]; go.GetComponent<PowerupsController>().powerupPackages = new PowerupPackage[0]; go.GetComponent<PowerupsController>().extraPunch = new bool[9]; }, typeof(LevelManager), typeof(PowerupsController));
+				Make("_LevelManager", go => { go.GetComponent<PowerupsController>().extraPunch = new bool[9]; }, typeof(LevelManager), typeof(PowerupsController));
 				build();
 			}
 		};

@@ -29,8 +29,6 @@ public class OnlineTests : GameTest
 			BootScene.Setup();
 			GameObject.Find("Splash").SetActive(false);
 		}
-		GameManager.instance.fonts = new Font[0];
-		GameManager.instance.colourPalettes = new ColourSet[0];
 		GameManager.instance.GetComponent<CostumesManager>().enabled = false;   // the character select screen is not built here
 		NetworkManager.instance = null;
 		NetworkManager.tryingToConnect = NetworkManager.waiting = NetworkManager.disconnecting = false;
@@ -53,7 +51,6 @@ public class OnlineTests : GameTest
 		nm.passwordLength = 4;
 		nm.errorMessageSeconds = 5;
 		nm.pressBackToDisconnectSeconds = 1;
-		nm.disconnectRenderers = new Renderer[0];
 		nm.errorMessageText = Child(go, "ErrorText", typeof(TextMesh), typeof(LocalizedText)).GetComponent<LocalizedText>();
 		nm.errorMessageSprite = Child(go, "ErrorSprite", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
 		nm.errorMessageBackground = Child(go, "ErrorBackground", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();

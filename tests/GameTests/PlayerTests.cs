@@ -38,9 +38,7 @@ public class PlayerTests : GameTest
 			new Costume { character = true, femaleSkeleton = true, name = "Val", code = "VAL", palette = Palette(1) } },
 			typeof(PhotonView), typeof(GameManager), typeof(CostumesManager));
 		Make("_LevelManager", go => {
-			go.GetComponent<LevelManager>().cameraWaypoint = new Transform[0];
 			go.GetComponent<PowerupsController>().extraPunch = new bool[9];
-			go.GetComponent<PowerupsController>().powerupPackages = new PowerupPackage[0];
 		}, typeof(LevelManager), typeof(PowerupsController));
 		Floor(new Vector3(0, -0.5f, 0), new Vector3(60, 1, 1));
 	}
@@ -70,7 +68,6 @@ public class PlayerTests : GameTest
 		GameObject cursor = Prefab("OOSArrow", go => {
 			go.GetComponent<LookAtPlayer>().hueFace = Prefab("HueFace", null, typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(AnimationSetter));
 			go.GetComponent<LookAtPlayer>().valFace = Prefab("ValFace", null, typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(AnimationSetter));
-			go.GetComponent<ColoredObject>().textureBasedOnPlayer = new Sprite[0];
 		}, typeof(SpriteRenderer), typeof(LookAtPlayer), typeof(ColoredObject));
 		GameObject ghost = Prefab("Ghost", go => {
 			Child(go, "GhostHue", typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(AnimationSetter));

@@ -37,14 +37,12 @@ public class PowerupAndColourTests : GameTest
 		return Make("_LevelManager", go => {
 			LevelManager lm = go.GetComponent<LevelManager>();
 			lm.enabled = false;
-			lm.cameraWaypoint = new Transform[0];
 			PowerupsController pc = go.GetComponent<PowerupsController>();
 			pc.howManyPowerups = 10;
 			pc.respawnSeconds = 1;
 			pc.extraPunch = new bool[9];
 			pc.imgObject = icon;
 			pc.powerupTextures = new Texture[10];
-			pc.powerupPackages = new PowerupPackage[0];
 			pc.lightningObject = pc.electrifiedHueObject = pc.electrifiedValObject = pc.shockParticlesObject = pc.whiteScreenObject = particles;
 			pc.timeSlowParticleObject = pc.switchParticleObject = pc.grayScaleParticleObject = pc.mimicryParticleObject = pc.cameraInverseParticleObject = particles;
 			setup?.Invoke(pc);
@@ -92,7 +90,6 @@ public class PowerupAndColourTests : GameTest
 			go.transform.parent = holder.transform;
 			go.transform.position = position;
 			PowerupBox box = go.GetComponent<PowerupBox>();
-			box.myParticles = new ParticleSystem[0];
 			setup?.Invoke(box);
 		}, typeof(MeshRenderer), typeof(BoxCollider), typeof(PhotonView), typeof(PowerupBox)).GetComponent<PowerupBox>();
 	}
