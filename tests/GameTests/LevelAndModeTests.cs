@@ -256,4 +256,43 @@ public class LevelAndModeTests : GameTest
 		Assert.False(InputParser.pause);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void KingOfTheHillLonePlayerCountsDownAndScoresDeadRespawn()
+	{
+		KingOfTheHill hill = null;
+		Level(18, 2, 2, () => {
+			Spawnpoint(-3, 0);
+			Spawnpoint(3, 0);
+			QuickGrid();
+			GameObject poof = Make("Poof", null, typeof(SpriteRenderer));
+			Engine.Register(null, poof);
+			hill = Make("Hill", go => {
+				KingOfTheHill k = go.GetComponent<KingOfTheHill>();
+				k.secondsToWinIf2To5 = 2;
+				k.secondsToRespawn = 0.5f;
+				k.counter = Text("Counter").gameObject;
+				k.aura1 = k.aura2 = Make("Aura", null, typeof(SpriteRenderer), typeof(ColoredObject)).GetComponent<ColoredObject>();
+				k.respawnAnimation = poof;
+			}, typeof(BoxCollider), typeof(KingOfTheHill)).GetComponent<KingOfTheHill>();
+		});
+		Engine.Step();
+		MovementController[] players = UnityEngine.Object.FindObjectsOfType<MovementController>();
+		MovementController king = players[0];
+		int dead = players[1].playerNum;
+		players[1].transform.position = new Vector3(-40, 0, 0);
+		Engine.SendMessageTo(hill.gameObject, "OnTriggerEnter", king.collider);
+		Engine.Step(2);
+		Assert.False(gm.playersAlive[dead]);
+		Assert.Equal("2", hill.counter.GetComponent<TextMesh>().text);
+		Assert.True(hill.counter.GetComponent<MeshRenderer>().enabled);
+		Engine.Step(40);
+		Assert.True(gm.playersAlive[dead]);
+		Assert.Contains(UnityEngine.Object.FindObjectsOfType<MovementController>(), m => m.playerNum == dead);
+		Assert.True(LevelTransition.instance == null);
+		Engine.Step(90);
+		Assert.Equal(1, gm.getScore(king.playerNum));
+		Assert.Equal(king.playerNum, LevelTransition.instance.playerNumber);
+		Assert.Empty(Engine.Exceptions);
+	}
 }
