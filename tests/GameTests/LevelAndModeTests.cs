@@ -295,4 +295,48 @@ public class LevelAndModeTests : GameTest
 		Assert.Equal(king.playerNum, LevelTransition.instance.playerNumber);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	// The victory screen's ScoreManager, with a winner text and one score line a player slot.
+	static ScoreManager Results() => Make("ScoreManager", go => {
+		ScoreManager results = go.GetComponent<ScoreManager>();
+		results.winnerText = Text("Winner");
+		results.scoreText = new TextMesh[9];
+		for (int i = 0; i < 9; i++)
+		{
+			results.scoreText[i] = Text("Score" + i);
+		}
+	}, typeof(ScoreManager)).GetComponent<ScoreManager>();
+
+	[Fact]
+	public void ResultsListScoresAndNameWinnerTieOrNobody()
+	{
+		Level(10, 1, 3, () => { Spawnpoint(-3, 0); Spawnpoint(0, 0); Spawnpoint(3, 0); QuickGrid(); });
+		gm.updateScore(0, 1);
+		gm.updateScore(1, 1);
+		gm.updateScore(2, 2);
+		ScoreManager results = null;
+		Engine.SceneLoading = (index, name) => results = Results();
+		Engine.LoadNow(20);
+		Engine.SceneLoading = null;
+		Engine.Step();
+		Assert.Equal("red - 1", results.scoreText[0].text);
+		Assert.Equal("yellow - 2", results.scoreText[2].text);
+		Assert.False(results.scoreText[3].gameObject.activeSelf);
+		Assert.Equal("yellow WINS", results.winnerText.text);
+		Assert.Equal(gm.GetComponent<CostumesManager>().GetColor(2), results.winnerText.GetComponent<Renderer>().material.color);
+
+		gm.updateScore(0, 1);
+		gm.updateScore(1, 1);
+		results = Results();
+		Engine.Step();
+		Assert.Equal("IT'S A TIE", results.winnerText.text);
+		for (int i = 0; i < 3; i++)
+		{
+			gm.updateScore(i, -2);
+		}
+		results = Results();
+		Engine.Step();
+		Assert.Equal("NOBODY WINS", results.winnerText.text);
+		Assert.Empty(Engine.Exceptions);
+	}
 }
