@@ -160,4 +160,137 @@ public class StatsAndSoundTests : GameTest
 		Assert.Empty(Object.FindObjectsOfType<AudioSource>());
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	// The booted menu with a gallery viewer and a row of thumbnails (the first selected) that open it.
+	static MenuObjectGallery Gallery(params string[] items)
+	{
+		BootScene.Setup();
+		Engine.Step(150);
+		GameObject g = Make("Gallery", null, typeof(MenuObjectGallery));
+		MenuObjectGallery gallery = g.GetComponent<MenuObjectGallery>();
+		SpriteRenderer Sprite(string name) => Child(g, name, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+		LocalizedText Text(string name) => Child(g, name, typeof(TextMesh), typeof(MeshRenderer), typeof(LocalizedText)).GetComponent<LocalizedText>();
+		gallery.mySprite = Sprite("Art");
+		gallery.spriteBackground = Sprite("Backdrop");
+		gallery.myVideo = Child(g, "Video", typeof(MeshRenderer), typeof(AudioSource)).GetComponent<MeshRenderer>();
+		gallery.descriptionText = Text("Description").gameObject;
+		gallery.myHue = Child(g, "Hue", typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(AnimationSetter));
+		gallery.myVal = Child(g, "Val", typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(AnimationSetter));
+		gallery.myVal.GetComponent<AnimationSetter>().female = true;
+		gallery.characterName = Text("Name");
+		gallery.gameName = new[] { Text("Game0"), Text("Game1"), Text("Game2") };
+		gallery.characterBackgrounds = new[] { Sprite("Backing0"), Sprite("Backing1") };
+		gallery.characterStates = new[] { Sprite("Manual"), Sprite("Costume"), Sprite("Animation") };
+		gallery.zoomArrows = new[] { Sprite("Arrow") };
+		MenuObject previous = null;
+		foreach (string item in items)
+		{
+			MenuObject thumb = Make(item, go =>
+			{
+				MenuObject m = go.GetComponent<MenuObject>();
+				(m.galleryItem, m.next, m.galleryZoom, m.selected) = (item, g, 1, previous == null);
+				if (previous)
+				{
+					m.left = previous.gameObject;
+					previous.right = go;
+				}
+			}, typeof(MenuObject)).GetComponent<MenuObject>();
+			previous = thumb;
+		}
+		Engine.Step(10);
+		return gallery;
+	}
+
+	static void Tap(KeyCode key, int frames = 2)
+	{
+		Engine.Press(key);
+		Engine.Step(frames);
+	}
+
+	static bool Selected(string name) => GameObject.Find(name).GetComponent<MenuObject>().selected;
+
+	[Fact]
+	public void GalleryOpensUnlockedArtZoomsPansSkipsLockedAndPlaysAnAnimatic()
+	{
+		Sprite art = new Sprite();
+		Engine.Register("Gallery/Piece", art);
+		GameObject film = new GameObject("Film");
+		Engine.Register("Gallery/Animatics/BowhemothEnd", film);
+		MenuObjectGallery gallery = Gallery("ART_Piece", "ART_Locked", "ANIM_BowhemothEnd");
+		UnlockTracker.SetUnlocked("ANIM_BowhemothEnd");
+		MusicManager.SetVolume(0.5f);
+		Transform view = gallery.mySprite.transform;
+
+		Tap(KeyCode.Z, 10);                             // locked: the thumbnail stays
+		Assert.False(gallery.selected);
+		UnlockTracker.SetUnlocked("ART_Piece");
+		Tap(KeyCode.Z, 10);
+		Assert.True(gallery.selected && gallery.mySprite.enabled);
+		Assert.Same(art, gallery.mySprite.sprite);
+		Assert.Equal(new Vector3(0.5f, 0.5f, 1), view.localScale);
+
+		Tap(KeyCode.Z);                                 // zoom in, pan, zoom out
+		Assert.Equal(new Vector3(1, 1, 2), view.localScale);
+		Assert.True(gallery.zoomArrows[0].enabled);
+		Engine.Hold(KeyCode.RightArrow);
+		Engine.Step(5);
+		Engine.Hold(KeyCode.RightArrow, false);
+		Assert.Equal(-1f, view.localPosition.x, 3);
+		Tap(KeyCode.Z);
+		Assert.Equal(new Vector3(0, 0, -6), view.localPosition);
+		Assert.False(gallery.zoomArrows[0].enabled);
+
+		Tap(KeyCode.RightArrow);                        // skips the locked one to the animatic
+		Assert.False(gallery.mySprite.enabled);
+		Assert.NotNull(GameObject.Find("Film(Clone)"));
+		Assert.Equal(0, MusicManager.GetVolume());
+		Engine.Step(215);
+		Assert.Null(GameObject.Find("Film(Clone)"));
+		Assert.Equal(0.5f, MusicManager.GetVolume());
+		Assert.True(Selected("ANIM_BowhemothEnd"));
+		Assert.False(gallery.selected);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void GalleryCostumePreviewCyclesGenderNineColoursAndAnimationsThenGoesBack()
+	{
+		MenuObjectGallery gallery = Gallery("CHAR_SUIT");
+		Color[] palette = new Color[9];
+		for (int i = 0; i < palette.Length; i++)
+		{
+			palette[i] = new Color(i / 10f, 0, 0, 1);
+		}
+		GameManager.instance.GetComponent<CostumesManager>().costumes = new[] {
+			new Costume { name = "Suit", code = "SUIT", palette = palette },
+			new Costume { femaleSkeleton = true, name = "Suit", code = "SUIT", palette = palette }
+		};
+		UnlockTracker.SetUnlocked("CHAR_SUIT");
+		Tap(KeyCode.Z, 10);
+		Assert.True(gallery.myHue.GetComponent<MeshRenderer>().enabled && gallery.characterStates[0].enabled);
+
+		Tap(KeyCode.RightArrow);                        // gender
+		Assert.True(gallery.myVal.GetComponent<MeshRenderer>().enabled);
+		Assert.False(gallery.myHue.GetComponent<MeshRenderer>().enabled);
+		Tap(KeyCode.DownArrow);                         // colour: back from the first wraps to the ninth
+		Tap(KeyCode.LeftArrow);
+		Assert.Equal(palette[8], gallery.characterBackgrounds[0].color);
+		Assert.Equal(palette[8].r, gallery.myVal.GetComponent<SkeletonAnimation>().skeleton.R);
+		Tap(KeyCode.RightArrow);
+		Tap(KeyCode.RightArrow);
+		Assert.Equal(palette[1], gallery.characterBackgrounds[0].color);
+		Tap(KeyCode.DownArrow);                         // animation: idle, run, dance
+		AnimationSetter setter = gallery.myVal.GetComponent<AnimationSetter>();
+		Tap(KeyCode.RightArrow);
+		Assert.Equal(AnimationSetter.Run, setter.currentAnimation);
+		Tap(KeyCode.RightArrow);
+		Assert.Equal(21, setter.currentAnimation);
+		Tap(KeyCode.LeftArrow);
+		Assert.Equal(AnimationSetter.Run, setter.currentAnimation);
+
+		Tap(KeyCode.C, 10);
+		Assert.True(Selected("CHAR_SUIT"));
+		Assert.False(gallery.myVal.GetComponent<MeshRenderer>().enabled);
+		Assert.Empty(Engine.Exceptions);
+	}
 }
