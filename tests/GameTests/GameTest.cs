@@ -71,6 +71,112 @@ public abstract class GameTest : IDisposable
 		return root;
 	}
 
+	protected GameManager gm;
+	protected GameObject levelManager;
+
+	// The game manager (with its spawner) as the menus leave it, with `players` ready, then build-list
+	// scene `scene` loaded with what a level holds: camera, _LevelManager and what `build` adds.
+	protected GameManager Level(int scene, int mode, int players = 2, Action build = null, Action<LevelManager> setup = null)
+	{
+		Engine.SetScenes(BootScene.Scenes);
+		Engine.LoadNow(2);
+		PhotonNetwork.offlineMode = true;
+		LocalizationDictionary.ChangeLanguage(Language.English);
+		Color[] palette = new Color[10];
+		for (int i = 0; i < palette.Length; i++)
+		{
+			palette[i] = new Color(i / 10f, 0, 0, 1);
+		}
+		GameObject music = new GameObject("_MusicPlayer");
+		music.SetActive(false);
+		music.AddComponent<MusicPlayer>().source = music.AddComponent<AudioSource>();
+		music.GetComponent<MusicPlayer>().fadeSource = music.AddComponent<AudioSource>();
+		Engine.Register("Music/_MusicPlayer", music);
+		foreach (string song in new[] { "MainLoop", "OptionsMenu" })
+		{
+			Engine.Register("Music/" + song, AudioClip.Create(song, 44100, 1, 44100, false));
+		}
+		GameObject transition = TransitionPrefab();
+		gm = Make("_GameManager", go => {
+			GameManager g = go.GetComponent<GameManager>();
+			g.colorSet = new[] { Color.red, Color.blue, Color.green, Color.yellow };
+			g.victoryScreenNumber = 20;
+			g.randomRunEasyLow = 10; g.randomRunEasyHigh = 11; g.randomRunMediumLow = 12; g.randomRunMediumHigh = 13;
+			g.randomRunHardLow = 14; g.randomRunHardHigh = 15; g.randomArenaRangeLow = 16; g.randomArenaRangeHigh = 17;
+			g.randomKothRangeLow = 18; g.randomKothRangeHigh = 19;
+			g.transition = transition;
+			g.currentMusic = "MainLoop";
+			go.GetComponent<CostumesManager>().costumes = new[] {
+				new Costume { character = true, name = "Hue", code = "HUE", palette = palette },
+				new Costume { character = true, femaleSkeleton = true, name = "Val", code = "VAL", palette = (Color[])palette.Clone() } };
+			go.GetComponent<PlayerSpawner>().playerObject = PlayerPrefab();
+		}, typeof(PhotonView), typeof(GameManager), typeof(CostumesManager), typeof(PlayerSpawner)).GetComponent<GameManager>();
+		Engine.Step();
+		for (int i = 0; i < players; i++)
+		{
+			gm.GetComponent<CostumesManager>().SetReadyPlayers(i, true);
+		}
+		gm.gameMode = mode;
+		gm.playList = new[] { 3, scene, 20 };
+		gm.levelCount = 2;
+		Engine.SceneLoading = (index, name) => {
+			Make("Main Camera", go => { go.tag = "MainCamera"; go.GetComponent<Camera>().orthographic = true; go.GetComponent<Camera>().orthographicSize = 13; go.transform.position = new Vector3(0, 0, -10); }, typeof(Camera));
+			levelManager = Make("_LevelManager", go => {
+				PowerupsController powerups = go.GetComponent<PowerupsController>();
+				powerups.extraPunch = new bool[9];
+				powerups.backwardsPunch = new bool[9];
+				setup?.Invoke(go.GetComponent<LevelManager>());
+			}, typeof(LevelManager), typeof(PowerupsController));
+			build?.Invoke();
+		};
+		Engine.LoadNow(scene);
+		Engine.SceneLoading = null;
+		return gm;
+	}
+
+	// A player prefab as "Prefabs/Player": body, input, the Hue skeleton and its death bursts.
+	static GameObject PlayerPrefab()
+	{
+		GameObject player = new GameObject("Player");
+		player.SetActive(false);
+		player.tag = "Player";
+		player.layer = LayerMask.NameToLayer("Player");
+		foreach (Type type in new[] { typeof(PhotonView), typeof(Rigidbody), typeof(BoxCollider), typeof(PlayerInput), typeof(MovementController) })
+		{
+			player.AddComponent(type);
+		}
+		GameObject hue = new GameObject("HueSprite");
+		hue.transform.parent = player.transform;
+		hue.AddComponent<MeshRenderer>();
+		hue.AddComponent<SkeletonAnimation>();
+		hue.AddComponent<Animator>();
+		hue.AddComponent<AnimationSetter>();
+		MovementController mc = player.GetComponent<MovementController>();
+		mc.sprite = hue.GetComponent<MeshRenderer>();
+		mc.collider = player.GetComponent<Collider>();
+		GameObject burst = new GameObject("Burst");
+		burst.AddComponent<ParticleSystem>();
+		Engine.Register(null, burst);
+		mc.deathParticles1 = mc.deathParticles2 = burst;
+		GameObject cursor = new GameObject("Cursor");
+		cursor.AddComponent<SpriteRenderer>();
+		GameObject face = new GameObject("Face");
+		face.AddComponent<MeshRenderer>();
+		face.AddComponent<SkeletonAnimation>();
+		face.AddComponent<AnimationSetter>();
+		Engine.Register(null, face);
+		cursor.AddComponent<LookAtPlayer>().hueFace = face;
+		cursor.GetComponent<LookAtPlayer>().valFace = face;
+		cursor.AddComponent<ColoredObject>();
+		Engine.Register(null, cursor);
+		mc.outOfScreenCursor = cursor;
+		Engine.Register("Prefabs/Player", player);
+		player.SetActive(true);
+		return player;
+	}
+
+	protected static GameObject Spawnpoint(float x, float y) => Make("Spawnpoint", go => { go.tag = "Spawnpoint"; go.transform.position = new Vector3(x, y, 0); });
+
 	public void Dispose()
 	{
 		Engine.Reset();
