@@ -15,7 +15,8 @@ public static class BootScene
 		"Arena1", "Arena2", "Koth1", "Koth2",
 		"VictoryScreen", "MenuPressScore", "MenuCredits", "MenuCreditsSpace", "MenuWhitebox",
 		"MenuChallenge", "MenuSpace", "AdventureStartAnim", "SpaceStartAnim",
-		"BowhemothStartAnim", "Bowhemoth", "BowhemothEndAnim", "ExplainAdventure", "ExplainColourmaster"
+		"BowhemothStartAnim", "BH1", "BowhemothEndAnim", "ExplainAdventure", "ExplainColourmaster",
+		"BH2", "BH3", "BH4"
 	};
 
 	public static void Setup()
@@ -51,7 +52,7 @@ public static class BootScene
 		gm.randomKothRangeLow = 18; gm.randomKothRangeHigh = 19;
 		gm.challengeMenuNumber = 25;
 		gm.spaceChallengeMenuNumber = 26;
-		gm.bowhemothNumber = 30;
+		gm.bowhemothNumber = 29;     // the start animation, which resets the run before BH1
 		gm.scenesBeforeRun = 10;
 		Color[] palette = new Color[10];
 		for (int i = 0; i < palette.Length; i++)

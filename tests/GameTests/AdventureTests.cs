@@ -320,4 +320,91 @@ public class AdventureTests : GameTest
 		Assert.Equal(new Vector2(1, 0), ChallengeManager.instance.challengeCoord);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	// A Bowhemoth section as its scene holds it: camera, the run's manager, the level manager, the load trigger and a player.
+	static void Section(int n)
+	{
+		Make("Main Camera", go => { go.tag = "MainCamera"; go.GetComponent<UnityEngine.Camera>().orthographic = true; }, typeof(UnityEngine.Camera));
+		Make("_BowhemothManager", go => { go.GetComponent<BowhemothManager>().currLevel = n; go.GetComponent<BowhemothManager>().lastLevel = 4; }, typeof(TextMesh), typeof(BowhemothManager));
+		Make("_LevelManager", go => { go.GetComponent<LevelManager>().isBowhemoth = true; go.GetComponent<PowerupsController>().extraPunch = new bool[9]; }, typeof(LevelManager), typeof(PowerupsController));
+		Make("Load", go => go.GetComponent<BowhemothTrigger>().isLoadPoint = true, typeof(BoxCollider), typeof(BowhemothTrigger));
+		Make("Player", go => { go.tag = "Player"; go.GetComponent<PlayerInput>().enabled = go.GetComponent<MovementController>().enabled = false; }, typeof(BoxCollider), typeof(MovementController), typeof(PlayerInput));
+	}
+
+	[Fact]
+	public void BowhemothRunShowsTimeAndDeathsLoadsTheNextSectionAtItsTriggerAndRespawnsOnDeath()
+	{
+		GameManager gm = Game(29);
+		gm.gameMode = 5;
+		BowhemothManager.timer = 99;
+		BowhemothManager.deaths = 7;
+		// The start animation's manager resets the run's time and deaths and removes itself.
+		Make("Main Camera", go => { go.tag = "MainCamera"; go.GetComponent<UnityEngine.Camera>().orthographic = true; }, typeof(UnityEngine.Camera));
+		Make("_BowhemothManager", go => go.GetComponent<BowhemothManager>().statText = go.GetComponent<TextMesh>(), typeof(TextMesh), typeof(BowhemothManager));
+		Engine.Step();
+		Assert.Equal(0, BowhemothManager.deaths);
+		Assert.True(BowhemothManager.bowhemothManager == null);
+
+		Engine.SceneLoading = (index, name) => { if (name.StartsWith("BH")) Section(int.Parse(name.Substring(2))); };
+		Engine.LoadNow(30);
+		Engine.Step(62);                              // past the trigger's one-second wait
+		Assert.Equal("0:01\n0 deaths", BowhemothManager.bowhemothManager.statText.text);
+		GameObject player = GameObject.FindWithTag("Player");
+		Engine.SendMessageTo(GameObject.Find("Load"), "OnTriggerEnter", player.GetComponent<Collider>());
+		Assert.True(player.GetComponent<PlayerInput>().disableControl);
+		Engine.Step(45);                              // the fade to black, then the preloaded section
+		Assert.Equal("BH1", Application.loadedLevelName);
+		Engine.Step(10);
+		Assert.Equal("BH2", Application.loadedLevelName);
+
+		BowhemothManager.deaths++;                    // as MovementController.Kill counts a death
+		UnityEngine.Object.Destroy(GameObject.FindWithTag("Player"));
+		Engine.Step(110);                             // the level manager waits two seconds into the level
+		Travel();
+		Engine.SceneLoading = null;
+		Assert.Equal("BH2", Application.loadedLevelName);
+		Assert.Equal(2, BowhemothManager.bowhemothManager.currLevel);
+		Engine.Step();
+		Assert.EndsWith("\n1 deaths", BowhemothManager.bowhemothManager.statText.text);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void BowhemothEndCountsUpTimeAndDeathsGrantsItsAchievementsAndGoesToTheMenu()
+	{
+		GameManager gm = Game(31);
+		gm.GetComponent<AchievementViewer>().enabled = false;
+		gm.GetComponent<AchievementViewer>().achievements = Array.ConvertAll(new[] { "bowhemoth1", "bowhemoth2", "bowhemoth3", "animatic4" }, k => new AchievementViewer.Achievement(k, k));
+		AchievementTracker.ResetAchievements();
+		AchievementTracker.Init();
+		BowhemothManager.timer = 1500.5f;             // over 20 minutes with over 10 deaths: no bowhemoth3
+		BowhemothManager.deaths = 12;
+		GameObject root = new GameObject("End");
+		root.SetActive(false);
+		BowhemothEnd end = root.AddComponent<BowhemothEnd>();
+		end.bowhemothText = Child(root, "Bowhemoth", typeof(TextMesh), typeof(LocalizedText)).GetComponent<TextMesh>();
+		end.conqueredText = Child(root, "Conquered", typeof(TextMesh), typeof(LocalizedText)).GetComponent<TextMesh>();
+		end.timeText = Child(root, "Time", typeof(TextMesh)).GetComponent<TextMesh>();
+		end.deathsText = Child(root, "Deaths", typeof(TextMesh)).GetComponent<TextMesh>();
+		end.startButton = Child(root, "Start", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+		root.SetActive(true);
+		Engine.Step(2);
+		Assert.False(end.timeText.gameObject.activeSelf);
+
+		Engine.Step(400);
+		Assert.True(end.timeText.gameObject.activeSelf);
+		Assert.NotEqual("0:25:00", end.timeText.text);
+		Engine.Step(250);
+		Assert.Equal("0:25:00", end.timeText.text);
+		Assert.Equal("12", end.deathsText.text);
+		Assert.True(AchievementTracker.GetAchievement("bowhemoth1") && AchievementTracker.GetAchievement("bowhemoth2"));
+		Assert.False(AchievementTracker.GetAchievement("bowhemoth3"));
+
+		Engine.Step(50);
+		Engine.Press(KeyCode.Return);
+		Travel();
+		Assert.Equal("MenuPress", Application.loadedLevelName);
+		Assert.True(AchievementTracker.GetAchievement("animatic4"));
+		Assert.Empty(Engine.Exceptions);
+	}
 }
