@@ -260,4 +260,104 @@ public class PowerupAndColourTests : GameTest
 		Assert.Equal(colour, Object.FindObjectOfType<BackPlane>().backNumber);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	// The powerup whose texture the newest icon over this player shows.
+	static PowerupTypes Shown(PowerupsController pc, MovementController player)
+	{
+		return (PowerupTypes)System.Array.IndexOf(pc.powerupTextures, player.GetComponentsInChildren<TextureFastSwitch>().Last().textures[0]);
+	}
+
+	static PowerupTypes[] Table(PowerupTypes type) => Enumerable.Repeat(type, 20).ToArray();
+
+	[Fact]
+	public void RollFollowsTheRequestSpecificPackageAndRankInRun()
+	{
+		GameManager gm = null;
+		PowerupsController pc = Level(1, p => {
+			gm = GameManager.instance;
+			gm.powerupPackage = PowerupPackageTypes.pureSkill;
+			gm.frontPowerups = Table(PowerupTypes.speedBoost);
+			gm.midPowerups = Table(PowerupTypes.mimicry);
+			gm.backPowerups = Table(PowerupTypes.grayScale);
+			p.powerupPackages = new[] { new PowerupPackage { type = PowerupPackageTypes.pureSkill, powerups = Table(PowerupTypes.superPunch) } };
+			p.powerupTextures = Enumerable.Range(0, 10).Select(_ => (Texture)new Texture2D(1, 1)).ToArray();
+			p.GetComponent<LevelManager>().enabled = true;
+		});
+		// Behind the camera in a run to the right: player 0 is nearest the scroll line, player 4 last.
+		MovementController[] players = Enumerable.Range(0, 5).Select(i => Player(i, Vector3.left * (2 + 2 * i))).ToArray();
+		Engine.Step(2);
+		pc.GetAPowerup(1, PowerupTypes.nothing);
+		Engine.Step(2);
+		Assert.Equal(PowerupTypes.superPunch, Shown(pc, players[1]));
+
+		gm.powerupPackage = PowerupPackageTypes.allPowerups;
+		pc.GetAPowerup(0, PowerupTypes.nothing);
+		pc.GetAPowerup(2, PowerupTypes.nothing);
+		pc.GetAPowerup(4, PowerupTypes.nothing);
+		pc.specificPowerup = true;
+		pc.whichSpecificPowerup = PowerupTypes.shakeControls;
+		pc.GetAPowerup(3, PowerupTypes.nothing);
+		pc.GetAPowerup(1, PowerupTypes.speedBoost);
+		Engine.Step(2);
+		Assert.Equal(PowerupTypes.speedBoost, Shown(pc, players[0]));
+		Assert.Equal(PowerupTypes.mimicry, Shown(pc, players[2]));
+		Assert.Equal(PowerupTypes.grayScale, Shown(pc, players[4]));
+		Assert.Equal(PowerupTypes.shakeControls, Shown(pc, players[3]));
+		Assert.Equal(PowerupTypes.speedBoost, Shown(pc, players[1]));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	static float Walk(MovementController player)
+	{
+		Engine.Hold(KeyCode.RightArrow);
+		Engine.Step(5);
+		Engine.Hold(KeyCode.RightArrow, false);
+		float x = player.GetComponent<Rigidbody>().velocity.x;
+		Engine.Step(10);
+		return x;
+	}
+
+	[Fact]
+	public void TimeSwapAndControlPowerupsTakeHoldAndWearOff()
+	{
+		PowerupsController pc = Level(3, p => { p.timeFreezeSeconds = 2; p.placeSwapSeconds = 0.004f; p.shakeControllsSeconds = 1; p.cameraInverseSeconds = 1; });
+		MovementController user = Player(0, Vector3.zero), other = Player(1, Vector3.right * 6);
+		user.runningParticles = user.landingParticles = Prefab("Dust");
+		Engine.Step(2);
+		pc.GetAPowerup(0, PowerupTypes.timeSlow);
+		Engine.Step(170);
+		Assert.Equal(0.33f, Time.timeScale, 2);
+		Engine.Step(240);
+		Assert.Equal(1f, Time.timeScale);
+
+		pc.GetAPowerup(0, PowerupTypes.placeSwap, 0, false, 1);
+		Engine.Step(63);
+		Assert.True(pc.IsSwitching(0) && pc.IsSwitching(1));
+		Assert.Equal(0.01f, Time.timeScale);
+		Engine.Step(40);
+		Assert.Equal(6f, user.transform.position.x, 2);
+		Assert.Equal(0f, other.transform.position.x, 2);
+		Assert.False(pc.IsSwitching(0));
+		Assert.Equal(1f, Time.timeScale);
+
+		Assert.True(Walk(user) > 0);
+		pc.GetAPowerup(0, PowerupTypes.shakeControls);
+		Engine.Step(62);
+		Assert.True(Walk(user) < 0);
+		Engine.Step(60);
+		Assert.True(Walk(user) > 0);
+
+		pc.GetAPowerup(0, PowerupTypes.cameraInverse);
+		Engine.Step(170);
+		Assert.True(pc.Inversed());
+		Assert.Equal(-13f, Camera.main.orthographicSize);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.True(Walk(user) < 0);
+		Engine.Step(130);
+		Assert.False(pc.Inversed());
+		Assert.Equal(13f, Camera.main.orthographicSize);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.True(Walk(user) > 0);
+		Assert.Empty(Engine.Exceptions);
+	}
 }
