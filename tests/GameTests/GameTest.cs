@@ -71,6 +71,107 @@ public abstract class GameTest : IDisposable
 		return root;
 	}
 
+	static Color[] Palette(float blue)
+	{
+		Color[] palette = new Color[10];
+		for (int i = 0; i < palette.Length; i++)
+		{
+			palette[i] = new Color(i / 10f, 0.5f, blue, 1);
+		}
+		return palette;
+	}
+
+	// Camera, game manager with a Hue and a Val costume, level manager and a floor whose top is y = 0.
+	protected static void Scene()
+	{
+		Make("Main Camera", go => { go.tag = "MainCamera"; go.GetComponent<Camera>().orthographic = true; go.transform.position = new Vector3(0, 0, -10); }, typeof(Camera));
+		Make("_GameManager", go => go.GetComponent<CostumesManager>().costumes = new[] {
+			new Costume { character = true, name = "Hue", code = "HUE", palette = Palette(0) },
+			new Costume { character = true, femaleSkeleton = true, name = "Val", code = "VAL", palette = Palette(1) } },
+			typeof(PhotonView), typeof(GameManager), typeof(CostumesManager));
+		Make("_LevelManager", go => {
+			go.GetComponent<PowerupsController>().extraPunch = new bool[9];
+		}, typeof(LevelManager), typeof(PowerupsController));
+		Floor(new Vector3(0, -0.5f, 0), new Vector3(60, 1, 1));
+	}
+
+	protected static GameObject Floor(Vector3 position, Vector3 size, Transform parent = null)
+	{
+		GameObject floor = new GameObject("Floor");
+		floor.layer = LayerMask.NameToLayer("Platform");
+		floor.transform.parent = parent;
+		floor.transform.position = position;
+		floor.AddComponent<BoxCollider>().size = size;
+		return floor;
+	}
+
+	// A prefab asset (inactive while built, so nothing wakes).
+	protected static GameObject Prefab(string name, Action<GameObject> setup, params Type[] components)
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		foreach (Type type in components)
+		{
+			go.AddComponent(type);
+		}
+		setup?.Invoke(go);
+		Engine.Register(null, go);
+		go.SetActive(true);
+		return go;
+	}
+
+	static Punch.Attack Attack(float windup, float active, float cooldown) =>
+		new Punch.Attack { windup = windup, active = active, cooldown = cooldown, scale = Vector2.one, forceDir = new Vector2(1, 1), force = 8 };
+
+	// The player prefab as the code looks it up: skeletons named HueSprite/ValSprite, punch, particles, cursor, ghost.
+	protected static MovementController Player(int num, Vector3 position, Action<MovementController> setup = null)
+	{
+		GameObject punch = Prefab("Punch", go => {
+			go.GetComponent<BoxCollider>().isTrigger = true;
+			Punch p = go.GetComponent<Punch>();
+			p.attackType = new[] { Attack(0, 0.1f, 0.2f), Attack(0, 0.1f, 0.2f), Attack(0.1f, 0.2f, 0.2f), Attack(0.1f, 0.2f, 0.2f), Attack(0.2f, 0.2f, 0.4f) };
+			p.particle = Prefab("Spark", null);
+		}, typeof(BoxCollider), typeof(Rigidbody), typeof(MeshRenderer), typeof(Punch));
+		GameObject cursor = Prefab("OOSArrow", go => {
+			go.GetComponent<LookAtPlayer>().hueFace = Prefab("HueFace", null, typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(AnimationSetter));
+			go.GetComponent<LookAtPlayer>().valFace = Prefab("ValFace", null, typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(AnimationSetter));
+		}, typeof(SpriteRenderer), typeof(LookAtPlayer), typeof(ColoredObject));
+		GameObject ghost = Prefab("Ghost", go => {
+			Child(go, "GhostHue", typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(AnimationSetter));
+			Child(go, "GhostVal", typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(AnimationSetter));
+			go.GetComponent<TimeMove>().movements = new[] { new TimeMovement { linearMovement = new LinearMovement { direction = new Vector3(5, 5, 0) } } };
+			go.GetComponent<TimeMove>().enabled = false;
+		}, typeof(TimeMove));
+
+		GameObject player = new GameObject("Player" + num);
+		player.SetActive(false);
+		player.tag = "Player";
+		player.layer = LayerMask.NameToLayer("Player");
+		player.transform.position = position;
+		GameObject hue = Child(player, "HueSprite", typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(Animator), typeof(AnimationSetter));
+		Child(player, "ValSprite", typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(Animator), typeof(AnimationSetter)).GetComponent<AnimationSetter>().female = true;
+		BoxCollider box = player.AddComponent<BoxCollider>();
+		box.size = new Vector3(1, 2, 1);
+		player.AddComponent<Rigidbody>();
+		MovementController mc = player.AddComponent<MovementController>();
+		player.AddComponent<PlayerInput>();
+		mc.playerNum = num;
+		mc.collider = box;
+		mc.sprite = hue.GetComponent<MeshRenderer>();
+		mc.punchObj = punch;
+		mc.outOfScreenCursor = cursor;
+		mc.ghost = ghost;
+		mc.runningParticles = mc.landingParticles = Prefab("Dust", null);
+		mc.deathParticles1 = mc.deathParticles2 = Prefab("Burst", null, typeof(ParticleSystem));
+		mc.walkSpeed = 2;
+		mc.maxWalk = 6;
+		mc.maxFall = 20;
+		mc.jumpStrength = 10;
+		setup?.Invoke(mc);
+		player.SetActive(true);
+		return mc;
+	}
+
 	public void Dispose()
 	{
 		Engine.Reset();

@@ -357,4 +357,47 @@ public class LevelObjectTests : GameTest
 		Engine.Step(5);
 		Assert.True(sprite.enabled);
 	}
+
+	// A laser pointing along +x (its up turned to the right).
+	static Laser Beam(Vector3 at, int colour, System.Action<Laser> setup) => Make("Laser", go =>
+	{
+		go.transform.position = at;
+		go.transform.rotation = Quaternion.Euler(0, 0, -90);
+		Laser l = go.GetComponent<Laser>();
+		(l.laserInt, l.sparks, l.colorSequence) = (colour, Prefab("Sparks", null, typeof(ParticleSystem)), "");
+		setup(l);
+	}, typeof(LineRenderer), typeof(Laser)).GetComponent<Laser>();
+
+	[Fact]
+	public void LasersTakeThePaletteColourReflectOffMirrorsStunOrKillPlayersAndBreakCratesUnlessTheBackplaneMatches()
+	{
+		Engine.SetScenes(BootScene.Scenes);
+		Engine.LoadNow(16);
+		Scene();
+		GameManager.instance.colorSet = new[] { Color.red, Color.blue, Color.green, Color.yellow };
+		MovementController stunned = Player(0, new Vector3(0, 1, 0)), killed = Player(1, new Vector3(10, 1, 0));
+		Laser stunner = Beam(new Vector3(-4, 1, 0), 1, l => l.stunForce = 5);
+		Beam(new Vector3(14, 1, 0), 3, l => (l.stunPlayer, l.killPlayer, l.reflectEnabled) = (false, true, true));
+		Make("Mirror", go => go.transform.position = new Vector3(17, 1, 0), typeof(BoxCollider));
+		GameObject crate = Make("Crate", go => { go.tag = "Breakable"; go.transform.position = new Vector3(0, 6, 0); }, typeof(BoxCollider));
+		Beam(new Vector3(-4, 6, 0), 2, l => l.destroyBreakable = true);
+		BackPlane back = Make("Back", go =>
+		{
+			go.layer = LayerMask.NameToLayer("BackPlane");
+			go.transform.position = new Vector3(0, 0, 10);
+			go.GetComponent<BoxCollider>().size = new Vector3(60, 60, 1);
+			(go.GetComponent<BackPlane>().backNumber, go.GetComponent<BackPlane>().followsCamera, go.GetComponent<BackPlane>().moveBack) = (2, false, false);
+		}, typeof(BoxCollider), typeof(BackPlane)).GetComponent<BackPlane>();
+		Engine.Step(3);
+		Assert.Equal(new Color(0, 0, 1, 0.5f), stunner.GetComponent<LineRenderer>().startColor);
+		Assert.Equal(Color.blue, stunner.GetComponentInChildren<ParticleSystem>().startColor);
+		Assert.True(stunned.getStunned());
+		Assert.True(killed == null);
+		Assert.True(crate != null);
+
+		back.backNumber = 0;
+		Engine.Step(2);
+		Assert.True(crate == null);
+		Assert.Empty(Engine.Exceptions);
+	}
 }
