@@ -400,4 +400,50 @@ public class LevelObjectTests : GameTest
 		Assert.True(crate == null);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void HazardsStunOrKillPlayersWithACooldownArrowsAimKillAndStickAndDestroyersSpareTheirList()
+	{
+		Scene();
+		MovementController first = Player(0, new Vector3(0, 1, 0)), second = Player(1, new Vector3(5, 1, 0)), third = Player(2, new Vector3(10, 1, 0));
+		GameObject stunner = Make("Spikes", go => (go.GetComponent<HitPlayer>().hitCooldown, go.GetComponent<HitPlayer>().stunForce) = (0.5f, 5), typeof(BoxCollider), typeof(HitPlayer));
+		GameObject killer = Make("Saw", go => (go.GetComponent<HitPlayer>().stunPlayer, go.GetComponent<HitPlayer>().killPlayer) = (false, true), typeof(BoxCollider), typeof(HitPlayer));
+		Engine.Step();
+		Engine.SendMessageTo(stunner, "OnTriggerStay", first.GetComponent<Collider>());
+		Engine.SendMessageTo(killer, "OnTriggerStay", third.GetComponent<Collider>());
+		Engine.Step(3);
+		Assert.True(first.getStunned());
+		Assert.True(third == null);
+		Engine.SendMessageTo(stunner, "OnTriggerStay", second.GetComponent<Collider>());
+		Engine.Step(3);
+		Assert.False(second.getStunned());
+		Engine.Step(25);
+		Engine.SendMessageTo(stunner, "OnTriggerStay", second.GetComponent<Collider>());
+		Engine.Step(3);
+		Assert.True(second.getStunned());
+
+		GameObject arrow = Make("Arrow", go =>
+		{
+			go.transform.position = new Vector3(0, 8, 0);
+			(go.GetComponent<Rigidbody>().velocity, go.GetComponent<Rigidbody>().useGravity) = (new Vector3(3, 3, 0), false);
+			(go.GetComponent<Destroyer>().justKillPlayers, go.GetComponent<Destroyer>().dontKillNumber) = (true, 0);
+		}, typeof(BoxCollider), typeof(Rigidbody), typeof(Destroyer), typeof(Arrow));
+		Engine.Step();
+		Assert.Equal(315f, arrow.transform.eulerAngles.z, 1);
+		Engine.SendMessageTo(arrow, "OnCollisionEnter", new Collision(second.GetComponent<Collider>()));
+		Engine.SendMessageTo(arrow, "OnCollisionEnter", new Collision(GameObject.Find("Floor").GetComponent<Collider>()));
+		Engine.Step();
+		Assert.True(second == null);
+		Assert.Null(arrow.GetComponent<Rigidbody>());
+
+		GameObject kept = new GameObject("Kept"), crate = new GameObject("Crate");
+		GameObject destroyer = Make("Pit", go => go.GetComponent<Destroyer>().dontKillAnyOfThesePlox = new[] { kept }, typeof(BoxCollider), typeof(Destroyer));
+		GameObject coin = Make("Coin", null, typeof(BoxCollider), typeof(DestroyOnTouch));
+		Engine.SendMessageTo(destroyer, "OnTriggerStay", kept.AddComponent<BoxCollider>());
+		Engine.SendMessageTo(destroyer, "OnTriggerStay", crate.AddComponent<BoxCollider>());
+		Engine.SendMessageTo(coin, "OnTriggerEnter", first.GetComponent<Collider>());
+		Engine.Step();
+		Assert.True(kept != null && crate == null && coin == null);
+		Assert.Empty(Engine.Exceptions);
+	}
 }
