@@ -446,4 +446,39 @@ public class LevelObjectTests : GameTest
 		Assert.True(kept != null && crate == null && coin == null);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void ForceZoneLiftsAndTurnsPlayersPlatformsSinkUnderPlayersAndRiseAndGravityScales()
+	{
+		Scene();
+		MovementController player = Player(0, new Vector3(0, 1, 0));
+		GameObject zone = Make("Zone", go =>
+		{
+			(go.GetComponent<ForceZone>().force, go.GetComponent<ForceZone>().alignPlayer) = (new Vector2(0, 40), true);
+			(go.GetComponent<BoxCollider>().size, go.GetComponent<BoxCollider>().isTrigger) = (new Vector3(10, 10, 1), true);
+		}, typeof(BoxCollider), typeof(MeshRenderer), typeof(ForceZone));
+		GameObject platform = new GameObject("Platform");
+		platform.transform.position = new Vector3(20, 0, 0);
+		GameObject scale = Make("Scale", go => (go.GetComponent<SinkOnWeight>().target, go.GetComponent<SinkOnWeight>().downSpeed, go.GetComponent<SinkOnWeight>().upSpeed) = (platform, 10, 5), typeof(BoxCollider), typeof(SinkOnWeight));
+		Make("Gravity", go => go.GetComponent<GravityOverride>().gravityMultiplier = 0.5f, typeof(GravityOverride));
+		Vector3 gravity = Physics.gravity;
+		Engine.Step();
+		Engine.SendMessageTo(scale, "OnTriggerEnter", player.GetComponent<Collider>());
+		for (int i = 0; i < 10; i++)
+		{
+			Engine.SendMessageTo(zone, "OnTriggerStay", player.GetComponent<Collider>());
+			Engine.Step();
+		}
+		Near(Vector3.down, player.GetUpDir());
+		Assert.True(player.GetComponent<Rigidbody>().velocity.y > 5);
+		Assert.Equal(gravity * 0.5f, Physics.gravity);
+		Assert.Equal(-1f, platform.transform.position.y, 3);
+
+		Engine.SendMessageTo(scale, "OnTriggerExit", player.GetComponent<Collider>());
+		Engine.Step(19);
+		Assert.Equal(-0.05f, platform.transform.position.y, 3);
+		Engine.Step();
+		Near(new Vector3(20, 0, 0), platform.transform.position);
+		Assert.Empty(Engine.Exceptions);
+	}
 }
