@@ -357,4 +357,128 @@ public class LevelObjectTests : GameTest
 		Engine.Step(5);
 		Assert.True(sprite.enabled);
 	}
+
+	// A laser pointing along +x (its up turned to the right).
+	static Laser Beam(Vector3 at, int colour, System.Action<Laser> setup) => Make("Laser", go =>
+	{
+		go.transform.position = at;
+		go.transform.rotation = Quaternion.Euler(0, 0, -90);
+		Laser l = go.GetComponent<Laser>();
+		(l.laserInt, l.sparks, l.colorSequence) = (colour, Prefab("Sparks", null, typeof(ParticleSystem)), "");
+		setup(l);
+	}, typeof(LineRenderer), typeof(Laser)).GetComponent<Laser>();
+
+	[Fact]
+	public void LasersTakeThePaletteColourReflectOffMirrorsStunOrKillPlayersAndBreakCratesUnlessTheBackplaneMatches()
+	{
+		Engine.SetScenes(BootScene.Scenes);
+		Engine.LoadNow(16);
+		Scene();
+		GameManager.instance.colorSet = new[] { Color.red, Color.blue, Color.green, Color.yellow };
+		MovementController stunned = Player(0, new Vector3(0, 1, 0)), killed = Player(1, new Vector3(10, 1, 0));
+		Laser stunner = Beam(new Vector3(-4, 1, 0), 1, l => l.stunForce = 5);
+		Beam(new Vector3(14, 1, 0), 3, l => (l.stunPlayer, l.killPlayer, l.reflectEnabled) = (false, true, true));
+		Make("Mirror", go => go.transform.position = new Vector3(17, 1, 0), typeof(BoxCollider));
+		GameObject crate = Make("Crate", go => { go.tag = "Breakable"; go.transform.position = new Vector3(0, 6, 0); }, typeof(BoxCollider));
+		Beam(new Vector3(-4, 6, 0), 2, l => l.destroyBreakable = true);
+		BackPlane back = Make("Back", go =>
+		{
+			go.layer = LayerMask.NameToLayer("BackPlane");
+			go.transform.position = new Vector3(0, 0, 10);
+			go.GetComponent<BoxCollider>().size = new Vector3(60, 60, 1);
+			(go.GetComponent<BackPlane>().backNumber, go.GetComponent<BackPlane>().followsCamera, go.GetComponent<BackPlane>().moveBack) = (2, false, false);
+		}, typeof(BoxCollider), typeof(BackPlane)).GetComponent<BackPlane>();
+		Engine.Step(3);
+		Assert.Equal(new Color(0, 0, 1, 0.5f), stunner.GetComponent<LineRenderer>().startColor);
+		Assert.Equal(Color.blue, stunner.GetComponentInChildren<ParticleSystem>().startColor);
+		Assert.True(stunned.getStunned());
+		Assert.True(killed == null);
+		Assert.True(crate != null);
+
+		back.backNumber = 0;
+		Engine.Step(2);
+		Assert.True(crate == null);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void HazardsStunOrKillPlayersWithACooldownArrowsAimKillAndStickAndDestroyersSpareTheirList()
+	{
+		Scene();
+		MovementController first = Player(0, new Vector3(0, 1, 0)), second = Player(1, new Vector3(5, 1, 0)), third = Player(2, new Vector3(10, 1, 0));
+		GameObject stunner = Make("Spikes", go => (go.GetComponent<HitPlayer>().hitCooldown, go.GetComponent<HitPlayer>().stunForce) = (0.5f, 5), typeof(BoxCollider), typeof(HitPlayer));
+		GameObject killer = Make("Saw", go => (go.GetComponent<HitPlayer>().stunPlayer, go.GetComponent<HitPlayer>().killPlayer) = (false, true), typeof(BoxCollider), typeof(HitPlayer));
+		Engine.Step();
+		Engine.SendMessageTo(stunner, "OnTriggerStay", first.GetComponent<Collider>());
+		Engine.SendMessageTo(killer, "OnTriggerStay", third.GetComponent<Collider>());
+		Engine.Step(3);
+		Assert.True(first.getStunned());
+		Assert.True(third == null);
+		Engine.SendMessageTo(stunner, "OnTriggerStay", second.GetComponent<Collider>());
+		Engine.Step(3);
+		Assert.False(second.getStunned());
+		Engine.Step(25);
+		Engine.SendMessageTo(stunner, "OnTriggerStay", second.GetComponent<Collider>());
+		Engine.Step(3);
+		Assert.True(second.getStunned());
+
+		GameObject arrow = Make("Arrow", go =>
+		{
+			go.transform.position = new Vector3(0, 8, 0);
+			(go.GetComponent<Rigidbody>().velocity, go.GetComponent<Rigidbody>().useGravity) = (new Vector3(3, 3, 0), false);
+			(go.GetComponent<Destroyer>().justKillPlayers, go.GetComponent<Destroyer>().dontKillNumber) = (true, 0);
+		}, typeof(BoxCollider), typeof(Rigidbody), typeof(Destroyer), typeof(Arrow));
+		Engine.Step();
+		Assert.Equal(315f, arrow.transform.eulerAngles.z, 1);
+		Engine.SendMessageTo(arrow, "OnCollisionEnter", new Collision(second.GetComponent<Collider>()));
+		Engine.SendMessageTo(arrow, "OnCollisionEnter", new Collision(GameObject.Find("Floor").GetComponent<Collider>()));
+		Engine.Step();
+		Assert.True(second == null);
+		Assert.Null(arrow.GetComponent<Rigidbody>());
+
+		GameObject kept = new GameObject("Kept"), crate = new GameObject("Crate");
+		GameObject destroyer = Make("Pit", go => go.GetComponent<Destroyer>().dontKillAnyOfThesePlox = new[] { kept }, typeof(BoxCollider), typeof(Destroyer));
+		GameObject coin = Make("Coin", null, typeof(BoxCollider), typeof(DestroyOnTouch));
+		Engine.SendMessageTo(destroyer, "OnTriggerStay", kept.AddComponent<BoxCollider>());
+		Engine.SendMessageTo(destroyer, "OnTriggerStay", crate.AddComponent<BoxCollider>());
+		Engine.SendMessageTo(coin, "OnTriggerEnter", first.GetComponent<Collider>());
+		Engine.Step();
+		Assert.True(kept != null && crate == null && coin == null);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void ForceZoneLiftsAndTurnsPlayersPlatformsSinkUnderPlayersAndRiseAndGravityScales()
+	{
+		Scene();
+		MovementController player = Player(0, new Vector3(0, 1, 0));
+		GameObject zone = Make("Zone", go =>
+		{
+			(go.GetComponent<ForceZone>().force, go.GetComponent<ForceZone>().alignPlayer) = (new Vector2(0, 40), true);
+			(go.GetComponent<BoxCollider>().size, go.GetComponent<BoxCollider>().isTrigger) = (new Vector3(10, 10, 1), true);
+		}, typeof(BoxCollider), typeof(MeshRenderer), typeof(ForceZone));
+		GameObject platform = new GameObject("Platform");
+		platform.transform.position = new Vector3(20, 0, 0);
+		GameObject scale = Make("Scale", go => (go.GetComponent<SinkOnWeight>().target, go.GetComponent<SinkOnWeight>().downSpeed, go.GetComponent<SinkOnWeight>().upSpeed) = (platform, 10, 5), typeof(BoxCollider), typeof(SinkOnWeight));
+		Make("Gravity", go => go.GetComponent<GravityOverride>().gravityMultiplier = 0.5f, typeof(GravityOverride));
+		Vector3 gravity = Physics.gravity;
+		Engine.Step();
+		Engine.SendMessageTo(scale, "OnTriggerEnter", player.GetComponent<Collider>());
+		for (int i = 0; i < 10; i++)
+		{
+			Engine.SendMessageTo(zone, "OnTriggerStay", player.GetComponent<Collider>());
+			Engine.Step();
+		}
+		Near(Vector3.down, player.GetUpDir());
+		Assert.True(player.GetComponent<Rigidbody>().velocity.y > 5);
+		Assert.Equal(gravity * 0.5f, Physics.gravity);
+		Assert.Equal(-1f, platform.transform.position.y, 3);
+
+		Engine.SendMessageTo(scale, "OnTriggerExit", player.GetComponent<Collider>());
+		Engine.Step(19);
+		Assert.Equal(-0.05f, platform.transform.position.y, 3);
+		Engine.Step();
+		Near(new Vector3(20, 0, 0), platform.transform.position);
+		Assert.Empty(Engine.Exceptions);
+	}
 }
