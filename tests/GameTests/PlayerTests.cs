@@ -287,4 +287,46 @@ public class PlayerTests : GameTest
 		Assert.False(GameManager.instance.playersAlive[1]);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void OffScreenMarkerFollowsAndDeathClearsRecordsAndTellsHillAndPlatform()
+	{
+		Scene();
+		Make("Spawn", go => { go.tag = "Spawnpoint"; go.transform.position = new Vector3(-3, 1, 0); });
+		Make("Hill", go => {
+			KingOfTheHill hill = go.GetComponent<KingOfTheHill>();
+			hill.secondsToRespawn = 0.5f;
+			hill.counter = Child(go, "Counter", typeof(TextMesh), typeof(MeshRenderer));
+			hill.aura1 = hill.aura2 = Child(go, "Aura", typeof(SpriteRenderer), typeof(ColoredObject)).GetComponent<ColoredObject>();
+			hill.respawnAnimation = Prefab("Poof", null, typeof(SpriteRenderer));
+		}, typeof(KingOfTheHill));
+		GameManager.instance.gameObject.AddComponent<PlayerSpawner>().playerObject = Player(1, Vector3.zero, mc => Engine.Register(null, mc.gameObject)).gameObject;
+		MovementController victim = Player(1, new Vector3(3, 1, 0));
+		Engine.Step(30);
+		GameManager.instance.playersAlive[1] = true;
+		Assert.NotNull(Platform.playerData[1]);   // the level manager keeps it
+		GameObject.Find("_LevelManager").GetComponent<LevelManager>().enabled = false;   // the camera stays put
+		Camera.main.transform.position = new Vector3(0, 0, -10);
+
+		victim.transform.position = new Vector3(24, 1, 0);   // off screen, not yet dead
+		Engine.Step(2);
+		GameObject marker = GameObject.Find("OOSArrow(Clone)");
+		Assert.Equal(20.5f, marker.transform.position.x, 3);   // held at the box edge
+		victim.transform.position = new Vector3(24, 4, 0);
+		Engine.Step();
+		Assert.Equal(5f, marker.transform.position.y, 0);   // one above the player
+
+		victim.Kill(victim.transform.position, 270);   // as a hazard does
+		Engine.Step(2);
+		Assert.True(victim == null);
+		Assert.True(marker == null);
+		Assert.False(GameManager.instance.playersAlive[1]);
+		Assert.Equal(1, GameManager.instance.playerStats[1].numDeath);
+		Assert.Equal(1, StatTracker.GetStat("numDeath"));
+		Assert.Null(Platform.playerData[1]);
+		Engine.Step(30);   // the hill respawns the player at the spawn point
+		Assert.True(GameManager.instance.playersAlive[1]);
+		Assert.Equal(-3f, GameObject.Find("Player1(Clone)").transform.position.x, 1);
+		Assert.Empty(Engine.Exceptions);
+	}
 }
