@@ -72,7 +72,7 @@ public class PlayerTests : GameTest
 		GameObject ghost = Prefab("Ghost", go => {
 			Child(go, "GhostHue", typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(AnimationSetter));
 			Child(go, "GhostVal", typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(AnimationSetter));
-			go.GetComponent<TimeMove>().movements = new[] { new TimeMovement { linearMovement = new LinearMovement { direction = new Vector3(5, 5, 0) } } };
+			go.GetComponent<TimeMove>().movements = new[] { new TimeMovement { linearMovement = new LinearMovement { direction = new Vector3(5, 5, 0) }, circularMovement = new CircularMovement() } };
 			go.GetComponent<TimeMove>().enabled = false;
 		}, typeof(TimeMove));
 
@@ -327,6 +327,41 @@ public class PlayerTests : GameTest
 		Engine.Step(30);   // the hill respawns the player at the spawn point
 		Assert.True(GameManager.instance.playersAlive[1]);
 		Assert.Equal(-3f, GameObject.Find("Player1(Clone)").transform.position.x, 1);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void SuperPunchKnocksOutAsAGhostAndTauntOnlyOnTheGround()
+	{
+		Scene();
+		MovementController attacker = Player(0, new Vector3(0, 1, 0));
+		MovementController victim = Player(1, new Vector3(1.5f, 1, 0));
+		Engine.Step(30);
+		GameManager.instance.playersAlive[1] = true;
+		GameObject.Find("_LevelManager").GetComponent<PowerupsController>().extraPunch[0] = true;
+		Tap(KeyCode.X, 3);
+		Engine.SendMessageTo(attacker.transform.Find("Punch(Clone)").gameObject, "OnTriggerStay", victim.collider);
+
+		Transform ghost = GameObject.Find("Ghost(Clone)").transform.Find("GhostHue");
+		Assert.False(victim.sprite.enabled);   // only the ghost shows
+		Assert.True(GameManager.instance.playersAlive[1]);
+		Engine.Step(6);
+		Assert.True(ghost.position.x > 1.6f && ghost.position.y > 1.1f);   // flies away from the attacker
+		Engine.Step(10);   // killed after 0.2 s
+		Assert.True(victim == null);
+		Assert.False(GameManager.instance.playersAlive[1]);
+		Assert.Equal(1, GameManager.instance.playerStats[0].numSuperPunch);
+		Assert.Equal(1, GameManager.instance.playerStats[1].numSuperPunchHit);
+
+		Engine.Step(20);
+		attacker.transform.position += Vector3.up * 4;
+		Engine.Step();
+		Tap(KeyCode.C);
+		Assert.False(attacker.GetTaunting());   // not in the air
+		Engine.Step(80);
+		Tap(KeyCode.C);
+		Assert.True(attacker.GetTaunting());
+		Assert.Equal(1, GameManager.instance.playerStats[0].numTaunt);
 		Assert.Empty(Engine.Exceptions);
 	}
 }
