@@ -364,4 +364,40 @@ public class PlayerTests : GameTest
 		Assert.Equal(1, GameManager.instance.playerStats[0].numTaunt);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	static Color Tint(MeshRenderer skeleton)
+	{
+		Spine.Skeleton s = skeleton.GetComponent<SkeletonAnimation>().skeleton;
+		return new Color(s.R, s.G, s.B, s.A);
+	}
+
+	[Fact]
+	public void PlayerWearsItsCostumeAndColourAndAppearanceAndColouredObjectsFollow()
+	{
+		Scene();
+		CostumesManager costumes = GameManager.instance.GetComponent<CostumesManager>();
+		Engine.Step();
+		costumes.SetColor(1, 3);
+		costumes.SetAppearance(1, "VAL", true);
+		MovementController mc = Player(1, new Vector3(0, 1, 0));
+		Engine.Step();
+		Assert.Equal("ValSprite", mc.sprite.name);
+		Assert.Equal("VAL", mc.sprite.GetComponent<AnimationSetter>().costume.code);
+		Assert.Equal(Palette(1)[3], Tint(mc.sprite));
+		GameObject aura = Make("Aura", go => go.GetComponent<ColoredObject>().lookAt = mc.gameObject, typeof(SpriteRenderer), typeof(ColoredObject));
+		Engine.Step(2);
+		Assert.Equal(Palette(1)[3], aura.GetComponent<SpriteRenderer>().color);
+
+		SetPlayerAppearance appearance = mc.gameObject.AddComponent<SetPlayerAppearance>();
+		appearance.colorNum = 5;
+		Engine.Step(10);   // the costume after 0.1 s
+		Assert.Equal("HueSprite", mc.sprite.name);
+		Assert.False(mc.transform.Find("ValSprite").GetComponent<MeshRenderer>().enabled);
+		Assert.Equal("HUE", mc.sprite.GetComponent<AnimationSetter>().costume.code);
+		Assert.Equal(Palette(0)[3], aura.GetComponent<SpriteRenderer>().color);
+		Engine.Step(2);   // then the chosen colour
+		Assert.Equal(Palette(0)[5], Tint(mc.sprite));
+		Assert.True(appearance == null);
+		Assert.Empty(Engine.Exceptions);
+	}
 }
