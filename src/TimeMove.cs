@@ -167,10 +167,10 @@ public class TimeMove : MonoBehaviour {
 					child = timeMoveHelper.transform;
 					// Rigidbody children are moved in FixedUpdate; the rest move here every frame.
 					if (!timeMoveHelper.hasRigidbody) {
-						previousPos = child.position;
 						if (currentDirection.magnitude > 0) {
 							child.position += currentDirection * moveTime;
 						}
+						previousPos = child.position;
 						if (currentRotation != 0) {
 							child.RotateAround (child.position, Vector3.forward, currentRotation * moveTime);
 						}
@@ -188,7 +188,8 @@ public class TimeMove : MonoBehaviour {
 						} else if (movements [current].function == MovementFunction.cos) {
 							child.position = transform.position + timeMoveHelper.getMovedSoFar () + new Vector3 (counter * movements [current].sinCosMovement.period, movements [current].sinCosMovement.amplitude * Mathf.Cos (counter * movements [current].sinCosMovement.speed / 10) / 2, 0);
 						}
-						// Stored so riders standing on this child can copy the same displacement.
+						// Stored so riders standing on this child can copy the same displacement; the
+						// linear part is left out, as riders get it in FixedUpdate like rigidbody children.
 						timeMoveHelper.lastMovement = child.position - previousPos;
 					}
 				}

@@ -400,4 +400,23 @@ public class PlayerTests : GameTest
 		Assert.True(appearance == null);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void StandingOnAMovingPlatformCarriesThePlayer()
+	{
+		Scene();
+		GameObject floor = null;
+		GameObject lift = Make("Lift", go => {
+			go.GetComponent<TimeMove>().movements = new[] { new TimeMovement { linearMovement = new LinearMovement { direction = new Vector3(2, 0, 0) }, circularMovement = new CircularMovement() } };
+			floor = Floor(new Vector3(0, 4.5f, 0), new Vector3(6, 1, 1), go.transform);
+		}, typeof(TimeMove));
+		MovementController mc = Player(0, new Vector3(0, 6, 0));
+		Engine.Step(30);
+		Assert.Equal(lift.transform, mc.transform.parent);
+		Vector3 floorStart = floor.transform.position, playerStart = mc.transform.position;
+		Engine.Step(25);
+		Assert.Equal(1f, floor.transform.position.x - floorStart.x, 2);
+		Assert.Equal(1f, mc.transform.position.x - playerStart.x, 2);
+		Assert.Empty(Engine.Exceptions);
+	}
 }
