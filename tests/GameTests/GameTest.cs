@@ -16,6 +16,16 @@ public abstract class GameTest : IDisposable
 		Engine.Reset();
 		UnityEngine.Random.seed = 1;
 		SaveManager.saveFile = new SaveFile();
+		FreshProcess();
+	}
+
+	// The game's once-a-run flags cleared, as a new process has them.
+	protected static void FreshProcess()
+	{
+		foreach (Type type in new[] { typeof(StatTracker), typeof(AchievementTracker), typeof(UnlockTracker), typeof(CustomInput), typeof(EOSPresenceManager) })
+		{
+			type.GetField("initialized", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+		}
 	}
 
 	// A scene object with these components, inspector values set by the caller before Awake runs.
@@ -178,7 +188,7 @@ public abstract class GameTest : IDisposable
 	protected static GameObject Spawnpoint(float x, float y) => Make("Spawnpoint", go => { go.tag = "Spawnpoint"; go.transform.position = new Vector3(x, y, 0); });
 
 
-	static Color[] Palette(float blue)
+	protected static Color[] Palette(float blue)
 	{
 		Color[] palette = new Color[10];
 		for (int i = 0; i < palette.Length; i++)
@@ -246,7 +256,7 @@ public abstract class GameTest : IDisposable
 		GameObject ghost = Prefab("Ghost", go => {
 			Child(go, "GhostHue", typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(AnimationSetter));
 			Child(go, "GhostVal", typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(AnimationSetter));
-			go.GetComponent<TimeMove>().movements = new[] { new TimeMovement { linearMovement = new LinearMovement { direction = new Vector3(5, 5, 0) } } };
+			go.GetComponent<TimeMove>().movements = new[] { new TimeMovement { linearMovement = new LinearMovement { direction = new Vector3(5, 5, 0) }, circularMovement = new CircularMovement() } };
 			go.GetComponent<TimeMove>().enabled = false;
 		}, typeof(TimeMove));
 

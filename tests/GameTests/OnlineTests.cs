@@ -16,10 +16,8 @@ public class OnlineTests : GameTest
 	{
 		if (epic)
 		{
-			// Signed in to Epic at boot (the splash waits for it); presence registers its handlers with
-			// this run's reset Epic service, as in a fresh process.
+			// Signed in to Epic at boot (the splash waits for it).
 			PlayerPrefs.SetInt("epicEnabled", 1);
-			typeof(EOSPresenceManager).GetField("initialized", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
 			BootScene.Setup();
 			Engine.Step(150);
 			Assert.True(Epic.OnlineServices.EpicStandIn.Connected);

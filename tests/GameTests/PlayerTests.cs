@@ -186,4 +186,136 @@ public class PlayerTests : GameTest
 		Assert.False(GameManager.instance.playersAlive[1]);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void OffScreenMarkerFollowsAndDeathClearsRecordsAndTellsHillAndPlatform()
+	{
+		Scene();
+		Make("Spawn", go => { go.tag = "Spawnpoint"; go.transform.position = new Vector3(-3, 1, 0); });
+		Make("Hill", go => {
+			KingOfTheHill hill = go.GetComponent<KingOfTheHill>();
+			hill.secondsToRespawn = 0.5f;
+			hill.counter = Child(go, "Counter", typeof(TextMesh), typeof(MeshRenderer));
+			hill.aura1 = hill.aura2 = Child(go, "Aura", typeof(SpriteRenderer), typeof(ColoredObject)).GetComponent<ColoredObject>();
+			hill.respawnAnimation = Prefab("Poof", null, typeof(SpriteRenderer));
+		}, typeof(KingOfTheHill));
+		GameManager.instance.gameObject.AddComponent<PlayerSpawner>().playerObject = Player(1, Vector3.zero, mc => Engine.Register(null, mc.gameObject)).gameObject;
+		MovementController victim = Player(1, new Vector3(3, 1, 0));
+		Engine.Step(30);
+		GameManager.instance.playersAlive[1] = true;
+		Assert.NotNull(Platform.playerData[1]);   // the level manager keeps it
+		GameObject.Find("_LevelManager").GetComponent<LevelManager>().enabled = false;   // the camera stays put
+		Camera.main.transform.position = new Vector3(0, 0, -10);
+
+		victim.transform.position = new Vector3(24, 1, 0);   // off screen, not yet dead
+		Engine.Step(2);
+		GameObject marker = GameObject.Find("OOSArrow(Clone)");
+		Assert.Equal(20.5f, marker.transform.position.x, 3);   // held at the box edge
+		victim.transform.position = new Vector3(24, 4, 0);
+		Engine.Step();
+		Assert.Equal(5f, marker.transform.position.y, 0);   // one above the player
+
+		victim.Kill(victim.transform.position, 270);   // as a hazard does
+		Engine.Step(2);
+		Assert.True(victim == null);
+		Assert.True(marker == null);
+		Assert.False(GameManager.instance.playersAlive[1]);
+		Assert.Equal(1, GameManager.instance.playerStats[1].numDeath);
+		Assert.Equal(1, StatTracker.GetStat("numDeath"));
+		Assert.Null(Platform.playerData[1]);
+		Engine.Step(30);   // the hill respawns the player at the spawn point
+		Assert.True(GameManager.instance.playersAlive[1]);
+		Assert.Equal(-3f, GameObject.Find("Player1(Clone)").transform.position.x, 1);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void SuperPunchKnocksOutAsAGhostAndTauntOnlyOnTheGround()
+	{
+		Scene();
+		MovementController attacker = Player(0, new Vector3(0, 1, 0));
+		MovementController victim = Player(1, new Vector3(1.5f, 1, 0));
+		Engine.Step(30);
+		GameManager.instance.playersAlive[1] = true;
+		GameObject.Find("_LevelManager").GetComponent<PowerupsController>().extraPunch[0] = true;
+		Tap(KeyCode.X, 3);
+		Engine.SendMessageTo(attacker.transform.Find("Punch(Clone)").gameObject, "OnTriggerStay", victim.collider);
+
+		Transform ghost = GameObject.Find("Ghost(Clone)").transform.Find("GhostHue");
+		Assert.False(victim.sprite.enabled);   // only the ghost shows
+		Assert.True(GameManager.instance.playersAlive[1]);
+		Engine.Step(6);
+		Assert.True(ghost.position.x > 1.6f && ghost.position.y > 1.1f);   // flies away from the attacker
+		Engine.Step(10);   // killed after 0.2 s
+		Assert.True(victim == null);
+		Assert.False(GameManager.instance.playersAlive[1]);
+		Assert.Equal(1, GameManager.instance.playerStats[0].numSuperPunch);
+		Assert.Equal(1, GameManager.instance.playerStats[1].numSuperPunchHit);
+
+		Engine.Step(20);
+		attacker.transform.position += Vector3.up * 4;
+		Engine.Step();
+		Tap(KeyCode.C);
+		Assert.False(attacker.GetTaunting());   // not in the air
+		Engine.Step(80);
+		Tap(KeyCode.C);
+		Assert.True(attacker.GetTaunting());
+		Assert.Equal(1, GameManager.instance.playerStats[0].numTaunt);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	static Color Tint(MeshRenderer skeleton)
+	{
+		Spine.Skeleton s = skeleton.GetComponent<SkeletonAnimation>().skeleton;
+		return new Color(s.R, s.G, s.B, s.A);
+	}
+
+	[Fact]
+	public void PlayerWearsItsCostumeAndColourAndAppearanceAndColouredObjectsFollow()
+	{
+		Scene();
+		CostumesManager costumes = GameManager.instance.GetComponent<CostumesManager>();
+		Engine.Step();
+		costumes.SetColor(1, 3);
+		costumes.SetAppearance(1, "VAL", true);
+		MovementController mc = Player(1, new Vector3(0, 1, 0));
+		Engine.Step();
+		Assert.Equal("ValSprite", mc.sprite.name);
+		Assert.Equal("VAL", mc.sprite.GetComponent<AnimationSetter>().costume.code);
+		Assert.Equal(Palette(1)[3], Tint(mc.sprite));
+		GameObject aura = Make("Aura", go => go.GetComponent<ColoredObject>().lookAt = mc.gameObject, typeof(SpriteRenderer), typeof(ColoredObject));
+		Engine.Step(2);
+		Assert.Equal(Palette(1)[3], aura.GetComponent<SpriteRenderer>().color);
+
+		SetPlayerAppearance appearance = mc.gameObject.AddComponent<SetPlayerAppearance>();
+		appearance.colorNum = 5;
+		Engine.Step(10);   // the costume after 0.1 s
+		Assert.Equal("HueSprite", mc.sprite.name);
+		Assert.False(mc.transform.Find("ValSprite").GetComponent<MeshRenderer>().enabled);
+		Assert.Equal("HUE", mc.sprite.GetComponent<AnimationSetter>().costume.code);
+		Assert.Equal(Palette(0)[3], aura.GetComponent<SpriteRenderer>().color);
+		Engine.Step(2);   // then the chosen colour
+		Assert.Equal(Palette(0)[5], Tint(mc.sprite));
+		Assert.True(appearance == null);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void StandingOnAMovingPlatformCarriesThePlayer()
+	{
+		Scene();
+		GameObject floor = null;
+		GameObject lift = Make("Lift", go => {
+			go.GetComponent<TimeMove>().movements = new[] { new TimeMovement { linearMovement = new LinearMovement { direction = new Vector3(2, 0, 0) }, circularMovement = new CircularMovement() } };
+			floor = Floor(new Vector3(0, 4.5f, 0), new Vector3(6, 1, 1), go.transform);
+		}, typeof(TimeMove));
+		MovementController mc = Player(0, new Vector3(0, 6, 0));
+		Engine.Step(30);
+		Assert.Equal(lift.transform, mc.transform.parent);
+		Vector3 floorStart = floor.transform.position, playerStart = mc.transform.position;
+		Engine.Step(25);
+		Assert.Equal(1f, floor.transform.position.x - floorStart.x, 2);
+		Assert.Equal(1f, mc.transform.position.x - playerStart.x, 2);
+		Assert.Empty(Engine.Exceptions);
+	}
 }

@@ -13,8 +13,7 @@ public class SaveAndOptionsTests : GameTest
 		Engine.Reset();
 		beforeBoot?.Invoke();
 		SaveManager.saveFile = new SaveFile();
-		foreach (Type tracker in new[] { typeof(StatTracker), typeof(AchievementTracker), typeof(UnlockTracker) })
-			tracker.GetField("initialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		FreshProcess();
 		BootScene.Setup();
 		GameManager gm = GameManager.instance;
 		gm.fonts = new[] { new Font() };
