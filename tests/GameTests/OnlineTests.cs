@@ -241,4 +241,34 @@ public class OnlineTests : GameTest
 		Assert.Equal(Epic.OnlineServices.Result.Success, Epic.OnlineServices.EpicStandIn.FinalizedInvites.Single().result);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void AQuickMatchJoinsARoomOfItsModeWithRoomForItsPlayersElseCreatesOne()
+	{
+		Boot();
+		Engine.LoadNow(5);
+		PhotonServer.AddRoom("run", new Hashtable { { "mode", "run" }, { "maxp", 2 }, { "players", 1 } }, lobby: "runbow");
+		PhotonServer.AddRoom("king", new Hashtable { { "mode", "king" }, { "maxp", 3 }, { "players", 1 } }, lobby: "runbow");
+		MenuItem(item => { item.setPublic = true; item.setGameMode = 2; item.setNumberOfPlayers = 2; });
+		PressOnMenu(KeyCode.Return);
+		Engine.Step(200);
+		Assert.Equal("king", PhotonNetwork.room.name);
+		Assert.Equal(3, PhotonNetwork.room.customProperties["players"]);
+		Assert.Same(nm, NetworkManager.instance);
+
+		PhotonNetwork.room.open = false;
+		Make("Prompt", null, typeof(DisconnectPrompt));
+		Engine.Press(KeyCode.Return);
+		Engine.Step(200);
+		Assert.Equal(5, Application.loadedLevel);
+		MenuItem(item => { item.setPublic = true; item.setGameMode = 2; item.setNumberOfPlayers = 2; });
+		PressOnMenu(KeyCode.Return);
+		Engine.Step(200);
+		Room room = PhotonNetwork.room;
+		Assert.True(PhotonNetwork.isMasterClient);
+		Assert.Equal("king", room.customProperties["mode"]);
+		Assert.Equal(2, room.customProperties["players"]);
+		Assert.Contains(room, PhotonServer.Rooms);
+		Assert.Empty(Engine.Exceptions);
+	}
 }
