@@ -935,6 +935,7 @@ public class NetworkManager : MonoBehaviour
 		{
 			instance = this;
 			tryingToConnect = false;
+			changingRoom = false;
 			Join(localPlayersNum);
 			myID = PhotonNetwork.player.ID;
 			masterID = PhotonNetwork.masterClient.ID;

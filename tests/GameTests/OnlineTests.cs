@@ -271,4 +271,42 @@ public class OnlineTests : GameTest
 		Assert.Contains(room, PhotonServer.Rooms);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void WhenTheMasterLeavesTheNextTakesOverPrunesTheDepartedAndEndsAMatchLeftWithOnePlayer()
+	{
+		Boot();
+		Room room = PhotonServer.AddRoom("5555", new Hashtable { { "mode", "private" }, { "maxp", 4 }, { "players", 1 } }, lobby: "runbow");
+		nm.JoinSteamGame("5555", 0);   // as an invite does: through a room change
+		Engine.Step(200);
+		Assert.Same(room, PhotonNetwork.room);
+		PhotonPlayer master = PhotonNetwork.masterClient;
+		PhotonPlayer third = PhotonServer.AddRemotePlayer();
+		nm.AddPlayerToLists(0, master.ID, "Host", 0);   // the master's roster
+		nm.AddPlayerToLists(1, PhotonNetwork.player.ID, "Me", 0);
+		nm.AddPlayerToLists(2, third.ID, "Third", 0);
+		PhotonServer.SentRpcs.Clear();
+
+		PhotonServer.RemoveRemotePlayer(master);
+		Engine.Step(150);
+		Assert.True(nm.host);
+		Assert.Contains(PhotonServer.SentRpcs, r => r.Name == "HostChange" && r.Targets == PhotonTargets.AllBuffered);
+		Assert.False(NetworkManager.playersInGame[0]);
+		Assert.Contains(PhotonServer.SentRpcs, r => r.Name == "RemovePlayerFromLists" && (int)r.Args[0] == 0);
+		Assert.Equal(2, NetworkManager.numberOfPlayers);
+		Assert.Equal(2, room.customProperties["players"]);
+
+		GameManager.instance.gameMode = 2;
+		Engine.LoadNow(18);
+		PhotonServer.RemoveRemotePlayer(third);
+		for (int i = 0; i < 150 && !PhotonNetwork.offlineMode; i++)
+		{
+			Engine.Step();
+		}
+		Assert.Equal("too many players disconnected", GameManager.instance.GetErrorMessage());
+		Engine.Step(200);
+		Assert.Equal(5, Application.loadedLevel);
+		Assert.True(nm.errorMessageSprite.enabled);
+		Assert.Empty(Engine.Exceptions);
+	}
 }
