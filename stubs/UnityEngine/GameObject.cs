@@ -137,8 +137,8 @@ namespace UnityEngine
             return c;
         }
 
-        // As the engine's serializer leaves them: public arrays, lists and strings of a script are empty, not
-        // null, and its public [Serializable] class fields hold an instance.
+        // As the engine's serializer leaves them: public arrays (of a serializable type: not object[]), lists and
+        // strings of a script are empty, not null, and its public [Serializable] class fields hold an instance.
         static void Serialized(object o, int depth)
         {
             foreach (var f in o.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public))
@@ -146,7 +146,7 @@ namespace UnityEngine
                 if (f.IsInitOnly || f.GetValue(o) != null) continue;
                 var t = f.FieldType;
                 if (t == typeof(string)) f.SetValue(o, "");
-                else if (t.IsArray && t.GetArrayRank() == 1) f.SetValue(o, Array.CreateInstance(t.GetElementType(), 0));
+                else if (t.IsArray && t.GetArrayRank() == 1 && t.GetElementType() != typeof(object)) f.SetValue(o, Array.CreateInstance(t.GetElementType(), 0));
                 else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(t));
                 else if (depth < 3 && t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t)
                     && t.GetConstructor(Type.EmptyTypes) != null)

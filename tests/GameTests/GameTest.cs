@@ -71,6 +71,33 @@ public abstract class GameTest : IDisposable
 		return root;
 	}
 
+	// A player as the spawner makes it: both skeletons under it, the costume's one shown; setup runs before it wakes.
+	protected static MovementController Player(int num, Vector3 position, Action<GameObject> setup = null)
+	{
+		GameObject player = Make("Player" + num, go => {
+			go.tag = "Player";
+			go.layer = LayerMask.NameToLayer("Player");
+			go.transform.position = position;
+			foreach (string skeleton in new[] { "HueSprite", "ValSprite" })
+			{
+				GameObject sprite = new GameObject(skeleton);
+				sprite.SetActive(false);
+				sprite.transform.parent = go.transform;
+				sprite.AddComponent<MeshRenderer>();
+				sprite.AddComponent<SkeletonAnimation>();
+				sprite.AddComponent<Animator>();
+				sprite.AddComponent<AnimationSetter>();
+				sprite.SetActive(true);
+			}
+			MovementController mc = go.GetComponent<MovementController>();
+			mc.playerNum = num;
+			mc.sprite = go.transform.Find("HueSprite").GetComponent<MeshRenderer>();
+			mc.collider = go.GetComponent<BoxCollider>();
+			setup?.Invoke(go);
+		}, typeof(Rigidbody), typeof(BoxCollider), typeof(MovementController), typeof(PlayerInput));
+		return player.GetComponent<MovementController>();
+	}
+
 	public void Dispose()
 	{
 		Engine.Reset();

@@ -309,4 +309,47 @@ public class OnlineTests : GameTest
 		Assert.True(nm.errorMessageSprite.enabled);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void ARemotePlayerTakesTheSentMotionEasingItsSpriteAndTheOtherSidesHitsAndTriggersReplay()
+	{
+		Host();
+		PhotonPlayer other = PhotonServer.AddRemotePlayer();
+		MovementController Networked(int num, Vector3 position, int owner) => Player(num, position, go =>
+		{
+			go.AddComponent<PhotonView>().ownerId = owner;
+			go.AddComponent<SynchronizePlayer>();
+		});
+		MovementController mine = Networked(0, new Vector3(3, 2, 0), PhotonNetwork.player.ID);
+		MovementController copy = Networked(1, new Vector3(2.5f, 2, 0), other.ID);
+		copy.SetLookingRight(false);
+		mine.GetComponent<Rigidbody>().velocity = new Vector3(4, 1, 0);
+		Vector3 spriteOrigin = copy.sprite.transform.localPosition;
+
+		PhotonServer.Serialize(mine.photonView, copy.photonView);
+		Assert.Equal(new Vector3(3, 2, 0), copy.transform.position);
+		Assert.True(copy.IsLookingRight());
+		Assert.Equal(new Vector3(4, 1, 0), copy.GetComponent<Rigidbody>().velocity);
+		Assert.Equal(-0.5f, copy.sprite.transform.localPosition.x - spriteOrigin.x, 3);
+		Engine.Step();
+		Assert.Equal(-0.1f, copy.sprite.transform.localPosition.x - spriteOrigin.x, 3);
+		Assert.Equal(new Vector3(4, 1, 0), copy.GetComponent<Rigidbody>().velocity);
+
+		TimeMove moved = Make("Mover", go => go.GetComponent<TimeMove>().enabled = false, typeof(TimeMove)).GetComponent<TimeMove>();
+		NetworkAide aide = Make("Aide", go =>
+		{
+			go.GetComponent<NetworkAide>().breakables = new[] { Make("Crate", go => go.GetComponent<Breakable>().health = 3, typeof(Breakable), typeof(BoxCollider)).GetComponent<Breakable>() };
+			go.GetComponent<NetworkAide>().triggers = new[] { Make("Zone", go => (go.GetComponent<TriggerScript>().triggerTimeMove, go.GetComponent<TriggerScript>().targets) = (true, new[] { moved.gameObject }), typeof(TriggerScript)).GetComponent<TriggerScript>() };
+		}, typeof(PhotonView), typeof(NetworkAide)).GetComponent<NetworkAide>();
+		Engine.Step();
+		PhotonServer.SentRpcs.Clear();
+		aide.Break(0, 1, -1, 1);
+		aide.Trigger(0, true);
+		Assert.Equal(2, aide.breakables[0].health);
+		Assert.True(moved.enabled);
+		Assert.Empty(PhotonServer.SentRpcs);
+		aide.breakables[0].Hit();
+		Assert.Equal(new object[] { 0, 1, -1, 0 }, PhotonServer.SentRpcs.Single(r => r.Name == "Break" && r.Targets == PhotonTargets.OthersBuffered).Args);
+		Assert.Empty(Engine.Exceptions);
+	}
 }
