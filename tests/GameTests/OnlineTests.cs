@@ -352,4 +352,46 @@ public class OnlineTests : GameTest
 		Assert.Equal(new object[] { 0, 1, -1, 0 }, PhotonServer.SentRpcs.Single(r => r.Name == "Break" && r.Targets == PhotonTargets.OthersBuffered).Args);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void OnlineTheRoomClosesAndOpensOfflineOnlyObjectsGoAndALevelAutoScrollsAfterFourSeconds()
+	{
+		Host();
+		CSteamID lobby = nm.GetComponent<NetworkSteam>().GetSteamID();
+		nm.Close();
+		Assert.False(PhotonNetwork.room.open);
+		Assert.False(SteamStandIn.IsMember(lobby));
+		nm.Open();
+		Assert.True(PhotonNetwork.room.open);
+
+		GameObject offlineOnly = null;
+		Engine.SceneLoading = (index, name) =>
+		{
+			Make("Main Camera", go => { go.tag = "MainCamera"; go.GetComponent<Camera>().orthographic = true; }, typeof(Camera));
+			Make("_LevelManager", go =>
+			{
+				go.GetComponent<PowerupsController>().extraPunch = new bool[9];
+				go.GetComponent<LevelManager>().onlineScrollSpeed = go.GetComponent<LevelManager>().onlineLastManSpeed = 0;   // only the auto-scroll moves the camera
+			}, typeof(LevelManager), typeof(PowerupsController));
+			offlineOnly = Make("OfflineOnly", null, typeof(DestroyOnOnline));
+		};
+		Engine.LoadNow(10);
+		Engine.Step(190);
+		Assert.True(offlineOnly == null);
+		Assert.Equal(0, Camera.main.transform.position.x);
+		Engine.Step(20);
+		Assert.True(Camera.main.transform.position.x > 0);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void TheConnectionTestJoinsARoomElseCreatesItsOwn()
+	{
+		PhotonServer.AddRoom("Full", maxPlayers: 1);
+		Make("ConnectionTest", null, typeof(ConnectionTest));
+		Engine.Step(5);
+		Assert.Equal("Beeparty", PhotonNetwork.room.name);
+		Assert.Equal(ClientState.Joined, PhotonNetwork.connectionStateDetailed);
+		Assert.Empty(Engine.Exceptions);
+	}
 }
