@@ -394,4 +394,24 @@ public class OnlineTests : GameTest
 		Assert.Equal(ClientState.Joined, PhotonNetwork.connectionStateDetailed);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void AConnectionThatKeepsTimingOutGivesUpAfterElevenSeconds()
+	{
+		Boot();
+		Engine.LoadNow(5);
+		MenuItem(item => { item.setPrivate = item.setHost = true; item.setNumberOfPlayers = 1; });
+		PressOnMenu(KeyCode.Return);
+		int frames = 0;
+		for (; frames < 600 && GameManager.instance.GetErrorMessage() != "connection failed"; frames++)
+		{
+			PhotonServer.FailConnection(DisconnectCause.DisconnectByClientTimeout);   // each try times out and is retried
+			Engine.Step();
+		}
+		Assert.Equal("connection failed", GameManager.instance.GetErrorMessage());
+		Assert.InRange(frames * Engine.FixedStep, 10.9f, 11.1f);
+		Engine.Step(200);
+		Assert.Equal(5, Application.loadedLevel);
+		Assert.Empty(Engine.Exceptions);
+	}
 }
