@@ -239,4 +239,177 @@ public class OnlineTests : GameTest
 		Assert.Equal(Epic.OnlineServices.Result.Success, Epic.OnlineServices.EpicStandIn.FinalizedInvites.Single().result);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void AQuickMatchJoinsARoomOfItsModeWithRoomForItsPlayersElseCreatesOne()
+	{
+		Boot();
+		Engine.LoadNow(5);
+		PhotonServer.AddRoom("run", new Hashtable { { "mode", "run" }, { "maxp", 2 }, { "players", 1 } }, lobby: "runbow");
+		PhotonServer.AddRoom("king", new Hashtable { { "mode", "king" }, { "maxp", 3 }, { "players", 1 } }, lobby: "runbow");
+		MenuItem(item => { item.setPublic = true; item.setGameMode = 2; item.setNumberOfPlayers = 2; });
+		PressOnMenu(KeyCode.Return);
+		Engine.Step(200);
+		Assert.Equal("king", PhotonNetwork.room.name);
+		Assert.Equal(3, PhotonNetwork.room.customProperties["players"]);
+		Assert.Same(nm, NetworkManager.instance);
+
+		PhotonNetwork.room.open = false;
+		Make("Prompt", null, typeof(DisconnectPrompt));
+		Engine.Press(KeyCode.Return);
+		Engine.Step(200);
+		Assert.Equal(5, Application.loadedLevel);
+		MenuItem(item => { item.setPublic = true; item.setGameMode = 2; item.setNumberOfPlayers = 2; });
+		PressOnMenu(KeyCode.Return);
+		Engine.Step(200);
+		Room room = PhotonNetwork.room;
+		Assert.True(PhotonNetwork.isMasterClient);
+		Assert.Equal("king", room.customProperties["mode"]);
+		Assert.Equal(2, room.customProperties["players"]);
+		Assert.Contains(room, PhotonServer.Rooms);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void WhenTheMasterLeavesTheNextTakesOverPrunesTheDepartedAndEndsAMatchLeftWithOnePlayer()
+	{
+		Boot();
+		Room room = PhotonServer.AddRoom("5555", new Hashtable { { "mode", "private" }, { "maxp", 4 }, { "players", 1 } }, lobby: "runbow");
+		nm.JoinSteamGame("5555", 0);   // as an invite does: through a room change
+		Engine.Step(200);
+		Assert.Same(room, PhotonNetwork.room);
+		PhotonPlayer master = PhotonNetwork.masterClient;
+		PhotonPlayer third = PhotonServer.AddRemotePlayer();
+		nm.AddPlayerToLists(0, master.ID, "Host", 0);   // the master's roster
+		nm.AddPlayerToLists(1, PhotonNetwork.player.ID, "Me", 0);
+		nm.AddPlayerToLists(2, third.ID, "Third", 0);
+		PhotonServer.SentRpcs.Clear();
+
+		PhotonServer.RemoveRemotePlayer(master);
+		Engine.Step(150);
+		Assert.True(nm.host);
+		Assert.Contains(PhotonServer.SentRpcs, r => r.Name == "HostChange" && r.Targets == PhotonTargets.AllBuffered);
+		Assert.False(NetworkManager.playersInGame[0]);
+		Assert.Contains(PhotonServer.SentRpcs, r => r.Name == "RemovePlayerFromLists" && (int)r.Args[0] == 0);
+		Assert.Equal(2, NetworkManager.numberOfPlayers);
+		Assert.Equal(2, room.customProperties["players"]);
+
+		GameManager.instance.gameMode = 2;
+		Engine.LoadNow(18);
+		PhotonServer.RemoveRemotePlayer(third);
+		for (int i = 0; i < 150 && !PhotonNetwork.offlineMode; i++)
+		{
+			Engine.Step();
+		}
+		Assert.Equal("too many players disconnected", GameManager.instance.GetErrorMessage());
+		Engine.Step(200);
+		Assert.Equal(5, Application.loadedLevel);
+		Assert.True(nm.errorMessageSprite.enabled);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void ARemotePlayerTakesTheSentMotionEasingItsSpriteAndTheOtherSidesHitsAndTriggersReplay()
+	{
+		Host();
+		PhotonPlayer other = PhotonServer.AddRemotePlayer();
+		MovementController Networked(int num, Vector3 position, int owner) => SpawnedPlayer(num, position, go =>
+		{
+			go.AddComponent<PhotonView>().ownerId = owner;
+			go.AddComponent<SynchronizePlayer>();
+		});
+		MovementController mine = Networked(0, new Vector3(3, 2, 0), PhotonNetwork.player.ID);
+		MovementController copy = Networked(1, new Vector3(2.5f, 2, 0), other.ID);
+		copy.SetLookingRight(false);
+		mine.GetComponent<Rigidbody>().velocity = new Vector3(4, 1, 0);
+		Vector3 spriteOrigin = copy.sprite.transform.localPosition;
+
+		PhotonServer.Serialize(mine.photonView, copy.photonView);
+		Assert.Equal(new Vector3(3, 2, 0), copy.transform.position);
+		Assert.True(copy.IsLookingRight());
+		Assert.Equal(new Vector3(4, 1, 0), copy.GetComponent<Rigidbody>().velocity);
+		Assert.Equal(-0.5f, copy.sprite.transform.localPosition.x - spriteOrigin.x, 3);
+		Engine.Step();
+		Assert.Equal(-0.1f, copy.sprite.transform.localPosition.x - spriteOrigin.x, 3);
+		Assert.Equal(new Vector3(4, 1, 0), copy.GetComponent<Rigidbody>().velocity);
+
+		TimeMove moved = Make("Mover", go => go.GetComponent<TimeMove>().enabled = false, typeof(TimeMove)).GetComponent<TimeMove>();
+		NetworkAide aide = Make("Aide", go =>
+		{
+			go.GetComponent<NetworkAide>().breakables = new[] { Make("Crate", go => go.GetComponent<Breakable>().health = 3, typeof(Breakable), typeof(BoxCollider)).GetComponent<Breakable>() };
+			go.GetComponent<NetworkAide>().triggers = new[] { Make("Zone", go => (go.GetComponent<TriggerScript>().triggerTimeMove, go.GetComponent<TriggerScript>().targets) = (true, new[] { moved.gameObject }), typeof(TriggerScript)).GetComponent<TriggerScript>() };
+		}, typeof(PhotonView), typeof(NetworkAide)).GetComponent<NetworkAide>();
+		Engine.Step();
+		PhotonServer.SentRpcs.Clear();
+		aide.Break(0, 1, -1, 1);
+		aide.Trigger(0, true);
+		Assert.Equal(2, aide.breakables[0].health);
+		Assert.True(moved.enabled);
+		Assert.Empty(PhotonServer.SentRpcs);
+		aide.breakables[0].Hit();
+		Assert.Equal(new object[] { 0, 1, -1, 0 }, PhotonServer.SentRpcs.Single(r => r.Name == "Break" && r.Targets == PhotonTargets.OthersBuffered).Args);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void OnlineTheRoomClosesAndOpensOfflineOnlyObjectsGoAndALevelAutoScrollsAfterFourSeconds()
+	{
+		Host();
+		CSteamID lobby = nm.GetComponent<NetworkSteam>().GetSteamID();
+		nm.Close();
+		Assert.False(PhotonNetwork.room.open);
+		Assert.False(SteamStandIn.IsMember(lobby));
+		nm.Open();
+		Assert.True(PhotonNetwork.room.open);
+
+		GameObject offlineOnly = null;
+		Engine.SceneLoading = (index, name) =>
+		{
+			Make("Main Camera", go => { go.tag = "MainCamera"; go.GetComponent<Camera>().orthographic = true; }, typeof(Camera));
+			Make("_LevelManager", go =>
+			{
+				go.GetComponent<PowerupsController>().extraPunch = new bool[9];
+				go.GetComponent<LevelManager>().onlineScrollSpeed = go.GetComponent<LevelManager>().onlineLastManSpeed = 0;   // only the auto-scroll moves the camera
+			}, typeof(LevelManager), typeof(PowerupsController));
+			offlineOnly = Make("OfflineOnly", null, typeof(DestroyOnOnline));
+		};
+		Engine.LoadNow(10);
+		Engine.Step(190);
+		Assert.True(offlineOnly == null);
+		Assert.Equal(0, Camera.main.transform.position.x);
+		Engine.Step(20);
+		Assert.True(Camera.main.transform.position.x > 0);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void TheConnectionTestJoinsARoomElseCreatesItsOwn()
+	{
+		PhotonServer.AddRoom("Full", maxPlayers: 1);
+		Make("ConnectionTest", null, typeof(ConnectionTest));
+		Engine.Step(5);
+		Assert.Equal("Beeparty", PhotonNetwork.room.name);
+		Assert.Equal(ClientState.Joined, PhotonNetwork.connectionStateDetailed);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void AConnectionThatKeepsTimingOutGivesUpAfterElevenSeconds()
+	{
+		Boot();
+		Engine.LoadNow(5);
+		MenuItem(item => { item.setPrivate = item.setHost = true; item.setNumberOfPlayers = 1; });
+		PressOnMenu(KeyCode.Return);
+		int frames = 0;
+		for (; frames < 600 && GameManager.instance.GetErrorMessage() != "connection failed"; frames++)
+		{
+			PhotonServer.FailConnection(DisconnectCause.DisconnectByClientTimeout);   // each try times out and is retried
+			Engine.Step();
+		}
+		Assert.Equal("connection failed", GameManager.instance.GetErrorMessage());
+		Assert.InRange(frames * Engine.FixedStep, 10.9f, 11.1f);
+		Engine.Step(200);
+		Assert.Equal(5, Application.loadedLevel);
+		Assert.Empty(Engine.Exceptions);
+	}
 }

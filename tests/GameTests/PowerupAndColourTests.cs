@@ -56,32 +56,6 @@ public class PowerupAndColourTests : GameTest
 		return go;
 	}
 
-	// A player as the spawner makes it: both skeletons under it, the costume's one shown.
-	static MovementController Player(int num, Vector3 position)
-	{
-		GameObject player = Make("Player" + num, go => {
-			go.tag = "Player";
-			go.layer = LayerMask.NameToLayer("Player");
-			go.transform.position = position;
-			foreach (string skeleton in new[] { "HueSprite", "ValSprite" })
-			{
-				GameObject sprite = new GameObject(skeleton);
-				sprite.SetActive(false);
-				sprite.transform.parent = go.transform;
-				sprite.AddComponent<MeshRenderer>();
-				sprite.AddComponent<SkeletonAnimation>();
-				sprite.AddComponent<Animator>();
-				sprite.AddComponent<AnimationSetter>();
-				sprite.SetActive(true);
-			}
-			MovementController mc = go.GetComponent<MovementController>();
-			mc.playerNum = num;
-			mc.sprite = go.transform.Find("HueSprite").GetComponent<MeshRenderer>();
-			mc.collider = go.GetComponent<BoxCollider>();
-		}, typeof(Rigidbody), typeof(BoxCollider), typeof(MovementController), typeof(PlayerInput));
-		return player.GetComponent<MovementController>();
-	}
-
 	static PowerupBox Box(Vector3 position, System.Action<PowerupBox> setup = null)
 	{
 		GameObject holder = new GameObject("Powerups");
@@ -98,7 +72,7 @@ public class PowerupAndColourTests : GameTest
 	public void TouchedBoxHidesGivesItsPowerupAndRespawns()
 	{
 		PowerupsController pc = Level(0, p => p.howManyPowerups = 2);
-		MovementController player = Player(0, Vector3.zero);
+		MovementController player = SpawnedPlayer(0, Vector3.zero);
 		PowerupBox[] boxes = Enumerable.Range(0, 3).Select(i => Box(new Vector3(i * 5, 0, 0), b => { b.onContact = true; b.specificPowerup = PowerupTypes.speedBoost; })).ToArray();
 		Engine.Step(2);
 		Assert.Equal(2, boxes.Count(b => b.GetComponent<Collider>().enabled));
@@ -124,7 +98,7 @@ public class PowerupAndColourTests : GameTest
 	public void LookPowerupsTakeHoldAndWearOffKeepingEachPlayersSuperPunch()
 	{
 		PowerupsController pc = Level(3, p => { p.superPunchSeconds = 20; p.grayscaleSeconds = 2; });
-		MovementController user = Player(2, Vector3.zero), other = Player(5, Vector3.right * 6);
+		MovementController user = SpawnedPlayer(2, Vector3.zero), other = SpawnedPlayer(5, Vector3.right * 6);
 		AnimationSetter look = other.sprite.GetComponent<AnimationSetter>();
 		Engine.Step(2);
 		Color ownColour = other.playerColor;
@@ -284,7 +258,7 @@ public class PowerupAndColourTests : GameTest
 			p.GetComponent<LevelManager>().enabled = true;
 		});
 		// Behind the camera in a run to the right: player 0 is nearest the scroll line, player 4 last.
-		MovementController[] players = Enumerable.Range(0, 5).Select(i => Player(i, Vector3.left * (2 + 2 * i))).ToArray();
+		MovementController[] players = Enumerable.Range(0, 5).Select(i => SpawnedPlayer(i, Vector3.left * (2 + 2 * i))).ToArray();
 		Engine.Step(2);
 		pc.GetAPowerup(1, PowerupTypes.nothing);
 		Engine.Step(2);
@@ -321,7 +295,7 @@ public class PowerupAndColourTests : GameTest
 	public void TimeSwapAndControlPowerupsTakeHoldAndWearOff()
 	{
 		PowerupsController pc = Level(3, p => { p.timeFreezeSeconds = 2; p.placeSwapSeconds = 0.004f; p.shakeControllsSeconds = 1; p.cameraInverseSeconds = 1; });
-		MovementController user = Player(0, Vector3.zero), other = Player(1, Vector3.right * 6);
+		MovementController user = SpawnedPlayer(0, Vector3.zero), other = SpawnedPlayer(1, Vector3.right * 6);
 		user.runningParticles = user.landingParticles = Prefab("Dust");
 		Engine.Step(2);
 		pc.GetAPowerup(0, PowerupTypes.timeSlow);
