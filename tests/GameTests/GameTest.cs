@@ -15,16 +15,36 @@ public abstract class GameTest : IDisposable
 		Engine.DataPath = dataPath;
 		Engine.Reset();
 		UnityEngine.Random.seed = 1;
-		SaveManager.saveFile = new SaveFile();
 		FreshProcess();
 	}
 
-	// The game's once-a-run flags cleared, as a new process has them.
+	// The game's static state as a new process has it: every static field of the game's own classes back to
+	// its default, then their static initialisers run again.
 	protected static void FreshProcess()
 	{
-		foreach (Type type in new[] { typeof(StatTracker), typeof(AchievementTracker), typeof(UnlockTracker), typeof(CustomInput), typeof(EOSPresenceManager) })
+		const System.Reflection.BindingFlags statics = System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly;
+		foreach (Type type in typeof(GameManager).Assembly.GetTypes())
 		{
-			type.GetField("initialized", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+			if (type.IsGenericTypeDefinition)
+			{
+				continue;
+			}
+			foreach (System.Reflection.FieldInfo field in type.GetFields(statics))
+			{
+				if (!field.IsLiteral && !field.IsInitOnly)
+				{
+					field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+				}
+			}
+			if (type.TypeInitializer != null)
+			{
+				// Reflection runs a type initialiser only once; a call emitted to it runs it again.
+				System.Reflection.Emit.DynamicMethod rerun = new System.Reflection.Emit.DynamicMethod("rerun", null, Type.EmptyTypes, type.Module, true);
+				System.Reflection.Emit.ILGenerator il = rerun.GetILGenerator();
+				il.Emit(System.Reflection.Emit.OpCodes.Call, type.TypeInitializer);
+				il.Emit(System.Reflection.Emit.OpCodes.Ret);
+				((Action)rerun.CreateDelegate(typeof(Action)))();
+			}
 		}
 	}
 

@@ -28,8 +28,6 @@ public class OnlineTests : GameTest
 			GameObject.Find("Splash").SetActive(false);
 		}
 		GameManager.instance.GetComponent<CostumesManager>().enabled = false;   // the character select screen is not built here
-		NetworkManager.instance = null;
-		NetworkManager.tryingToConnect = NetworkManager.waiting = NetworkManager.disconnecting = false;
 		Engine.SceneLoading = (index, name) =>
 		{
 			if (index != 3)
