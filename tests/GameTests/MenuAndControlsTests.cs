@@ -156,4 +156,41 @@ public class MenuAndControlsTests : GameTest
 		Assert.True(GameManager.instance.GetComponent<CostumesManager>().touchBackStart);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	static SpriteRenderer Shows(string name, Action<MenuVisibility> setup) =>
+		Make(name, go => setup(go.GetComponent<MenuVisibility>()), typeof(SpriteRenderer), typeof(MenuVisibility)).GetComponent<SpriteRenderer>();
+
+	[Fact]
+	public void TheModePicksItemAndSpriteAndTheSelectionDecidesWhatShows()
+	{
+		Boot();
+		GameManager.instance.gameMode = 2;
+		MenuObject one = Item<MenuObject>("One");
+		MenuObject two = Item<MenuObject>("Two", m => m.left = one.gameObject);
+		Item<SelectByGameMode>("Pick", p => p.gotos = new[] { one, two });
+		Sprite versus = new Sprite();
+		SpriteRenderer icon = Make("Icon", go => { go.GetComponent<GamemodeSprite>().gameModeNum = 2; go.GetComponent<GamemodeSprite>().otherSprite = versus; },
+			typeof(SpriteRenderer), typeof(GamemodeSprite)).GetComponent<SpriteRenderer>();
+		SpriteRenderer label = Shows("Label", v => {
+			v.lookAt = two.gameObject; v.moveWhenSelect = true; v.visibleInGameModes = new[] { 1, 2 };
+			v.colourWhenSelected = Color.red; v.colourWhenUnselected = Color.white; });
+		SpriteRenderer hint = Shows("Hint", v => { v.lookAt = two.gameObject; v.invisibleWhenUnselected = true; });
+		SpriteRenderer arenaOnly = Shows("ArenaOnly", v => { v.lookAt = two.gameObject; v.visibleInGameModes = new[] { 3 }; });
+		Engine.Step(20);
+		Assert.True(two.selected);
+		Assert.False(one.selected);
+		Assert.Same(versus, icon.sprite);
+		Assert.Equal(Color.red, label.color);
+		Assert.Equal(new Vector3(0.5f, 0.5f, 0), label.transform.position);
+		Assert.True(label.enabled && hint.enabled);
+		Assert.False(arenaOnly.enabled);
+
+		Engine.Press(KeyCode.LeftArrow);
+		Engine.Step(5);
+		Assert.True(one.selected);
+		Assert.Equal(Color.white, label.color);
+		Assert.Equal(Vector3.zero, label.transform.position);
+		Assert.False(hint.enabled);
+		Assert.Empty(Engine.Exceptions);
+	}
 }
