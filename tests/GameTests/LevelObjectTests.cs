@@ -481,4 +481,136 @@ public class LevelObjectTests : GameTest
 		Near(new Vector3(20, 0, 0), platform.transform.position);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void CosMoverRunsItsWaveAndASyncedMoverFollowsItsClock()
+	{
+		SinCosMovement Wave(float period) => new SinCosMovement { speed = 10, amplitude = 2, period = period };
+		GameObject Mover(float period, TimeMove clock) => Make("Mover", go =>
+		{
+			new GameObject("Platform").transform.parent = go.transform;
+			(go.GetComponent<TimeMove>().movements, go.GetComponent<TimeMove>().otherTimeMover) = (new[] { Movement(MovementFunction.cos, 0, Vector3.zero, null, Wave(period)) }, clock);
+			go.GetComponent<TimeMove>().movements[0].time = 10;
+		}, typeof(TimeMove));
+		TimeMove clock = Mover(1, null).GetComponent<TimeMove>();
+		Engine.Step(10);
+		Transform synced = Mover(2, clock).transform.GetChild(0);
+		Engine.Step(3);
+		float c = clock.getTime();
+		Near(new Vector3(c, Mathf.Cos(c), 0), clock.transform.GetChild(0).position);
+		Near(new Vector3(2 * c, Mathf.Cos(c), 0), synced.position);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void SpawnerGivesItsPlatformsTheColourSequenceInTurnResolvingRandomEntriesOnce()
+	{
+		Scene();
+		GameObject block = Prefab("Block", null, typeof(SpriteRenderer), typeof(BoxCollider), typeof(Platform));
+		GameObject spawner = Make("Spawner", go =>
+		{
+			PrefabSpawner p = go.GetComponent<PrefabSpawner>();
+			(p.prefab, p.initialSpawn, p.spawnTime, p.parentToSpawner, p.setColors) = (block, 0, 0, true, new[] { 2, -1, 0 });
+		}, typeof(PrefabSpawner));
+		Engine.Step(5);
+		int[] colours = Enumerable.Range(0, 5).Select(i => spawner.transform.GetChild(i).GetComponent<Platform>().specificColor).ToArray();
+		Assert.Equal(new[] { 2, colours[1], 0, 2, colours[1] }, colours);
+		Assert.InRange(colours[1], 0, 3);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void SpritesTexturesAndFadesCycleOnTheirTimersGroupsMatchAndAlphaAndScrollHold()
+	{
+		Sprite a = new Sprite(), b = new Sprite();
+		Texture tex = new Texture2D(1, 1);
+		SpriteRenderer switcher = Make("Switch", go => (go.GetComponent<SpriteFastSwitch>().sprites, go.GetComponent<SpriteFastSwitch>().secondsForChange) = (new[] { a, b }, new[] { 0.05f, 0.05f }),
+			typeof(SpriteRenderer), typeof(SpriteFastSwitch)).GetComponent<SpriteRenderer>();
+		Renderer texSwitcher = Make("TexSwitch", go => (go.GetComponent<TextureFastSwitch>().textures, go.GetComponent<TextureFastSwitch>().secondsForChange) = (new Texture[] { null, tex }, new[] { 0.05f, 0.05f }),
+			typeof(MeshRenderer), typeof(TextureFastSwitch)).GetComponent<Renderer>();
+		SpriteRenderer fader = Make("Fader", go => (go.GetComponent<FadingSprites>().sprites, go.GetComponent<FadingSprites>().showSeconds, go.GetComponent<FadingSprites>().transitionSeconds) = (new[] { a, b }, 0.04f, 0.08f),
+			typeof(SpriteRenderer), typeof(FadingSprites)).GetComponent<SpriteRenderer>();
+		SpriteRenderer first = new GameObject("First").AddComponent<SpriteRenderer>(), second = new GameObject("Second").AddComponent<SpriteRenderer>();
+		Sprite[] group0 = { new Sprite(), new Sprite(), new Sprite() }, group1 = { new Sprite(), new Sprite(), new Sprite() };
+		Make("Group", go => (go.GetComponent<GroupSpriteChange>().spriteGroups, go.GetComponent<GroupSpriteChange>().gameObjects) = (new[] { new SpriteGroup { sprites = group0 }, new SpriteGroup { sprites = group1 } }, new[] { first, second }), typeof(GroupSpriteChange));
+		SpriteRenderer seeThrough = Make("Glass", go => go.GetComponent<RuntimeTransparency>().alpha = 0.3f, typeof(SpriteRenderer), typeof(RuntimeTransparency)).GetComponent<SpriteRenderer>();
+		Renderer scroller = Make("Belt", go =>
+		{
+			go.transform.localScale = new Vector3(4, 1, 1);
+			(go.GetComponent<ScrollTexture>().scale, go.GetComponent<ScrollTexture>().speed, go.GetComponent<ScrollTexture>().colorOverride) = (new Vector2(2, 1), new Vector2(1, 0), Color.red);
+		}, typeof(MeshRenderer), typeof(ScrollTexture)).GetComponent<Renderer>();
+		Engine.Step(3);
+		Assert.Same(a, switcher.sprite);
+		Assert.False(texSwitcher.enabled);
+		Assert.Equal(0.5f, fader.color.a, 3);
+		Assert.Same(a, fader.sprite);
+		Assert.Equal(System.Array.IndexOf(group0, first.sprite), System.Array.IndexOf(group1, second.sprite));
+		Assert.NotNull(first.sprite);
+		seeThrough.color = Color.red;
+		Engine.Step(3);
+		Assert.Same(b, switcher.sprite);
+		Assert.True(texSwitcher.enabled);
+		Assert.Same(tex, texSwitcher.material.GetTexture("_MainTex"));
+		Assert.Equal(1f, fader.color.a, 3);
+		Assert.Same(b, fader.sprite);
+		Assert.Equal(new Color(1, 0, 0, 0.3f), seeThrough.color);
+		Assert.Equal(new Vector2(2, 1), scroller.material.GetTextureScale("_MainTex"));
+		Assert.Equal(0.06f, scroller.material.GetTextureOffset("_MainTex").x, 3);
+		Assert.Equal(Color.red, scroller.material.color);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void LightningElectrifiesAPlayerInItsStripOnceAndADeathTrailTurnsWithItsPlayerAndFades()
+	{
+		Scene();
+		GameObject.Find("_LevelManager").GetComponent<PowerupsController>().electrifiedHueObject = Prefab("Electrified", null);
+		MovementController player = Player(0, new Vector3(0, 1, 0));
+		Engine.Step();
+		Make("Lightning", go => go.transform.position = new Vector3(0.5f, 1, 0), typeof(LightningHit));
+		Engine.Step();
+		Assert.True(player.getStunned());
+		Assert.Single(player.GetComponentsInChildren<Transform>(), t => t.name == "Electrified(Clone)");
+		Assert.All(player.GetComponentsInChildren<MeshRenderer>(), m => Assert.False(m.enabled));
+
+		TrailRenderer trail = Make("Trail", null, typeof(TrailRenderer), typeof(ParticleDeath)).GetComponent<TrailRenderer>();
+		Engine.Step(2);
+		trail.transform.parent = player.transform;
+		trail.GetComponent<ParticleDeath>().Initialize(0.2f, false);
+		Engine.Step(5);
+		Assert.Equal(player.IsLookingRight() ? 270f : 90f, trail.transform.eulerAngles.y, 1);
+		Assert.InRange(trail.time, 0.1f, 4.9f);
+		Engine.Step(10);
+		Assert.Equal(0f, trail.time);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void AlignedForceZonePushesBombsAndWaterWavesItsTopEdge()
+	{
+		GameObject zone = Make("Zone", go =>
+		{
+			(go.GetComponent<ForceZone>().force, go.GetComponent<ForceZone>().alignPlayer) = (new Vector2(40, 0), true);
+			(go.GetComponent<BoxCollider>().size, go.GetComponent<BoxCollider>().isTrigger) = (new Vector3(10, 10, 1), true);
+		}, typeof(BoxCollider), typeof(MeshRenderer), typeof(ForceZone));
+		GameObject bomb = Make("Bomb", go => (go.GetComponent<Bomb>().detonationTime, go.GetComponent<Bomb>().countdownPrefab) = (9, Prefab("Count", null, typeof(TextMesh))),
+			typeof(Rigidbody), typeof(SpriteRenderer), typeof(BoxCollider), typeof(Bomb));
+		Mesh mesh = Make("Water", go =>
+		{
+			go.transform.localScale = new Vector3(5.5f, 2, 1);
+			(go.GetComponent<Water>().vertRes, go.GetComponent<Water>().waveHeight, go.GetComponent<Water>().noiseScale) = (2, 1, 3);
+		}, typeof(MeshFilter), typeof(MeshRenderer), typeof(Water)).GetComponent<MeshFilter>().mesh;
+		Engine.Step();
+		Engine.SendMessageTo(zone, "OnTriggerStay", bomb.GetComponent<Collider>());
+		Assert.True(bomb.GetComponent<Rigidbody>().velocity.x > 0.5f);
+
+		Engine.Step(2);
+		Vector3[] verts = mesh.vertices;
+		Assert.Equal(24, verts.Length);
+		Assert.Equal(66, mesh.triangles.Length);
+		Assert.All(verts.Take(12), v => Assert.Equal(-0.5f, v.y));
+		Assert.All(verts.Skip(12), v => Assert.Equal(0.5f + Mathf.PerlinNoise(v.x * 5.5f / 3, 0) / 2, v.y, 4));
+		Assert.True(verts.Skip(12).Select(v => v.y).Distinct().Count() > 1);
+		Assert.Empty(Engine.Exceptions);
+	}
 }
