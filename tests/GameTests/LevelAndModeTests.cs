@@ -233,4 +233,52 @@ public class LevelAndModeTests : GameTest
 		Assert.Equal("NOBODY WINS", results.winnerText.text);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void AllPlayersDeadEndsRoundWithJeer()
+	{
+		Level(10, 1, 2, () => { Spawnpoint(-3, 0); Spawnpoint(3, 0); QuickGrid(); });
+		Engine.Step();
+		foreach (MovementController player in UnityEngine.Object.FindObjectsOfType<MovementController>())
+		{
+			player.transform.position = new Vector3(40, 0, 0);
+		}
+		Engine.Step(2);
+		Assert.Empty(GameObject.FindGameObjectsWithTag("Player"));
+		Assert.True(LevelTransition.instance == null);
+		Engine.Step(100);
+		Assert.Equal(-5, LevelTransition.instance.playerNumber);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void CameraFollowsWaypointThenAutoScrollsZoomsAndSpawnsBackplanes()
+	{
+		GameObject backplane = Prefab("Backplane", null, typeof(MeshRenderer), typeof(Animator), typeof(BackPlane));
+		Level(10, 1, 1, () => { Spawnpoint(0, 0); QuickGrid(); Floor(new Vector3(0, -0.5f, 0), new Vector3(60, 1, 1)); }, lm => {
+			lm.suddenDeathSpeed = 25;
+			lm.autoZoom = true;
+			lm.backplane = backplane;
+			lm.switchRate = 0.5f;
+			lm.cameraWaypoint = new[] { Make("Waypoint", go => {
+				go.transform.position = new Vector3(3, 0, -10);
+				CameraWaypoint w = go.GetComponent<CameraWaypoint>();
+				w.activateAutoScroll = true;
+				w.scrollSpeedOverride = 50;
+				w.scrollDirOverride = Vector3.up;
+			}, typeof(CameraWaypoint)).transform };
+		});
+		Transform camera = Camera.main.transform;
+		Engine.Step(5);
+		Assert.Equal(new Vector3(2.5f, 0, -10), camera.position);
+		Engine.Step(35);
+		Assert.Equal(3.5f, camera.position.x, 3);
+		Assert.InRange(camera.position.y, 25, 35);
+		Assert.InRange(Camera.main.orthographicSize, 13.3f, 20);
+		Assert.Single(GameObject.FindGameObjectsWithTag("Player"));
+		BackPlane plane = UnityEngine.Object.FindObjectOfType<BackPlane>();
+		Assert.Equal(camera, plane.transform.parent);
+		Assert.InRange(plane.backNumber, 0, 3);
+		Assert.Empty(Engine.Exceptions);
+	}
 }
