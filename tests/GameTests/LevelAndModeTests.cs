@@ -281,4 +281,26 @@ public class LevelAndModeTests : GameTest
 		Assert.InRange(plane.backNumber, 0, 3);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void OnlineRoundSpawnsOwnSlotsThroughPhotonByScore()
+	{
+		NetworkManager.slotsIControl = new[] { true, true, false, false, false, false, false, false, false };
+		Level(10, 1, 2, () => {
+			GameObject network = new GameObject("_NetworkManager");
+			network.SetActive(false);
+			NetworkManager.instance = network.AddComponent<NetworkManager>();
+			PhotonNetwork.CreateRoom("room");
+			gm.updateScore(1, 1);
+			Spawnpoint(-3, 5);
+			Spawnpoint(3, 0);
+		});
+		MovementController[] players = UnityEngine.Object.FindObjectsOfType<MovementController>().OrderBy(m => m.playerNum).ToArray();
+		Assert.Equal(new[] { 0, 1 }, players.Select(m => m.playerNum));
+		Assert.Equal(new Vector3(-3, 5, 0), players[0].transform.position);
+		Assert.Equal(new Vector3(3, 0, 0), players[1].transform.position);
+		Assert.Equal(1, players[1].GetComponent<PhotonView>().instantiationData[0]);
+		Assert.Equal(2, PhotonServer.SentRpcs.Count(r => r.Name == "SyncPlayerNum"));
+		Assert.Empty(Engine.Exceptions);
+	}
 }
