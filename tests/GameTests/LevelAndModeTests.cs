@@ -303,4 +303,46 @@ public class LevelAndModeTests : GameTest
 		Assert.Equal(2, PhotonServer.SentRpcs.Count(r => r.Name == "SyncPlayerNum"));
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void TransitionShowsJeerBlackRunTeamAndModeSprites()
+	{
+		Level(10, 2);
+		Engine.Step();
+		Sprite first = new Sprite(), second = new Sprite();
+		Engine.Register("Sprites/KothTitle", first);
+		Engine.Register("Sprites/KothRules", second);
+		LevelTransition Show(int code)
+		{
+			if (LevelTransition.instance != null)
+			{
+				UnityEngine.Object.Destroy(LevelTransition.instance.transform.root.gameObject);
+				Engine.Step();
+			}
+			gm.CreateTransition(code);
+			return LevelTransition.instance;
+		}
+
+		LevelTransition t = Show(-6);
+		Engine.Step(2);
+		Assert.DoesNotMatch("^(oops!)?$", t.transitionText.text);
+		Assert.False(t.skull.GetComponent<Renderer>().enabled);
+		t = Show(-7);
+		Engine.Step(2);
+		Assert.Equal("", t.transitionText.text);
+		Assert.Equal(Color.black, t.GetComponent<Renderer>().material.color);
+		t = Show(-11);
+		Engine.Step(2);
+		Assert.Equal("run team wins!", t.colourmasterLocalization.GetComponent<TextMesh>().text);
+		Assert.True(t.runteam.GetComponent<Renderer>().enabled);
+		t = Show(-3);
+		t.GMP1 = Make("Panel1", null, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+		t.GMP2 = Make("Panel2", null, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+		t.GMP1SpriteStrings = new[] { "", "", "KothTitle", "", "", "", "" };
+		t.GMP2SpriteStrings = new[] { "", "", "KothRules", "", "", "", "" };
+		Engine.Step(2);
+		Assert.Same(first, t.GMP1.sprite);
+		Assert.Same(second, t.GMP2.sprite);
+		Assert.Empty(Engine.Exceptions);
+	}
 }
