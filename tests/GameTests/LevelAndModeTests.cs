@@ -233,4 +233,116 @@ public class LevelAndModeTests : GameTest
 		Assert.Equal("NOBODY WINS", results.winnerText.text);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void AllPlayersDeadEndsRoundWithJeer()
+	{
+		Level(10, 1, 2, () => { Spawnpoint(-3, 0); Spawnpoint(3, 0); QuickGrid(); });
+		Engine.Step();
+		foreach (MovementController player in UnityEngine.Object.FindObjectsOfType<MovementController>())
+		{
+			player.transform.position = new Vector3(40, 0, 0);
+		}
+		Engine.Step(2);
+		Assert.Empty(GameObject.FindGameObjectsWithTag("Player"));
+		Assert.True(LevelTransition.instance == null);
+		Engine.Step(100);
+		Assert.Equal(-5, LevelTransition.instance.playerNumber);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void CameraFollowsWaypointThenAutoScrollsZoomsAndSpawnsBackplanes()
+	{
+		GameObject backplane = Prefab("Backplane", null, typeof(MeshRenderer), typeof(Animator), typeof(BackPlane));
+		Level(10, 1, 1, () => { Spawnpoint(0, 0); QuickGrid(); Floor(new Vector3(0, -0.5f, 0), new Vector3(60, 1, 1)); }, lm => {
+			lm.suddenDeathSpeed = 25;
+			lm.autoZoom = true;
+			lm.backplane = backplane;
+			lm.switchRate = 0.5f;
+			lm.cameraWaypoint = new[] { Make("Waypoint", go => {
+				go.transform.position = new Vector3(3, 0, -10);
+				CameraWaypoint w = go.GetComponent<CameraWaypoint>();
+				w.activateAutoScroll = true;
+				w.scrollSpeedOverride = 50;
+				w.scrollDirOverride = Vector3.up;
+			}, typeof(CameraWaypoint)).transform };
+		});
+		Transform camera = Camera.main.transform;
+		Engine.Step(5);
+		Assert.Equal(new Vector3(2.5f, 0, -10), camera.position);
+		Engine.Step(35);
+		Assert.Equal(3.5f, camera.position.x, 3);
+		Assert.InRange(camera.position.y, 25, 35);
+		Assert.InRange(Camera.main.orthographicSize, 13.3f, 20);
+		Assert.Single(GameObject.FindGameObjectsWithTag("Player"));
+		BackPlane plane = UnityEngine.Object.FindObjectOfType<BackPlane>();
+		Assert.Equal(camera, plane.transform.parent);
+		Assert.InRange(plane.backNumber, 0, 3);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void OnlineRoundSpawnsOwnSlotsThroughPhotonByScore()
+	{
+		NetworkManager.slotsIControl = new[] { true, true, false, false, false, false, false, false, false };
+		Level(10, 1, 2, () => {
+			GameObject network = new GameObject("_NetworkManager");
+			network.SetActive(false);
+			NetworkManager.instance = network.AddComponent<NetworkManager>();
+			PhotonNetwork.CreateRoom("room");
+			gm.updateScore(1, 1);
+			Spawnpoint(-3, 5);
+			Spawnpoint(3, 0);
+		});
+		MovementController[] players = UnityEngine.Object.FindObjectsOfType<MovementController>().OrderBy(m => m.playerNum).ToArray();
+		Assert.Equal(new[] { 0, 1 }, players.Select(m => m.playerNum));
+		Assert.Equal(new Vector3(-3, 5, 0), players[0].transform.position);
+		Assert.Equal(new Vector3(3, 0, 0), players[1].transform.position);
+		Assert.Equal(1, players[1].GetComponent<PhotonView>().instantiationData[0]);
+		Assert.Equal(2, PhotonServer.SentRpcs.Count(r => r.Name == "SyncPlayerNum"));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void TransitionShowsJeerBlackRunTeamAndModeSprites()
+	{
+		Level(10, 2);
+		Engine.Step();
+		Sprite first = new Sprite(), second = new Sprite();
+		Engine.Register("Sprites/KothTitle", first);
+		Engine.Register("Sprites/KothRules", second);
+		LevelTransition Show(int code)
+		{
+			if (LevelTransition.instance != null)
+			{
+				UnityEngine.Object.Destroy(LevelTransition.instance.transform.root.gameObject);
+				Engine.Step();
+			}
+			gm.CreateTransition(code);
+			return LevelTransition.instance;
+		}
+
+		LevelTransition t = Show(-6);
+		Engine.Step(2);
+		Assert.DoesNotMatch("^(oops!)?$", t.transitionText.text);
+		Assert.False(t.skull.GetComponent<Renderer>().enabled);
+		t = Show(-7);
+		Engine.Step(2);
+		Assert.Equal("", t.transitionText.text);
+		Assert.Equal(Color.black, t.GetComponent<Renderer>().material.color);
+		t = Show(-11);
+		Engine.Step(2);
+		Assert.Equal("run team wins!", t.colourmasterLocalization.GetComponent<TextMesh>().text);
+		Assert.True(t.runteam.GetComponent<Renderer>().enabled);
+		t = Show(-3);
+		t.GMP1 = Make("Panel1", null, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+		t.GMP2 = Make("Panel2", null, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+		t.GMP1SpriteStrings = new[] { "", "", "KothTitle", "", "", "", "" };
+		t.GMP2SpriteStrings = new[] { "", "", "KothRules", "", "", "", "" };
+		Engine.Step(2);
+		Assert.Same(first, t.GMP1.sprite);
+		Assert.Same(second, t.GMP2.sprite);
+		Assert.Empty(Engine.Exceptions);
+	}
 }
