@@ -481,4 +481,110 @@ public class LevelObjectTests : GameTest
 		Near(new Vector3(20, 0, 0), platform.transform.position);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void WalkerTurnsAtTheLedgeChaserHeadsForTheNearestPlayerAndSpritesKeepTheirFacingSizeAndUpright()
+	{
+		Floor(new Vector3(0, -0.5f, 0), new Vector3(4, 1, 1));
+		GameObject walker = Make("Walker", go => { go.transform.position = new Vector3(1, 0.5f, 0); go.GetComponent<Walker>().speed = 5; }, typeof(BoxCollider), typeof(Walker));
+		Make("Near", go => { go.tag = "Player"; go.transform.position = new Vector3(-3, 0, 0); });
+		Make("Far", go => { go.tag = "Player"; go.transform.position = new Vector3(6, 0, 0); });
+		GameObject chaser = Make("Chaser", go => { go.transform.position = new Vector3(0, 5, 0); go.GetComponent<Chaser>().faceMoveDir = false; go.GetComponent<EnemyScale>().flipXWithMove = true; }, typeof(Chaser), typeof(EnemyScale), typeof(DontRotate));
+		GameObject eye = Child(chaser, "Eye", typeof(EnemyScale));
+		eye.GetComponent<EnemyScale>().lockX = true;
+		GameObject shell = Child(chaser, "Shell", typeof(DontRotateWithParent));
+		chaser.transform.rotation = Quaternion.Euler(0, 0, 30);
+		Engine.Step(10);
+		Assert.Equal(-1f, walker.transform.localScale.x);
+		Assert.InRange(walker.transform.position.x, 1.2f, 1.6f);
+		Assert.Equal(0.5f, walker.transform.position.y, 3);
+		Engine.Step(10);
+		Assert.InRange(walker.transform.position.x, 0, 1);
+
+		chaser.transform.localScale = new Vector3(1, 2, 1);
+		Engine.Step(20);
+		Assert.True(chaser.transform.position.x < -1);
+		Assert.Equal(-1f, chaser.transform.localScale.x);
+		Assert.Equal(1f, eye.transform.lossyScale.x, 3);
+		Near(Vector3.up, chaser.transform.up);
+		Near(Vector3.one, shell.transform.lossyScale);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void ClamperShutsAfterItsOpenTimeAndReopensAndAStompFromAboveHitsAndBounces()
+	{
+		Scene();
+		MovementController above = Player(0, new Vector3(0, 2, 0)), beside = Player(1, new Vector3(3, 0.5f, 0));
+		GameObject clamper = Make("Clamper", go =>
+		{
+			go.transform.position = new Vector3(0, 0.5f, 0);
+			Clamper c = go.GetComponent<Clamper>();
+			(c.openTime, c.closeTime, c.leftShell, c.rightShell) = (0.11f, 1.2f, new GameObject("Left"), new GameObject("Right"));
+			c.leftShell.transform.parent = c.rightShell.transform.parent = go.transform;
+			(go.GetComponent<Breakable>().health, go.GetComponent<Breakable>().hitFromAbove) = (2, true);
+		}, typeof(AudioSource), typeof(BoxCollider), typeof(SkeletonAnimation), typeof(Breakable), typeof(Clamper));
+		Breakable breakable = clamper.GetComponent<Breakable>();
+		Engine.Step(7);
+		Assert.Equal("Contract", clamper.GetComponent<SkeletonAnimation>().AnimationName);
+		Engine.Step(52);
+		Assert.False(clamper.GetComponent<Collider>().enabled);
+		Near(new Vector3(1, 0, -0.1f), clamper.GetComponent<Clamper>().rightShell.transform.localPosition);
+		Engine.Step(10);
+		Assert.Equal("Expand", clamper.GetComponent<SkeletonAnimation>().AnimationName);
+		Assert.True(clamper.GetComponent<Collider>().enabled);
+
+		Engine.SendMessageTo(clamper, "OnTriggerEnter", beside.GetComponent<Collider>());
+		Assert.Equal(2, breakable.health);
+		Engine.SendMessageTo(clamper, "OnTriggerEnter", above.GetComponent<Collider>());
+		Assert.Equal(1, breakable.health);
+		Assert.Equal(8f, above.GetComponent<Rigidbody>().velocity.y, 3);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void CameraTriggerStartsTheAutoScrollAndAWaypointTurnsItAtItsOwnSpeed()
+	{
+		Scene();
+		Player(0, new Vector3(-1, 1, 0));
+		MovementController player = Player(1, new Vector3(-2, 1, 0));
+		GameObject waypoint = Make("Waypoint", go =>
+		{
+			go.transform.position = new Vector3(1.05f, 0, -10);
+			CameraWaypoint w = go.GetComponent<CameraWaypoint>();
+			(w.activateAutoScroll, w.scrollSpeedOverride, w.scrollDirOverride) = (true, 10, Vector3.down);
+		}, typeof(CameraWaypoint));
+		GameObject.Find("_LevelManager").GetComponent<LevelManager>().cameraWaypoint = new[] { waypoint.transform };
+		GameObject trigger = Make("Trigger", go => go.GetComponent<CameraTrigger>().scrollSpeedOverride = 5, typeof(BoxCollider), typeof(CameraTrigger));
+		Transform cam = Camera.main.transform;
+		Engine.Step(3);
+		Near(new Vector3(0, 0, -10), cam.position);
+
+		Engine.SendMessageTo(trigger, "OnTriggerEnter", player.GetComponent<Collider>());
+		Engine.Step(15);
+		Assert.True(trigger == null);
+		Near(new Vector3(1.1f, -0.8f, -10), cam.position);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void TimeOverrideSetsTheTimeScaleOnceTheCountdownIsOverUnlessBlocked()
+	{
+		Scene();
+		Make("StartingGrid", go =>
+		{
+			StartingGrid g = go.GetComponent<StartingGrid>();
+			(g.startingTimer, g.goPrefab) = (0.05f, Prefab("Go", null, typeof(TextMesh)));
+			g.adventureScorecard = Make("Scorecard", s => s.GetComponent<SpriteRenderer>().enabled = false, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+		}, typeof(StartingGrid));
+		TimeOverride slow = Make("Slow", go => go.GetComponent<TimeOverride>().timeModifier = 0.5f, typeof(TimeOverride)).GetComponent<TimeOverride>();
+		Engine.Step(2);
+		Assert.Equal(1f, Time.timeScale);
+		Engine.Step(2);
+		Assert.Equal(0.5f, Time.timeScale);
+		(slow.blocked, Time.timeScale) = (true, 1);
+		Engine.Step();
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Empty(Engine.Exceptions);
+	}
 }
