@@ -251,4 +251,41 @@ public class CharacterSelectAndMatchTests : GameTest
 		Assert.Equal(6, LevelTransition.instance.nextLevel);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void ColourMasterSlotStartsReadyAndCostumeRowSkipsLockedLooks()
+	{
+		// Mode 4: slot 0 (the colour master's pad) starts ready with colour 9 and cannot back out.
+		gm.gameMode = 4;
+		LoadCharacterSelect();
+		Assert.Equal(CharacterSelectStates.ready, slots[0].state);
+		Assert.Equal(9, cm.GetColorNum(0));
+		Assert.True(cm.GetReadyPlayers(0));
+		Assert.Equal("colourmaster is ready", slots[0].readySign.GetComponent<LocalizedText>().text);
+		Tap(KeyCode.C);
+		Assert.Equal(CharacterSelectStates.ready, slots[0].state);
+
+		// Slot 1 (joystick 1, d-pad buttons 10..13) goes down to the costume row: right skips the
+		// other skeleton, the characters and the locked hat to the cap, then wraps; left goes back.
+		CharacterSelect slot = slots[1];
+		Tap(KeyCode.Joystick1Button0);
+		Engine.Step(25);
+		Tap(KeyCode.Joystick1Button11);
+		Tap(KeyCode.Joystick1Button11);
+		Assert.Equal(CharacterSelectStates.costumeSelect, slot.state);
+		Tap(KeyCode.Joystick1Button13);
+		Assert.Equal(5, slot.currentCostume);
+		Tap(KeyCode.Joystick1Button13);
+		Assert.Equal(0, slot.currentCostume);
+		Tap(KeyCode.Joystick1Button12);
+		Assert.Equal(5, slot.currentCostume);
+
+		// Back on the character row, right from the cap (no val twin) swaps to the val look.
+		Tap(KeyCode.Joystick1Button10);
+		Tap(KeyCode.Joystick1Button10);
+		Assert.Equal(CharacterSelectStates.characterSelect, slot.state);
+		Tap(KeyCode.Joystick1Button13);
+		Assert.Equal(1, slot.currentCostume);
+		Assert.Empty(Engine.Exceptions);
+	}
 }
