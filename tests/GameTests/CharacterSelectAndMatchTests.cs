@@ -11,7 +11,7 @@ public class CharacterSelectAndMatchTests : GameTest
 
 	// The boot's _GameManager (scene numbers of host/BootScene.cs) in PUN's offline room, with six
 	// costumes: the generic hue/val twins (0, 1), a locked and an unlocked character (2, 3), a
-	// locked and an unlocked generic hue look (4, 5).
+	// locked and an unlocked generic hue look (4, 5), and four more locked characters (6..9).
 	public CharacterSelectAndMatchTests()
 	{
 		Engine.SetScenes(BootScene.Scenes);
@@ -47,7 +47,7 @@ public class CharacterSelectAndMatchTests : GameTest
 				new Costume { code = "SAT", name = "space queen satura", character = true, femaleSkeleton = true, palette = palette },
 				new Costume { code = "HAT", name = "hat", palette = palette },
 				new Costume { code = "CAP", name = "cap", palette = palette },
-			};
+			}.Concat(Enumerable.Range(0, 4).Select(i => new Costume { code = "GANG" + i, name = "gang", character = true, palette = palette })).ToArray();
 		}, typeof(PhotonView), typeof(GameManager), typeof(CostumesManager));
 		LocalizationDictionary.ChangeLanguage(Language.English);   // as the splash does
 		Engine.Step();
@@ -286,6 +286,37 @@ public class CharacterSelectAndMatchTests : GameTest
 		Assert.Equal(CharacterSelectStates.characterSelect, slot.state);
 		Tap(KeyCode.Joystick1Button13);
 		Assert.Equal(1, slot.currentCostume);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void GangAchievementWhenNinePlayersPlayedInNineDifferentCostumes()
+	{
+		AchievementViewer viewer = gm.gameObject.AddComponent<AchievementViewer>();
+		viewer.enabled = false;
+		viewer.achievements = new[] { new AchievementViewer.Achievement("gang", "Gang") };
+		AchievementTracker.ResetAchievements();
+		AchievementTracker.Init();
+		gm.gameObject.AddComponent<PlayerSpawner>().playerObject = SpawnedPlayer(0, Vector3.zero, go => Engine.Register(null, go)).gameObject;
+		Engine.Step();
+
+		// Nine players ready in nine costume codes, as their slots' Next sends them.
+		string[] codes = { "DEFAULT", "LCK", "SAT", "HAT", "CAP", "GANG0", "GANG1", "GANG2", "GANG3" };
+		for (int i = 0; i < 9; i++)
+		{
+			cm.SetAppearance(i, codes[i], i == 2);
+			cm.SetReadyPlayers(i, true);
+		}
+		Engine.SceneLoading = (index, name) => { for (int i = 0; i < 9; i++) Spawnpoint(i * 2, 0); };
+
+		// The first level spawns and records the nine; the next level finds them recorded.
+		Engine.LoadNow(10);
+		Engine.Step();
+		Assert.Equal(9, GameObject.FindGameObjectsWithTag("Player").Length);
+		Assert.False(AchievementTracker.GetAchievement("gang"));
+		Engine.LoadNow(11);
+		Engine.Step();
+		Assert.True(AchievementTracker.GetAchievement("gang"));
 		Assert.Empty(Engine.Exceptions);
 	}
 }
