@@ -7,14 +7,15 @@ using UnityEngine;
 /// </summary>
 public static class BootScene
 {
-	// Build list: menus below 10 (PlayerSpawner spawns players only in levels above 9), then levels.
+	// Build list: menus below 10 (PlayerSpawner spawns players only in levels above 9), then levels. The boot
+	// scene is the title (the splash shows over it); BackToLogo returns to scene 1, BackToMenu to 2.
 	public static readonly string[] Scenes = {
-		"MenuSplash", "MenuLogo", "MenuPress", "MenuCharacterSelect", "MenuOptions", "MenuOnline",
+		"MenuLogo", "MenuLogoReturn", "MenuPress", "MenuCharacterSelect", "MenuOptions", "MenuOnline",
 		"MenuGameSettings", "MenuGallery", "MenuControllers", "Loading",
 		"RunEasy1", "RunEasy2", "RunMedium1", "RunMedium2", "RunHard1", "RunHard2",
 		"Arena1", "Arena2", "Koth1", "Koth2",
-		"VictoryScreen", "MenuPressScore", "MenuCredits", "MenuCreditsSpace", "MenuWhitebox",
-		"MenuChallenge", "MenuSpace", "AdventureStartAnim", "SpaceStartAnim",
+		"MenuPressScore", "MenuCredits", "MenuCreditsSpace", "MenuWhitebox",
+		"MenuChallenge", "AdventureStartAnim", "MenuSpace", "SpaceStartAnim",
 		"BowhemothStartAnim", "BH1", "BowhemothEndAnim", "ExplainAdventure", "ExplainColourmaster",
 		"BH2", "BH3", "BH4"
 	};
@@ -43,28 +44,43 @@ public static class BootScene
 		gm.optionsNumber = 4;
 		gm.galleryNumber = 7;
 		gm.victoryScreenNumber = 20;
-		gm.explainAdventureNumber = 32;
-		gm.explainColourmasterNumber = 33;
+		gm.explainAdventureNumber = 31;
+		gm.explainColourmasterNumber = 32;
 		gm.randomRunEasyLow = 10; gm.randomRunEasyHigh = 11;
 		gm.randomRunMediumLow = 12; gm.randomRunMediumHigh = 13;
 		gm.randomRunHardLow = 14; gm.randomRunHardHigh = 15;
 		gm.randomArenaRangeLow = 16; gm.randomArenaRangeHigh = 17;
 		gm.randomKothRangeLow = 18; gm.randomKothRangeHigh = 19;
-		gm.challengeMenuNumber = 25;
-		gm.spaceChallengeMenuNumber = 26;
-		gm.bowhemothNumber = 29;     // the start animation, which resets the run before BH1
-		gm.scenesBeforeRun = 10;
+		gm.challengeMenuNumber = 24;
+		gm.spaceChallengeMenuNumber = 26;  // each map is followed by its intro, for a first-time player
+		gm.bowhemothNumber = 28;     // the start animation, which resets the run before BH1
+		gm.scenesBeforeRun = 1;      // the character select, first in each play list
+		gm.secondsForBack = 1;
 		Color[] palette = new Color[10];
 		for (int i = 0; i < palette.Length; i++)
 		{
 			palette[i] = Color.white;
 		}
 		gameManager.GetComponent<CostumesManager>().costumes = new[] {
-			new Costume { character = true, femaleSkeleton = false, name = "Hue", code = "HUE", palette = palette },
-			new Costume { character = true, femaleSkeleton = true, name = "Val", code = "VAL", palette = (Color[])palette.Clone() }
+			new Costume { character = false, femaleSkeleton = false, name = "Hue", code = "DEFAULT", palette = palette },
+			new Costume { character = false, femaleSkeleton = true, name = "Val", code = "DEFAULT", palette = (Color[])palette.Clone() }
 		};
+		gameManager.GetComponent<PhotonView>().viewID = 999;
 
 		GameObject network = Inactive("_NetworkManager", typeof(PhotonView), typeof(NetworkManager), typeof(NetworkSteam));
+		network.GetComponent<PhotonView>().viewID = 998;
+		NetworkManager nm = network.GetComponent<NetworkManager>();
+		nm.passwordLength = 4;
+		nm.errorMessageSeconds = 5;
+		nm.pressBackToDisconnectSeconds = 1;
+		// Its banner and the menu items it drives are its children, so they outlive scene loads as it does.
+		nm.errorMessageText = Child<LocalizedText>(network, "ErrorText", typeof(TextMesh), typeof(LocalizedText));
+		nm.errorMessageSprite = Child<SpriteRenderer>(network, "ErrorSprite", typeof(SpriteRenderer));
+		nm.errorMessageBackground = Child<SpriteRenderer>(network, "ErrorBackground", typeof(SpriteRenderer));
+		nm.goBackToOnlineMenu = Child<MenuObjectRunbow>(network, "BackToOnline", typeof(MenuObjectRunbow));
+		nm.goBackToOnlineMenu.playList = new[] { gm.onlineMenuNumber };
+		nm.goToANewRoom = Child<MenuObjectNetwork>(network, "NewRoom", typeof(MenuObjectNetwork));
+		nm.goToANewRoom.connect = true;
 
 		GameObject splash = Inactive("Splash", typeof(SplashScreen));
 		splash.GetComponent<SplashScreen>().epicSettings = gm.epicSettings = new EOSSettings { productName = "placeholder", productVersion = "1.0", productId = "placeholder-product",
@@ -74,6 +90,18 @@ public static class BootScene
 		{
 			go.SetActive(true);
 		}
+	}
+
+	// A child of an inactive boot object, with these components; they wake with their parent.
+	static T Child<T>(GameObject parent, string name, params System.Type[] components) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		foreach (System.Type type in components)
+		{
+			go.AddComponent(type);
+		}
+		return go.GetComponent<T>();
 	}
 
 	// An inactive object with these components, so inspector values are set before Awake runs.

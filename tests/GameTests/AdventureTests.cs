@@ -4,20 +4,14 @@ using Xunit;
 
 public class AdventureTests : GameTest
 {
-	// Offline game manager in the menus, with the transition prefab; the camera is the target scene's.
-	static GameManager Game(int scene)
+	// The boot's game manager with the transition prefab, then the named scene loaded; the camera is that scene's.
+	GameManager Game(string scene)
 	{
+		Boot();
+		gm.transition = TransitionPrefab();
 		PhotonNetwork.offlineMode = false;
-		Engine.SetScenes(BootScene.Scenes);
-		Engine.LoadNow(scene);
-		Make("_GameManager", go => {
-			GameManager gm = go.GetComponent<GameManager>();
-			gm.transition = TransitionPrefab();
-			gm.randomRunEasyLow = gm.scenesBeforeRun = 10;
-			gm.challengeMenuNumber = 25;
-			go.GetComponent<CostumesManager>().costumes = new[] { new Costume { character = true, name = "Hue", code = "HUE", palette = new Color[10] } };
-		}, typeof(PhotonView), typeof(GameManager), typeof(CostumesManager), typeof(PlayerSpawner), typeof(AchievementViewer));
-		return GameManager.instance;
+		Engine.LoadNow(Array.IndexOf(BootScene.Scenes, scene));
+		return gm;
 	}
 
 	// Steps until the transition in flight has finished.
@@ -69,7 +63,7 @@ public class AdventureTests : GameTest
 	// The adventure map scene (MenuChallenge) with its 12x12 grid, Satura, display, cursor and posters.
 	static ChallengeMenu Map()
 	{
-		Engine.LoadNow(25);
+		Engine.LoadNow(GameManager.instance.challengeMenuNumber);
 		GameManager.instance.colourPalettes = new ColourSet[5];
 		for (int i = 0; i < 5; i++)
 		{
@@ -111,7 +105,7 @@ public class AdventureTests : GameTest
 		return menu;
 	}
 
-	// A save with the adventure arrays: (0,0) unlocked, the listed tiles cleared in 10.
+	// A save file with the adventure arrays: (0,0) unlocked, the listed tiles cleared in 10.
 	static void Save(params int[] cleared)
 	{
 		SaveManager.saveFile = new SaveFile();
@@ -129,6 +123,7 @@ public class AdventureTests : GameTest
 			SaveManager.saveFile.challengeUnlocked[i] = SaveManager.saveFile.challengeComplete[i] = true;
 			SaveManager.saveFile.challengeRecord[i] = 10;
 		}
+		SaveManager.FileSave();
 	}
 
 	static Challenge At(int x, int y) => Array.Find(UnityEngine.Object.FindObjectsOfType<Challenge>(), c => c.coord == new Vector2(x, y));
@@ -136,7 +131,7 @@ public class AdventureTests : GameTest
 	[Fact]
 	public void ChallengeTimerRunsResetsOnDeathAndEndsOnWinOrQuit()
 	{
-		GameManager gm = Game(0);
+		Game("MenuPress");
 		ChallengeManager cm = UnityEngine.Object.Instantiate(ManagerPrefab().gameObject).GetComponent<ChallengeManager>();
 		Assert.True(cm.Initialize(new Vector2(1, 2), "RunEasy1", 3));
 		gm.CreateTransition(-7, -1, "");
@@ -187,7 +182,7 @@ public class AdventureTests : GameTest
 		}
 		Save(cleared.ToArray());
 		ChallengeMenu.ClearStatics();
-		Game(0);
+		Game("MenuPress");
 		Engine.Step();
 		ChallengeManager back = UnityEngine.Object.Instantiate(ManagerPrefab().gameObject).GetComponent<ChallengeManager>();
 		back.Initialize(Vector2.zero, "RunEasy1", 0);
@@ -210,7 +205,7 @@ public class AdventureTests : GameTest
 	public void CutscenesMoveOnAndRecordThemPromptsWaitForAKeyAndSavesShowTheIndicator()
 	{
 		SaveManager.saveFile = new SaveFile();
-		GameManager gm = Game(0);
+		Game("MenuPress");
 		gm.GetComponent<AchievementViewer>().enabled = false;
 		gm.GetComponent<AchievementViewer>().achievements = new[] { new AchievementViewer.Achievement("animatic1", "animatic") };
 		AchievementTracker.ResetAchievements();
@@ -218,7 +213,7 @@ public class AdventureTests : GameTest
 		Engine.Step();
 
 		// First showing of the adventure animatic: no skip, it moves on after its time.
-		Engine.LoadNow(27);
+		Engine.LoadNow(gm.challengeMenuNumber + 1);
 		Make("Animatic", go => { go.GetComponent<AutomaticTransition>().targetScene = "MenuChallenge"; go.GetComponent<AutomaticTransition>().targetTime = 1; }, typeof(SpriteRenderer), typeof(AutomaticTransition));
 		Engine.Step(2);
 		Engine.Press(KeyCode.Return);
@@ -234,7 +229,7 @@ public class AdventureTests : GameTest
 		Assert.Equal("MenuChallenge", Application.loadedLevelName);
 
 		// Once seen, a second press skips it.
-		Engine.LoadNow(27);
+		Engine.LoadNow(gm.challengeMenuNumber + 1);
 		Make("Animatic", go => go.GetComponent<AutomaticTransition>().targetTime = 100, typeof(SpriteRenderer), typeof(AutomaticTransition));
 		Engine.Step(2);
 		Engine.Press(KeyCode.Return);
@@ -246,7 +241,7 @@ public class AdventureTests : GameTest
 		Travel();
 
 		// A prompt shows its text after its delay and then moves on at any key, to the next level of the play list.
-		gm.playList = new[] { 25 };
+		gm.playList = new[] { gm.challengeMenuNumber };
 		TextMesh prompt = Make("Prompt", go => { go.GetComponent<TextMesh>().text = "press any key"; go.GetComponent<PressToContinue>().leaveDelay = 0.5f; }, typeof(TextMesh), typeof(PressToContinue)).GetComponent<TextMesh>();
 		Engine.Step(2);
 		Engine.Press(KeyCode.Space);
@@ -286,8 +281,9 @@ public class AdventureTests : GameTest
 	{
 		Save(0);
 		SaveManager.saveFile.challengeUnlocked[1] = true;
+		SaveManager.FileSave();
 		ChallengeMenu.ClearStatics();
-		Game(0);
+		Game("MenuPress");
 		Engine.Step();
 		ChallengeMenu menu = Map();
 		Engine.Step(5);
@@ -334,7 +330,7 @@ public class AdventureTests : GameTest
 	[Fact]
 	public void BowhemothRunShowsTimeAndDeathsLoadsTheNextSectionAtItsTriggerAndRespawnsOnDeath()
 	{
-		GameManager gm = Game(29);
+		Game("BowhemothStartAnim");
 		gm.gameMode = 5;
 		BowhemothManager.timer = 99;
 		BowhemothManager.deaths = 7;
@@ -346,7 +342,7 @@ public class AdventureTests : GameTest
 		Assert.True(BowhemothManager.bowhemothManager == null);
 
 		Engine.SceneLoading = (index, name) => { if (name.StartsWith("BH")) Section(int.Parse(name.Substring(2))); };
-		Engine.LoadNow(30);
+		Engine.LoadNow(Array.IndexOf(BootScene.Scenes, "BH1"));
 		Engine.Step(62);                              // past the trigger's one-second wait
 		Assert.Equal("0:01\n0 deaths", BowhemothManager.bowhemothManager.statText.text);
 		GameObject player = GameObject.FindWithTag("Player");
@@ -372,7 +368,7 @@ public class AdventureTests : GameTest
 	[Fact]
 	public void BowhemothEndCountsUpTimeAndDeathsGrantsItsAchievementsAndGoesToTheMenu()
 	{
-		GameManager gm = Game(31);
+		Game("BowhemothEndAnim");
 		gm.GetComponent<AchievementViewer>().enabled = false;
 		gm.GetComponent<AchievementViewer>().achievements = Array.ConvertAll(new[] { "bowhemoth1", "bowhemoth2", "bowhemoth3", "animatic4" }, k => new AchievementViewer.Achievement(k, k));
 		AchievementTracker.ResetAchievements();

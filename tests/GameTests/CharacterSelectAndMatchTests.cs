@@ -6,8 +6,6 @@ public class CharacterSelectAndMatchTests : GameTest
 {
 	GameManager gm;
 	CostumesManager cm;
-	readonly CharacterSelect[] slots = new CharacterSelect[9];
-	MenuObjectRunbow readyOffline;
 
 	// The boot's _GameManager (scene numbers of host/BootScene.cs) in PUN's offline room, with six
 	// costumes: the generic hue/val twins (0, 1), a locked and an unlocked character (2, 3), a
@@ -51,34 +49,6 @@ public class CharacterSelectAndMatchTests : GameTest
 		}, typeof(PhotonView), typeof(GameManager), typeof(CostumesManager));
 		LocalizationDictionary.ChangeLanguage(Language.English);   // as the splash does
 		Engine.Step();
-	}
-
-	// Scene 3 as the character select scene holds it: nine slots and the start/not-enough items.
-	void CharacterSelectScene()
-	{
-		for (int p = 0; p < 9; p++)
-		{
-			int num = p;
-			GameObject slot = Make("Slot" + p, g =>
-			{
-				g.tag = "Player";
-				CharacterSelect cs = slots[num] = g.GetComponent<CharacterSelect>();
-				cs.playerNum = num;
-				Child(g, "SpriteHue", typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(AnimationSetter));
-				Child(g, "SpriteVal", typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(AnimationSetter));
-				cs.nameText = Child(g, "Name", typeof(MeshRenderer), typeof(TextMesh), typeof(LocalizedText)).GetComponent<TextMesh>();
-				cs.readySign = Child(g, "Ready", typeof(MeshRenderer), typeof(TextMesh), typeof(LocalizedText));
-				cs.animatedController = Child(g, "Controller", typeof(ControllerAppearance));
-				ControllerAppearance ca = cs.animatedController.GetComponent<ControllerAppearance>();
-				ca.channel = Child(cs.animatedController, "Channel", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
-				ca.controller = Child(cs.animatedController, "Pad", typeof(SpriteRenderer), typeof(Animator)).GetComponent<SpriteRenderer>();
-			}, typeof(PhotonView), typeof(CharacterSelect));
-		}
-		readyOffline = Make("ReadyOffline", g => { MenuObjectRunbow r = g.GetComponent<MenuObjectRunbow>(); r.request = r.createPlayList = r.activateWithMenuNext = true; r.playList = new[] { -1, -1 }; }, typeof(MeshRenderer), typeof(MenuObjectRunbow)).GetComponent<MenuObjectRunbow>();
-		Make("NotEnoughPlayers", null, typeof(MeshRenderer), typeof(MenuObject));
-		Make("ReadyOnlineKeep", null, typeof(MenuObject));
-		Make("ReadyOnlineSwitch", null, typeof(MenuObject));
-		Make("ReadyOnlineBackground", null, typeof(MeshRenderer));
 	}
 
 	// As the menu item leading to character select sets them (MenuObjectRunbow.StartApproved).

@@ -104,50 +104,33 @@ public abstract class GameTest : IDisposable
 	protected GameManager gm;
 	protected GameObject levelManager;
 
-	// The game manager (with its spawner) as the menus leave it, with `players` ready, then build-list
-	// scene `scene` loaded with what a level holds: camera, _LevelManager and what `build` adds.
+	// The boot scene (host/BootScene.cs) run until the splash is gone and input is free.
+	protected GameManager Boot()
+	{
+		BootScene.Setup();
+		Engine.Step(150);
+		return gm = GameManager.instance;
+	}
+
+	// The boot's game manager as the menus leave it, with `players` ready and the transition and player
+	// prefabs, then build-list scene `scene` loaded with what a level holds: camera, _LevelManager and what
+	// `build` adds.
 	protected GameManager Level(int scene, int mode, int players = 2, Action build = null, Action<LevelManager> setup = null)
 	{
-		Engine.SetScenes(BootScene.Scenes);
-		Engine.LoadNow(2);
-		PhotonNetwork.offlineMode = true;
-		LocalizationDictionary.ChangeLanguage(Language.English);
-		Color[] palette = new Color[10];
-		for (int i = 0; i < palette.Length; i++)
-		{
-			palette[i] = new Color(i / 10f, 0, 0, 1);
-		}
-		GameObject music = new GameObject("_MusicPlayer");
-		music.SetActive(false);
-		music.AddComponent<MusicPlayer>().source = music.AddComponent<AudioSource>();
-		music.GetComponent<MusicPlayer>().fadeSource = music.AddComponent<AudioSource>();
-		Engine.Register("Music/_MusicPlayer", music);
 		foreach (string song in new[] { "MainLoop", "OptionsMenu" })
 		{
 			Engine.Register("Music/" + song, AudioClip.Create(song, 44100, 1, 44100, false));
 		}
-		GameObject transition = TransitionPrefab();
-		gm = Make("_GameManager", go => {
-			GameManager g = go.GetComponent<GameManager>();
-			g.colorSet = new[] { Color.red, Color.blue, Color.green, Color.yellow };
-			g.victoryScreenNumber = 20;
-			g.randomRunEasyLow = 10; g.randomRunEasyHigh = 11; g.randomRunMediumLow = 12; g.randomRunMediumHigh = 13;
-			g.randomRunHardLow = 14; g.randomRunHardHigh = 15; g.randomArenaRangeLow = 16; g.randomArenaRangeHigh = 17;
-			g.randomKothRangeLow = 18; g.randomKothRangeHigh = 19;
-			g.transition = transition;
-			g.currentMusic = "MainLoop";
-			go.GetComponent<CostumesManager>().costumes = new[] {
-				new Costume { character = true, name = "Hue", code = "HUE", palette = palette },
-				new Costume { character = true, femaleSkeleton = true, name = "Val", code = "VAL", palette = (Color[])palette.Clone() } };
-			go.GetComponent<PlayerSpawner>().playerObject = PlayerPrefab();
-		}, typeof(PhotonView), typeof(GameManager), typeof(CostumesManager), typeof(PlayerSpawner)).GetComponent<GameManager>();
-		Engine.Step();
+		Boot();
+		gm.transition = TransitionPrefab();
+		gm.GetComponent<PlayerSpawner>().playerObject = PlayerPrefab();
+		gm.currentMusic = "MainLoop";
 		for (int i = 0; i < players; i++)
 		{
 			gm.GetComponent<CostumesManager>().SetReadyPlayers(i, true);
 		}
 		gm.gameMode = mode;
-		gm.playList = new[] { 3, scene, 20 };
+		gm.playList = new[] { 3, scene, gm.victoryScreenNumber };
 		gm.levelCount = 2;
 		Engine.SceneLoading = (index, name) => {
 			Make("Main Camera", go => { go.tag = "MainCamera"; go.GetComponent<Camera>().orthographic = true; go.GetComponent<Camera>().orthographicSize = 13; go.transform.position = new Vector3(0, 0, -10); }, typeof(Camera));
@@ -162,6 +145,39 @@ public abstract class GameTest : IDisposable
 		Engine.LoadNow(scene);
 		Engine.SceneLoading = null;
 		return gm;
+	}
+
+	protected readonly CharacterSelect[] slots = new CharacterSelect[9];
+	protected MenuObjectRunbow readyOffline;
+
+	// Scene 3 as the character select scene holds it: nine slots, the start/not-enough items and the online assets.
+	protected void CharacterSelectScene()
+	{
+		for (int p = 0; p < 9; p++)
+		{
+			int num = p;
+			GameObject slot = Make("Slot" + p, g =>
+			{
+				g.tag = "Player";
+				CharacterSelect cs = slots[num] = g.GetComponent<CharacterSelect>();
+				cs.playerNum = num;
+				Child(g, "SpriteHue", typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(AnimationSetter));
+				Child(g, "SpriteVal", typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(AnimationSetter));
+				cs.nameText = Child(g, "Name", typeof(MeshRenderer), typeof(TextMesh), typeof(LocalizedText)).GetComponent<TextMesh>();
+				cs.readySign = Child(g, "Ready", typeof(MeshRenderer), typeof(TextMesh), typeof(LocalizedText));
+				cs.animatedController = Child(g, "Controller", typeof(ControllerAppearance));
+				ControllerAppearance ca = cs.animatedController.GetComponent<ControllerAppearance>();
+				ca.channel = Child(cs.animatedController, "Channel", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+				ca.controller = Child(cs.animatedController, "Pad", typeof(SpriteRenderer), typeof(Animator)).GetComponent<SpriteRenderer>();
+			}, typeof(PhotonView), typeof(CharacterSelect));
+		}
+		readyOffline = Make("ReadyOffline", g => { MenuObjectRunbow r = g.GetComponent<MenuObjectRunbow>(); r.request = r.createPlayList = r.activateWithMenuNext = true; r.playList = new[] { -1, -1 }; }, typeof(MeshRenderer), typeof(MenuObjectRunbow)).GetComponent<MenuObjectRunbow>();
+		Make("NotEnoughPlayers", null, typeof(MeshRenderer), typeof(MenuObject));
+		Make("ReadyOnlineKeep", null, typeof(MenuObject));
+		Make("ReadyOnlineSwitch", null, typeof(MenuObject));
+		Make("ReadyOnlineBackground", null, typeof(MeshRenderer));
+		Make("OnlineAssetsHandler", null);
+		Make("Password", null, typeof(TextMesh), typeof(MeshRenderer));
 	}
 
 	// A player prefab as "Prefabs/Player": body, input, the Hue skeleton and its death bursts.

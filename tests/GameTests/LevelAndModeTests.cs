@@ -138,7 +138,7 @@ public class LevelAndModeTests : GameTest
 
 		gm.CreateTransition(1);
 		Engine.Step(2);
-		Assert.Contains("Hue", LevelTransition.instance.transitionText.text);
+		Assert.Contains("hue!", LevelTransition.instance.transitionText.text);
 		Assert.True(InputParser.pause);
 		Engine.Step(40);
 		Assert.Equal("Loading", Application.loadedLevelName);
@@ -287,9 +287,7 @@ public class LevelAndModeTests : GameTest
 	{
 		NetworkManager.slotsIControl = new[] { true, true, false, false, false, false, false, false, false };
 		Level(10, 1, 2, () => {
-			GameObject network = new GameObject("_NetworkManager");
-			network.SetActive(false);
-			NetworkManager.instance = network.AddComponent<NetworkManager>();
+			NetworkManager.instance = GameObject.Find("_NetworkManager").GetComponent<NetworkManager>();
 			PhotonNetwork.CreateRoom("room");
 			gm.updateScore(1, 1);
 			Spawnpoint(-3, 5);

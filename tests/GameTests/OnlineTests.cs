@@ -10,8 +10,7 @@ public class OnlineTests : GameTest
 	GameObject transition;
 	NetworkManager nm;
 
-	// The boot objects (splash left out), the transition prefab, and the network manager's inspector values:
-	// its banner and the menu items it drives are its children, so they outlive scene loads as it does.
+	// The boot objects (splash left out) and the transition prefab.
 	void Boot(bool epic = false)
 	{
 		if (epic)
@@ -27,33 +26,10 @@ public class OnlineTests : GameTest
 			BootScene.Setup();
 			GameObject.Find("Splash").SetActive(false);
 		}
-		GameManager.instance.GetComponent<CostumesManager>().enabled = false;   // the character select screen is not built here
-		Engine.SceneLoading = (index, name) =>
-		{
-			if (index != 3)
-			{
-				return;
-			}
-			foreach (string item in new[] { "ReadyOffline", "NotEnoughPlayers", "ReadyOnlineKeep", "ReadyOnlineSwitch" })
-			{
-				Make(item, null, typeof(MenuObject));
-			}
-			Make("ReadyOnlineBackground", null, typeof(SpriteRenderer));
-		};
+		Engine.SceneLoading = (index, name) => { if (index == 3) CharacterSelectScene(); };
 		transition = TransitionPrefab();
 		GameManager.instance.transition = transition;
-		GameObject go = GameObject.Find("_NetworkManager");
-		nm = go.GetComponent<NetworkManager>();
-		nm.passwordLength = 4;
-		nm.errorMessageSeconds = 5;
-		nm.pressBackToDisconnectSeconds = 1;
-		nm.errorMessageText = Child(go, "ErrorText", typeof(TextMesh), typeof(LocalizedText)).GetComponent<LocalizedText>();
-		nm.errorMessageSprite = Child(go, "ErrorSprite", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
-		nm.errorMessageBackground = Child(go, "ErrorBackground", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
-		nm.goBackToOnlineMenu = Child(go, "BackToOnline", typeof(MenuObjectRunbow)).GetComponent<MenuObjectRunbow>();
-		nm.goBackToOnlineMenu.playList = new[] { 5 };
-		nm.goToANewRoom = Child(go, "NewRoom", typeof(MenuObjectNetwork)).GetComponent<MenuObjectNetwork>();
-		nm.goToANewRoom.connect = true;
+		nm = GameObject.Find("_NetworkManager").GetComponent<NetworkManager>();
 		nm.goToANewRoom.transition = transition;
 		Engine.Step(2);
 	}
@@ -112,6 +88,7 @@ public class OnlineTests : GameTest
 		Room room = PhotonNetwork.room;
 		Assert.Matches("^[0-9]{4}$", room.name);
 		Assert.Equal(room.name, nm.getPassword());
+		Assert.Equal(room.name, GameObject.Find("Password").GetComponent<TextMesh>().text);
 		Assert.Equal("private", room.customProperties["mode"]);
 		Assert.Equal(1, room.customProperties["players"]);
 		Assert.Equal(2, GameManager.instance.gameMode);
