@@ -4,51 +4,31 @@ using Xunit;
 
 public class CharacterSelectAndMatchTests : GameTest
 {
-	GameManager gm;
 	CostumesManager cm;
 
-	// The boot's _GameManager (scene numbers of host/BootScene.cs) in PUN's offline room, with six
-	// costumes: the generic hue/val twins (0, 1), a locked and an unlocked character (2, 3), a
-	// locked and an unlocked generic hue look (4, 5), and four more locked characters (6..9).
+	// The boot with a save's unlocks, in PUN's offline room, its two generic looks swapped before they start for ten costumes: the
+	// generic hue/val twins (0, 1), a locked and an unlocked character (2, 3), a locked and an unlocked
+	// generic hue look (4, 5), and four more locked characters (6..9).
 	public CharacterSelectAndMatchTests()
 	{
-		Engine.SetScenes(BootScene.Scenes);
-		UnlockTracker.ResetUnlocks();
-		UnlockTracker.dlcs.Clear();
-		foreach (string unlock in new[] { "CHAR_DEFAULT", "CHAR_SAT", "CHAR_CAP", "MUS_MainLoop", "MUS_MainChill", "MUS_IslandGroove" })
-		{
-			UnlockTracker.SetUnlocked(unlock);
-		}
-		CustomInput.blockInputs = false;
-		InputParser.pause = false;
-		PhotonNetwork.offlineMode = true;
-		PhotonNetwork.CreateRoom("");
+		SaveManager.saveFile = new SaveFile();
+		SaveManager.saveFile.unlocks = new[] { "CHAR_DEFAULT", "CHAR_SAT", "CHAR_CAP", "MUS_MainLoop", "MUS_MainChill", "MUS_IslandGroove" };
+		SaveManager.FileSave();
+		BootScene.Setup();
 		Color[] palette = Enumerable.Range(0, 10).Select(i => new Color(i / 10f, 0, 1, 1)).ToArray();
-		GameObject go = Make("_GameManager", g =>
-		{
-			gm = g.GetComponent<GameManager>();
-			gm.colorSet = new Color[4];
-			gm.colourPalettes = Enumerable.Range(0, 6).Select(i => new ColourSet { palette = (ColourPalette)i,
-				colours = Enumerable.Range(0, 4).Select(c => new Color(i / 10f, c / 10f, 0, 1)).ToArray() }).ToArray();
-			gm.onlineMenuNumber = 5; gm.gameSettingsNumber = 6; gm.optionsNumber = 4; gm.galleryNumber = 7;
-			gm.victoryScreenNumber = 20; gm.explainColourmasterNumber = 33; gm.challengeMenuNumber = 25;
-			gm.randomRunEasyLow = 10; gm.randomRunEasyHigh = 11; gm.randomRunMediumLow = 12; gm.randomRunMediumHigh = 13;
-			gm.randomRunHardLow = 14; gm.randomRunHardHigh = 15; gm.randomArenaRangeLow = 16; gm.randomArenaRangeHigh = 17;
-			gm.randomKothRangeLow = 18; gm.randomKothRangeHigh = 19;
-			gm.secondsForBack = 0.5f;
-			gm.transition = TransitionPrefab();
-			cm = g.GetComponent<CostumesManager>();
-			cm.costumes = new[] {
-				new Costume { code = "DEFAULT", name = "hue", palette = palette },
-				new Costume { code = "DEFAULT", name = "val", femaleSkeleton = true, palette = palette },
-				new Costume { code = "LCK", name = "locked", character = true, palette = palette },
-				new Costume { code = "SAT", name = "space queen satura", character = true, femaleSkeleton = true, palette = palette },
-				new Costume { code = "HAT", name = "hat", palette = palette },
-				new Costume { code = "CAP", name = "cap", palette = palette },
-			}.Concat(Enumerable.Range(0, 4).Select(i => new Costume { code = "GANG" + i, name = "gang", character = true, palette = palette })).ToArray();
-		}, typeof(PhotonView), typeof(GameManager), typeof(CostumesManager));
-		LocalizationDictionary.ChangeLanguage(Language.English);   // as the splash does
-		Engine.Step();
+		cm = GameManager.instance.GetComponent<CostumesManager>();
+		cm.costumes = new[] {
+			new Costume { code = "DEFAULT", name = "hue", palette = palette },
+			new Costume { code = "DEFAULT", name = "val", femaleSkeleton = true, palette = palette },
+			new Costume { code = "LCK", name = "locked", character = true, palette = palette },
+			new Costume { code = "SAT", name = "space queen satura", character = true, femaleSkeleton = true, palette = palette },
+			new Costume { code = "HAT", name = "hat", palette = palette },
+			new Costume { code = "CAP", name = "cap", palette = palette },
+		}.Concat(Enumerable.Range(0, 4).Select(i => new Costume { code = "GANG" + i, name = "gang", character = true, palette = palette })).ToArray();
+		Boot();
+		gm.colourPalettes = Enumerable.Range(0, 6).Select(i => new ColourSet { palette = (ColourPalette)i,
+			colours = Enumerable.Range(0, 4).Select(c => new Color(i / 10f, c / 10f, 0, 1)).ToArray() }).ToArray();
+		gm.transition = TransitionPrefab();
 	}
 
 	// As the menu item leading to character select sets them (MenuObjectRunbow.StartApproved).
@@ -135,7 +115,7 @@ public class CharacterSelectAndMatchTests : GameTest
 	}
 
 	[Fact]
-	public void StartsWhenEnoughJoinedPlayersAreReadyAndHoldingBackLeaves()
+	public void StartsWhenEnoughJoinedPlayersAreReady()
 	{
 		LoadCharacterSelect();
 		MenuObject notEnough = GameObject.Find("NotEnoughPlayers").GetComponent<MenuObject>();
@@ -158,12 +138,16 @@ public class CharacterSelectAndMatchTests : GameTest
 		Assert.Equal(20, gm.playList[3]);
 		Assert.NotNull(LevelTransition.instance);
 		Assert.Empty(Engine.Exceptions);
+	}
 
-		// Holding Back past secondsForBack leaves for the menu (the transition dropped, input unpaused as its end does).
-		Object.Destroy(LevelTransition.instance.transform.parent.gameObject);
-		InputParser.pause = false;
+	[Fact]
+	public void HoldingBackPastSecondsForBackLeavesForTheMenu()
+	{
+		LoadCharacterSelect();
 		Engine.Hold(KeyCode.C);
 		Engine.Step(40);
+		Assert.Null(LevelTransition.instance);
+		Engine.Step(20);
 		Assert.Equal(new[] { 2 }, gm.playList);
 		Assert.Equal(2, LevelTransition.instance.nextLevel);
 		Assert.Empty(Engine.Exceptions);
@@ -262,12 +246,12 @@ public class CharacterSelectAndMatchTests : GameTest
 	[Fact]
 	public void GangAchievementWhenNinePlayersPlayedInNineDifferentCostumes()
 	{
-		AchievementViewer viewer = gm.gameObject.AddComponent<AchievementViewer>();
+		AchievementViewer viewer = gm.GetComponent<AchievementViewer>();
 		viewer.enabled = false;
 		viewer.achievements = new[] { new AchievementViewer.Achievement("gang", "Gang") };
 		AchievementTracker.ResetAchievements();
 		AchievementTracker.Init();
-		gm.gameObject.AddComponent<PlayerSpawner>().playerObject = SpawnedPlayer(0, Vector3.zero, go => Engine.Register(null, go)).gameObject;
+		gm.GetComponent<PlayerSpawner>().playerObject = SpawnedPlayer(0, Vector3.zero, go => Engine.Register(null, go)).gameObject;
 		Engine.Step();
 
 		// Nine players ready in nine costume codes, as their slots' Next sends them.

@@ -104,10 +104,14 @@ public abstract class GameTest : IDisposable
 	protected GameManager gm;
 	protected GameObject levelManager;
 
-	// The boot scene (host/BootScene.cs) run until the splash is gone and input is free.
+	// The boot scene (host/BootScene.cs) run until the splash is gone and input is free; a caller that
+	// changes a boot object before it starts sets the scene up first.
 	protected GameManager Boot()
 	{
-		BootScene.Setup();
+		if (!GameManager.instance)
+		{
+			BootScene.Setup();
+		}
 		Engine.Step(150);
 		return gm = GameManager.instance;
 	}
@@ -131,6 +135,7 @@ public abstract class GameTest : IDisposable
 		}
 		gm.gameMode = mode;
 		gm.playList = new[] { 3, scene, gm.victoryScreenNumber };
+		gm.playListLength = 1;
 		gm.levelCount = 2;
 		Engine.SceneLoading = (index, name) => {
 			Make("Main Camera", go => { go.tag = "MainCamera"; go.GetComponent<Camera>().orthographic = true; go.GetComponent<Camera>().orthographicSize = 13; go.transform.position = new Vector3(0, 0, -10); }, typeof(Camera));

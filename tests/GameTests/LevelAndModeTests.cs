@@ -36,6 +36,7 @@ public class LevelAndModeTests : GameTest
 		Engine.Step();
 		Assert.All(players, p => Assert.True(p.GetComponent<PlayerInput>().disableControl));
 		Assert.Equal(2, grid.scoreBoard.transform.childCount);
+		Assert.Equal("1/1", grid.progressText.text + grid.progressTotalText.text);
 		Engine.Step(60);
 		Assert.Equal("3", GameObject.Find("Countdown(Clone)").GetComponent<TextMesh>().text);
 		Assert.False(MusicManager.GetIsPlaying());
