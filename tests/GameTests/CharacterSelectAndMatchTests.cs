@@ -188,6 +188,15 @@ public class CharacterSelectAndMatchTests : GameTest
 	[Fact]
 	public void ModeItemsJumpToTheStoreWithoutTheirDlcOrSetTheModeAndTransition()
 	{
+		// On a new save, the adventure item leads to the adventure's intro.
+		MenuObjectRunbow adventure = Item<MenuObjectRunbow>("Adventure", m => { m.selected = true; m.playList = new[] { -16 }; });
+		Engine.Step(10);
+		Tap(KeyCode.Z);
+		Assert.Equal("AdventureStartAnim", BootScene.Scenes[LevelTransition.instance.nextLevel]);
+		Object.Destroy(LevelTransition.instance.transform.root.gameObject);
+		Object.Destroy(adventure.gameObject);
+		InputParser.pause = false;   // as the transition's end does
+
 		// The space adventure item, unowned offline, jumps to the store button instead.
 		MenuObject store = Item<MenuObject>("Store", null);
 		Item<MenuObjectRunbow>("Space", m => { m.selected = true; m.gameMode = -1; m.needDlc = DownloadableContent.spaceAdventure; m.eShopButton = store; m.playList = new[] { -16 }; });

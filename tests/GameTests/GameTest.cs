@@ -239,14 +239,16 @@ public abstract class GameTest : IDisposable
 		return palette;
 	}
 
-	// Camera, game manager with a Hue and a Val costume, level manager and a floor whose top is y = 0.
-	protected static void Scene()
+	// The boot's game manager, its Hue and Val looks with these palettes, then build-list scene `level` with a
+	// camera, level manager and a floor whose top is y = 0.
+	protected void Scene(int level = 10)
 	{
+		Boot();
+		Costume[] costumes = gm.GetComponent<CostumesManager>().costumes;
+		costumes[0].palette = Palette(0);
+		costumes[1].palette = Palette(1);
+		Engine.LoadNow(level);
 		Make("Main Camera", go => { go.tag = "MainCamera"; go.GetComponent<Camera>().orthographic = true; go.transform.position = new Vector3(0, 0, -10); }, typeof(Camera));
-		Make("_GameManager", go => go.GetComponent<CostumesManager>().costumes = new[] {
-			new Costume { character = true, name = "Hue", code = "HUE", palette = Palette(0) },
-			new Costume { character = true, femaleSkeleton = true, name = "Val", code = "VAL", palette = Palette(1) } },
-			typeof(PhotonView), typeof(GameManager), typeof(CostumesManager));
 		Make("_LevelManager", go => {
 			go.GetComponent<PowerupsController>().extraPunch = new bool[9];
 		}, typeof(LevelManager), typeof(PowerupsController));

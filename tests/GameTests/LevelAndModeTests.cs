@@ -120,7 +120,7 @@ public class LevelAndModeTests : GameTest
 	public void TransitionCheersWinnerLoadsNextLevelSavesAndSlidesOut()
 	{
 		Level(10, 1);
-		gm.playList = new[] { 3, 10, 11, 20 };
+		gm.playList = new[] { 3, 10, 11, gm.victoryScreenNumber };
 		gm.levelCount = 2;
 		Engine.Step();
 
@@ -149,6 +149,12 @@ public class LevelAndModeTests : GameTest
 		Engine.Step(20);
 		Assert.True(LevelTransition.instance == null);
 		Assert.False(InputParser.pause);
+
+		// After the last level, the results scene, with its music.
+		Engine.Register("Music/Victory", AudioClip.Create("Victory", 44100, 1, 44100, false));
+		gm.CreateTransition(1);
+		Engine.Step(160);
+		Assert.Equal("Victory", MusicManager.GetWhatIsPlaying());
 		Assert.Empty(Engine.Exceptions);
 	}
 

@@ -371,9 +371,7 @@ public class LevelObjectTests : GameTest
 	[Fact]
 	public void LasersTakeThePaletteColourReflectOffMirrorsStunOrKillPlayersAndBreakCratesUnlessTheBackplaneMatches()
 	{
-		Engine.SetScenes(BootScene.Scenes);
-		Engine.LoadNow(16);
-		Scene();
+		Scene(16);
 		GameManager.instance.colorSet = new[] { Color.red, Color.blue, Color.green, Color.yellow };
 		MovementController stunned = Player(0, new Vector3(0, 1, 0)), killed = Player(1, new Vector3(10, 1, 0));
 		Laser stunner = Beam(new Vector3(-4, 1, 0), 1, l => l.stunForce = 5);

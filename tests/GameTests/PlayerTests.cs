@@ -199,7 +199,7 @@ public class PlayerTests : GameTest
 			hill.aura1 = hill.aura2 = Child(go, "Aura", typeof(SpriteRenderer), typeof(ColoredObject)).GetComponent<ColoredObject>();
 			hill.respawnAnimation = Prefab("Poof", null, typeof(SpriteRenderer));
 		}, typeof(KingOfTheHill));
-		GameManager.instance.gameObject.AddComponent<PlayerSpawner>().playerObject = Player(1, Vector3.zero, mc => Engine.Register(null, mc.gameObject)).gameObject;
+		GameManager.instance.GetComponent<PlayerSpawner>().playerObject = Player(1, Vector3.zero, mc => Engine.Register(null, mc.gameObject)).gameObject;
 		MovementController victim = Player(1, new Vector3(3, 1, 0));
 		Engine.Step(30);
 		GameManager.instance.playersAlive[1] = true;
@@ -277,11 +277,11 @@ public class PlayerTests : GameTest
 		CostumesManager costumes = GameManager.instance.GetComponent<CostumesManager>();
 		Engine.Step();
 		costumes.SetColor(1, 3);
-		costumes.SetAppearance(1, "VAL", true);
+		costumes.SetAppearance(1, "DEFAULT", true);
 		MovementController mc = Player(1, new Vector3(0, 1, 0));
 		Engine.Step();
 		Assert.Equal("ValSprite", mc.sprite.name);
-		Assert.Equal("VAL", mc.sprite.GetComponent<AnimationSetter>().costume.code);
+		Assert.Same(costumes.costumes[1], mc.sprite.GetComponent<AnimationSetter>().costume);
 		Assert.Equal(Palette(1)[3], Tint(mc.sprite));
 		GameObject aura = Make("Aura", go => go.GetComponent<ColoredObject>().lookAt = mc.gameObject, typeof(SpriteRenderer), typeof(ColoredObject));
 		Engine.Step(2);
@@ -292,7 +292,7 @@ public class PlayerTests : GameTest
 		Engine.Step(10);   // the costume after 0.1 s
 		Assert.Equal("HueSprite", mc.sprite.name);
 		Assert.False(mc.transform.Find("ValSprite").GetComponent<MeshRenderer>().enabled);
-		Assert.Equal("HUE", mc.sprite.GetComponent<AnimationSetter>().costume.code);
+		Assert.Same(costumes.costumes[0], mc.sprite.GetComponent<AnimationSetter>().costume);
 		Assert.Equal(Palette(0)[3], aura.GetComponent<SpriteRenderer>().color);
 		Engine.Step(2);   // then the chosen colour
 		Assert.Equal(Palette(0)[5], Tint(mc.sprite));
