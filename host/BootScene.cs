@@ -38,7 +38,7 @@ public static class BootScene
 
 		GameObject gameManager = Inactive("_GameManager", typeof(PhotonView), typeof(GameManager), typeof(CostumesManager), typeof(AchievementViewer), typeof(PlayerSpawner));
 		GameManager gm = gameManager.GetComponent<GameManager>();
-		gm.colorSet = new[] { Color.red, Color.blue, Color.green, Color.yellow, Color.magenta, Color.cyan, Color.white, Color.grey, Color.black };
+		gm.colorSet = new[] { Color.red, Color.blue, Color.green, Color.yellow };   // the four level colours
 		gm.onlineMenuNumber = 5;
 		gm.gameSettingsNumber = 6;
 		gm.optionsNumber = 4;

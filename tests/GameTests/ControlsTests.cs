@@ -3,13 +3,6 @@ using Xunit;
 
 public class ControlsTests : GameTest
 {
-	// The boot scene run until input is free: SplashScreen has run CustomInput.Init from the saved prefs.
-	static void Boot()
-	{
-		BootScene.Setup();
-		Engine.Step(150);
-	}
-
 	static void Tap(KeyCode key)
 	{
 		Engine.Press(key);

@@ -4,12 +4,6 @@ using Xunit;
 
 public class EpicTests : GameTest
 {
-	static void Boot()
-	{
-		BootScene.Setup();
-		Engine.Step(150);
-	}
-
 	// The options item that opts in, with its "connecting" and "result" windows.
 	static MenuObject[] EpicMenuItem()
 	{

@@ -5,13 +5,6 @@ using Xunit;
 
 public class MenuAndControlsTests : GameTest
 {
-	// The boot scene run until input is free: GameManager and the main camera are there.
-	static void Boot()
-	{
-		BootScene.Setup();
-		Engine.Step(150);
-	}
-
 	static T Item<T>(string name, Action<T> setup = null) where T : Component
 	{
 		return Make(name, go => setup?.Invoke(go.GetComponent<T>()), typeof(T)).GetComponent<T>();

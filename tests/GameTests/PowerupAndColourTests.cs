@@ -6,24 +6,17 @@ public class PowerupAndColourTests : GameTest
 {
 	static readonly Color[] Palette = { Color.red, Color.blue, Color.green, Color.yellow };
 
-	// A running level (scene 16) with the game manager, camera and level manager object, offline as master.
-	static PowerupsController Level(int gameMode, System.Action<PowerupsController> setup = null)
+	// A running level (scene 16) from the boot, with its colour palettes, camera and level manager object.
+	PowerupsController Level(int gameMode, System.Action<PowerupsController> setup = null)
 	{
-		PhotonNetwork.offlineMode = true;
-		Engine.SetScenes(BootScene.Scenes);
-		Make("_GameManager", go => {
-			GameManager gm = go.GetComponent<GameManager>();
-			gm.gameMode = gameMode;
-			gm.colorSet = (Color[])Palette.Clone();
-			gm.colourPalettes = new ColourSet[6];
-			for (int i = 0; i < 6; i++)
-			{
-				gm.colourPalettes[i] = new ColourSet { palette = (ColourPalette)i, colours = Palette.Select(c => c * (1f - i / 10f)).ToArray() };
-			}
-		}, typeof(PhotonView), typeof(GameManager), typeof(CostumesManager), typeof(PlayerSpawner));
-		GameManager.instance.GetComponent<CostumesManager>().costumes = new[] {
-			new Costume { character = true, name = "Hue", code = "HUE", palette = Enumerable.Range(0, 10).Select(i => new Color(i / 10f, 0, 0, 1)).ToArray() },
-			new Costume { character = true, femaleSkeleton = true, name = "Val", code = "VAL", palette = new Color[10] } };
+		Boot();
+		gm.gameMode = gameMode;
+		gm.colourPalettes = new ColourSet[6];
+		for (int i = 0; i < 6; i++)
+		{
+			gm.colourPalettes[i] = new ColourSet { palette = (ColourPalette)i, colours = Palette.Select(c => c * (1f - i / 10f)).ToArray() };
+		}
+		gm.GetComponent<CostumesManager>().costumes[0].palette = Enumerable.Range(0, 10).Select(i => new Color(i / 10f, 0, 0, 1)).ToArray();
 		Engine.LoadNow(16);
 		Make("Main Camera", go => { go.tag = "MainCamera"; go.GetComponent<Camera>().orthographic = true; go.GetComponent<Camera>().orthographicSize = 13; go.transform.position = new Vector3(0, 0, -10); },
 			typeof(Camera), typeof(QuickGreyscale), typeof(AudioHighPassFilter));

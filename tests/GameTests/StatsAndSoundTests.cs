@@ -6,21 +6,18 @@ public class StatsAndSoundTests : GameTest
 {
 	static readonly AchievementTracker.AchievementData.CheckStat[] ThreeJumps = { new AchievementTracker.AchievementData.CheckStat("numJump", 3) };
 
-	// The boot's GameManager with these achievements and a blank pop-up prefab; stats, achievements
-	// and unlocks are then loaded afresh.
-	static AchievementViewer Boot(params AchievementViewer.Achievement[] achievements)
+	// The boot with these achievements and a blank pop-up prefab, set before its splash loads the stats,
+	// achievements and unlocks.
+	AchievementViewer Boot(params AchievementViewer.Achievement[] achievements)
 	{
-		SaveManager.saveFile = new SaveFile();
 		GameObject display = new GameObject("AchievementDisplay");
 		Engine.Register(null, display);
-		GameObject gm = Make("_GameManager", go =>
-		{
-			go.GetComponent<AchievementViewer>().achievements = achievements;
-			go.GetComponent<AchievementViewer>().achievementDisplay = display;
-			go.GetComponent<CostumesManager>().costumes = new[] { new Costume { character = true, name = "Hue", code = "HUE" } };
-		}, typeof(PhotonView), typeof(GameManager), typeof(CostumesManager), typeof(AchievementViewer));
-		StatTracker.ResetStats();
-		return gm.GetComponent<AchievementViewer>();
+		BootScene.Setup();
+		AchievementViewer viewer = GameManager.instance.GetComponent<AchievementViewer>();
+		viewer.achievements = achievements;
+		viewer.achievementDisplay = display;
+		base.Boot();
+		return viewer;
 	}
 
 	static int Popups() => System.Array.FindAll(GameObject.FindObjectsOfType<Transform>(), t => t.name.StartsWith("AchievementDisplay(")).Length;
@@ -47,23 +44,23 @@ public class StatsAndSoundTests : GameTest
 	[Fact]
 	public void AchievementsSaveSetSteamAndPopUpOneAtATimeThenGrantUnlock()
 	{
-		Boot(new AchievementViewer.Achievement("hue", "Hue Friend", "", new[] { "CHAR_HUE" }), new AchievementViewer.Achievement("two", "Second"));
+		Boot(new AchievementViewer.Achievement("art", "Gallery", "", new[] { "ART_001 Run GMP Gallery" }), new AchievementViewer.Achievement("two", "Second"));
 
-		Assert.True(AchievementTracker.CompleteAchievement("hue"));
+		Assert.True(AchievementTracker.CompleteAchievement("art"));
 		Assert.True(AchievementTracker.CompleteAchievement("two"));
-		Assert.False(AchievementTracker.CompleteAchievement("hue"));
+		Assert.False(AchievementTracker.CompleteAchievement("art"));
 		Assert.False(AchievementTracker.CompleteAchievement(5));
 		Assert.Equal(new[] { true, true }, SaveManager.LoadBoolArray("Achievements"));
 		Assert.True(SteamUserStats.GetAchievement("two", out bool achieved) && achieved);
 
 		Engine.Step();
 		Assert.Equal(1, Popups());
-		for (int frame = 0; frame < 600 && !UnlockTracker.GetUnlocked("CHAR_HUE"); frame++)
+		for (int frame = 0; frame < 600 && !UnlockTracker.GetUnlocked("ART_001 Run GMP Gallery"); frame++)
 		{
 			Engine.Step();
 			Assert.True(Popups() <= 1);
 		}
-		Assert.True(UnlockTracker.GetUnlocked("CHAR_HUE"));
+		Assert.True(UnlockTracker.GetUnlocked("ART_001 Run GMP Gallery"));
 		Assert.Empty(Engine.Exceptions);
 	}
 
@@ -162,10 +159,9 @@ public class StatsAndSoundTests : GameTest
 	}
 
 	// The booted menu with a gallery viewer and a row of thumbnails (the first selected) that open it.
-	static MenuObjectGallery Gallery(params string[] items)
+	MenuObjectGallery Gallery(params string[] items)
 	{
-		BootScene.Setup();
-		Engine.Step(150);
+		base.Boot();
 		GameObject g = Make("Gallery", null, typeof(MenuObjectGallery));
 		MenuObjectGallery gallery = g.GetComponent<MenuObjectGallery>();
 		SpriteRenderer Sprite(string name) => Child(g, name, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
