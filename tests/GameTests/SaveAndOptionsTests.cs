@@ -48,6 +48,8 @@ public class SaveAndOptionsTests : GameTest
 		Assert.False(SaveManager.LoadBool("AdventureStartAnimSeen2"));
 		Assert.False(AchievementTracker.GetAchievement("first"));
 		Assert.True(AchievementTracker.GetAchievement("second"));
+		Assert.Equal(3, StatTracker.GetStat("numJump"));   // Steam kept it for the user
+		Assert.True(Steamworks.SteamUserStats.GetAchievement("second", out bool achieved) && achieved);
 	}
 
 	[Fact]
