@@ -59,16 +59,15 @@ namespace UnityEngine
         public override string ToString() => width + " x " + height + " @ " + refreshRate + "Hz";
     }
 
-    // The window: 1920x1080 full screen until SetResolution changes it.
+    // The window: 1920x1080 full screen until SetResolution changes it. As Unity does, the last size and mode are
+    // kept in PlayerPrefs, so a start begins with them.
     public sealed class Screen
     {
         static readonly int[,] modes = { { 800, 600 }, { 1024, 768 }, { 1280, 720 }, { 1280, 800 }, { 1366, 768 }, { 1440, 900 }, { 1600, 900 }, { 1680, 1050 }, { 1920, 1080 } };
-        static int w = 1920, h = 1080;
-        static Screen() { Engine.Resetting += () => { w = 1920; h = 1080; fullScreen = true; }; }
-        public static int width => w;
-        public static int height => h;
-        public static bool fullScreen { get; set; } = true;
-        public static Resolution currentResolution => new Resolution { width = w, height = h, refreshRate = 60 };
+        public static int width => PlayerPrefs.GetInt("Screenmanager Resolution Width", 1920);
+        public static int height => PlayerPrefs.GetInt("Screenmanager Resolution Height", 1080);
+        public static bool fullScreen { get => PlayerPrefs.GetInt("Screenmanager Is Fullscreen mode", 1) != 0; set => PlayerPrefs.SetInt("Screenmanager Is Fullscreen mode", value ? 1 : 0); }
+        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
         public static Resolution[] resolutions
         {
             get
@@ -80,7 +79,7 @@ namespace UnityEngine
         }
         public static void SetResolution(int width, int height, bool fullscreen)
         {
-            if (width > 0 && height > 0) { w = width; h = height; }
+            if (width > 0 && height > 0) { PlayerPrefs.SetInt("Screenmanager Resolution Width", width); PlayerPrefs.SetInt("Screenmanager Resolution Height", height); }
             fullScreen = fullscreen;
         }
     }

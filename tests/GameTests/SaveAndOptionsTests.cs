@@ -210,6 +210,10 @@ public class SaveAndOptionsTests : GameTest
 		Tap(KeyCode.Return);
 		Assert.Equal("1680 x 1050", label.GetComponent<TextMesh>().text);
 		Assert.Equal(1680, Screen.width);
+
+		Restart();   // the engine starts with the last size and mode
+		Assert.Equal(1050, Screen.height);
+		Assert.False(Screen.fullScreen);
 		Assert.Empty(Engine.Exceptions);
 	}
 }
