@@ -68,13 +68,14 @@ public class AnimationSetter : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Ties the setter to a skeleton and a player: the skeleton is dressed in that player's
-	/// costume and colour, and initialized2 is set once that is done (on the next frame, or at
-	/// ForceUpdate).
+	/// Ties the setter to a skeleton and a player: the skeleton is shown and dressed in that
+	/// player's costume and colour, and initialized2 is set once that is done (on the next frame,
+	/// or at ForceUpdate).
 	/// </summary>
 	public void InitializeFromOutside(int playerNum, SkeletonAnimation anim)
 	{
 		skeletonAnimation = anim;
+		anim.GetComponent<Renderer>().enabled = true;
 		this.playerNum = playerNum;
 		initialized2 = false;
 		initializing = true;

@@ -243,6 +243,7 @@ public class PlayerTests : GameTest
 
 		Transform ghost = GameObject.Find("Ghost(Clone)").transform.Find("GhostHue");
 		Assert.False(victim.sprite.enabled);   // only the ghost shows
+		Assert.True(ghost.GetComponent<MeshRenderer>().enabled);
 		Assert.True(GameManager.instance.playersAlive[1]);
 		Engine.Step(6);
 		Assert.True(ghost.position.x > 1.6f && ghost.position.y > 1.1f);   // flies away from the attacker
