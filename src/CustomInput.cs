@@ -314,6 +314,10 @@ public static class CustomInput
 				return "Right";
 			case KeyCode.Return:
 				return "Enter";
+			case KeyCode.LeftParen:
+				return "Left Parenthesis";
+			case KeyCode.RightParen:
+				return "Right Parenthesis";
 		}
 		string name = ((KeyCode)code).ToString();
 		if (name.StartsWith("Alpha") && name.Length == 6)

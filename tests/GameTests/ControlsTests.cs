@@ -112,4 +112,14 @@ public class ControlsTests : GameTest
 		Assert.Equal("X", CustomInput.ToString(0, (int)ControlTypes.Attack));
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void ParenthesisKeysAreShownAsTheirSymbols()
+	{
+		CustomInput.Set(0, CustomInput.InputIndex.Attack, (int)KeyCode.LeftParen);
+		CustomInput.Set(0, CustomInput.InputIndex.Jump, (int)KeyCode.RightParen);
+		LocalizedText label = new GameObject("Key").AddComponent<LocalizedText>();
+		Assert.Equal("(", label.TranslateKeyName(CustomInput.ToString(0, (int)ControlTypes.Attack)));
+		Assert.Equal(")", label.TranslateKeyName(CustomInput.ToString(0, (int)ControlTypes.Jump)));
+	}
 }
