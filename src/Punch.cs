@@ -63,6 +63,7 @@ public class Punch : MonoBehaviour {
 	//Graphics
 	private GameObject currVisual;
 	private MovementController playerController = null;
+	private MovementController tauntedPlayer; //the player this hit caught taunting, counted by UpdatePunchStats
 
 	//Physics
 	private new Collider collider;
@@ -240,6 +241,7 @@ public class Punch : MonoBehaviour {
 
 	private void OnTriggerStay (Collider other) {
 		bool success = false;
+		tauntedPlayer = null;
 		
 		//Punches
 		if (other.name.Contains("Punch") && other.transform.parent != null) {
@@ -321,7 +323,7 @@ public class Punch : MonoBehaviour {
 			} else if (priority != 5) {
 				SoundManager.Play("Player/Combat/PunchHit", true, -0.1f);
 			}
-			UpdatePunchStats(other.tag);
+			UpdatePunchStats(other.tag, tauntedPlayer);
 		}
 	}
 
@@ -330,6 +332,7 @@ public class Punch : MonoBehaviour {
 		// client.
 		if (tempPlayer && (NetworkManager.instance == null || playerController.photonView.isMine)) {
 			bool success;
+			tauntedPlayer = tempPlayer.GetTaunting() ? tempPlayer : null; //read before Hit ends the taunt
 			//Hit
 			//Priorities: 0-punch 1-superPunch 2-groundpound 3-upwardsPunch 4-charge 5-aerialGroundPound
 			if (attackType[atkNum].directional) {
@@ -351,7 +354,6 @@ public class Punch : MonoBehaviour {
 			//Other Misc stuff
 			if (success) {
 				PowerupHandler(tempPlayer);
-				if (tempPlayer.GetTaunting())GameManager.instance.playerStats[playerNum].numPunchLandedTaunt++;
 
 				//Hitsparks
 				ShowParticles(tempPlayer.collider, tempPlayer.playerColor);
@@ -411,7 +413,7 @@ public class Punch : MonoBehaviour {
 					if (atkNum == 3)StatTracker.ModStat("numUppercuts", 1);
 					if (atkNum == 4)StatTracker.ModStat("numCharges", 1);
 				}
-				if (other != null && other.GetTaunting()){ if(NetworkManager.playersIControl[playerNum])StatTracker.ModStat("numPunchLandedTaunt", 1); gameManager.playerStats[playerNum].numPunchLandedTaunt++;}
+				if (other != null){ if(NetworkManager.playersIControl[playerNum])StatTracker.ModStat("numPunchLandedTaunt", 1); gameManager.playerStats[playerNum].numPunchLandedTaunt++;}
 			}
 
 		}

@@ -188,6 +188,22 @@ public class PlayerTests : GameTest
 	}
 
 	[Fact]
+	public void APunchOnATauntingPlayerCountsOnceInTheMatchAndOnSteam()
+	{
+		Scene();
+		MovementController attacker = Player(0, new Vector3(0, 1, 0));
+		MovementController victim = Player(1, new Vector3(1.5f, 1, 0));
+		Engine.Step(30);
+		victim.Taunt();
+		Tap(KeyCode.X, 3);
+		Assert.True(victim.GetTaunting());
+		Engine.SendMessageTo(attacker.transform.Find("Punch(Clone)").gameObject, "OnTriggerStay", victim.collider);
+		Assert.Equal(1, GameManager.instance.playerStats[0].numPunchLandedTaunt);
+		Assert.Equal(1, StatTracker.GetStat("numPunchLandedTaunt"));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
 	public void OffScreenMarkerFollowsAndDeathClearsRecordsAndTellsHillAndPlatform()
 	{
 		Scene();
