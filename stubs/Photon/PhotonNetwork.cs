@@ -56,7 +56,7 @@ public static class PhotonNetwork
             if (value && online) { Debug.LogError("Can't start offline mode while connected"); return; }
             offline = value;
             LeaveCurrentRoom();
-            if (value) PhotonServer.Send("OnConnectedToMaster");
+            if (value) PhotonServer.SendNow("OnConnectedToMaster");
         }
     }
 
@@ -199,8 +199,8 @@ public static class PhotonNetwork
     {
         if (current != null) { Debug.LogError("Offline mode: already in a room"); return false; }
         Enter(new Room(roomName, properties, true, true, 0, null));
-        PhotonServer.Send("OnCreatedRoom");
-        PhotonServer.Send("OnJoinedRoom");
+        PhotonServer.SendNow("OnCreatedRoom");
+        PhotonServer.SendNow("OnJoinedRoom");
         return true;
     }
 

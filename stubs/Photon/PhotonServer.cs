@@ -1,5 +1,5 @@
 // PUN classic stand-in (not Photon): the in-process server's hooks for the host and tests (not PUN API),
-// and the delivery of PUN's callbacks by name on the next frame.
+// and the delivery of PUN's callbacks by name on the next frame (offline mode's at once, as PUN sends them).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -107,6 +107,14 @@ public static class PhotonServer
     {
         var batch = pending.ToArray();
         pending.Clear();
+        Deliver(batch);
+    }
+
+    // Offline mode answers at once, as PUN does.
+    internal static void SendNow(string callback, params object[] args) => Deliver(new KeyValuePair<string, object[]>(callback, args));
+
+    static void Deliver(params KeyValuePair<string, object[]>[] batch)
+    {
         foreach (var message in batch)
         {
             foreach (var behaviour in UnityEngine.Object.FindObjectsOfType<UnityEngine.MonoBehaviour>())
@@ -117,7 +125,7 @@ public static class PhotonServer
                 if (method == null) continue;
                 int count = method.GetParameters().Length;
                 try { method.Invoke(behaviour, count == 0 ? null : new[] { message.Value.Length > 0 ? message.Value[0] : null }); }
-                catch (System.Reflection.TargetInvocationException e) { Debug.LogError(e.InnerException); }
+                catch (System.Reflection.TargetInvocationException e) { Debug.LogException(e.InnerException); }
             }
         }
     }

@@ -381,6 +381,18 @@ public class OnlineTests : GameTest
 	}
 
 	[Fact]
+	public void AnExceptionInAPunCallbackReachesTheEngine()
+	{
+		Boot();
+		Engine.LoadNow(5);
+		PhotonServer.AddRoom("old", new Hashtable { { "mode", "king" }, { "maxp", 3 } }, lobby: "runbow");   // no player count
+		MenuItem(item => { item.setPublic = true; item.setGameMode = 2; item.setNumberOfPlayers = 2; });
+		PressOnMenu(KeyCode.Return);
+		Engine.Step(200);
+		Assert.Contains(Engine.Exceptions, e => e is NullReferenceException && e.StackTrace.Contains("NetworkManager.OnJoinedRoom"));
+	}
+
+	[Fact]
 	public void TheConnectionTestJoinsARoomElseCreatesItsOwn()
 	{
 		PhotonServer.AddRoom("Full", maxPlayers: 1);
