@@ -48,6 +48,8 @@ public class SaveAndOptionsTests : GameTest
 		Assert.False(SaveManager.LoadBool("AdventureStartAnimSeen2"));
 		Assert.False(AchievementTracker.GetAchievement("first"));
 		Assert.True(AchievementTracker.GetAchievement("second"));
+		Assert.Equal(3, StatTracker.GetStat("numJump"));   // Steam kept it for the user
+		Assert.True(Steamworks.SteamUserStats.GetAchievement("second", out bool achieved) && achieved);
 	}
 
 	[Fact]
@@ -208,6 +210,10 @@ public class SaveAndOptionsTests : GameTest
 		Tap(KeyCode.Return);
 		Assert.Equal("1680 x 1050", label.GetComponent<TextMesh>().text);
 		Assert.Equal(1680, Screen.width);
+
+		Restart();   // the engine starts with the last size and mode
+		Assert.Equal(1050, Screen.height);
+		Assert.False(Screen.fullScreen);
 		Assert.Empty(Engine.Exceptions);
 	}
 }
