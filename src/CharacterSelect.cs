@@ -336,10 +336,6 @@ public class CharacterSelect : MonoBehaviour {
                     // the last costume to 0.
                     if ((prevC == 1 && !costumesManager.GetAnyCharactersUnlocked()) || prevC == 0) {
                         prevC = costumesManager.GetGenderSwapCostume (currentCostume);
-                        if (prevC == -1) {
-                            // A look with no twin swaps to the other skeleton's generic look.
-                            prevC = costumesManager.costumes[currentCostume].femaleSkeleton ? 0 : 1;
-                        }
                         changeHue = false;
                     } else {
                         if (prevC == costumesManager.costumes.Length - 1) {
@@ -370,10 +366,6 @@ public class CharacterSelect : MonoBehaviour {
                     // the last costume.
                     if (prevC == 1 || (prevC == 0 && !costumesManager.GetAnyCharactersUnlocked())) {
                         prevC = costumesManager.GetGenderSwapCostume (currentCostume);
-                        if (prevC == -1) {
-                            // A look with no twin swaps to the other skeleton's generic look.
-                            prevC = costumesManager.costumes[currentCostume].femaleSkeleton ? 0 : 1;
-                        }
                         changeHue = false;
                     } else {
                         if (prevC == 0) {

@@ -242,13 +242,6 @@ public class CharacterSelectAndMatchTests : GameTest
 		Assert.Equal(0, slot.currentCostume);
 		Tap(KeyCode.Joystick1Button12);
 		Assert.Equal(5, slot.currentCostume);
-
-		// Back on the character row, right from the cap (no val twin) swaps to the val look.
-		Tap(KeyCode.Joystick1Button10);
-		Tap(KeyCode.Joystick1Button10);
-		Assert.Equal(CharacterSelectStates.characterSelect, slot.state);
-		Tap(KeyCode.Joystick1Button13);
-		Assert.Equal(1, slot.currentCostume);
 		Assert.Empty(Engine.Exceptions);
 	}
 
