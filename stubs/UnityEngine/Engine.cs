@@ -13,7 +13,6 @@ namespace UnityEngine
         public static event Action Resetting;
         public static Action<int, string> SceneLoading;
         public static float FixedStep { get; set; } = 0.02f;
-        public static string[] JoystickNames { get; set; } = new string[0];
         public static bool QuitRequested { get; internal set; }
         public static readonly List<Exception> Exceptions = new();   // exceptions thrown by game code inside messages/coroutines
 
@@ -40,7 +39,6 @@ namespace UnityEngine
             Time.Reset();
             fixedAccumulator = 0;
             Input.Reset();
-            JoystickNames = new string[0];
             QuitRequested = false;
             Exceptions.Clear();
             PlayerPrefs.Forget();

@@ -35,24 +35,19 @@ namespace UnityEngine
     public class Input
     {
         static readonly HashSet<KeyCode> held = new(), down = new(), up = new(), goingDown = new(), goingUp = new(), pressOnce = new();
-        static readonly HashSet<string> buttons = new(), buttonsDown = new(), buttonsUp = new(), buttonsGoingDown = new(), buttonsGoingUp = new();
+        static readonly HashSet<string> buttons = new(), buttonsDown = new(), buttonsGoingDown = new();
         internal static readonly Dictionary<string, float> axes = new();
         internal static Vector3 mouse;
 
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
-        public static bool GetButton(string buttonName) => buttons.Contains(buttonName);
         public static bool GetButtonDown(string buttonName) => buttonsDown.Contains(buttonName);
-        public static bool GetButtonUp(string buttonName) => buttonsUp.Contains(buttonName);
         public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out var v) ? v : 0f;
-        public static float GetAxisRaw(string axisName) => GetAxis(axisName);
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static Vector3 mousePosition => mouse;
-        public static bool anyKey => held.Count > 0 || buttons.Count > 0;
         public static bool anyKeyDown => down.Count > 0 || buttonsDown.Count > 0;
-        public static string[] GetJoystickNames() => Engine.JoystickNames ?? new string[0];
 
         internal static void Hold(KeyCode key, bool isDown)
         {
@@ -63,15 +58,15 @@ namespace UnityEngine
         internal static void Press(KeyCode key) { Hold(key, true); pressOnce.Add(key); }
         internal static void HoldButton(string name, bool isDown)
         {
-            if (isDown && buttons.Add(name)) { buttonsGoingDown.Add(name); buttonsGoingUp.Remove(name); }
-            else if (!isDown && buttons.Remove(name)) { buttonsGoingUp.Add(name); buttonsGoingDown.Remove(name); }
+            if (isDown && buttons.Add(name)) buttonsGoingDown.Add(name);
+            else if (!isDown && buttons.Remove(name)) buttonsGoingDown.Remove(name);
         }
 
         // what went down/up since the last frame becomes this frame's GetKeyDown/GetKeyUp
         internal static void BeginFrame()
         {
             Move(goingDown, down); Move(goingUp, up);
-            Move(buttonsGoingDown, buttonsDown); Move(buttonsGoingUp, buttonsUp);
+            Move(buttonsGoingDown, buttonsDown);
         }
         static void Move<T>(HashSet<T> from, HashSet<T> to) { to.Clear(); to.UnionWith(from); from.Clear(); }
 
@@ -83,7 +78,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             foreach (var s in new[] { held, down, up, goingDown, goingUp, pressOnce }) s.Clear();
-            foreach (var s in new[] { buttons, buttonsDown, buttonsUp, buttonsGoingDown, buttonsGoingUp }) s.Clear();
+            foreach (var s in new[] { buttons, buttonsDown, buttonsGoingDown }) s.Clear();
             axes.Clear();
             mouse = default;
         }
