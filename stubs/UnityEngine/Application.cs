@@ -35,10 +35,10 @@ namespace UnityEngine
         static string FilePath => Path.Combine(Engine.DataPath, "PlayerPrefs.json");
 
         static Dictionary<string, object> Store => store ??= Read();
-        static readonly JsonSerializerOptions json = new() { WriteIndented = true, NumberHandling = System.Text.Json.Serialization.JsonNumberHandling.AllowNamedFloatingPointLiterals };
+        static readonly JsonSerializerOptions json = new() { WriteIndented = true };
         internal static void Forget() => store = null;
 
-        class Saved { public Dictionary<string, int> ints { get; set; } = new(); public Dictionary<string, float> floats { get; set; } = new(); public Dictionary<string, string> strings { get; set; } = new(); }
+        class Saved { public Dictionary<string, int> ints { get; set; } = new(); public Dictionary<string, string> strings { get; set; } = new(); }
 
         static Dictionary<string, object> Read()
         {
@@ -48,7 +48,6 @@ namespace UnityEngine
             {
                 var s = JsonSerializer.Deserialize<Saved>(File.ReadAllText(FilePath), json);
                 foreach (var kv in s.ints) d[kv.Key] = kv.Value;
-                foreach (var kv in s.floats) d[kv.Key] = kv.Value;
                 foreach (var kv in s.strings) d[kv.Key] = kv.Value;
             }
             catch (Exception e) { Debug.LogError("PlayerPrefs file unreadable: " + e.Message); }
@@ -62,7 +61,6 @@ namespace UnityEngine
                 switch (kv.Value)
                 {
                     case int i: s.ints[kv.Key] = i; break;
-                    case float f: s.floats[kv.Key] = f; break;
                     case string t: s.strings[kv.Key] = t; break;
                 }
             Directory.CreateDirectory(Engine.DataPath);
@@ -70,13 +68,8 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value) => Store[key] = value;
-        public static int GetInt(string key) => GetInt(key, 0);
-        public static int GetInt(string key, int defaultValue) => Store.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-        public static void SetFloat(string key, float value) => Store[key] = value;
-        public static float GetFloat(string key) => GetFloat(key, 0f);
-        public static float GetFloat(string key, float defaultValue) => Store.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
+        public static int GetInt(string key) => Store.TryGetValue(key, out var v) && v is int i ? i : 0;
         public static void SetString(string key, string value) => Store[key] = value ?? "";
-        public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) => Store.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         public static bool HasKey(string key) => Store.ContainsKey(key);
     }
