@@ -192,7 +192,7 @@ namespace UnityEngine
             var cur = co.routine.Current;
             co.frame = Time.frameCount;
             if (cur is WaitForSeconds w) co.until = Time.time + w.seconds;
-            else if (cur is IEnumerator inner && cur is not CustomYieldInstruction) cur = StartRoutine(co.owner, inner);
+            else if (cur is IEnumerator inner) cur = StartRoutine(co.owner, inner);
             if (cur is Coroutine child) child.waiter = co;
             co.wait = cur;
         }
@@ -208,7 +208,6 @@ namespace UnityEngine
                     return co.wait switch
                     {
                         WaitForSeconds => Time.time >= co.until - 1e-5f && Time.frameCount > co.frame,
-                        CustomYieldInstruction c => !c.keepWaiting,
                         Coroutine inner => inner.done,
                         AsyncOperation a => a.isDone,
                         _ => Time.frameCount > co.frame,
