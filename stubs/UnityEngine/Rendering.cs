@@ -7,7 +7,7 @@ namespace UnityEngine
 {
     public sealed class Camera : Behaviour
     {
-        const float near = 0.3f;
+        const float near = 0.3f, fieldOfView = 60;
         public static Camera main
         {
             get
@@ -19,8 +19,6 @@ namespace UnityEngine
         }
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5;
-        public float fieldOfView { get; set; } = 60;
-        public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0);
 
         float aspect => (float)Screen.width / Screen.height;
         // Half the view's height at distance d in front of the camera.
@@ -42,8 +40,6 @@ namespace UnityEngine
             return new Vector3((local.x / (h * aspect) + 1) * 0.5f * Screen.width, (local.y / h + 1) * 0.5f * Screen.height, local.z);
         }
 
-        public Vector3 ViewportToWorldPoint(Vector3 position) => ScreenToWorldPoint(new Vector3(position.x * Screen.width, position.y * Screen.height, position.z));
-
         public Ray ScreenPointToRay(Vector3 pos)
         {
             Vector3 start = ScreenToWorldPoint(new Vector3(pos.x, pos.y, near));
@@ -55,8 +51,7 @@ namespace UnityEngine
     {
         public int width { get; set; }
         public int height { get; set; }
-        public int refreshRate { get; set; }
-        public override string ToString() => width + " x " + height + " @ " + refreshRate + "Hz";
+        public override string ToString() => width + " x " + height;
     }
 
     // The window: 1920x1080 full screen until SetResolution changes it.
@@ -68,13 +63,13 @@ namespace UnityEngine
         public static int width => w;
         public static int height => h;
         public static bool fullScreen { get; set; } = true;
-        public static Resolution currentResolution => new Resolution { width = w, height = h, refreshRate = 60 };
+        public static Resolution currentResolution => new Resolution { width = w, height = h };
         public static Resolution[] resolutions
         {
             get
             {
                 var r = new Resolution[modes.GetLength(0)];
-                for (int i = 0; i < r.Length; i++) r[i] = new Resolution { width = modes[i, 0], height = modes[i, 1], refreshRate = 60 };
+                for (int i = 0; i < r.Length; i++) r[i] = new Resolution { width = modes[i, 0], height = modes[i, 1] };
                 return r;
             }
         }
@@ -94,8 +89,7 @@ namespace UnityEngine
         public static string[] names => (string[])levels.Clone();
         public static int vSyncCount { get; set; } = 1;
         public static int GetQualityLevel() => level;
-        public static void SetQualityLevel(int index) => SetQualityLevel(index, true);
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) => level = Mathf.Clamp(index, 0, levels.Length - 1);
+        public static void SetQualityLevel(int index) => level = Mathf.Clamp(index, 0, levels.Length - 1);
     }
 
     public class Renderer : Component
@@ -129,14 +123,10 @@ namespace UnityEngine
 
     public sealed class LineRenderer : Renderer
     {
-        Vector3[] m_Positions = new Vector3[2];
         public Color startColor { get; private set; } = Color.white;
-        public Color endColor { get; private set; } = Color.white;
-        public int positionCount => m_Positions.Length;
-        public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
-        public void SetVertexCount(int count) => Array.Resize(ref m_Positions, Math.Max(0, count));
-        public void SetPosition(int index, Vector3 position) { if (index >= 0 && index < m_Positions.Length) m_Positions[index] = position; }
-        public Vector3 GetPosition(int index) => index >= 0 && index < m_Positions.Length ? m_Positions[index] : Vector3.zero;
+        public void SetColors(Color start, Color end) => startColor = start;
+        public void SetVertexCount(int count) { }
+        public void SetPosition(int index, Vector3 position) { }
     }
 
     public sealed class TrailRenderer : Renderer
@@ -161,26 +151,16 @@ namespace UnityEngine
     public sealed class Font : Object { }
     public sealed class Sprite : Object { }
 
-    public class Texture : Object
-    {
-        public int width { get; protected set; }
-        public int height { get; protected set; }
-    }
+    public class Texture : Object { }
 
     public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7 }
 
-    // Pixels are kept in memory (blank until set); Apply has no GPU to upload to.
+    // Nothing reads pixels back here, so none are kept; Apply has no GPU to upload to.
     public sealed class Texture2D : Texture
     {
-        readonly Color[] pixels;
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
-        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
-        {
-            this.width = Math.Max(0, width); this.height = Math.Max(0, height);
-            pixels = new Color[this.width * this.height];
-        }
-        public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = color; }
-        public Color GetPixel(int x, int y) => x >= 0 && y >= 0 && x < width && y < height ? pixels[y * width + x] : Color.clear;
+        public Texture2D(int width, int height) { }
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) { }
+        public void SetPixel(int x, int y, Color color) { }
         public void Apply() { }
     }
 
@@ -216,7 +196,6 @@ namespace UnityEngine
         public void SetTextureOffset(string name, Vector2 value) => Props[name + "_ST.offset"] = value;
         public Vector2 GetTextureOffset(string name) => Get(name + "_ST.offset", Vector2.zero);
         public void SetVector(string name, Vector4 value) => Props[name] = value;
-        public Vector4 GetVector(string name) => Get(name, new Vector4(0, 0, 0, 0));
     }
 
     public sealed class Mesh : Object
@@ -224,22 +203,9 @@ namespace UnityEngine
         public Vector3[] vertices { get; set; } = new Vector3[0];
         public int[] triangles { get; set; } = new int[0];
         public Vector2[] uv { get; set; } = new Vector2[0];
-        public Vector3[] normals { get; private set; } = new Vector3[0];
-        public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; uv = new Vector2[0]; normals = new Vector3[0]; }
-        // Each vertex gets the normalised sum of its triangles' face normals.
-        public void RecalculateNormals()
-        {
-            var n = new Vector3[vertices.Length];
-            for (int i = 0; i + 2 < triangles.Length; i += 3)
-            {
-                int a = triangles[i], b = triangles[i + 1], c = triangles[i + 2];
-                if (a >= n.Length || b >= n.Length || c >= n.Length) continue;
-                Vector3 f = Vector3.Cross(vertices[b] - vertices[a], vertices[c] - vertices[a]);
-                n[a] += f; n[b] += f; n[c] += f;
-            }
-            for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
-            normals = n;
-        }
+        public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; uv = new Vector2[0]; }
+        // Normals only light what is drawn, and nothing is drawn here.
+        public void RecalculateNormals() { }
     }
 
     public sealed class MeshFilter : Component
@@ -265,15 +231,13 @@ namespace UnityEngine
 
     public sealed class ParticleSystem : Component
     {
-        bool m_Playing = true;   // play on awake
         public bool enableEmission { get; set; } = true;
         public Color startColor { get; set; } = Color.white;
         public float startSpeed { get; set; } = 5;
         public float startSize { get; set; } = 1;
         public float startRotation { get; set; }
         public int maxParticles { get; set; } = 1000;
-        public bool isPlaying => m_Playing;
-        public void Play() => m_Playing = true;
-        public void Stop() => m_Playing = false;
+        public void Play() { }
+        public void Stop() { }
     }
 }
