@@ -7,13 +7,12 @@ namespace UnityEngine
     public sealed class AudioClip : Object
     {
         public int samples { get; private set; }
-        public int channels { get; private set; } = 1;
         public int frequency { get; private set; } = 44100;
         public float length => frequency > 0 ? (float)samples / frequency : 0;
 
         // A silent clip (for the host's placeholders, and Unity's way to make one in code).
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-            new AudioClip { name = name, samples = Math.Max(0, lengthSamples), channels = Math.Max(1, channels), frequency = Math.Max(1, frequency) };
+            new AudioClip { name = name, samples = Math.Max(0, lengthSamples), frequency = Math.Max(1, frequency) };
 
         // The clip holds silence.
         public bool GetData(float[] data, int offsetSamples)
@@ -36,22 +35,14 @@ namespace UnityEngine
         public float volume { get; set; } = 1;
         public float pitch { get; set; } = 1;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public float spatialBlend { get; set; }
         public int timeSamples { get; set; }
-        public float time
-        {
-            get => m_Clip != null && m_Clip.frequency > 0 ? (float)timeSamples / m_Clip.frequency : 0;
-            set => timeSamples = m_Clip != null ? (int)(value * m_Clip.frequency) : 0;
-        }
         public bool isPlaying => m_Playing;
-        // Not Unity API: the clip last given to PlayOneShot, so a test can see which sound was played.
-        public AudioClip lastOneShot { get; private set; }
 
         public void Play() { if (m_Clip != null) m_Playing = true; }
         public void Stop() { m_Playing = false; timeSamples = 0; }
         public void Pause() => m_Playing = false;
-        public void PlayOneShot(AudioClip clip) => lastOneShot = clip;
+        public void PlayOneShot(AudioClip clip) { }
     }
 
     public sealed class AudioHighPassFilter : Behaviour { }

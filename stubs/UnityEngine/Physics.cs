@@ -20,23 +20,13 @@ namespace UnityEngine
         Vector3 m_Velocity;
         bool m_Sleeping;
         public Vector3 velocity { get => m_Velocity; set { m_Velocity = value; m_Sleeping = false; } }
-        public float mass { get; set; } = 1;
         public bool useGravity { get; set; } = true;
-        public bool isKinematic { get; set; }
         public RigidbodyConstraints constraints { get; set; }
 
-        // Force and Acceleration act over one fixed step; Impulse and VelocityChange at once. Frozen axes keep their speed.
+        // Every body has a mass of 1: Force and Acceleration act over one fixed step, Impulse and VelocityChange at once. Frozen axes keep their speed.
         public void AddForce(Vector3 force, ForceMode mode)
         {
-            if (isKinematic) return;
-            float m = mass > 0 ? mass : 1;
-            Vector3 dv = mode switch
-            {
-                ForceMode.Force => force / m * Time.fixedDeltaTime,
-                ForceMode.Acceleration => force * Time.fixedDeltaTime,
-                ForceMode.Impulse => force / m,
-                _ => force,
-            };
+            Vector3 dv = mode == ForceMode.Force || mode == ForceMode.Acceleration ? force * Time.fixedDeltaTime : force;
             if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) dv.x = 0;
             if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) dv.y = 0;
             if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) dv.z = 0;
@@ -122,8 +112,6 @@ namespace UnityEngine
 
     public struct ContactPoint
     {
-        public ContactPoint(Vector3 point, Vector3 normal) { this.point = point; this.normal = normal; }
-        public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
     }
 

@@ -29,7 +29,6 @@ namespace UnityEngine
         public Vector3 lossyScale => par is null ? ls : Vector3.Scale(par.lossyScale, ls);
         public Vector3 up => rotation * Vector3.up;
         public Vector3 right => rotation * Vector3.right;
-        public Vector3 forward => rotation * Vector3.forward;
 
         public Transform parent { get => par; set => SetParentInternal(value, true); }
         public Transform root { get { var t = this; while (t.par is not null) t = t.par; return t; } }
