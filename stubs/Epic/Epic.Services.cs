@@ -198,7 +198,7 @@ namespace Epic.OnlineServices.Ecom
             });
         }
 
-        // One entry per requested id, in order: NotOwned unless a test set it owned.
+        // One entry per requested id, in order: nothing is owned.
         public void QueryOwnership(ref QueryOwnershipOptions options, object clientData, OnQueryOwnershipCallback completionDelegate)
         {
             var user = options.LocalUserId;
@@ -215,7 +215,7 @@ namespace Epic.OnlineServices.Ecom
                         items[i] = new ItemOwnership
                         {
                             Id = ids[i],
-                            OwnershipStatus = EpicStandIn.owned.Contains(ids[i]) ? OwnershipStatus.Owned : OwnershipStatus.NotOwned
+                            OwnershipStatus = OwnershipStatus.NotOwned
                         };
                     info.ItemOwnership = items;
                     info.ResultCode = Result.Success;
@@ -247,15 +247,10 @@ namespace Epic.OnlineServices.Presence
     // A batch of changes; SetPresence applies it to the user's presence.
     public sealed class PresenceModification : Handle
     {
-        internal string RichText;
         internal readonly Dictionary<string, string> Set = new Dictionary<string, string>();
         internal readonly List<string> Deleted = new List<string>();
 
-        public Result SetRawRichText(ref PresenceModificationSetRawRichTextOptions options)
-        {
-            RichText = options.RichText ?? "";
-            return Result.Success;
-        }
+        public Result SetRawRichText(ref PresenceModificationSetRawRichTextOptions options) => Result.Success;
 
         public Result SetJoinInfo(ref PresenceModificationSetJoinInfoOptions options)
         {
@@ -324,7 +319,6 @@ namespace Epic.OnlineServices.Presence
     public struct Info
     {
         public EpicAccountId UserId { get; set; }
-        public Utf8String RichText { get; set; }
         public DataRecord[] Records { get; set; }
     }
 
@@ -359,7 +353,6 @@ namespace Epic.OnlineServices.Presence
                 else if (modification == null) info.ResultCode = Result.InvalidParameters;
                 else
                 {
-                    if (modification.RichText != null) EpicStandIn.richText = modification.RichText;
                     foreach (var key in modification.Deleted) EpicStandIn.records.Remove(key);
                     foreach (var pair in modification.Set) EpicStandIn.records[pair.Key] = pair.Value;
                     info.ResultCode = Result.Success;
@@ -404,7 +397,7 @@ namespace Epic.OnlineServices.Presence
             if (!EpicStandIn.presenceQueried || !EpicStandIn.IsLocalAccount(options.TargetUserId)) return Result.NotFound;
             var records = new List<DataRecord>();
             foreach (var pair in EpicStandIn.records) records.Add(new DataRecord { Key = pair.Key, Value = pair.Value });
-            outPresence = new Info { UserId = options.TargetUserId, RichText = EpicStandIn.richText ?? "", Records = records.ToArray() };
+            outPresence = new Info { UserId = options.TargetUserId, Records = records.ToArray() };
             return Result.Success;
         }
     }

@@ -36,7 +36,6 @@ namespace Epic.OnlineServices
         internal static bool connected;
 
         internal static bool userInfoQueried, presenceQueried;
-        internal static string richText;
         internal static readonly Dictionary<string, string> records = new Dictionary<string, string>();
         internal static ulong lastNotifyId;
         internal static readonly List<(OnJoinGameAcceptedCallback fn, object clientData)> joinHandlers = new List<(OnJoinGameAcceptedCallback, object)>();
@@ -47,7 +46,6 @@ namespace Epic.OnlineServices
 
         internal static readonly Dictionary<string, int> stats = new Dictionary<string, int>();
         internal static readonly HashSet<string> unlocked = new HashSet<string>();
-        internal static readonly HashSet<string> owned = new HashSet<string>();
 
         // ---- hooks ----
 
@@ -66,7 +64,6 @@ namespace Epic.OnlineServices
             productUser = null;
             connected = false;
             userInfoQueried = presenceQueried = false;
-            richText = null;
             records.Clear();
             lastNotifyId = 0;
             joinHandlers.Clear();
@@ -76,7 +73,6 @@ namespace Epic.OnlineServices
             inviteCount = 0;
             stats.Clear();
             unlocked.Clear();
-            owned.Clear();
             DisplayName = "Player";
         }
 
@@ -89,18 +85,12 @@ namespace Epic.OnlineServices
         // Connect.Login answers InvalidUser with a ContinuanceToken until CreateUser makes the product user.
         public static void RequireAccountCreation(bool required) { creationRequired = required; }
 
-        // QueryOwnership answers Owned for this catalog item / offer id.
-        public static void SetOwned(string itemId) { owned.Add(itemId); }
-
         public static string DisplayName { get; set; }
 
         public static bool SignedIn => signedIn;
         public static bool Connected => connected;
-        public static int PendingAnswers => pending.Count;
 
-        public static string PresenceRichText => richText;
         public static string PresenceJoinInfo => records.TryGetValue(JoinInfoKey, out string joinInfo) ? joinInfo : null;
-        public static IReadOnlyDictionary<string, string> PresenceRecords => records;
         public static string InvitePayload => invitePayload;
         public static IReadOnlyList<(string inviteId, Result result)> FinalizedInvites => finalized;
         public static IReadOnlyDictionary<string, int> Stats => stats;

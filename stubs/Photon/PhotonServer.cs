@@ -16,8 +16,6 @@ public static class PhotonServer
     static readonly List<KeyValuePair<string, object[]>> pending = new List<KeyValuePair<string, object[]>>();
     static Dispatcher dispatcher;
 
-    public static void Reset() => PhotonNetwork.ResetState();
-
     internal static void ResetState()
     {
         SentRpcs.Clear();
