@@ -19,7 +19,6 @@ namespace Epic.OnlineServices.Auth
     public struct LoginCallbackInfo
     {
         public Result ResultCode { get; set; }
-        public object ClientData { get; set; }
         public EpicAccountId LocalUserId { get; set; }
         public ContinuanceToken ContinuanceToken { get; set; }
     }
@@ -35,8 +34,6 @@ namespace Epic.OnlineServices.Auth
     public struct LinkAccountCallbackInfo
     {
         public Result ResultCode { get; set; }
-        public object ClientData { get; set; }
-        public EpicAccountId LocalUserId { get; set; }
     }
     public delegate void OnLinkAccountCallback(ref LinkAccountCallbackInfo data);
 
@@ -45,8 +42,6 @@ namespace Epic.OnlineServices.Auth
     public struct LogoutCallbackInfo
     {
         public Result ResultCode { get; set; }
-        public object ClientData { get; set; }
-        public EpicAccountId LocalUserId { get; set; }
     }
     public delegate void OnLogoutCallback(ref LogoutCallbackInfo data);
 
@@ -54,8 +49,6 @@ namespace Epic.OnlineServices.Auth
 
     public struct Token
     {
-        public EpicAccountId AccountId { get; set; }
-        public Utf8String ClientId { get; set; }
         public Utf8String AccessToken { get; set; }
     }
 
@@ -70,7 +63,7 @@ namespace Epic.OnlineServices.Auth
             var credentials = options.Credentials;
             EpicStandIn.Answer(platform, () =>
             {
-                var info = new LoginCallbackInfo { ClientData = clientData, ResultCode = Result.Success };
+                var info = new LoginCallbackInfo { ResultCode = Result.Success };
                 var account = EpicStandIn.LocalAccount();
                 if (credentials == null || credentials.Value.Type != LoginCredentialType.ExternalAuth)
                     info.ResultCode = Result.InvalidParameters;
@@ -88,20 +81,20 @@ namespace Epic.OnlineServices.Auth
                 else if (info.ResultCode == Result.InvalidUser)
                 {
                     info.LocalUserId = account;
-                    info.ContinuanceToken = new ContinuanceToken("link", account);
+                    info.ContinuanceToken = new ContinuanceToken("link");
                 }
-                EpicStandIn.Log(Logging.LogLevel.Info, "Auth", "Login: " + info.ResultCode);
+                EpicStandIn.Log(Logging.LogLevel.Info, "Auth login: " + info.ResultCode);
                 completionDelegate?.Invoke(ref info);
             });
         }
 
-        // Links the external account to the Epic account named by the ContinuanceToken, which signs the user in.
+        // With a ContinuanceToken from Login, links the external account to the local Epic account, which signs the user in.
         public void LinkAccount(ref LinkAccountOptions options, object clientData, OnLinkAccountCallback completionDelegate)
         {
             var token = options.ContinuanceToken;
             EpicStandIn.Answer(platform, () =>
             {
-                var info = new LinkAccountCallbackInfo { ClientData = clientData };
+                var info = new LinkAccountCallbackInfo();
                 if (token == null || token.Purpose != "link")
                     info.ResultCode = Result.InvalidParameters;
                 else if (EpicStandIn.signInFailure != Result.Success)
@@ -111,7 +104,6 @@ namespace Epic.OnlineServices.Auth
                     EpicStandIn.accountLinked = true;
                     EpicStandIn.SignIn();
                     info.ResultCode = Result.Success;
-                    info.LocalUserId = token.Account;
                 }
                 completionDelegate?.Invoke(ref info);
             });
@@ -122,7 +114,7 @@ namespace Epic.OnlineServices.Auth
             var user = options.LocalUserId;
             EpicStandIn.Answer(platform, () =>
             {
-                var info = new LogoutCallbackInfo { ClientData = clientData, LocalUserId = user, ResultCode = Result.InvalidUser };
+                var info = new LogoutCallbackInfo { ResultCode = Result.InvalidUser };
                 if (EpicStandIn.IsLocalAccount(user))
                 {
                     EpicStandIn.SignOut();
@@ -136,7 +128,7 @@ namespace Epic.OnlineServices.Auth
         {
             outUserAuthToken = null;
             if (!EpicStandIn.signedIn || !EpicStandIn.IsLocalAccount(localUserId)) return Result.InvalidUser;
-            outUserAuthToken = new Token { AccountId = localUserId, ClientId = platform.ClientId, AccessToken = EpicStandIn.accessToken };
+            outUserAuthToken = new Token { AccessToken = EpicStandIn.accessToken };
             return Result.Success;
         }
     }
@@ -155,7 +147,6 @@ namespace Epic.OnlineServices.Connect
     public struct LoginCallbackInfo
     {
         public Result ResultCode { get; set; }
-        public object ClientData { get; set; }
         public ProductUserId LocalUserId { get; set; }
         public ContinuanceToken ContinuanceToken { get; set; }
     }
@@ -166,7 +157,6 @@ namespace Epic.OnlineServices.Connect
     public struct CreateUserCallbackInfo
     {
         public Result ResultCode { get; set; }
-        public object ClientData { get; set; }
         public ProductUserId LocalUserId { get; set; }
     }
     public delegate void OnCreateUserCallback(ref CreateUserCallbackInfo data);
@@ -183,7 +173,7 @@ namespace Epic.OnlineServices.Connect
             var credentials = options.Credentials;
             EpicStandIn.Answer(platform, () =>
             {
-                var info = new LoginCallbackInfo { ClientData = clientData };
+                var info = new LoginCallbackInfo();
                 if (credentials == null || credentials.Value.Type != ExternalCredentialType.Epic)
                     info.ResultCode = Result.InvalidParameters;
                 else if (!EpicStandIn.signedIn || (string)credentials.Value.Token != EpicStandIn.accessToken)
@@ -191,7 +181,7 @@ namespace Epic.OnlineServices.Connect
                 else if (EpicStandIn.productUser == null && EpicStandIn.creationRequired)
                 {
                     info.ResultCode = Result.InvalidUser;
-                    info.ContinuanceToken = new ContinuanceToken("create", EpicStandIn.LocalAccount());
+                    info.ContinuanceToken = new ContinuanceToken("create");
                 }
                 else
                 {
@@ -199,7 +189,7 @@ namespace Epic.OnlineServices.Connect
                     info.LocalUserId = EpicStandIn.ProductUser();
                     EpicStandIn.connected = true;
                 }
-                EpicStandIn.Log(Logging.LogLevel.Info, "Connect", "Login: " + info.ResultCode);
+                EpicStandIn.Log(Logging.LogLevel.Info, "Connect login: " + info.ResultCode);
                 completionDelegate?.Invoke(ref info);
             });
         }
@@ -209,7 +199,7 @@ namespace Epic.OnlineServices.Connect
             var token = options.ContinuanceToken;
             EpicStandIn.Answer(platform, () =>
             {
-                var info = new CreateUserCallbackInfo { ClientData = clientData, ResultCode = Result.InvalidParameters };
+                var info = new CreateUserCallbackInfo { ResultCode = Result.InvalidParameters };
                 if (token != null && token.Purpose == "create")
                 {
                     info.ResultCode = Result.Success;

@@ -10,7 +10,6 @@ namespace Epic.OnlineServices.Achievements
     public struct OnQueryDefinitionsCompleteCallbackInfo
     {
         public Result ResultCode { get; set; }
-        public object ClientData { get; set; }
     }
     public delegate void OnQueryDefinitionsCompleteCallback(ref OnQueryDefinitionsCompleteCallbackInfo data);
 
@@ -23,9 +22,6 @@ namespace Epic.OnlineServices.Achievements
     public struct OnUnlockAchievementsCompleteCallbackInfo
     {
         public Result ResultCode { get; set; }
-        public object ClientData { get; set; }
-        public ProductUserId UserId { get; set; }
-        public uint AchievementsCount { get; set; }
     }
     public delegate void OnUnlockAchievementsCompleteCallback(ref OnUnlockAchievementsCompleteCallbackInfo data);
 
@@ -39,7 +35,7 @@ namespace Epic.OnlineServices.Achievements
             var user = options.LocalUserId;
             EpicStandIn.Answer(platform, () =>
             {
-                var info = new OnQueryDefinitionsCompleteCallbackInfo { ClientData = clientData };
+                var info = new OnQueryDefinitionsCompleteCallbackInfo();
                 info.ResultCode = EpicStandIn.IsProductUser(user) ? Result.Success : Result.InvalidUser;
                 completionDelegate?.Invoke(ref info);
             });
@@ -51,14 +47,13 @@ namespace Epic.OnlineServices.Achievements
             var ids = options.AchievementIds;
             EpicStandIn.Answer(platform, () =>
             {
-                var info = new OnUnlockAchievementsCompleteCallbackInfo { ClientData = clientData, UserId = user };
+                var info = new OnUnlockAchievementsCompleteCallbackInfo();
                 if (!EpicStandIn.IsProductUser(user)) info.ResultCode = Result.InvalidUser;
                 else if (ids == null || ids.Length == 0 || Array.Exists(ids, id => string.IsNullOrEmpty(id))) info.ResultCode = Result.InvalidParameters;
                 else
                 {
                     foreach (var id in ids) EpicStandIn.unlocked.Add(id);
                     info.ResultCode = Result.Success;
-                    info.AchievementsCount = (uint)ids.Length;
                 }
                 completionDelegate?.Invoke(ref info);
             });
@@ -91,17 +86,10 @@ namespace Epic.OnlineServices.Stats
     public struct IngestStatCompleteCallbackInfo
     {
         public Result ResultCode { get; set; }
-        public object ClientData { get; set; }
-        public ProductUserId LocalUserId { get; set; }
     }
     internal struct IngestStatCompleteCallbackInfoInternal { }
 
-    public struct OnQueryStatsCompleteCallbackInfo
-    {
-        public Result ResultCode { get; set; }
-        public object ClientData { get; set; }
-        public ProductUserId LocalUserId { get; set; }
-    }
+    public struct OnQueryStatsCompleteCallbackInfo { }
     internal struct OnQueryStatsCompleteCallbackInfoInternal { }
 
     public sealed class StatsInterface : Handle
@@ -111,12 +99,9 @@ namespace Epic.OnlineServices.Stats
 
         public void QueryStats(ref QueryStatsOptions options, object clientData, OnQueryStatsCompleteCallback completionDelegate)
         {
-            var user = options.LocalUserId;
-            var target = options.TargetUserId;
             EpicStandIn.Answer(platform, () =>
             {
-                var info = new OnQueryStatsCompleteCallbackInfo { ClientData = clientData, LocalUserId = user };
-                info.ResultCode = EpicStandIn.IsProductUser(user) && EpicStandIn.IsProductUser(target) ? Result.Success : Result.InvalidUser;
+                var info = new OnQueryStatsCompleteCallbackInfo();
                 completionDelegate?.Invoke(ref info);
             });
         }
@@ -129,7 +114,7 @@ namespace Epic.OnlineServices.Stats
             var stats = options.Stats;
             EpicStandIn.Answer(platform, () =>
             {
-                var info = new IngestStatCompleteCallbackInfo { ClientData = clientData, LocalUserId = user };
+                var info = new IngestStatCompleteCallbackInfo();
                 if (!EpicStandIn.IsProductUser(user) || !EpicStandIn.IsProductUser(target)) info.ResultCode = Result.InvalidUser;
                 else if (stats == null || stats.Length == 0 || Array.Exists(stats, s => string.IsNullOrEmpty(s.StatName))) info.ResultCode = Result.InvalidParameters;
                 else
@@ -162,8 +147,6 @@ namespace Epic.OnlineServices.Ecom
     public struct QueryOffersCallbackInfo
     {
         public Result ResultCode { get; set; }
-        public object ClientData { get; set; }
-        public EpicAccountId LocalUserId { get; set; }
     }
     public delegate void OnQueryOffersCallback(ref QueryOffersCallbackInfo data);
 
@@ -176,8 +159,6 @@ namespace Epic.OnlineServices.Ecom
     public struct QueryOwnershipCallbackInfo
     {
         public Result ResultCode { get; set; }
-        public object ClientData { get; set; }
-        public EpicAccountId LocalUserId { get; set; }
         public ItemOwnership[] ItemOwnership { get; set; }
     }
     public delegate void OnQueryOwnershipCallback(ref QueryOwnershipCallbackInfo data);
@@ -192,7 +173,7 @@ namespace Epic.OnlineServices.Ecom
             var user = options.LocalUserId;
             EpicStandIn.Answer(platform, () =>
             {
-                var info = new QueryOffersCallbackInfo { ClientData = clientData, LocalUserId = user };
+                var info = new QueryOffersCallbackInfo();
                 info.ResultCode = EpicStandIn.IsSignedInAccount(user) ? Result.Success : Result.InvalidUser;
                 completionDelegate?.Invoke(ref info);
             });
@@ -205,7 +186,7 @@ namespace Epic.OnlineServices.Ecom
             var ids = options.CatalogItemIds;
             EpicStandIn.Answer(platform, () =>
             {
-                var info = new QueryOwnershipCallbackInfo { ClientData = clientData, LocalUserId = user };
+                var info = new QueryOwnershipCallbackInfo();
                 if (!EpicStandIn.IsSignedInAccount(user)) info.ResultCode = Result.InvalidUser;
                 else if (ids == null) info.ResultCode = Result.InvalidParameters;
                 else
@@ -232,9 +213,7 @@ namespace Epic.OnlineServices.Presence
 
     public struct JoinGameAcceptedCallbackInfo
     {
-        public object ClientData { get; set; }
         public Utf8String JoinInfo { get; set; }
-        public EpicAccountId LocalUserId { get; set; }
     }
     public delegate void OnJoinGameAcceptedCallback(ref JoinGameAcceptedCallbackInfo data);
 
@@ -282,8 +261,6 @@ namespace Epic.OnlineServices.Presence
     public struct SetPresenceCallbackInfo
     {
         public Result ResultCode { get; set; }
-        public object ClientData { get; set; }
-        public EpicAccountId LocalUserId { get; set; }
     }
     public delegate void SetPresenceCompleteCallback(ref SetPresenceCallbackInfo data);
 
@@ -298,9 +275,6 @@ namespace Epic.OnlineServices.Presence
     public struct QueryPresenceCallbackInfo
     {
         public Result ResultCode { get; set; }
-        public object ClientData { get; set; }
-        public EpicAccountId LocalUserId { get; set; }
-        public EpicAccountId TargetUserId { get; set; }
     }
     public delegate void OnQueryPresenceCompleteCallback(ref QueryPresenceCallbackInfo data);
 
@@ -318,7 +292,6 @@ namespace Epic.OnlineServices.Presence
 
     public struct Info
     {
-        public EpicAccountId UserId { get; set; }
         public DataRecord[] Records { get; set; }
     }
 
@@ -330,7 +303,7 @@ namespace Epic.OnlineServices.Presence
         public ulong AddNotifyJoinGameAccepted(ref AddNotifyJoinGameAcceptedOptions options, object clientData, OnJoinGameAcceptedCallback notificationFn)
         {
             if (notificationFn == null) return 0;
-            EpicStandIn.joinHandlers.Add((notificationFn, clientData));
+            EpicStandIn.joinHandlers.Add(notificationFn);
             return ++EpicStandIn.lastNotifyId;
         }
 
@@ -348,7 +321,7 @@ namespace Epic.OnlineServices.Presence
             var modification = options.PresenceModificationHandle;
             EpicStandIn.Answer(platform, () =>
             {
-                var info = new SetPresenceCallbackInfo { ClientData = clientData, LocalUserId = user };
+                var info = new SetPresenceCallbackInfo();
                 if (!EpicStandIn.IsSignedInAccount(user)) info.ResultCode = Result.InvalidUser;
                 else if (modification == null) info.ResultCode = Result.InvalidParameters;
                 else
@@ -377,7 +350,7 @@ namespace Epic.OnlineServices.Presence
             var target = options.TargetUserId;
             EpicStandIn.Answer(platform, () =>
             {
-                var info = new QueryPresenceCallbackInfo { ClientData = clientData, LocalUserId = user, TargetUserId = target };
+                var info = new QueryPresenceCallbackInfo();
                 if (!EpicStandIn.IsSignedInAccount(user)) info.ResultCode = Result.InvalidUser;
                 else if (!EpicStandIn.IsLocalAccount(target)) info.ResultCode = Result.NotFound;
                 else
@@ -397,7 +370,7 @@ namespace Epic.OnlineServices.Presence
             if (!EpicStandIn.presenceQueried || !EpicStandIn.IsLocalAccount(options.TargetUserId)) return Result.NotFound;
             var records = new List<DataRecord>();
             foreach (var pair in EpicStandIn.records) records.Add(new DataRecord { Key = pair.Key, Value = pair.Value });
-            outPresence = new Info { UserId = options.TargetUserId, Records = records.ToArray() };
+            outPresence = new Info { Records = records.ToArray() };
             return Result.Success;
         }
     }
@@ -409,8 +382,6 @@ namespace Epic.OnlineServices.CustomInvites
 
     public struct OnCustomInviteAcceptedCallbackInfo
     {
-        public object ClientData { get; set; }
-        public ProductUserId LocalUserId { get; set; }
         public Utf8String CustomInviteId { get; set; }
         public Utf8String Payload { get; set; }
     }
@@ -437,7 +408,7 @@ namespace Epic.OnlineServices.CustomInvites
         public ulong AddNotifyCustomInviteAccepted(ref AddNotifyCustomInviteAcceptedOptions options, object clientData, OnCustomInviteAcceptedCallback notificationFn)
         {
             if (notificationFn == null) return 0;
-            EpicStandIn.inviteHandlers.Add((notificationFn, clientData));
+            EpicStandIn.inviteHandlers.Add(notificationFn);
             return ++EpicStandIn.lastNotifyId;
         }
 
@@ -472,9 +443,6 @@ namespace Epic.OnlineServices.UserInfo
     public struct QueryUserInfoCallbackInfo
     {
         public Result ResultCode { get; set; }
-        public object ClientData { get; set; }
-        public EpicAccountId LocalUserId { get; set; }
-        public EpicAccountId TargetUserId { get; set; }
     }
     internal struct QueryUserInfoCallbackInfoInternal { }
 
@@ -486,7 +454,6 @@ namespace Epic.OnlineServices.UserInfo
 
     public struct UserInfoData
     {
-        public EpicAccountId UserId { get; set; }
         public Utf8String DisplayName { get; set; }
     }
 
@@ -501,7 +468,7 @@ namespace Epic.OnlineServices.UserInfo
             var target = options.TargetUserId;
             EpicStandIn.Answer(platform, () =>
             {
-                var info = new QueryUserInfoCallbackInfo { ClientData = clientData, LocalUserId = user, TargetUserId = target };
+                var info = new QueryUserInfoCallbackInfo();
                 if (!EpicStandIn.IsSignedInAccount(user)) info.ResultCode = Result.InvalidUser;
                 else if (!EpicStandIn.IsLocalAccount(target)) info.ResultCode = Result.NotFound;
                 else
@@ -519,7 +486,7 @@ namespace Epic.OnlineServices.UserInfo
             outUserInfo = null;
             if (!EpicStandIn.IsSignedInAccount(options.LocalUserId)) return Result.InvalidUser;
             if (!EpicStandIn.userInfoQueried || !EpicStandIn.IsLocalAccount(options.TargetUserId)) return Result.NotFound;
-            outUserInfo = new UserInfoData { UserId = options.TargetUserId, DisplayName = EpicStandIn.DisplayName };
+            outUserInfo = new UserInfoData { DisplayName = EpicStandIn.DisplayName };
             return Result.Success;
         }
     }

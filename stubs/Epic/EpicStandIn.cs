@@ -38,8 +38,8 @@ namespace Epic.OnlineServices
         internal static bool userInfoQueried, presenceQueried;
         internal static readonly Dictionary<string, string> records = new Dictionary<string, string>();
         internal static ulong lastNotifyId;
-        internal static readonly List<(OnJoinGameAcceptedCallback fn, object clientData)> joinHandlers = new List<(OnJoinGameAcceptedCallback, object)>();
-        internal static readonly List<(OnCustomInviteAcceptedCallback fn, object clientData)> inviteHandlers = new List<(OnCustomInviteAcceptedCallback, object)>();
+        internal static readonly List<OnJoinGameAcceptedCallback> joinHandlers = new List<OnJoinGameAcceptedCallback>();
+        internal static readonly List<OnCustomInviteAcceptedCallback> inviteHandlers = new List<OnCustomInviteAcceptedCallback>();
         internal static string invitePayload;
         internal static readonly List<(string inviteId, Result result)> finalized = new List<(string, Result)>();
         internal static int inviteCount;
@@ -99,9 +99,9 @@ namespace Epic.OnlineServices
         // The local user accepts a friend's "join game" in the overlay: calls every registered handler now.
         public static int FireJoinGameAccepted(string joinInfo)
         {
-            foreach (var (fn, clientData) in joinHandlers.ToArray())
+            foreach (var fn in joinHandlers.ToArray())
             {
-                var info = new JoinGameAcceptedCallbackInfo { ClientData = clientData, JoinInfo = joinInfo, LocalUserId = account };
+                var info = new JoinGameAcceptedCallbackInfo { JoinInfo = joinInfo };
                 fn(ref info);
             }
             return joinHandlers.Count;
@@ -111,9 +111,9 @@ namespace Epic.OnlineServices
         public static int FireCustomInviteAccepted(string payload)
         {
             string inviteId = "invite-" + ++inviteCount;
-            foreach (var (fn, clientData) in inviteHandlers.ToArray())
+            foreach (var fn in inviteHandlers.ToArray())
             {
-                var info = new OnCustomInviteAcceptedCallbackInfo { ClientData = clientData, LocalUserId = productUser, CustomInviteId = inviteId, Payload = payload };
+                var info = new OnCustomInviteAcceptedCallbackInfo { CustomInviteId = inviteId, Payload = payload };
                 fn(ref info);
             }
             return inviteHandlers.Count;
@@ -135,10 +135,10 @@ namespace Epic.OnlineServices
             return due;
         }
 
-        internal static void Log(LogLevel level, string category, string message)
+        internal static void Log(LogLevel level, string message)
         {
             if (logCallback == null || level > logLevel) return;
-            var line = new LogMessage { Category = category, Message = message, Level = level };
+            var line = new LogMessage { Message = message };
             logCallback(ref line);
         }
 
