@@ -58,15 +58,15 @@ namespace UnityEngine
             }
         }
 
-        // World axis-aligned box of a local box (center, size) under this transform's rotation and scale.
-        internal Bounds WorldBox(Vector3 center, Vector3 size)
+        // World axis-aligned box of a local box of this size, centred on the transform, under its rotation and scale.
+        internal Bounds WorldBox(Vector3 size)
         {
             Transform t = transform;
             Vector3 s = t.lossyScale;
             Quaternion r = t.rotation;
             Vector3 e = Vector3.Scale(size, s) * 0.5f;
             Vector3 ax = Abs(r * Vector3.right), ay = Abs(r * Vector3.up), az = Abs(r * Vector3.forward);
-            return new Bounds(t.position + r * Vector3.Scale(center, s), (ax * Math.Abs(e.x) + ay * Math.Abs(e.y) + az * Math.Abs(e.z)) * 2f);
+            return new Bounds(t.position, (ax * Math.Abs(e.x) + ay * Math.Abs(e.y) + az * Math.Abs(e.z)) * 2f);
         }
 
         static Vector3 Abs(Vector3 v) => new Vector3(Math.Abs(v.x), Math.Abs(v.y), Math.Abs(v.z));
@@ -74,21 +74,18 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
-        public override Bounds bounds => WorldBox(center, size);
+        public override Bounds bounds => WorldBox(size);
     }
 
     public class SphereCollider : Collider
     {
-        public Vector3 center { get; set; }
         public float radius { get; set; } = 0.5f;
-        internal Vector3 worldCenter => transform.position + transform.rotation * Vector3.Scale(center, transform.lossyScale);
         internal float worldRadius
         {
             get { Vector3 s = transform.lossyScale; return radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z))); }
         }
-        public override Bounds bounds { get { float r = worldRadius; return new Bounds(worldCenter, new Vector3(r, r, r) * 2f); } }
+        public override Bounds bounds { get { float r = worldRadius; return new Bounds(transform.position, new Vector3(r, r, r) * 2f); } }
     }
 
     // What OnCollisionEnter/Stay/Exit receive. The host or a test builds one for the other collider.
@@ -202,7 +199,7 @@ namespace UnityEngine
             foreach (Collider c in Candidates(layerMask))
             {
                 bool touch = c is SphereCollider s
-                    ? (p - s.worldCenter).magnitude <= s.worldRadius + radius
+                    ? (p - s.transform.position).magnitude <= s.worldRadius + radius
                     : (ClosestOnBox(c.bounds, p) - p).magnitude <= radius;
                 if (touch) { result.Add(c); if (firstOnly) break; }
             }
@@ -220,7 +217,7 @@ namespace UnityEngine
             {
                 float t; Vector3 point, normal;
                 bool hit = c is SphereCollider s
-                    ? CastSphere(origin, radius, dir, s.worldCenter, s.worldRadius, out t, out point, out normal)
+                    ? CastSphere(origin, radius, dir, s.transform.position, s.worldRadius, out t, out point, out normal)
                     : CastBox(origin, radius, dir, c.bounds, out t, out point, out normal);
                 if (!hit) continue;
                 if (t < 0) { if (!keepStartOverlaps) continue; t = 0; point = Vector3.zero; normal = -dir; }
