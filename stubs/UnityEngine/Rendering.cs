@@ -1,5 +1,5 @@
 // Engine stand-in (not Unity): cameras, screen and quality settings, renderers, materials, textures, meshes,
-// text and particles. Nothing is drawn: each keeps what is set on it and answers it back.
+// text and particles. Nothing is drawn: each keeps what is set on it that the code reads back.
 using System;
 using System.Collections.Generic;
 
