@@ -11,7 +11,6 @@ public class AnimationSetter : MonoBehaviour
 	// Animation indexes. Index 0 is Idle; the gallery shows 0, 1 and 21, and a punched-out
 	// ghost plays OutFaceFront or OutFaceBack.
 	public const int Idle = 0;
-	public const int Run = 1;
 	public const int OutFaceFront = 19;
 	public const int OutFaceBack = 20;
 
@@ -31,7 +30,6 @@ public class AnimationSetter : MonoBehaviour
 
 	public bool female; //true on the Val (female) rig, false on the Hue rig
 	public string costumeOverride = ""; //costume code worn instead of the given costume ("" for none)
-	public float dressDelay = 0f; //seconds a costume change waits unless the timer is overridden
 
 	public bool initialized2 = false; //tied to a player and dressed
 	public bool hasSuperPunch = false;
@@ -57,11 +55,6 @@ public class AnimationSetter : MonoBehaviour
 	{
 		if (pendingCostume == null && !initializing)
 		{
-			return;
-		}
-		if (dressTimer > 0)
-		{
-			dressTimer -= Time.deltaTime;
 			return;
 		}
 		ApplyPending();
@@ -113,8 +106,8 @@ public class AnimationSetter : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Puts a costume on the skeleton. A change waits dressDelay seconds unless overrideTimer is
-	/// set; superPunch gives it the super punch look.
+	/// Puts a costume on the skeleton at once (with or without overrideTimer); superPunch gives it
+	/// the super punch look.
 	/// </summary>
 	public void DressUpAll(Costume costume, bool overrideTimer = false, bool superPunch = false)
 	{
@@ -124,15 +117,7 @@ public class AnimationSetter : MonoBehaviour
 		}
 		pendingCostume = costume;
 		hasSuperPunch = superPunch;
-		if (overrideTimer || dressDelay <= 0)
-		{
-			dressTimer = 0;
-			ApplyPending();
-		}
-		else
-		{
-			dressTimer = dressDelay;
-		}
+		ApplyPending();
 	}
 
 	/// <summary>
@@ -141,7 +126,6 @@ public class AnimationSetter : MonoBehaviour
 	/// </summary>
 	public void ForceUpdate()
 	{
-		dressTimer = 0;
 		ApplyPending();
 		ApplyAnimation();
 	}

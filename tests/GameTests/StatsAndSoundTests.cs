@@ -282,11 +282,11 @@ public class StatsAndSoundTests : GameTest
 		Tap(KeyCode.DownArrow);                         // animation: idle, run, dance
 		AnimationSetter setter = gallery.myVal.GetComponent<AnimationSetter>();
 		Tap(KeyCode.RightArrow);
-		Assert.Equal(AnimationSetter.Run, setter.currentAnimation);
+		Assert.Equal(1, setter.currentAnimation);
 		Tap(KeyCode.RightArrow);
 		Assert.Equal(21, setter.currentAnimation);
 		Tap(KeyCode.LeftArrow);
-		Assert.Equal(AnimationSetter.Run, setter.currentAnimation);
+		Assert.Equal(1, setter.currentAnimation);
 
 		Tap(KeyCode.C, 10);
 		Assert.True(Selected("CHAR_SUIT"));
