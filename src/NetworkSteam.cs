@@ -11,8 +11,7 @@ public class NetworkSteam : MonoBehaviour
 {
 	public static bool overlay = false; //true while the Steam overlay is open
 
-	public int maxMembers = 4;
-
+	private const int maxMembers = 4;
 	private const string passwordKey = "password";
 	private const string lobbyTypeKey = "lobbyType";
 
