@@ -3,7 +3,7 @@ using System.Collections.Generic;
 /// <summary>
 /// Everything the game keeps between runs, written as one file by SaveManager. A fresh save holds
 /// the defaults below: no options saved, full volumes, the adventure intro still to come, and empty
-/// (never null) progress arrays, which ChallengeMenu reads as "no progress yet".
+/// progress arrays, which ChallengeMenu reads as "no progress yet".
 /// </summary>
 [System.Serializable]
 public class SaveFile
@@ -50,36 +50,4 @@ public class SaveFile
 	// Named flags and flag lists (SaveManager.SaveBool / SaveBoolArray)
 	public Dictionary<string, bool> bools = new Dictionary<string, bool>();
 	public Dictionary<string, bool[]> boolArrays = new Dictionary<string, bool[]>();
-
-	/// <summary>
-	/// Puts back an empty value for anything a file left out or wrote as null, so readers never
-	/// meet a null array.
-	/// </summary>
-	public void Repair()
-	{
-		if (statKeys == null || statValues == null || statNames == null || statValues.Length != statKeys.Length || statNames.Length != statKeys.Length)
-		{
-			statKeys = new string[0];
-			statValues = new int[0];
-			statNames = new string[0];
-		}
-		if (unlocks == null)
-			unlocks = new string[0];
-		if (challengeUnlocked == null)
-			challengeUnlocked = new bool[0];
-		if (challengeComplete == null)
-			challengeComplete = new bool[0];
-		if (challengeRecord == null)
-			challengeRecord = new float[0];
-		if (challengeSpaceUnlocked == null)
-			challengeSpaceUnlocked = new bool[0];
-		if (challengeSpaceComplete == null)
-			challengeSpaceComplete = new bool[0];
-		if (challengeSpaceRecord == null)
-			challengeSpaceRecord = new float[0];
-		if (bools == null)
-			bools = new Dictionary<string, bool>();
-		if (boolArrays == null)
-			boolArrays = new Dictionary<string, bool[]>();
-	}
 }

@@ -22,10 +22,8 @@ public static class SaveManager
 	private static SaveIndicator indicator;
 	private static readonly JsonSerializerOptions jsonOptions = new JsonSerializerOptions { IncludeFields = true, WriteIndented = true };
 
-	public static string FilePath()
+	private static string FilePath()
 	{
-		if (string.IsNullOrEmpty(Application.persistentDataPath))
-			return null;
 		return Path.Combine(Application.persistentDataPath, fileName);
 	}
 
@@ -36,7 +34,7 @@ public static class SaveManager
 	{
 		SaveFile loaded = null;
 		string path = FilePath();
-		if (path != null && File.Exists(path))
+		if (File.Exists(path))
 		{
 			try
 			{
@@ -48,7 +46,6 @@ public static class SaveManager
 			}
 		}
 		saveFile = loaded ?? new SaveFile();
-		saveFile.Repair();
 		saveWhenAble = false;
 		prioritySave = false;
 	}
@@ -61,19 +58,9 @@ public static class SaveManager
 		saveWhenAble = false;
 		prioritySave = false;
 		CopyStats();
-		saveFile.Repair();
-		string path = FilePath();
-		if (path == null)
-		{
-			Debug.Log("No persistent data path, save skipped");
-			return;
-		}
 		try
 		{
-			Directory.CreateDirectory(Path.GetDirectoryName(path));
-			string temp = path + ".tmp";
-			File.WriteAllText(temp, JsonSerializer.Serialize(saveFile, jsonOptions));
-			File.Move(temp, path, true);
+			File.WriteAllText(FilePath(), JsonSerializer.Serialize(saveFile, jsonOptions));
 		}
 		catch (Exception e)
 		{

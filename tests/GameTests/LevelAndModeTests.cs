@@ -144,7 +144,7 @@ public class LevelAndModeTests : GameTest
 		Assert.Equal("Loading", Application.loadedLevelName);
 		Engine.Step(100);
 		Assert.Equal("RunEasy2", Application.loadedLevelName);
-		Assert.True(File.Exists(SaveManager.FilePath()));
+		Assert.True(File.Exists(Path.Combine(dataPath, SaveManager.fileName)));
 		Engine.Step(20);
 		Assert.True(LevelTransition.instance == null);
 		Assert.False(InputParser.pause);

@@ -31,7 +31,7 @@ public class SaveAndOptionsTests : GameTest
 		Restart();
 		SaveManager.SaveBool("AdventureStartAnimSeen", true);
 		Engine.Step();
-		Assert.Contains("AdventureStartAnimSeen", File.ReadAllText(SaveManager.FilePath()));
+		Assert.Contains("AdventureStartAnimSeen", File.ReadAllText(Path.Combine(dataPath, SaveManager.fileName)));
 
 		StatTracker.ModStat("numJump", 3);
 		AchievementTracker.CompleteAchievement("second");
