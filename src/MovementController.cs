@@ -990,7 +990,6 @@ public class MovementController : Photon.MonoBehaviour {
             }
 
 
-
             //throw punch in direction
             Punch punchScript = currPunch.GetComponent<Punch>();
             punchScript.transform.parent = transform;
