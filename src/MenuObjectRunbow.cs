@@ -43,7 +43,7 @@ public class MenuObjectRunbow : MenuObject
 				CharacterSelect[] array = UnityEngine.Object.FindObjectsOfType<CharacterSelect>();
 				foreach (CharacterSelect characterSelect in array)
 				{
-					// Any state past open counts as ready. Unready slots are removed from the
+					// Any state past inactive counts as ready. Unready slots are removed from the
 					// lists on all clients, so stale players do not stay in.
 					bool flag = characterSelect.state > CharacterSelectStates.inactive;
 					photonView.RPC("SetReadyPlayers", PhotonTargets.MasterClient, new object[]
