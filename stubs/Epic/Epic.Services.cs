@@ -10,7 +10,6 @@ namespace Epic.OnlineServices.Achievements
     public struct OnQueryDefinitionsCompleteCallbackInfo
     {
         public Result ResultCode { get; set; }
-        public object ClientData { get; set; }
     }
     public delegate void OnQueryDefinitionsCompleteCallback(ref OnQueryDefinitionsCompleteCallbackInfo data);
 
@@ -23,9 +22,6 @@ namespace Epic.OnlineServices.Achievements
     public struct OnUnlockAchievementsCompleteCallbackInfo
     {
         public Result ResultCode { get; set; }
-        public object ClientData { get; set; }
-        public ProductUserId UserId { get; set; }
-        public uint AchievementsCount { get; set; }
     }
     public delegate void OnUnlockAchievementsCompleteCallback(ref OnUnlockAchievementsCompleteCallbackInfo data);
 
@@ -39,7 +35,7 @@ namespace Epic.OnlineServices.Achievements
             var user = options.LocalUserId;
             EpicStandIn.Answer(platform, () =>
             {
-                var info = new OnQueryDefinitionsCompleteCallbackInfo { ClientData = clientData };
+                var info = new OnQueryDefinitionsCompleteCallbackInfo();
                 info.ResultCode = EpicStandIn.IsProductUser(user) ? Result.Success : Result.InvalidUser;
                 completionDelegate?.Invoke(ref info);
             });
@@ -51,14 +47,13 @@ namespace Epic.OnlineServices.Achievements
             var ids = options.AchievementIds;
             EpicStandIn.Answer(platform, () =>
             {
-                var info = new OnUnlockAchievementsCompleteCallbackInfo { ClientData = clientData, UserId = user };
+                var info = new OnUnlockAchievementsCompleteCallbackInfo();
                 if (!EpicStandIn.IsProductUser(user)) info.ResultCode = Result.InvalidUser;
                 else if (ids == null || ids.Length == 0 || Array.Exists(ids, id => string.IsNullOrEmpty(id))) info.ResultCode = Result.InvalidParameters;
                 else
                 {
                     foreach (var id in ids) EpicStandIn.unlocked.Add(id);
                     info.ResultCode = Result.Success;
-                    info.AchievementsCount = (uint)ids.Length;
                 }
                 completionDelegate?.Invoke(ref info);
             });
@@ -91,17 +86,10 @@ namespace Epic.OnlineServices.Stats
     public struct IngestStatCompleteCallbackInfo
     {
         public Result ResultCode { get; set; }
-        public object ClientData { get; set; }
-        public ProductUserId LocalUserId { get; set; }
     }
     internal struct IngestStatCompleteCallbackInfoInternal { }
 
-    public struct OnQueryStatsCompleteCallbackInfo
-    {
-        public Result ResultCode { get; set; }
-        public object ClientData { get; set; }
-        public ProductUserId LocalUserId { get; set; }
-    }
+    public struct OnQueryStatsCompleteCallbackInfo { }
     internal struct OnQueryStatsCompleteCallbackInfoInternal { }
 
     public sealed class StatsInterface : Handle
@@ -111,12 +99,9 @@ namespace Epic.OnlineServices.Stats
 
         public void QueryStats(ref QueryStatsOptions options, object clientData, OnQueryStatsCompleteCallback completionDelegate)
         {
-            var user = options.LocalUserId;
-            var target = options.TargetUserId;
             EpicStandIn.Answer(platform, () =>
             {
-                var info = new OnQueryStatsCompleteCallbackInfo { ClientData = clientData, LocalUserId = user };
-                info.ResultCode = EpicStandIn.IsProductUser(user) && EpicStandIn.IsProductUser(target) ? Result.Success : Result.InvalidUser;
+                var info = new OnQueryStatsCompleteCallbackInfo();
                 completionDelegate?.Invoke(ref info);
             });
         }
@@ -129,7 +114,7 @@ namespace Epic.OnlineServices.Stats
             var stats = options.Stats;
             EpicStandIn.Answer(platform, () =>
             {
-                var info = new IngestStatCompleteCallbackInfo { ClientData = clientData, LocalUserId = user };
+                var info = new IngestStatCompleteCallbackInfo();
                 if (!EpicStandIn.IsProductUser(user) || !EpicStandIn.IsProductUser(target)) info.ResultCode = Result.InvalidUser;
                 else if (stats == null || stats.Length == 0 || Array.Exists(stats, s => string.IsNullOrEmpty(s.StatName))) info.ResultCode = Result.InvalidParameters;
                 else
@@ -162,8 +147,6 @@ namespace Epic.OnlineServices.Ecom
     public struct QueryOffersCallbackInfo
     {
         public Result ResultCode { get; set; }
-        public object ClientData { get; set; }
-        public EpicAccountId LocalUserId { get; set; }
     }
     public delegate void OnQueryOffersCallback(ref QueryOffersCallbackInfo data);
 
@@ -176,8 +159,6 @@ namespace Epic.OnlineServices.Ecom
     public struct QueryOwnershipCallbackInfo
     {
         public Result ResultCode { get; set; }
-        public object ClientData { get; set; }
-        public EpicAccountId LocalUserId { get; set; }
         public ItemOwnership[] ItemOwnership { get; set; }
     }
     public delegate void OnQueryOwnershipCallback(ref QueryOwnershipCallbackInfo data);
@@ -192,20 +173,20 @@ namespace Epic.OnlineServices.Ecom
             var user = options.LocalUserId;
             EpicStandIn.Answer(platform, () =>
             {
-                var info = new QueryOffersCallbackInfo { ClientData = clientData, LocalUserId = user };
+                var info = new QueryOffersCallbackInfo();
                 info.ResultCode = EpicStandIn.IsSignedInAccount(user) ? Result.Success : Result.InvalidUser;
                 completionDelegate?.Invoke(ref info);
             });
         }
 
-        // One entry per requested id, in order: NotOwned unless a test set it owned.
+        // One entry per requested id, in order: nothing is owned.
         public void QueryOwnership(ref QueryOwnershipOptions options, object clientData, OnQueryOwnershipCallback completionDelegate)
         {
             var user = options.LocalUserId;
             var ids = options.CatalogItemIds;
             EpicStandIn.Answer(platform, () =>
             {
-                var info = new QueryOwnershipCallbackInfo { ClientData = clientData, LocalUserId = user };
+                var info = new QueryOwnershipCallbackInfo();
                 if (!EpicStandIn.IsSignedInAccount(user)) info.ResultCode = Result.InvalidUser;
                 else if (ids == null) info.ResultCode = Result.InvalidParameters;
                 else
@@ -215,7 +196,7 @@ namespace Epic.OnlineServices.Ecom
                         items[i] = new ItemOwnership
                         {
                             Id = ids[i],
-                            OwnershipStatus = EpicStandIn.owned.Contains(ids[i]) ? OwnershipStatus.Owned : OwnershipStatus.NotOwned
+                            OwnershipStatus = OwnershipStatus.NotOwned
                         };
                     info.ItemOwnership = items;
                     info.ResultCode = Result.Success;
@@ -232,9 +213,7 @@ namespace Epic.OnlineServices.Presence
 
     public struct JoinGameAcceptedCallbackInfo
     {
-        public object ClientData { get; set; }
         public Utf8String JoinInfo { get; set; }
-        public EpicAccountId LocalUserId { get; set; }
     }
     public delegate void OnJoinGameAcceptedCallback(ref JoinGameAcceptedCallbackInfo data);
 
@@ -247,15 +226,10 @@ namespace Epic.OnlineServices.Presence
     // A batch of changes; SetPresence applies it to the user's presence.
     public sealed class PresenceModification : Handle
     {
-        internal string RichText;
         internal readonly Dictionary<string, string> Set = new Dictionary<string, string>();
         internal readonly List<string> Deleted = new List<string>();
 
-        public Result SetRawRichText(ref PresenceModificationSetRawRichTextOptions options)
-        {
-            RichText = options.RichText ?? "";
-            return Result.Success;
-        }
+        public Result SetRawRichText(ref PresenceModificationSetRawRichTextOptions options) => Result.Success;
 
         public Result SetJoinInfo(ref PresenceModificationSetJoinInfoOptions options)
         {
@@ -287,8 +261,6 @@ namespace Epic.OnlineServices.Presence
     public struct SetPresenceCallbackInfo
     {
         public Result ResultCode { get; set; }
-        public object ClientData { get; set; }
-        public EpicAccountId LocalUserId { get; set; }
     }
     public delegate void SetPresenceCompleteCallback(ref SetPresenceCallbackInfo data);
 
@@ -303,9 +275,6 @@ namespace Epic.OnlineServices.Presence
     public struct QueryPresenceCallbackInfo
     {
         public Result ResultCode { get; set; }
-        public object ClientData { get; set; }
-        public EpicAccountId LocalUserId { get; set; }
-        public EpicAccountId TargetUserId { get; set; }
     }
     public delegate void OnQueryPresenceCompleteCallback(ref QueryPresenceCallbackInfo data);
 
@@ -323,8 +292,6 @@ namespace Epic.OnlineServices.Presence
 
     public struct Info
     {
-        public EpicAccountId UserId { get; set; }
-        public Utf8String RichText { get; set; }
         public DataRecord[] Records { get; set; }
     }
 
@@ -336,7 +303,7 @@ namespace Epic.OnlineServices.Presence
         public ulong AddNotifyJoinGameAccepted(ref AddNotifyJoinGameAcceptedOptions options, object clientData, OnJoinGameAcceptedCallback notificationFn)
         {
             if (notificationFn == null) return 0;
-            EpicStandIn.joinHandlers.Add((notificationFn, clientData));
+            EpicStandIn.joinHandlers.Add(notificationFn);
             return ++EpicStandIn.lastNotifyId;
         }
 
@@ -354,12 +321,11 @@ namespace Epic.OnlineServices.Presence
             var modification = options.PresenceModificationHandle;
             EpicStandIn.Answer(platform, () =>
             {
-                var info = new SetPresenceCallbackInfo { ClientData = clientData, LocalUserId = user };
+                var info = new SetPresenceCallbackInfo();
                 if (!EpicStandIn.IsSignedInAccount(user)) info.ResultCode = Result.InvalidUser;
                 else if (modification == null) info.ResultCode = Result.InvalidParameters;
                 else
                 {
-                    if (modification.RichText != null) EpicStandIn.richText = modification.RichText;
                     foreach (var key in modification.Deleted) EpicStandIn.records.Remove(key);
                     foreach (var pair in modification.Set) EpicStandIn.records[pair.Key] = pair.Value;
                     info.ResultCode = Result.Success;
@@ -384,7 +350,7 @@ namespace Epic.OnlineServices.Presence
             var target = options.TargetUserId;
             EpicStandIn.Answer(platform, () =>
             {
-                var info = new QueryPresenceCallbackInfo { ClientData = clientData, LocalUserId = user, TargetUserId = target };
+                var info = new QueryPresenceCallbackInfo();
                 if (!EpicStandIn.IsSignedInAccount(user)) info.ResultCode = Result.InvalidUser;
                 else if (!EpicStandIn.IsLocalAccount(target)) info.ResultCode = Result.NotFound;
                 else
@@ -404,7 +370,7 @@ namespace Epic.OnlineServices.Presence
             if (!EpicStandIn.presenceQueried || !EpicStandIn.IsLocalAccount(options.TargetUserId)) return Result.NotFound;
             var records = new List<DataRecord>();
             foreach (var pair in EpicStandIn.records) records.Add(new DataRecord { Key = pair.Key, Value = pair.Value });
-            outPresence = new Info { UserId = options.TargetUserId, RichText = EpicStandIn.richText ?? "", Records = records.ToArray() };
+            outPresence = new Info { Records = records.ToArray() };
             return Result.Success;
         }
     }
@@ -416,8 +382,6 @@ namespace Epic.OnlineServices.CustomInvites
 
     public struct OnCustomInviteAcceptedCallbackInfo
     {
-        public object ClientData { get; set; }
-        public ProductUserId LocalUserId { get; set; }
         public Utf8String CustomInviteId { get; set; }
         public Utf8String Payload { get; set; }
     }
@@ -444,7 +408,7 @@ namespace Epic.OnlineServices.CustomInvites
         public ulong AddNotifyCustomInviteAccepted(ref AddNotifyCustomInviteAcceptedOptions options, object clientData, OnCustomInviteAcceptedCallback notificationFn)
         {
             if (notificationFn == null) return 0;
-            EpicStandIn.inviteHandlers.Add((notificationFn, clientData));
+            EpicStandIn.inviteHandlers.Add(notificationFn);
             return ++EpicStandIn.lastNotifyId;
         }
 
@@ -479,9 +443,6 @@ namespace Epic.OnlineServices.UserInfo
     public struct QueryUserInfoCallbackInfo
     {
         public Result ResultCode { get; set; }
-        public object ClientData { get; set; }
-        public EpicAccountId LocalUserId { get; set; }
-        public EpicAccountId TargetUserId { get; set; }
     }
     internal struct QueryUserInfoCallbackInfoInternal { }
 
@@ -493,7 +454,6 @@ namespace Epic.OnlineServices.UserInfo
 
     public struct UserInfoData
     {
-        public EpicAccountId UserId { get; set; }
         public Utf8String DisplayName { get; set; }
     }
 
@@ -508,7 +468,7 @@ namespace Epic.OnlineServices.UserInfo
             var target = options.TargetUserId;
             EpicStandIn.Answer(platform, () =>
             {
-                var info = new QueryUserInfoCallbackInfo { ClientData = clientData, LocalUserId = user, TargetUserId = target };
+                var info = new QueryUserInfoCallbackInfo();
                 if (!EpicStandIn.IsSignedInAccount(user)) info.ResultCode = Result.InvalidUser;
                 else if (!EpicStandIn.IsLocalAccount(target)) info.ResultCode = Result.NotFound;
                 else
@@ -526,7 +486,7 @@ namespace Epic.OnlineServices.UserInfo
             outUserInfo = null;
             if (!EpicStandIn.IsSignedInAccount(options.LocalUserId)) return Result.InvalidUser;
             if (!EpicStandIn.userInfoQueried || !EpicStandIn.IsLocalAccount(options.TargetUserId)) return Result.NotFound;
-            outUserInfo = new UserInfoData { UserId = options.TargetUserId, DisplayName = EpicStandIn.DisplayName };
+            outUserInfo = new UserInfoData { DisplayName = EpicStandIn.DisplayName };
             return Result.Success;
         }
     }

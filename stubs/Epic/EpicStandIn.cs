@@ -36,18 +36,16 @@ namespace Epic.OnlineServices
         internal static bool connected;
 
         internal static bool userInfoQueried, presenceQueried;
-        internal static string richText;
         internal static readonly Dictionary<string, string> records = new Dictionary<string, string>();
         internal static ulong lastNotifyId;
-        internal static readonly List<(OnJoinGameAcceptedCallback fn, object clientData)> joinHandlers = new List<(OnJoinGameAcceptedCallback, object)>();
-        internal static readonly List<(OnCustomInviteAcceptedCallback fn, object clientData)> inviteHandlers = new List<(OnCustomInviteAcceptedCallback, object)>();
+        internal static readonly List<OnJoinGameAcceptedCallback> joinHandlers = new List<OnJoinGameAcceptedCallback>();
+        internal static readonly List<OnCustomInviteAcceptedCallback> inviteHandlers = new List<OnCustomInviteAcceptedCallback>();
         internal static string invitePayload;
         internal static readonly List<(string inviteId, Result result)> finalized = new List<(string, Result)>();
         internal static int inviteCount;
 
         internal static readonly Dictionary<string, int> stats = new Dictionary<string, int>();
         internal static readonly HashSet<string> unlocked = new HashSet<string>();
-        internal static readonly HashSet<string> owned = new HashSet<string>();
 
         // ---- hooks ----
 
@@ -66,7 +64,6 @@ namespace Epic.OnlineServices
             productUser = null;
             connected = false;
             userInfoQueried = presenceQueried = false;
-            richText = null;
             records.Clear();
             lastNotifyId = 0;
             joinHandlers.Clear();
@@ -76,7 +73,6 @@ namespace Epic.OnlineServices
             inviteCount = 0;
             stats.Clear();
             unlocked.Clear();
-            owned.Clear();
             DisplayName = "Player";
         }
 
@@ -89,18 +85,12 @@ namespace Epic.OnlineServices
         // Connect.Login answers InvalidUser with a ContinuanceToken until CreateUser makes the product user.
         public static void RequireAccountCreation(bool required) { creationRequired = required; }
 
-        // QueryOwnership answers Owned for this catalog item / offer id.
-        public static void SetOwned(string itemId) { owned.Add(itemId); }
-
         public static string DisplayName { get; set; }
 
         public static bool SignedIn => signedIn;
         public static bool Connected => connected;
-        public static int PendingAnswers => pending.Count;
 
-        public static string PresenceRichText => richText;
         public static string PresenceJoinInfo => records.TryGetValue(JoinInfoKey, out string joinInfo) ? joinInfo : null;
-        public static IReadOnlyDictionary<string, string> PresenceRecords => records;
         public static string InvitePayload => invitePayload;
         public static IReadOnlyList<(string inviteId, Result result)> FinalizedInvites => finalized;
         public static IReadOnlyDictionary<string, int> Stats => stats;
@@ -109,9 +99,9 @@ namespace Epic.OnlineServices
         // The local user accepts a friend's "join game" in the overlay: calls every registered handler now.
         public static int FireJoinGameAccepted(string joinInfo)
         {
-            foreach (var (fn, clientData) in joinHandlers.ToArray())
+            foreach (var fn in joinHandlers.ToArray())
             {
-                var info = new JoinGameAcceptedCallbackInfo { ClientData = clientData, JoinInfo = joinInfo, LocalUserId = account };
+                var info = new JoinGameAcceptedCallbackInfo { JoinInfo = joinInfo };
                 fn(ref info);
             }
             return joinHandlers.Count;
@@ -121,9 +111,9 @@ namespace Epic.OnlineServices
         public static int FireCustomInviteAccepted(string payload)
         {
             string inviteId = "invite-" + ++inviteCount;
-            foreach (var (fn, clientData) in inviteHandlers.ToArray())
+            foreach (var fn in inviteHandlers.ToArray())
             {
-                var info = new OnCustomInviteAcceptedCallbackInfo { ClientData = clientData, LocalUserId = productUser, CustomInviteId = inviteId, Payload = payload };
+                var info = new OnCustomInviteAcceptedCallbackInfo { CustomInviteId = inviteId, Payload = payload };
                 fn(ref info);
             }
             return inviteHandlers.Count;
@@ -145,10 +135,10 @@ namespace Epic.OnlineServices
             return due;
         }
 
-        internal static void Log(LogLevel level, string category, string message)
+        internal static void Log(LogLevel level, string message)
         {
             if (logCallback == null || level > logLevel) return;
-            var line = new LogMessage { Category = category, Message = message, Level = level };
+            var line = new LogMessage { Message = message };
             logCallback(ref line);
         }
 

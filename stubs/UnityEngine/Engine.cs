@@ -13,7 +13,6 @@ namespace UnityEngine
         public static event Action Resetting;
         public static Action<int, string> SceneLoading;
         public static float FixedStep { get; set; } = 0.02f;
-        public static string[] JoystickNames { get; set; } = new string[0];
         public static bool QuitRequested { get; internal set; }
         public static readonly List<Exception> Exceptions = new();   // exceptions thrown by game code inside messages/coroutines
 
@@ -40,7 +39,6 @@ namespace UnityEngine
             Time.Reset();
             fixedAccumulator = 0;
             Input.Reset();
-            JoystickNames = new string[0];
             QuitRequested = false;
             Exceptions.Clear();
             PlayerPrefs.Forget();
@@ -194,7 +192,7 @@ namespace UnityEngine
             var cur = co.routine.Current;
             co.frame = Time.frameCount;
             if (cur is WaitForSeconds w) co.until = Time.time + w.seconds;
-            else if (cur is IEnumerator inner && cur is not CustomYieldInstruction) cur = StartRoutine(co.owner, inner);
+            else if (cur is IEnumerator inner) cur = StartRoutine(co.owner, inner);
             if (cur is Coroutine child) child.waiter = co;
             co.wait = cur;
         }
@@ -210,7 +208,6 @@ namespace UnityEngine
                     return co.wait switch
                     {
                         WaitForSeconds => Time.time >= co.until - 1e-5f && Time.frameCount > co.frame,
-                        CustomYieldInstruction c => !c.keepWaiting,
                         Coroutine inner => inner.done,
                         AsyncOperation a => a.isDone,
                         _ => Time.frameCount > co.frame,
