@@ -106,6 +106,7 @@ public static class PhotonNetwork
     static void EnterLobby(string name)
     {
         lobbyName = name;
+        PhotonServer.LobbyJoined?.Invoke(name);
         PhotonServer.Send("OnJoinedLobby");
         PhotonServer.Send("OnReceivedRoomListUpdate");
     }

@@ -16,8 +16,12 @@ public static class PhotonServer
     static readonly List<KeyValuePair<string, object[]>> pending = new List<KeyValuePair<string, object[]>>();
     static Dispatcher dispatcher;
 
+    // Runs as the client joins a lobby, given its name: where a test adds the rooms other clients made in it.
+    public static Action<string> LobbyJoined;
+
     internal static void ResetState()
     {
+        LobbyJoined = null;
         SentRpcs.Clear();
         pending.Clear();
         dispatcher = null;

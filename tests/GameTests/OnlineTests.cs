@@ -34,6 +34,19 @@ public class OnlineTests : GameTest
 		Engine.Step(2);
 	}
 
+	// Rooms that other players made, there in the lobby the game joins, as it joins it.
+	static void RoomsOnLobbyJoin(params (string name, Hashtable properties)[] rooms)
+	{
+		PhotonServer.LobbyJoined = lobby =>
+		{
+			foreach ((string name, Hashtable properties) in rooms)
+			{
+				PhotonServer.AddRoom(name, properties, lobby: lobby);
+			}
+			PhotonServer.LobbyJoined = null;
+		};
+	}
+
 	// A menu item of the online menu, selected, that Return activates.
 	MenuObjectNetwork MenuItem(Action<MenuObjectNetwork> setup)
 	{
@@ -104,6 +117,8 @@ public class OnlineTests : GameTest
 	public void JoiningByCodeFindsARoomThatAppearsLateAndTheMasterAssignsASlot()
 	{
 		Boot();
+		string lobby = null;
+		PhotonServer.LobbyJoined = joined => lobby = joined;
 		Engine.LoadNow(5);
 		MenuObjectPassword[] digits = new MenuObjectPassword[4];
 		for (int i = 0; i < 4; i++)
@@ -124,7 +139,7 @@ public class OnlineTests : GameTest
 		Engine.Step(150);
 		Assert.Equal(3, Application.loadedLevel);
 		Engine.Step(220);   // the search looks every 0.5 s, ten times: the room turns up before the last look
-		Room room = PhotonServer.AddRoom("0010", new Hashtable { { "mode", "private" }, { "maxp", 4 }, { "players", 1 } }, lobby: "runbow");
+		Room room = PhotonServer.AddRoom("0010", new Hashtable { { "mode", "private" }, { "maxp", 4 }, { "players", 1 } }, lobby: lobby);
 		Engine.Step(30);
 
 		Assert.Same(room, PhotonNetwork.room);
@@ -169,7 +184,7 @@ public class OnlineTests : GameTest
 	public void AnInviteThroughTheSteamOverlayJoinsTheHostsRoom()
 	{
 		Boot();
-		PhotonServer.AddRoom("1234", new Hashtable { { "mode", "private" }, { "maxp", 4 }, { "players", 1 } }, lobby: "runbow");
+		RoomsOnLobbyJoin(("1234", new Hashtable { { "mode", "private" }, { "maxp", 4 }, { "players", 1 } }));
 		CSteamID lobby = SteamStandIn.AddFriendLobby("password", "1234", "lobbyType", "0");
 		SteamStandIn.InviteFromFriend(lobby);
 		Engine.Step(200);
@@ -205,7 +220,7 @@ public class OnlineTests : GameTest
 		Assert.Null(Epic.OnlineServices.EpicStandIn.PresenceJoinInfo);
 		Assert.Equal("", Epic.OnlineServices.EpicStandIn.InvitePayload);
 
-		PhotonServer.AddRoom("4321", new Hashtable { { "mode", "private" }, { "maxp", 4 }, { "players", 1 } }, lobby: "runbow");
+		RoomsOnLobbyJoin(("4321", new Hashtable { { "mode", "private" }, { "maxp", 4 }, { "players", 1 } }));
 		Assert.Equal(1, Epic.OnlineServices.EpicStandIn.FireCustomInviteAccepted("4321 0"));
 		Engine.Step(200);
 		Assert.Equal("4321", PhotonNetwork.room.name);
@@ -220,8 +235,7 @@ public class OnlineTests : GameTest
 	{
 		Boot();
 		Engine.LoadNow(5);
-		PhotonServer.AddRoom("run", new Hashtable { { "mode", "run" }, { "maxp", 2 }, { "players", 1 } }, lobby: "runbow");
-		PhotonServer.AddRoom("king", new Hashtable { { "mode", "king" }, { "maxp", 3 }, { "players", 1 } }, lobby: "runbow");
+		RoomsOnLobbyJoin(("run", new Hashtable { { "mode", "run" }, { "maxp", 2 }, { "players", 1 } }), ("king", new Hashtable { { "mode", "king" }, { "maxp", 3 }, { "players", 1 } }));
 		MenuItem(item => { item.setPublic = true; item.setGameMode = 2; item.setNumberOfPlayers = 2; });
 		PressOnMenu(KeyCode.Return);
 		Engine.Step(200);
@@ -249,10 +263,11 @@ public class OnlineTests : GameTest
 	public void WhenTheMasterLeavesTheNextTakesOverPrunesTheDepartedAndEndsAMatchLeftWithOnePlayer()
 	{
 		Boot();
-		Room room = PhotonServer.AddRoom("5555", new Hashtable { { "mode", "private" }, { "maxp", 4 }, { "players", 1 } }, lobby: "runbow");
+		RoomsOnLobbyJoin(("5555", new Hashtable { { "mode", "private" }, { "maxp", 4 }, { "players", 1 } }));
 		nm.JoinSteamGame("5555", 0);   // as an invite does: through a room change
 		Engine.Step(200);
-		Assert.Same(room, PhotonNetwork.room);
+		Room room = PhotonNetwork.room;
+		Assert.Equal("5555", room.name);
 		PhotonPlayer master = PhotonNetwork.masterClient;
 		PhotonPlayer third = PhotonServer.AddRemotePlayer();
 		nm.AddPlayerToLists(0, master.ID, "Host", 0);   // the master's roster
@@ -362,7 +377,7 @@ public class OnlineTests : GameTest
 	{
 		Boot();
 		Engine.LoadNow(5);
-		PhotonServer.AddRoom("old", new Hashtable { { "mode", "king" }, { "maxp", 3 } }, lobby: "runbow");   // no player count
+		RoomsOnLobbyJoin(("old", new Hashtable { { "mode", "king" }, { "maxp", 3 } }));   // no player count
 		MenuItem(item => { item.setPublic = true; item.setGameMode = 2; item.setNumberOfPlayers = 2; });
 		PressOnMenu(KeyCode.Return);
 		Engine.Step(200);
