@@ -117,29 +117,60 @@ public class LevelAndModeTests : GameTest
 	}
 
 	[Fact]
-	public void TransitionCheersWinnerLoadsNextLevelSavesAndSlidesOut()
+	public void TransitionShowsWhoWonLoadsNextLevelSavesAndSlidesOut()
 	{
 		Level(10, 1);
 		gm.playList = new[] { 3, 10, 11, gm.victoryScreenNumber };
 		gm.levelCount = 2;
 		Engine.Step();
+		Sprite first = new Sprite(), second = new Sprite();
+		Engine.Register("Sprites/RunTitle", first);
+		Engine.Register("Sprites/RunRules", second);
+		LevelTransition Show(int code)
+		{
+			if (LevelTransition.instance != null)
+			{
+				UnityEngine.Object.Destroy(LevelTransition.instance.transform.root.gameObject);
+				Engine.Step();
+			}
+			gm.CreateTransition(code);
+			return LevelTransition.instance;
+		}
 
-		gm.CreateTransition(-10);
+		LevelTransition t = Show(-10);
 		Engine.Step(2);
-		Assert.Equal("colourmaster wins!", LevelTransition.instance.colourmasterLocalization.GetComponent<TextMesh>().text);
-		Assert.True(LevelTransition.instance.colourmaster.GetComponent<Renderer>().enabled);
-		UnityEngine.Object.Destroy(LevelTransition.instance.transform.root.gameObject);
-		Engine.Step();
-		gm.CreateTransition(-5);
+		Assert.Equal("colourmaster wins!", t.colourmasterLocalization.GetComponent<TextMesh>().text);
+		Assert.True(t.colourmaster.GetComponent<Renderer>().enabled);
+		t = Show(-11);
 		Engine.Step(2);
-		Assert.True(LevelTransition.instance.skull.GetComponent<Renderer>().enabled);
-		UnityEngine.Object.Destroy(LevelTransition.instance.transform.root.gameObject);
+		Assert.Equal("run team wins!", t.colourmasterLocalization.GetComponent<TextMesh>().text);
+		Assert.True(t.runteam.GetComponent<Renderer>().enabled);
+		t = Show(-5);
+		Engine.Step(2);
+		Assert.True(t.skull.GetComponent<Renderer>().enabled);
+		t = Show(-6);
+		Engine.Step(2);
+		Assert.DoesNotMatch("^(oops!)?$", t.transitionText.text);
+		Assert.False(t.skull.GetComponent<Renderer>().enabled);
+		t = Show(-7);
+		Engine.Step(2);
+		Assert.Equal("", t.transitionText.text);
+		Assert.Equal(Color.black, t.GetComponent<Renderer>().material.color);
+		t = Show(-3);
+		t.GMP1 = Make("Panel1", null, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+		t.GMP2 = Make("Panel2", null, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+		t.GMP1SpriteStrings = new[] { "", "RunTitle", "", "", "", "", "" };
+		t.GMP2SpriteStrings = new[] { "", "RunRules", "", "", "", "", "" };
+		Engine.Step(2);
+		Assert.Same(first, t.GMP1.sprite);
+		Assert.Same(second, t.GMP2.sprite);
+		UnityEngine.Object.Destroy(t.transform.root.gameObject);
 		Engine.Step();
 		gm.levelCount = 2;
 
 		gm.CreateTransition(1);
 		Engine.Step(2);
-		Assert.Contains("hue!", LevelTransition.instance.transitionText.text);
+		Assert.Contains("blue hue", LevelTransition.instance.transitionText.text);
 		Assert.True(InputParser.pause);
 		Engine.Step(40);
 		Assert.Equal("Loading", Application.loadedLevelName);
@@ -306,48 +337,6 @@ public class LevelAndModeTests : GameTest
 		Assert.Equal(new Vector3(3, 0, 0), players[1].transform.position);
 		Assert.Equal(1, players[1].GetComponent<PhotonView>().instantiationData[0]);
 		Assert.Equal(2, PhotonServer.SentRpcs.Count(r => r.Name == "SyncPlayerNum"));
-		Assert.Empty(Engine.Exceptions);
-	}
-
-	[Fact]
-	public void TransitionShowsJeerBlackRunTeamAndModeSprites()
-	{
-		Level(10, 2);
-		Engine.Step();
-		Sprite first = new Sprite(), second = new Sprite();
-		Engine.Register("Sprites/KothTitle", first);
-		Engine.Register("Sprites/KothRules", second);
-		LevelTransition Show(int code)
-		{
-			if (LevelTransition.instance != null)
-			{
-				UnityEngine.Object.Destroy(LevelTransition.instance.transform.root.gameObject);
-				Engine.Step();
-			}
-			gm.CreateTransition(code);
-			return LevelTransition.instance;
-		}
-
-		LevelTransition t = Show(-6);
-		Engine.Step(2);
-		Assert.DoesNotMatch("^(oops!)?$", t.transitionText.text);
-		Assert.False(t.skull.GetComponent<Renderer>().enabled);
-		t = Show(-7);
-		Engine.Step(2);
-		Assert.Equal("", t.transitionText.text);
-		Assert.Equal(Color.black, t.GetComponent<Renderer>().material.color);
-		t = Show(-11);
-		Engine.Step(2);
-		Assert.Equal("run team wins!", t.colourmasterLocalization.GetComponent<TextMesh>().text);
-		Assert.True(t.runteam.GetComponent<Renderer>().enabled);
-		t = Show(-3);
-		t.GMP1 = Make("Panel1", null, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
-		t.GMP2 = Make("Panel2", null, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
-		t.GMP1SpriteStrings = new[] { "", "", "KothTitle", "", "", "", "" };
-		t.GMP2SpriteStrings = new[] { "", "", "KothRules", "", "", "", "" };
-		Engine.Step(2);
-		Assert.Same(first, t.GMP1.sprite);
-		Assert.Same(second, t.GMP2.sprite);
 		Assert.Empty(Engine.Exceptions);
 	}
 }

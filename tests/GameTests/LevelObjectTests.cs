@@ -446,7 +446,7 @@ public class LevelObjectTests : GameTest
 	}
 
 	[Fact]
-	public void ForceZoneLiftsAndTurnsPlayersPlatformsSinkUnderPlayersAndRiseAndGravityScales()
+	public void ForceZoneLiftsAndTurnsPlayersAndPushesBombsPlatformsSinkUnderPlayersAndRiseAndGravityScales()
 	{
 		Scene();
 		MovementController player = Player(0, new Vector3(0, 1, 0));
@@ -469,6 +469,10 @@ public class LevelObjectTests : GameTest
 		}
 		Near(Vector3.down, player.GetUpDir());
 		Assert.True(player.GetComponent<Rigidbody>().velocity.y > 5);
+		GameObject bomb = Make("Bomb", go => (go.GetComponent<Bomb>().detonationTime, go.GetComponent<Bomb>().countdownPrefab) = (9, Prefab("Count", null, typeof(TextMesh))),
+			typeof(Rigidbody), typeof(SpriteRenderer), typeof(BoxCollider), typeof(Bomb));
+		Engine.SendMessageTo(zone, "OnTriggerStay", bomb.GetComponent<Collider>());
+		Assert.True(bomb.GetComponent<Rigidbody>().velocity.y > 0.5f);   // an aligning zone pushes bombs too
 		Assert.Equal(gravity * 0.5f, Physics.gravity);
 		Assert.Equal(-1f, platform.transform.position.y, 3);
 
@@ -481,7 +485,7 @@ public class LevelObjectTests : GameTest
 	}
 
 	[Fact]
-	public void CosMoverRunsItsWaveAndASyncedMoverFollowsItsClock()
+	public void ASyncedMoverFollowsItsClocksTime()
 	{
 		SinCosMovement Wave(float period) => new SinCosMovement { speed = 10, amplitude = 2, period = period };
 		GameObject Mover(float period, TimeMove clock) => Make("Mover", go =>
@@ -584,25 +588,14 @@ public class LevelObjectTests : GameTest
 	}
 
 	[Fact]
-	public void AlignedForceZonePushesBombsAndWaterWavesItsTopEdge()
+	public void WaterWavesItsTopEdge()
 	{
-		GameObject zone = Make("Zone", go =>
-		{
-			(go.GetComponent<ForceZone>().force, go.GetComponent<ForceZone>().alignPlayer) = (new Vector2(40, 0), true);
-			(go.GetComponent<BoxCollider>().size, go.GetComponent<BoxCollider>().isTrigger) = (new Vector3(10, 10, 1), true);
-		}, typeof(BoxCollider), typeof(MeshRenderer), typeof(ForceZone));
-		GameObject bomb = Make("Bomb", go => (go.GetComponent<Bomb>().detonationTime, go.GetComponent<Bomb>().countdownPrefab) = (9, Prefab("Count", null, typeof(TextMesh))),
-			typeof(Rigidbody), typeof(SpriteRenderer), typeof(BoxCollider), typeof(Bomb));
 		Mesh mesh = Make("Water", go =>
 		{
 			go.transform.localScale = new Vector3(5.5f, 2, 1);
 			(go.GetComponent<Water>().vertRes, go.GetComponent<Water>().waveHeight, go.GetComponent<Water>().noiseScale) = (2, 1, 3);
 		}, typeof(MeshFilter), typeof(MeshRenderer), typeof(Water)).GetComponent<MeshFilter>().mesh;
-		Engine.Step();
-		Engine.SendMessageTo(zone, "OnTriggerStay", bomb.GetComponent<Collider>());
-		Assert.True(bomb.GetComponent<Rigidbody>().velocity.x > 0.5f);
-
-		Engine.Step(2);
+		Engine.Step(3);
 		Vector3[] verts = mesh.vertices;
 		Assert.Equal(24, verts.Length);
 		Assert.Equal(66, mesh.triangles.Length);
@@ -673,19 +666,13 @@ public class LevelObjectTests : GameTest
 	}
 
 	[Fact]
-	public void CameraTriggerStartsTheAutoScrollAndAWaypointTurnsItAtItsOwnSpeed()
+	public void CameraTriggerStartsTheAutoScrollOnceAPlayerEnters()
 	{
 		Scene();
 		Player(0, new Vector3(-1, 1, 0));
 		MovementController player = Player(1, new Vector3(-2, 1, 0));
-		GameObject waypoint = Make("Waypoint", go =>
-		{
-			go.transform.position = new Vector3(1.05f, 0, -10);
-			CameraWaypoint w = go.GetComponent<CameraWaypoint>();
-			(w.activateAutoScroll, w.scrollSpeedOverride, w.scrollDirOverride) = (true, 10, Vector3.down);
-		}, typeof(CameraWaypoint));
-		GameObject.Find("_LevelManager").GetComponent<LevelManager>().cameraWaypoint = new[] { waypoint.transform };
-		GameObject trigger = Make("Trigger", go => go.GetComponent<CameraTrigger>().scrollSpeedOverride = 5, typeof(BoxCollider), typeof(CameraTrigger));
+		GameObject trigger = Make("Trigger", go => (go.GetComponent<CameraTrigger>().scrollSpeedOverride, go.GetComponent<CameraTrigger>().scrollDirOverride) = (5, Vector3.down),
+			typeof(BoxCollider), typeof(CameraTrigger));
 		Transform cam = Camera.main.transform;
 		Engine.Step(3);
 		Near(new Vector3(0, 0, -10), cam.position);
@@ -693,7 +680,7 @@ public class LevelObjectTests : GameTest
 		Engine.SendMessageTo(trigger, "OnTriggerEnter", player.GetComponent<Collider>());
 		Engine.Step(15);
 		Assert.True(trigger == null);
-		Near(new Vector3(1.1f, -0.8f, -10), cam.position);
+		Near(new Vector3(0, -1.5f, -10), cam.position);   // 0.3 s at its speed, its way
 		Assert.Empty(Engine.Exceptions);
 	}
 

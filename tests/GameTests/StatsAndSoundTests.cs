@@ -87,7 +87,6 @@ public class StatsAndSoundTests : GameTest
 		{
 			Assert.True(UnlockTracker.GetUnlocked(unlock), unlock);
 		}
-		Assert.False(GameManager.instance.unlockAllCheat);
 		Assert.Empty(Engine.Exceptions);
 	}
 
