@@ -95,12 +95,9 @@ public static class BootScene
 	// A child of an inactive boot object, with these components; they wake with their parent.
 	static T Child<T>(GameObject parent, string name, params System.Type[] components) where T : Component
 	{
-		GameObject go = new GameObject(name);
+		GameObject go = Inactive(name, components);
 		go.transform.parent = parent.transform;
-		foreach (System.Type type in components)
-		{
-			go.AddComponent(type);
-		}
+		go.SetActive(true);
 		return go.GetComponent<T>();
 	}
 
