@@ -56,6 +56,21 @@ public static class BootScene
 		gm.bowhemothNumber = 28;     // the start animation, which resets the run before BH1
 		gm.scenesBeforeRun = 1;      // the character select, first in each play list
 		gm.secondsForBack = 1;
+		// The palettes standard to space: standard holds the level colours; the art's colours of the others are
+		// not in the code, so each is a darker placeholder.
+		gm.colourPalettes = new ColourSet[(int)ColourPalette.shuffle];
+		for (int p = 0; p < gm.colourPalettes.Length; p++)
+		{
+			float shade = 1f - p / 10f;
+			gm.colourPalettes[p] = new ColourSet { palette = (ColourPalette)p, colours = System.Array.ConvertAll(gm.colorSet, c => new Color(c.r * shade, c.g * shade, c.b * shade, 1)) };
+		}
+		// The 20 chances a box rolls (0-19) in each mode's table: every powerup but nothing, in turn.
+		PowerupTypes[] powerups = new PowerupTypes[20];
+		for (int i = 0; i < powerups.Length; i++)
+		{
+			powerups[i] = (PowerupTypes)(1 + i % (int)PowerupTypes.cameraInverse);
+		}
+		gm.frontPowerups = gm.midPowerups = gm.backPowerups = gm.kothPowerups = gm.arenaPowerups = gm.colourmasterPowerups = powerups;
 		Color[] palette = new Color[10];
 		for (int i = 0; i < palette.Length; i++)
 		{
@@ -66,6 +81,13 @@ public static class BootScene
 			new Costume { character = false, femaleSkeleton = true, name = "Val", code = "DEFAULT", palette = (Color[])palette.Clone() }
 		};
 		gameManager.GetComponent<PhotonView>().viewID = 999;
+		// The achievements that the code completes by key, each named by its key, and their pop-up (a blank prefab).
+		AchievementViewer viewer = gameManager.GetComponent<AchievementViewer>();
+		viewer.achievements = System.Array.ConvertAll(new[] {
+			"animatic1", "animatic2", "animatic3", "animatic4", "animatic5", "animatic6", "bowhemoth1", "bowhemoth2", "bowhemoth3",
+			"gang", "gnvt", "mtmd", "tiebreaker", "unty", "usurper" }, key => new AchievementViewer.Achievement(key, key));
+		viewer.achievementDisplay = new GameObject("AchievementDisplay");
+		Engine.Register(null, viewer.achievementDisplay);
 
 		GameObject network = Inactive("_NetworkManager", typeof(PhotonView), typeof(NetworkManager), typeof(NetworkSteam));
 		network.GetComponent<PhotonView>().viewID = 998;
@@ -73,6 +95,12 @@ public static class BootScene
 		nm.passwordLength = 4;
 		nm.errorMessageSeconds = 5;
 		nm.pressBackToDisconnectSeconds = 1;
+		// A public game: the rounds of each mode, and the lobby's wait once two players are in.
+		nm.runLevels = 5;
+		nm.kingLevels = 3;
+		nm.arenaLevels = 3;
+		nm.waitTimerSeconds = 10;
+		nm.waitTimerExtraSeconds = 3;
 		// Its banner and the menu items it drives are its children, so they outlive scene loads as it does.
 		nm.errorMessageText = Child<LocalizedText>(network, "ErrorText", typeof(TextMesh), typeof(LocalizedText));
 		nm.errorMessageSprite = Child<SpriteRenderer>(network, "ErrorSprite", typeof(SpriteRenderer));
