@@ -64,11 +64,6 @@ public class AdventureTests : GameTest
 	static ChallengeMenu Map()
 	{
 		Engine.LoadNow(GameManager.instance.challengeMenuNumber);
-		GameManager.instance.colourPalettes = new ColourSet[5];
-		for (int i = 0; i < 5; i++)
-		{
-			GameManager.instance.colourPalettes[i] = new ColourSet { colours = new Color[4] };
-		}
 		GameObject particle = new GameObject("Particle");
 		Engine.Register(null, particle);
 		Make("Main Camera", go => { go.tag = "MainCamera"; go.GetComponent<UnityEngine.Camera>().orthographic = true; }, typeof(UnityEngine.Camera));
@@ -206,11 +201,6 @@ public class AdventureTests : GameTest
 	{
 		SaveManager.saveFile = new SaveFile();
 		Game("MenuPress");
-		gm.GetComponent<AchievementViewer>().enabled = false;
-		gm.GetComponent<AchievementViewer>().achievements = new[] { new AchievementViewer.Achievement("animatic1", "animatic") };
-		AchievementTracker.ResetAchievements();
-		AchievementTracker.Init();
-		Engine.Step();
 
 		// First showing of the adventure animatic: no skip, it moves on after its time.
 		Engine.LoadNow(gm.challengeMenuNumber + 1);
@@ -224,7 +214,7 @@ public class AdventureTests : GameTest
 		Engine.Step(60);
 		Assert.True(SaveManager.LoadBool("AdventureStartAnimSeen"));
 		Assert.False(SaveManager.saveFile.adventureFirstTime);
-		Assert.True(AchievementTracker.GetAchievement("animatic1"));
+		Assert.True(AchievementTracker.GetAchievement("animatic1") && SaveManager.LoadBoolArray("Achievements")[0]);
 		Travel();
 		Assert.Equal("MenuChallenge", Application.loadedLevelName);
 
@@ -369,10 +359,6 @@ public class AdventureTests : GameTest
 	public void BowhemothEndCountsUpTimeAndDeathsGrantsItsAchievementsAndGoesToTheMenu()
 	{
 		Game("BowhemothEndAnim");
-		gm.GetComponent<AchievementViewer>().enabled = false;
-		gm.GetComponent<AchievementViewer>().achievements = Array.ConvertAll(new[] { "bowhemoth1", "bowhemoth2", "bowhemoth3", "animatic4" }, k => new AchievementViewer.Achievement(k, k));
-		AchievementTracker.ResetAchievements();
-		AchievementTracker.Init();
 		BowhemothManager.timer = 1500.5f;             // over 20 minutes with over 10 deaths: no bowhemoth3
 		BowhemothManager.deaths = 12;
 		GameObject root = new GameObject("End");

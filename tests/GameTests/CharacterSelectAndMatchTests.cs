@@ -26,8 +26,6 @@ public class CharacterSelectAndMatchTests : GameTest
 			new Costume { code = "CAP", name = "cap", palette = palette },
 		}.Concat(Enumerable.Range(0, 4).Select(i => new Costume { code = "GANG" + i, name = "gang", character = true, palette = palette })).ToArray();
 		Boot();
-		gm.colourPalettes = Enumerable.Range(0, 6).Select(i => new ColourSet { palette = (ColourPalette)i,
-			colours = Enumerable.Range(0, 4).Select(c => new Color(i / 10f, c / 10f, 0, 1)).ToArray() }).ToArray();
 		gm.transition = TransitionPrefab();
 	}
 
@@ -181,6 +179,26 @@ public class CharacterSelectAndMatchTests : GameTest
 		Assert.Empty(Engine.Exceptions);
 	}
 
+	[Fact]
+	public void PaletteItemStepsAndTheSettingsScreensSwatchesShowAndApplyTheChosenPalette()
+	{
+		Engine.LoadNow(gm.gameSettingsNumber);
+		Item<MenuObjectSettings>("Palette", m => { m.setThis = MenuObjectSettings.Settings.palette; m.selected = true; });
+		SpriteRenderer[] swatches = Enumerable.Range(0, 8).Select(i => Make("Swatch" + i, null, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>()).ToArray();
+		Make("Swatches", g => { SettingsVisibility v = g.GetComponent<SettingsVisibility>(); v.getInfoFrom = Settings.palette; v.paletteSprites1 = swatches[..4]; v.paletteSprites2 = swatches[4..]; },
+			typeof(SettingsVisibility));
+		Engine.Step(10);
+		Tap(KeyCode.RightArrow, 10);
+		Assert.Equal(ColourPalette.original, MenuObjectSettings.palette);
+		Color[] original = gm.colourPalettes[(int)ColourPalette.original].colours;
+		Assert.NotEqual(original, gm.colorSet);
+		Assert.Equal(original.Concat(original), swatches.Select(s => s.color));
+		Engine.Step(30);
+		Tap(KeyCode.Z);
+		Assert.Equal(original, gm.colorSet);
+		Assert.Empty(Engine.Exceptions);
+	}
+
 	static T Item<T>(string name, System.Action<T> setup) where T : MenuObject =>
 		Make(name, g => { T m = g.GetComponent<T>(); m.activateWithMenuNext = true; setup?.Invoke(m); },
 			typeof(MeshRenderer), typeof(PhotonView), typeof(T)).GetComponent<T>();
@@ -248,11 +266,6 @@ public class CharacterSelectAndMatchTests : GameTest
 	[Fact]
 	public void GangAchievementWhenNinePlayersPlayedInNineDifferentCostumes()
 	{
-		AchievementViewer viewer = gm.GetComponent<AchievementViewer>();
-		viewer.enabled = false;
-		viewer.achievements = new[] { new AchievementViewer.Achievement("gang", "Gang") };
-		AchievementTracker.ResetAchievements();
-		AchievementTracker.Init();
 		gm.GetComponent<PlayerSpawner>().playerObject = SpawnedPlayer(0, Vector3.zero, go => Engine.Register(null, go)).gameObject;
 		Engine.Step();
 

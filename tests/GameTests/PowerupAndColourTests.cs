@@ -11,11 +11,6 @@ public class PowerupAndColourTests : GameTest
 	{
 		Boot();
 		gm.gameMode = gameMode;
-		gm.colourPalettes = new ColourSet[6];
-		for (int i = 0; i < 6; i++)
-		{
-			gm.colourPalettes[i] = new ColourSet { palette = (ColourPalette)i, colours = Palette.Select(c => c * (1f - i / 10f)).ToArray() };
-		}
 		gm.GetComponent<CostumesManager>().costumes[0].palette = Enumerable.Range(0, 10).Select(i => new Color(i / 10f, 0, 0, 1)).ToArray();
 		Engine.LoadNow(16);
 		Make("Main Camera", go => { go.tag = "MainCamera"; go.GetComponent<Camera>().orthographic = true; go.GetComponent<Camera>().orthographicSize = 13; go.transform.position = new Vector3(0, 0, -10); },
@@ -84,6 +79,20 @@ public class PowerupAndColourTests : GameTest
 		PowerupBox late = Box(Vector3.up * 5);
 		Engine.Step(2);
 		Assert.False(late);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void InATwoPlayerRunABoxRollsAPowerupFromTheBootsTables()
+	{
+		PowerupsController pc = Level(1, p => p.powerupTextures = Enumerable.Range(0, 10).Select(_ => (Texture)new Texture2D(1, 1)).ToArray());
+		MovementController player = SpawnedPlayer(0, Vector3.zero);
+		SpawnedPlayer(1, Vector3.left * 4);
+		PowerupBox box = Box(Vector3.zero, b => b.onContact = true);
+		Engine.Step(2);
+		Engine.SendMessageTo(box.gameObject, "OnTriggerEnter", player.collider);
+		Engine.Step(2);
+		Assert.NotEqual(PowerupTypes.nothing, Shown(pc, player));
 		Assert.Empty(Engine.Exceptions);
 	}
 

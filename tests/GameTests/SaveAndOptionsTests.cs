@@ -20,8 +20,6 @@ public class SaveAndOptionsTests : GameTest
 		gm.jpFonts = new[] { new Font() };
 		gm.fontMaterials = new Texture[] { new Texture2D(1, 1) };
 		gm.jpFontMaterials = new Texture[] { new Texture2D(1, 1) };
-		gm.GetComponent<AchievementViewer>().achievements = new[] {
-			new AchievementViewer.Achievement("first", "First"), new AchievementViewer.Achievement("second", "Second") };
 		Engine.Step(150);
 	}
 
@@ -34,7 +32,7 @@ public class SaveAndOptionsTests : GameTest
 		Assert.Contains("AdventureStartAnimSeen", File.ReadAllText(Path.Combine(dataPath, SaveManager.fileName)));
 
 		StatTracker.ModStat("numJump", 3);
-		AchievementTracker.CompleteAchievement("second");
+		AchievementTracker.CompleteAchievement("gnvt");
 		Assert.True(SaveManager.prioritySave);
 		Engine.Step();
 		Assert.False(SaveManager.prioritySave);
@@ -46,10 +44,10 @@ public class SaveAndOptionsTests : GameTest
 		Assert.Empty(Engine.Exceptions);
 		Assert.True(SaveManager.LoadBool("AdventureStartAnimSeen"));
 		Assert.False(SaveManager.LoadBool("AdventureStartAnimSeen2"));
-		Assert.False(AchievementTracker.GetAchievement("first"));
-		Assert.True(AchievementTracker.GetAchievement("second"));
+		Assert.False(AchievementTracker.GetAchievement("animatic1"));
+		Assert.True(AchievementTracker.GetAchievement("gnvt"));
 		Assert.Equal(3, StatTracker.GetStat("numJump"));   // Steam kept it for the user
-		Assert.True(Steamworks.SteamUserStats.GetAchievement("second", out bool achieved) && achieved);
+		Assert.True(Steamworks.SteamUserStats.GetAchievement("gnvt", out bool achieved) && achieved);
 	}
 
 	[Fact]

@@ -6,16 +6,12 @@ public class StatsAndSoundTests : GameTest
 {
 	static readonly AchievementTracker.AchievementData.CheckStat[] ThreeJumps = { new AchievementTracker.AchievementData.CheckStat("numJump", 3) };
 
-	// The boot with these achievements and a blank pop-up prefab, set before its splash loads the stats,
-	// achievements and unlocks.
+	// The boot with these achievements, set before its splash loads the stats, achievements and unlocks.
 	AchievementViewer Boot(params AchievementViewer.Achievement[] achievements)
 	{
-		GameObject display = new GameObject("AchievementDisplay");
-		Engine.Register(null, display);
 		BootScene.Setup();
 		AchievementViewer viewer = GameManager.instance.GetComponent<AchievementViewer>();
 		viewer.achievements = achievements;
-		viewer.achievementDisplay = display;
 		base.Boot();
 		return viewer;
 	}
