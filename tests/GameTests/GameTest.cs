@@ -178,7 +178,7 @@ public abstract class GameTest : IDisposable
 		}
 		readyOffline = Make("ReadyOffline", g => { MenuObjectRunbow r = g.GetComponent<MenuObjectRunbow>(); r.request = r.createPlayList = r.activateWithMenuNext = true; r.playList = new[] { -1, -1 }; }, typeof(MeshRenderer), typeof(MenuObjectRunbow)).GetComponent<MenuObjectRunbow>();
 		Make("NotEnoughPlayers", null, typeof(MeshRenderer), typeof(MenuObject));
-		Make("ReadyOnlineKeep", null, typeof(MenuObject));
+		Make("ReadyOnlineKeep", null, typeof(MenuObjectRunbow));   // it starts the online match
 		Make("ReadyOnlineSwitch", null, typeof(MenuObject));
 		Make("ReadyOnlineBackground", null, typeof(MeshRenderer));
 		Make("OnlineAssetsHandler", null);

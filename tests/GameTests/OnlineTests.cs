@@ -373,6 +373,36 @@ public class OnlineTests : GameTest
 	}
 
 	[Fact]
+	public void APublicGameWithTwoPlayersCountsDownThenStartsItsRunRounds()
+	{
+		Boot();
+		TextMesh timer = null;
+		Engine.SceneLoading += (index, name) => { if (index == 3) timer = Make("Timer", null, typeof(TextMesh)).GetComponent<TextMesh>(); };   // the lobby's countdown
+		Engine.LoadNow(5);
+		MenuItem(item => { item.setPublic = true; item.setGameMode = 1; item.setNumberOfPlayers = 1; });
+		PressOnMenu(KeyCode.Return);
+		Engine.Step(200);
+		Assert.True(PhotonNetwork.isMasterClient);
+		PhotonPlayer other = PhotonServer.AddRemotePlayer();
+		nm.photonView.RPC("JoinRoom", PhotonTargets.MasterClient, other.ID, 1, "Other");   // the joiner's ask
+		slots[1].UpdateState((int)CharacterSelectStates.ready);   // its slot, as its client reports it
+		Engine.Step(2);
+		Assert.Equal("10", timer.text);
+		Engine.Step(100);
+		Assert.Equal("8", timer.text);
+
+		Engine.Step(400);
+		int[] rounds = GameManager.instance.playList;
+		Assert.Equal(6, rounds.Length);   // the five rounds, then the victory screen
+		Assert.All(rounds.Take(5), level => Assert.InRange(level, 10, 15));
+		Assert.False(PhotonNetwork.room.open);
+		Engine.Step(150);
+		Assert.Equal(rounds[0], Application.loadedLevel);
+		Assert.True(NetworkManager.playersInGame[1]);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
 	public void AnExceptionInAPunCallbackReachesTheEngine()
 	{
 		Boot();
