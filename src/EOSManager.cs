@@ -251,7 +251,7 @@ public static class EOSManager
             }
             else if (linkInfo.ResultCode != Result.Success) 
             {
-                EnableEpicServices(false, null, null);
+                EnableEpicServices(false, connectWindow, completeWindow);
                 var logoutOptions = new Epic.OnlineServices.Auth.LogoutOptions
                 {
                     LocalUserId = eaID

@@ -69,10 +69,10 @@ namespace Epic.OnlineServices.Auth
                     info.ResultCode = Result.InvalidParameters;
                 else if (string.IsNullOrEmpty(credentials.Value.Token))
                     info.ResultCode = Result.InvalidCredentials;
-                else if (EpicStandIn.signInFailure != Result.Success)
-                    info.ResultCode = EpicStandIn.signInFailure;
                 else if (EpicStandIn.linkRequired && !EpicStandIn.accountLinked)
                     info.ResultCode = Result.InvalidUser;
+                else if (EpicStandIn.signInFailure != Result.Success)
+                    info.ResultCode = EpicStandIn.signInFailure;
                 else
                     EpicStandIn.SignIn();
 

@@ -76,7 +76,7 @@ namespace Epic.OnlineServices
             DisplayName = "Player";
         }
 
-        // Auth.Login (and LinkAccount) answer this result; Success restores normal sign-in.
+        // Auth.Login answers this result (LinkAccount does, where a link is required); Success restores normal sign-in.
         public static void FailSignIn(Result result) { signInFailure = result; }
 
         // Auth.Login answers InvalidUser with a ContinuanceToken until LinkAccount links the account.

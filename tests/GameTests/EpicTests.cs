@@ -42,10 +42,13 @@ public class EpicTests : GameTest
 		Assert.False(InputParser.pause);
 	}
 
-	[Fact]
-	public void RefusedSignInShowsTheFailureAndLeavesMenusUsable()
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void RefusedSignInShowsTheFailureAndLeavesMenusUsable(bool firstTimeLink)
 	{
 		Boot();
+		EpicStandIn.RequireAccountLink(firstTimeLink);
 		EpicStandIn.FailSignIn(Result.InvalidCredentials);
 		MenuObject[] menu = EpicMenuItem();
 		Engine.Step(5);
@@ -55,6 +58,7 @@ public class EpicTests : GameTest
 		Assert.False(EOSManager.epicEnabled);
 		Assert.Equal(0, PlayerPrefs.GetInt("epicEnabled"));
 		Assert.Equal("Login Failed: InvalidCredentials", menu[2].GetComponent<TextMesh>().text);
+		Assert.False(menu[1].gameObject.activeSelf);
 		Assert.False(InputParser.pause);
 	}
 
