@@ -73,6 +73,7 @@ public static class EOSPresenceManager
         preMod.SetRawRichText(ref textOptions);
 
         SendPresenceUpdate(preMod);
+        preMod.Release();
     }
 
     public static void UpdateJoinPresence(string photonConnectID, int roomType)
@@ -97,6 +98,7 @@ public static class EOSPresenceManager
         Debug.Log("Sending the Join settings now");
 
         SendPresenceUpdate(preMod);
+        preMod.Release();
     }
     /// <summary>
     /// Uses the Epic EOS SDK to clear any *active* game activity like hosting or joining a game, and any invite payload.
@@ -119,6 +121,7 @@ public static class EOSPresenceManager
         preMod.DeleteData(ref clearOptions);
 
         SendPresenceUpdate(preMod);
+        preMod.Release();
         // Also empties the invite payload, so invites accepted afterwards take the failure path in
         // InviteAccepted.
         ClearInvitePayload();
@@ -169,11 +172,11 @@ public static class EOSPresenceManager
     {
         Debug.Log("Accepted an invite.");
         Debug.Log(inviteInfo.Payload);
-        // The same product user ID is used for both local and target user.
+        // The local product user finalizes the invite that the target user sent.
         FinalizeInviteOptions options = new FinalizeInviteOptions() 
         { 
             LocalUserId = EOSManager.GetProductUserID(),
-            TargetUserId = EOSManager.GetProductUserID(),
+            TargetUserId = inviteInfo.TargetUserId,
             CustomInviteId = inviteInfo.CustomInviteId
         };
 

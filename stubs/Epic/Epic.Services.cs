@@ -250,6 +250,13 @@ namespace Epic.OnlineServices.Presence
             }
             return Result.Success;
         }
+
+        // Frees the handle: its changes are gone.
+        public void Release()
+        {
+            Set.Clear();
+            Deleted.Clear();
+        }
     }
 
     public struct SetPresenceOptions
@@ -319,6 +326,9 @@ namespace Epic.OnlineServices.Presence
         {
             var user = options.LocalUserId;
             var modification = options.PresenceModificationHandle;
+            // The changes are copied now: the caller may release the modification once this returns.
+            var deleted = modification?.Deleted.ToArray();
+            var set = modification == null ? null : new Dictionary<string, string>(modification.Set);
             EpicStandIn.Answer(platform, () =>
             {
                 var info = new SetPresenceCallbackInfo();
@@ -326,8 +336,8 @@ namespace Epic.OnlineServices.Presence
                 else if (modification == null) info.ResultCode = Result.InvalidParameters;
                 else
                 {
-                    foreach (var key in modification.Deleted) EpicStandIn.records.Remove(key);
-                    foreach (var pair in modification.Set) EpicStandIn.records[pair.Key] = pair.Value;
+                    foreach (var key in deleted) EpicStandIn.records.Remove(key);
+                    foreach (var pair in set) EpicStandIn.records[pair.Key] = pair.Value;
                     info.ResultCode = Result.Success;
                 }
                 completionDelegate?.Invoke(ref info);
@@ -382,6 +392,7 @@ namespace Epic.OnlineServices.CustomInvites
 
     public struct OnCustomInviteAcceptedCallbackInfo
     {
+        public ProductUserId TargetUserId { get; set; }
         public Utf8String CustomInviteId { get; set; }
         public Utf8String Payload { get; set; }
     }

@@ -113,7 +113,7 @@ namespace Epic.OnlineServices
             string inviteId = "invite-" + ++inviteCount;
             foreach (var fn in inviteHandlers.ToArray())
             {
-                var info = new OnCustomInviteAcceptedCallbackInfo { CustomInviteId = inviteId, Payload = payload };
+                var info = new OnCustomInviteAcceptedCallbackInfo { TargetUserId = new ProductUserId("friend"), CustomInviteId = inviteId, Payload = payload };
                 fn(ref info);
             }
             return inviteHandlers.Count;
