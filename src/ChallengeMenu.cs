@@ -773,9 +773,9 @@ public class ChallengeMenu : MonoBehaviour
     {
         if (cursorMoving)
         {
-            // moveTimer runs from 0 to 1 as the Lerp factor. With cursorSpeed 8 the tween takes 8
-            // seconds of deltaTime, so a larger cursorSpeed makes the cursor slower.
-            moveTimer += Time.deltaTime / cursorSpeed;
+            // moveTimer runs from 0 to 1 as the Lerp factor. With cursorSpeed 8 the tween takes an
+            // eighth of a second of deltaTime, so a larger cursorSpeed makes the cursor faster.
+            moveTimer += Time.deltaTime * cursorSpeed;
             cursor.position = Vector3.Lerp(GetChallenge(lastCoord).transform.position - (Vector3)cursorOffset - Vector3.forward, GetChallenge(cursorCoord).transform.position - (Vector3)cursorOffset - Vector3.forward, moveTimer);
             cursorMoving = moveTimer < 1.0f;
             if (!cursorMoving)

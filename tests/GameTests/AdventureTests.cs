@@ -71,7 +71,6 @@ public class AdventureTests : GameTest
 		GameObject root = new GameObject("Map");
 		root.SetActive(false);
 		ChallengeMenu menu = root.AddComponent<ChallengeMenu>();
-		menu.cursorSpeed = 0.2f;
 		Child(root, "Cursor", typeof(Animator));
 		menu.forest = Child(root, "Forest"); menu.tropical = Child(root, "Tropical"); menu.prison = Child(root, "Prison"); menu.spooky = Child(root, "Spooky");
 		menu.satura = Tile(root, new Vector2(-1, -1), particle).gameObject;
@@ -292,6 +291,7 @@ public class AdventureTests : GameTest
 		Engine.Hold(KeyCode.RightArrow, false);
 		Engine.Step(60);
 		Assert.Equal("---", menu.display.recordText.text);
+		Assert.Equal(new Vector3(2, -0.5f, -1), GameObject.Find("Cursor").transform.position);   // the default speed's tween is done
 
 		Engine.Press(KeyCode.Escape);                 // back asks first; back again cancels
 		Engine.Step(2);
