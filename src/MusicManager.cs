@@ -98,7 +98,7 @@ public static class MusicManager {
 	}
 
 	public static void Stop() {
-		if (GetIsPlaying())
+		if (musicPlayer != null)
 		{
 			musicPlayer.Stop();
 		}
@@ -106,7 +106,7 @@ public static class MusicManager {
 
 	public static void Pause(bool pause)
 	{
-		if (GetIsPlaying())
+		if (musicPlayer != null)
 		{
 			musicPlayer.Pause(pause);
 		}

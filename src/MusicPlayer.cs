@@ -24,7 +24,7 @@ public class MusicPlayer : MonoBehaviour {
 		{
 			CrossFade ();
 		}
-		else if (source.timeSamples * 2 - lastSample >= source.clip.samples && playList.Count > 0) {
+		else if ((source.clip == null || source.timeSamples * 2 - lastSample >= source.clip.samples) && playList.Count > 0) {
 			source.Stop();
 			source.clip = playList[0];
 			source.timeSamples = 0;
@@ -74,6 +74,11 @@ public class MusicPlayer : MonoBehaviour {
 			}
 			else
 			{
+				// A fade still running drops the source it was fading in.
+				if (crossFadeTotal > 0)
+				{
+					Destroy (fadeSource);
+				}
 				crossFadeTotal = crossFade;
 				
 				playList.Clear();

@@ -100,8 +100,12 @@ public class StatsAndSoundTests : GameTest
 		Clip("Music/MainIntro", 1000);
 		AudioClip loop = Clip("Music/MainLoop", 2000);
 		Clip("Music/Other", 4000);
+		Clip("Music/SoloLoop", 3000);
 		MusicManager.SetVolume(0.5f);
 		MusicManager.SetPitch(1.2f);
+		MusicManager.Play("SoloIntro");                 // no intro clip: the queued loop plays at once
+		Engine.Step();
+		Assert.Equal("SoloLoop", MusicManager.GetWhatIsPlaying());
 
 		Make("Setter", go => go.GetComponent<MusicSetter>().newSong = "MainIntro", typeof(MusicSetter));
 		Engine.Step();
@@ -118,10 +122,17 @@ public class StatsAndSoundTests : GameTest
 		Assert.Equal(2000, player.source.timeSamples);
 		MusicManager.Play("MainLoop", true, 0.5f);
 		Engine.Step(2);
+		MusicManager.Play("MainLoop", true, 0.5f);     // a second fade before the first ends
+		Engine.Step(2);
 		Assert.Equal("Other", MusicManager.GetWhatIsPlaying());
 		Engine.Step(60);
 		Assert.Same(loop, player.source.clip);
 		Assert.Equal(0.5f, player.source.volume);
+		Assert.Single(player.GetComponents<AudioSource>(), a => a.isPlaying);
+		MusicManager.Pause(true);
+		Assert.False(MusicManager.GetIsPlaying());
+		MusicManager.Pause(false);
+		Assert.Equal("MainLoop", MusicManager.GetWhatIsPlaying());
 		Assert.Empty(Engine.Exceptions);
 	}
 
