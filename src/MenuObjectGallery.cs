@@ -54,6 +54,7 @@ public class MenuObjectGallery : MenuObject {
 			gameName[i].Erase();
 		}
 		showingACharacter = false;
+		zoomedIn = false;
 		mySprite.enabled = false;
 		myVideo.enabled = false;
 		spriteBackground.enabled = false;

@@ -241,6 +241,15 @@ public class StatsAndSoundTests : GameTest
 		Tap(KeyCode.Z);
 		Assert.Equal(new Vector3(0, 0, -6), view.localPosition);
 		Assert.False(gallery.zoomArrows[0].enabled);
+		Tap(KeyCode.Z);                                 // zoomed in, back to the row, the animatic opened there moves on
+		Tap(KeyCode.C, 10);
+		Tap(KeyCode.RightArrow, 10);
+		Tap(KeyCode.RightArrow, 10);
+		Tap(KeyCode.Z, 10);
+		Assert.NotNull(GameObject.Find("Film(Clone)"));
+		Tap(KeyCode.LeftArrow);
+		Assert.True(gallery.mySprite.enabled);
+		Assert.Null(GameObject.Find("Film(Clone)"));
 
 		Tap(KeyCode.RightArrow);                        // skips the locked one to the animatic
 		Assert.False(gallery.mySprite.enabled);
