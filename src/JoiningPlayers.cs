@@ -47,7 +47,7 @@ public class JoiningPlayers : MonoBehaviour
                     followerObjects[i].GetComponent<MeshRenderer>().enabled = true;
                     followerObjects[i] = null;
                 }
-                else
+                else if (waitOneFrame == 0)
                 {
                     waitOneFrame = 1;
                 }
