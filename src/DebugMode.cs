@@ -25,7 +25,7 @@ public class DebugMode : MonoBehaviour {
 			counter += Time.deltaTime;
 			// Debounce for stick navigation: after one step, left/right input is ignored until
 			// this much time has passed, so a held stick does not skip options every frame.
-			if (counter > 0.0003f) {
+			if (counter > 0.3f) {
 				counter = 0f;
 				waitABit = false;
 			}
