@@ -51,7 +51,7 @@ public class Challenge : MonoBehaviour {
 	}
 
 	public void SetComplete(int newRating){
-		complete = newRating >= 0;
+		complete = newRating >= 0 || completeRating >= 0;
 		// Achievements, stats and unlocks fire only on the first transition from -1 to a rating,
 		// so raising an existing medal sends nothing again.
 		if(completeRating == -1 && complete){
