@@ -101,8 +101,10 @@ public class LevelTransition : MonoBehaviour {
 			else if (remoteCall == false)
 			{
 				// A non-master client only shows a transition that the master requested through
-				// the RPC; a locally triggered one is discarded.
+				// the RPC; a locally triggered one is discarded before it runs.
 				Destroy (transform.root.gameObject);
+				enabled = false;
+				return;
 			}
 			else
 			{
