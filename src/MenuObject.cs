@@ -285,7 +285,7 @@ public class MenuObject : MonoBehaviour
                             {
                                 // Return counts as Next for every allowed slot, not just the slot
                                 // that owns a keyboard.
-                                if (InputParser.GetMenuNextDown(i) || Input.GetKey(KeyCode.Return))
+                                if (InputParser.GetMenuNextDown(i) || Input.GetKeyDown(KeyCode.Return))
                                     nextDown = true;
                                 if (InputParser.GetMenuBackDown(i))
                                     backDown = true;
