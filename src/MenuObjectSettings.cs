@@ -228,11 +228,11 @@ public partial class MenuObjectSettings : MenuObject
 			break;
 		case MenuObjectSettings.Settings.musicVol:
 			// Volumes move in steps of 0.1 and are not rounded, so float drift can leave a value
-			// just above 0 or below 1 before clamping.
+			// just above 0 or below 1; each step is clamped to 0 to 1.
 			cooldownTimer = 0f;
 			if (MenuObjectSettings.musicVolume > 0f)
 			{
-				MenuObjectSettings.musicVolume -= 0.1f;
+				MenuObjectSettings.musicVolume = Mathf.Max(MenuObjectSettings.musicVolume - 0.1f, 0f);
 			}
 			else
 			{
@@ -245,7 +245,7 @@ public partial class MenuObjectSettings : MenuObject
 			cooldownTimer = 0f;
 			if (MenuObjectSettings.sfxVolume > 0f)
 			{
-				MenuObjectSettings.sfxVolume -= 0.1f;
+				MenuObjectSettings.sfxVolume = Mathf.Max(MenuObjectSettings.sfxVolume - 0.1f, 0f);
 			}
 			else
 			{
@@ -258,7 +258,7 @@ public partial class MenuObjectSettings : MenuObject
 			cooldownTimer = 0f;
 			if (MenuObjectSettings.voicesVolume > 0f)
 			{
-				MenuObjectSettings.voicesVolume -= 0.1f;
+				MenuObjectSettings.voicesVolume = Mathf.Max(MenuObjectSettings.voicesVolume - 0.1f, 0f);
 			}
 			else
 			{
@@ -443,7 +443,7 @@ public partial class MenuObjectSettings : MenuObject
 			cooldownTimer = 0f;
 			if (MenuObjectSettings.musicVolume < 1f)
 			{
-				MenuObjectSettings.musicVolume += 0.1f;
+				MenuObjectSettings.musicVolume = Mathf.Min(MenuObjectSettings.musicVolume + 0.1f, 1f);
 			}
 			else
 			{
@@ -456,7 +456,7 @@ public partial class MenuObjectSettings : MenuObject
 			cooldownTimer = 0f;
 			if (MenuObjectSettings.sfxVolume < 1f)
 			{
-				MenuObjectSettings.sfxVolume += 0.1f;
+				MenuObjectSettings.sfxVolume = Mathf.Min(MenuObjectSettings.sfxVolume + 0.1f, 1f);
 			}
 			else
 			{
@@ -469,7 +469,7 @@ public partial class MenuObjectSettings : MenuObject
 			cooldownTimer = 0f;
 			if (MenuObjectSettings.voicesVolume < 1f)
 			{
-				MenuObjectSettings.voicesVolume += 0.1f;
+				MenuObjectSettings.voicesVolume = Mathf.Min(MenuObjectSettings.voicesVolume + 0.1f, 1f);
 			}
 			else
 			{
