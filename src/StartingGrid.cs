@@ -279,7 +279,7 @@ public class StartingGrid : MonoBehaviour {
                         Destroy(scoreBoard);
                     }
 
-                    if (adventureScorecard.enabled)
+                    if (adventureScorecard && adventureScorecard.enabled)
                     {
                         adventureScorecard.enabled = false;
                         adventureName.GetComponent<Renderer>().enabled = false;
