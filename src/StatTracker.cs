@@ -253,8 +253,8 @@ public static class StatTracker
     }
 
     /// <summary>
-    /// Clears the initialized flags so that Init rebuilds everything. An empty stats array has
-    /// length 0, which is not 48, so the default list is loaded again.
+    /// Clears the initialized flags so that Init rebuilds everything from the save file. After
+    /// SaveManager.ClearData the save holds no stats, so the default list is loaded again.
     /// </summary>
     public static void ResetStats(){
         stats = new Stat[0];
