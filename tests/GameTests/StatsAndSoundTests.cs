@@ -100,8 +100,12 @@ public class StatsAndSoundTests : GameTest
 		Clip("Music/MainIntro", 1000);
 		AudioClip loop = Clip("Music/MainLoop", 2000);
 		Clip("Music/Other", 4000);
+		Clip("Music/SoloLoop", 3000);
 		MusicManager.SetVolume(0.5f);
 		MusicManager.SetPitch(1.2f);
+		MusicManager.Play("SoloIntro");                 // no intro clip: the queued loop plays at once
+		Engine.Step();
+		Assert.Equal("SoloLoop", MusicManager.GetWhatIsPlaying());
 
 		Make("Setter", go => go.GetComponent<MusicSetter>().newSong = "MainIntro", typeof(MusicSetter));
 		Engine.Step();
@@ -118,10 +122,17 @@ public class StatsAndSoundTests : GameTest
 		Assert.Equal(2000, player.source.timeSamples);
 		MusicManager.Play("MainLoop", true, 0.5f);
 		Engine.Step(2);
+		MusicManager.Play("MainLoop", true, 0.5f);     // a second fade before the first ends
+		Engine.Step(2);
 		Assert.Equal("Other", MusicManager.GetWhatIsPlaying());
 		Engine.Step(60);
 		Assert.Same(loop, player.source.clip);
 		Assert.Equal(0.5f, player.source.volume);
+		Assert.Single(player.GetComponents<AudioSource>(), a => a.isPlaying);
+		MusicManager.Pause(true);
+		Assert.False(MusicManager.GetIsPlaying());
+		MusicManager.Pause(false);
+		Assert.Equal("MainLoop", MusicManager.GetWhatIsPlaying());
 		Assert.Empty(Engine.Exceptions);
 	}
 
@@ -230,6 +241,15 @@ public class StatsAndSoundTests : GameTest
 		Tap(KeyCode.Z);
 		Assert.Equal(new Vector3(0, 0, -6), view.localPosition);
 		Assert.False(gallery.zoomArrows[0].enabled);
+		Tap(KeyCode.Z);                                 // zoomed in, back to the row, the animatic opened there moves on
+		Tap(KeyCode.C, 10);
+		Tap(KeyCode.RightArrow, 10);
+		Tap(KeyCode.RightArrow, 10);
+		Tap(KeyCode.Z, 10);
+		Assert.NotNull(GameObject.Find("Film(Clone)"));
+		Tap(KeyCode.LeftArrow);
+		Assert.True(gallery.mySprite.enabled);
+		Assert.Null(GameObject.Find("Film(Clone)"));
 
 		Tap(KeyCode.RightArrow);                        // skips the locked one to the animatic
 		Assert.False(gallery.mySprite.enabled);
