@@ -172,12 +172,10 @@ public static class InputParser
     return Mathf.Clamp(vertical, -1f, 1f);
   }
 
-  /// <summary>
-  /// Unlike the other all-player reads, this one has no pause check, so held jump is reported
-  /// during pause.
-  /// </summary>
   public static bool GetJump(bool overridePause = false)
   {
+    if (InputParser.pause && !overridePause)
+      return false;
     bool jump = false;
     for (int player = 0; player < InputParser.ControllerCount(); ++player)
       jump = jump || InputParser.GetJump(player, overridePause);
