@@ -100,9 +100,7 @@ public class PlayerInput : MonoBehaviour {
 						}
 					}
 					if (jumpTimer > 0f) {
-						// The cooldown counts down by the fixed step although it runs in Update,
-						// so its real length depends on frame rate.
-						jumpTimer -= Time.fixedDeltaTime;
+						jumpTimer -= Time.deltaTime;
 					}
 					if (InputParser.GetJumpUp(playerNum) || disableControl) {
 						moveCont.jump(false);
@@ -226,7 +224,7 @@ public class PlayerInput : MonoBehaviour {
 		if (temp != null) {
 			// Only the sign of runDir is kept, so walking is forced at full speed to the right (1)
 			// or left (-1); a runDir of 0 gives 0, which leaves normal walking on.
-			infiniteRunner = Mathf.FloorToInt(Mathf.Sign(temp.GetComponent<InfiniteRunner>().runDir));
+			infiniteRunner = Mathf.Clamp(temp.GetComponent<InfiniteRunner>().runDir, -1, 1);
 			temp = null;
 		}
 		temp = GameObject.Find("ForceShaken");
