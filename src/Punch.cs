@@ -158,7 +158,8 @@ public class Punch : MonoBehaviour {
 			//Start
 			else if (punchTimer >= windupTime && !collider.enabled) {
 				collider.enabled = true;
-				SetVisual();
+				// A ground pound grounded as its windup ends already got its landed visual above.
+				if (priority != 5)SetVisual();
 				if (attackType[atkNum].moveDir != Vector2.zero && playerController) {
 					// Attack 4 boosts 0.1 s shorter than its active time and attack 2 boosts 6 s
 					// longer, e.g. active 0.3 gives 0.2 for a charge and 6.3 for a ground pound.
