@@ -315,7 +315,7 @@ public class MovementController : Photon.MonoBehaviour {
                     // (1,0), so the boost hugs slopes.
                     if (Mathf.Abs(boostDir.x) > Mathf.Abs(boostDir.y))
                     {
-                        Vector3 boostVector = Mathf.Sign(movingDir.x) * new Vector3(groundNorm.y, -groundNorm.x, 0);
+                        Vector3 boostVector = Mathf.Sign(boostDir.x) * new Vector3(groundNorm.y, -groundNorm.x, 0);
 
                         // CheckWall returns true when the path is clear or the obstacle is a
                         // jumpable platform; otherwise the boost ends against the wall.
@@ -745,8 +745,7 @@ public class MovementController : Photon.MonoBehaviour {
     }
 
     /// <summary>
-    /// World-space walk direction for this frame, set by move and also read by the boost code in
-    /// FixedUpdate.
+    /// World-space walk direction for this frame, set by move.
     /// </summary>
     Vector3 movingDir;
 
@@ -844,7 +843,7 @@ public class MovementController : Photon.MonoBehaviour {
                     }
                     else if (Vector3.SqrMagnitude(myRigidbody.velocity) > Vector3.SqrMagnitude(myRigidbody.velocity + movingDir * walkSpeed))
                     {
-                        myRigidbody.velocity += moveDir * walkSpeed;
+                        myRigidbody.velocity += movingDir * walkSpeed;
                     }
 
                     Debug.DrawRay(transform.position, movingDir * 4, playerColor); 
