@@ -1513,8 +1513,9 @@ public class MovementController : Photon.MonoBehaviour {
 
                                 if (gameObject.GetComponent<TimeMoveHelper>() == null)
                                 {
-                                    gameObject.AddComponent<TimeMoveHelper>().playerLookAt = hit.collider.gameObject.GetComponent<TimeMoveHelper>();
+                                    gameObject.AddComponent<TimeMoveHelper>();
                                 }
+                                GetComponent<TimeMoveHelper>().playerLookAt = hit.collider.gameObject.GetComponent<TimeMoveHelper>();
                             }
                         }
                         else if (transform.parent)
