@@ -584,7 +584,7 @@ public class MovementController : Photon.MonoBehaviour {
 
                 if (!isGrounded)
                 {
-                    flyingTime += Time.fixedDeltaTime;
+                    flyingTime += Time.deltaTime;
                     if (flyingTime >= 1)
                     {
                         if (NetworkManager.playersIControl[playerNum]) StatTracker.ModStat("flyingTime", 1);
@@ -1968,7 +1968,7 @@ public class MovementController : Photon.MonoBehaviour {
                     }
                 
                 
-                    deathParticles1.GetComponent<ParticleSystem>().startSize = 3f;
+                    depGOs[0].GetComponent<ParticleSystem>().startSize = 3f;
 
                     foreach (GameObject dgo in depGOs)
                     {
@@ -1996,6 +1996,7 @@ public class MovementController : Photon.MonoBehaviour {
             }
             else if (godMode)
             {
+                if (Camera.main != null) screenCam = Camera.main.transform;
                 // A caught god-mode player is placed starting 11 left and 8 above the camera. The
                 // spot moves right 0.5 units at a time until the ray forward hits the Backplane.
                 // The loop only ends on a Backplane hit or when y exceeds its limit, and y never
