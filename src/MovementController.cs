@@ -315,7 +315,7 @@ public class MovementController : Photon.MonoBehaviour {
                     // (1,0), so the boost hugs slopes.
                     if (Mathf.Abs(boostDir.x) > Mathf.Abs(boostDir.y))
                     {
-                        Vector3 boostVector = Mathf.Sign(movingDir.x) * new Vector3(groundNorm.y, -groundNorm.x, 0);
+                        Vector3 boostVector = Mathf.Sign(boostDir.x) * new Vector3(groundNorm.y, -groundNorm.x, 0);
 
                         // CheckWall returns true when the path is clear or the obstacle is a
                         // jumpable platform; otherwise the boost ends against the wall.
@@ -584,7 +584,7 @@ public class MovementController : Photon.MonoBehaviour {
 
                 if (!isGrounded)
                 {
-                    flyingTime += Time.fixedDeltaTime;
+                    flyingTime += Time.deltaTime;
                     if (flyingTime >= 1)
                     {
                         if (NetworkManager.playersIControl[playerNum]) StatTracker.ModStat("flyingTime", 1);
@@ -745,8 +745,7 @@ public class MovementController : Photon.MonoBehaviour {
     }
 
     /// <summary>
-    /// World-space walk direction for this frame, set by move and also read by the boost code in
-    /// FixedUpdate.
+    /// World-space walk direction for this frame, set by move.
     /// </summary>
     Vector3 movingDir;
 
@@ -844,7 +843,7 @@ public class MovementController : Photon.MonoBehaviour {
                     }
                     else if (Vector3.SqrMagnitude(myRigidbody.velocity) > Vector3.SqrMagnitude(myRigidbody.velocity + movingDir * walkSpeed))
                     {
-                        myRigidbody.velocity += moveDir * walkSpeed;
+                        myRigidbody.velocity += movingDir * walkSpeed;
                     }
 
                     Debug.DrawRay(transform.position, movingDir * 4, playerColor); 
@@ -1514,8 +1513,9 @@ public class MovementController : Photon.MonoBehaviour {
 
                                 if (gameObject.GetComponent<TimeMoveHelper>() == null)
                                 {
-                                    gameObject.AddComponent<TimeMoveHelper>().playerLookAt = hit.collider.gameObject.GetComponent<TimeMoveHelper>();
+                                    gameObject.AddComponent<TimeMoveHelper>();
                                 }
+                                GetComponent<TimeMoveHelper>().playerLookAt = hit.collider.gameObject.GetComponent<TimeMoveHelper>();
                             }
                         }
                         else if (transform.parent)
@@ -1968,7 +1968,7 @@ public class MovementController : Photon.MonoBehaviour {
                     }
                 
                 
-                    deathParticles1.GetComponent<ParticleSystem>().startSize = 3f;
+                    depGOs[0].GetComponent<ParticleSystem>().startSize = 3f;
 
                     foreach (GameObject dgo in depGOs)
                     {
@@ -1996,6 +1996,7 @@ public class MovementController : Photon.MonoBehaviour {
             }
             else if (godMode)
             {
+                if (Camera.main != null) screenCam = Camera.main.transform;
                 // A caught god-mode player is placed starting 11 left and 8 above the camera. The
                 // spot moves right 0.5 units at a time until the ray forward hits the Backplane.
                 // The loop only ends on a Backplane hit or when y exceeds its limit, and y never
