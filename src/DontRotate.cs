@@ -8,6 +8,6 @@ public class DontRotate : MonoBehaviour
 {
     void Update()
     {
-        transform.rotation = new Quaternion(0f, 0f, 0f, 0f);
+        transform.rotation = Quaternion.identity;
     }
 }

@@ -616,6 +616,7 @@ public class LevelObjectTests : GameTest
 		GameObject eye = Child(chaser, "Eye", typeof(EnemyScale));
 		eye.GetComponent<EnemyScale>().lockX = true;
 		GameObject shell = Child(chaser, "Shell", typeof(DontRotateWithParent));
+		GameObject upright = Child(Make("Tilted", go => go.transform.rotation = Quaternion.Euler(0, 0, 30)), "Upright", typeof(DontRotate));
 		chaser.transform.rotation = Quaternion.Euler(0, 0, 30);
 		Engine.Step(10);
 		Assert.Equal(-1f, walker.transform.localScale.x);
@@ -630,6 +631,7 @@ public class LevelObjectTests : GameTest
 		Assert.Equal(-1f, chaser.transform.localScale.x);
 		Assert.Equal(1f, eye.transform.lossyScale.x, 3);
 		Near(Vector3.up, chaser.transform.up);
+		Near(Vector3.up, upright.transform.up);
 		Near(Vector3.one, shell.transform.lossyScale);
 		Assert.Empty(Engine.Exceptions);
 	}
