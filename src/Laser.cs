@@ -37,7 +37,7 @@ public class Laser : MonoBehaviour
     private LayerMask mask;
     private LayerMask hitMask;
 
-    private Vector3 lastHit = Vector3.zero, lastPos = Vector3.zero;
+    private Vector3 lastPos = Vector3.zero;
     private int lastBounceCount = -1;
     public bool reflectEnabled;
 
@@ -367,17 +367,16 @@ public class Laser : MonoBehaviour
     }
     /// <summary>
     /// The vertex count and start point are only reset when they change; the other points are
-    /// rewritten only when the first hit moves, so a change further along a bounce chain alone does
-    /// not redraw.
+    /// rewritten every frame, as a mirror further along the bounce chain may move.
     /// </summary>
     private void DrawLaser()
     {
         if (line != null)
         {
-            if (lastBounceCount != bounceCount)
+            if (lastBounceCount != bounceLog.Count)
             {
-                line.SetVertexCount(bounceCount + 1);
-                lastBounceCount = bounceCount;
+                line.SetVertexCount(bounceLog.Count + 1);
+                lastBounceCount = bounceLog.Count;
             }
             if (lastPos != transform.position)
             {
@@ -387,14 +386,10 @@ public class Laser : MonoBehaviour
             // bounceLog[0] always exists here because every path through FireLaser logs at least
             // one point, unless bounceLimit is below 1.
             length = QuickDist(transform.position, bounceLog[0]);
-            if (lastHit != bounceLog[0])
+            for (int i = 0; i < bounceLog.Count; i++)
             {
-                for (int i = 0; i < bounceLog.Count; i++)
-                {
-                    line.SetPosition(i + 1, bounceLog[i] - Vector3.forward);
+                line.SetPosition(i + 1, bounceLog[i] - Vector3.forward);
 
-                }
-                lastHit = bounceLog[0];
             }
         }
     }

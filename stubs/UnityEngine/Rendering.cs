@@ -122,10 +122,13 @@ namespace UnityEngine
 
     public sealed class LineRenderer : Renderer
     {
+        Vector3[] positions = new Vector3[0];
         public Color startColor { get; private set; } = Color.white;
+        public int positionCount => positions.Length;
         public void SetColors(Color start, Color end) => startColor = start;
-        public void SetVertexCount(int count) { }
-        public void SetPosition(int index, Vector3 position) { }
+        public void SetVertexCount(int count) => Array.Resize(ref positions, count);
+        public void SetPosition(int index, Vector3 position) { if (index >= 0 && index < positions.Length) positions[index] = position; }
+        public Vector3 GetPosition(int index) => positions[index];
     }
 
     public sealed class TrailRenderer : Renderer

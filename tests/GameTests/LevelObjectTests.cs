@@ -400,6 +400,24 @@ public class LevelObjectTests : GameTest
 	}
 
 	[Fact]
+	public void LaserLineFollowsEveryMirrorOfItsChainUpToTheBounceLimit()
+	{
+		Scene(16);
+		LineRenderer line = Beam(new Vector3(0, 1, 0), 1, l => (l.reflectEnabled, l.bounceLimit) = (true, 3)).GetComponent<LineRenderer>();
+		Make("Mirror", go => go.transform.position = new Vector3(5, 1, 0), typeof(BoxCollider));
+		GameObject far = Make("Mirror", go => go.transform.position = new Vector3(-5, 1, 0), typeof(BoxCollider));
+		Engine.Step(3);
+		Assert.Equal(4, line.positionCount);
+		Near(new Vector3(-4.5f, 1, -1), line.GetPosition(2));
+		Near(new Vector3(4.5f, 1, -1), line.GetPosition(3));
+
+		far.transform.position = new Vector3(-7, 1, 0);
+		Engine.Step();
+		Near(new Vector3(-6.5f, 1, -1), line.GetPosition(2));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
 	public void HazardsStunOrKillPlayersWithACooldownArrowsAimKillAndStickAndDestroyersSpareTheirList()
 	{
 		Scene();
