@@ -258,6 +258,11 @@ public class Laser : MonoBehaviour
                     {
                         s.GetComponent<ParticleSystem>().enableEmission = false;
                     }
+                    AudioSource[] audioSources = gameObject.GetComponentsInChildren<AudioSource>();
+                    foreach (var a in audioSources)
+                    {
+                        a.Stop();
+                    }
                     visible = false;
                 }
                 return false;
@@ -276,7 +281,7 @@ public class Laser : MonoBehaviour
                 {
                     s.GetComponent<ParticleSystem>().enableEmission = false;
                 }
-                AudioSource[] audioSources = sparks.GetComponentsInChildren<AudioSource>();
+                AudioSource[] audioSources = gameObject.GetComponentsInChildren<AudioSource>();
                 foreach (var a in audioSources)
                 {
                     a.Stop();
