@@ -32,6 +32,8 @@ public class FacePlayer : MonoBehaviour {
 
     private Vector3 currTarget = Vector3.up;
 
+    private Vector3 lastTarget = Vector3.up;
+
     private GameObject emptyParent;
 	// Use this for initialization
 	void Start () {
@@ -111,9 +113,9 @@ public class FacePlayer : MonoBehaviour {
         Debug.DrawRay(transform.position, currTarget);
 
         transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(Vector3.forward, currTarget), Time.deltaTime * maxSpeed);
-        // When the right axis swings more than 90 degrees from the reference, the y scale is
-        // negated so the sprite is not shown upside down.
-        if (Vector3.Angle(useRight ? Vector3.right : Vector3.up, transform.right) > 90f && keepUpright)
+        // When the aim would swing the right axis more than 90 degrees from the reference, the y
+        // scale is negated so the sprite is not shown upside down; the flip turns the aim back.
+        if (Vector3.Angle(useRight ? Vector3.right : Vector3.up, Quaternion.LookRotation(Vector3.forward, currTarget) * Vector3.right) > 90f && keepUpright)
         {
             transform.localScale = Vector3.Scale(transform.localScale, Vector3.right - Vector3.up + Vector3.forward);
         }
@@ -166,15 +168,15 @@ public class FacePlayer : MonoBehaviour {
             {
                 // Multiplying by the y scale sign accounts for the flip made in Rotate. With no
                 // target in range, the last direction is kept.
-                return (target - origin) * Mathf.Sign(transform.localScale.y);
+                return (lastTarget = target - origin) * Mathf.Sign(transform.localScale.y);
             }
             else
             {
-                return (target - (origin + (Vector3)transform.parent.position)) * Mathf.Sign(transform.localScale.y);
+                return (lastTarget = target - (origin + (Vector3)transform.parent.position)) * Mathf.Sign(transform.localScale.y);
             }
         }
         else {
-            return currTarget;
+            return lastTarget * Mathf.Sign(transform.localScale.y);
         }
     }
 

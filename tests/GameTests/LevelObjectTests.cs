@@ -181,6 +181,34 @@ public class LevelObjectTests : GameTest
 	}
 
 	[Fact]
+	public void FacePlayerKeepsItsAimOnceTheTargetLeavesAndFlipsOnceToStayUpright()
+	{
+		GameObject target = new GameObject("Target");
+		target.transform.position = new Vector3(1, 1, 0);
+		GameObject away = Make("Away", go => { FacePlayer f = go.GetComponent<FacePlayer>(); (f.maxSpeed, f.maxTrackDist, f.targetOverride, f.useRight) = (1000, 5, target, true); }, typeof(FacePlayer));
+		GameObject upright = Make("Upright", go =>
+		{
+			go.transform.rotation = Quaternion.Euler(0, 0, -90);
+			FacePlayer f = go.GetComponent<FacePlayer>();
+			(f.maxSpeed, f.targetOverride, f.keepUpright) = (1000, target, true);
+		}, typeof(FacePlayer));
+		Engine.Step(20);
+		Vector3 aim = away.transform.up;
+		target.transform.position = new Vector3(1, 9, 0);
+		Engine.Step(20);
+		Near(aim, away.transform.up);
+		Engine.Step();
+		Near(aim, away.transform.up);
+
+		target.transform.position = new Vector3(1, 1, 0);
+		Engine.Step(20);
+		Assert.Equal(-1f, upright.transform.localScale.y);
+		Engine.Step();
+		Assert.Equal(-1f, upright.transform.localScale.y);
+		Near(-new Vector3(1, 1, 0).normalized, upright.transform.up);
+	}
+
+	[Fact]
 	public void BreakableTakesAllowedHitsOutsideItsInvulnerabilityThenDropsCountsAndDies()
 	{
 		Counter counter = Make("Counter", null, typeof(Counter)).GetComponent<Counter>();
