@@ -184,8 +184,8 @@ public class Walker : MonoBehaviour {
 	Vector3 CheckSlope () {		
 		RaycastHit rightLedge = new RaycastHit();
         RaycastHit leftLedge = new RaycastHit();
-		bool right = Physics.Raycast (center + (size.x * transform.right) * transform.localScale.x, -transform.up, out rightLedge, .1f + size.y, mask);
-		bool left = Physics.Raycast (center - (size.x * transform.right) * transform.localScale.x, -transform.up, out leftLedge, .1f + size.y, mask);
+		bool right = Physics.Raycast (center + (size.x * transform.right) * Mathf.Sign (transform.localScale.x), -transform.up, out rightLedge, .1f + size.y, mask);
+		bool left = Physics.Raycast (center - (size.x * transform.right) * Mathf.Sign (transform.localScale.x), -transform.up, out leftLedge, .1f + size.y, mask);
 		
 		Vector3 newGroundAngle = upDir;
 		

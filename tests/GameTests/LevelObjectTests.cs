@@ -656,6 +656,9 @@ public class LevelObjectTests : GameTest
 	{
 		Floor(new Vector3(0, -0.5f, 0), new Vector3(4, 1, 1));
 		GameObject walker = Make("Walker", go => { go.transform.position = new Vector3(1, 0.5f, 0); go.GetComponent<Walker>().speed = 5; }, typeof(BoxCollider), typeof(Walker));
+		Floor(new Vector3(20, -0.5f, 0), new Vector3(8, 1, 1));
+		Floor(new Vector3(22.5f, 0.25f, 0), new Vector3(2, 0.5f, 1));
+		GameObject big = Make("Big", go => { go.transform.position = new Vector3(20, 1, 0); go.transform.localScale = new Vector3(2, 2, 1); go.GetComponent<Walker>().speed = 0; }, typeof(BoxCollider), typeof(Walker));
 		Make("Near", go => { go.tag = "Player"; go.transform.position = new Vector3(-3, 0, 0); });
 		Make("Far", go => { go.tag = "Player"; go.transform.position = new Vector3(6, 0, 0); });
 		GameObject chaser = Make("Chaser", go => { go.transform.position = new Vector3(0, 5, 0); go.GetComponent<Chaser>().faceMoveDir = false; go.GetComponent<EnemyScale>().flipXWithMove = true; }, typeof(Chaser), typeof(EnemyScale), typeof(DontRotate));
@@ -668,6 +671,7 @@ public class LevelObjectTests : GameTest
 		Assert.Equal(-1f, walker.transform.localScale.x);
 		Assert.InRange(walker.transform.position.x, 1.2f, 1.6f);
 		Assert.Equal(0.5f, walker.transform.position.y, 3);
+		Near(Vector3.up, big.transform.up);
 		Engine.Step(10);
 		Assert.InRange(walker.transform.position.x, 0, 1);
 
