@@ -407,6 +407,8 @@ public class Platform : MonoBehaviour
                     colliderPos[i] = colliders[i].bounds.center;
                 }
             }
+            isReady = true;
+            enabled = true;
         }
     }
 
@@ -415,18 +417,22 @@ public class Platform : MonoBehaviour
         if (gameManager.colorSet[0] == platformColor)
         {
             platformColor = gameManager.colorSet[1];
+            platformNumber = 1;
         }
         else if (gameManager.colorSet[1] == platformColor)
         {
             platformColor = gameManager.colorSet[2];
+            platformNumber = 2;
         }
         else if (gameManager.colorSet[2] == platformColor)
         {
             platformColor = gameManager.colorSet[3];
+            platformNumber = 3;
         }
         else if (gameManager.colorSet[3] == platformColor)
         {
             platformColor = gameManager.colorSet[0];
+            platformNumber = 0;
         }
         if (sprite != null)
         {

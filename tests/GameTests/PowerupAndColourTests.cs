@@ -172,6 +172,13 @@ public class PowerupAndColourTests : GameTest
 		Platform.SetPlayerData(0, Vector3.up * 1.5f, 1, player, Vector3.up);
 		Engine.Step(2);
 		Assert.False(Physics.GetIgnoreCollision(player, solid));
+
+		Platform plain = Make("Plain", go => go.transform.position = new Vector3(10, 0, 0), typeof(SpriteRenderer), typeof(BoxCollider), typeof(Platform)).GetComponent<Platform>();
+		Engine.Step(2);
+		plain.ChangeColored(false);
+		back.SetColor(plain.GetNumber());
+		Engine.Step(2);
+		Assert.False(plain.GetComponent<Collider>().enabled);
 		Assert.Empty(Engine.Exceptions);
 	}
 
