@@ -23,4 +23,10 @@ public class GravityOverride : MonoBehaviour {
 		
 		
 	}
+
+	// The base gravity is put back when the override goes with its scene, so the next one starts
+	// from it.
+	void OnDestroy () {
+		Physics.gravity = baseGravity;
+	}
 }

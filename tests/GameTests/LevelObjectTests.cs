@@ -527,6 +527,11 @@ public class LevelObjectTests : GameTest
 		Assert.Equal(-0.05f, platform.transform.position.y, 3);
 		Engine.Step();
 		Near(new Vector3(20, 0, 0), platform.transform.position);
+
+		Engine.LoadNow(10);
+		Make("Gravity", go => go.GetComponent<GravityOverride>().gravityMultiplier = 0.5f, typeof(GravityOverride));
+		Engine.Step();
+		Assert.Equal(gravity * 0.5f, Physics.gravity);
 		Assert.Empty(Engine.Exceptions);
 	}
 
