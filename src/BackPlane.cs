@@ -158,7 +158,7 @@ public class BackPlane : MonoBehaviour {
 				transform.position = new Vector3(Camera.main.transform.position.x, Camera.main.transform.position.y - 55f, 21);
 				myAnimator.SetTrigger("SweepUp");
 			}else if(transition == 4) {
-				transform.position = new Vector3(Camera.main.transform.position.x, Camera.main.transform.position.y - 55f, 21);
+				transform.position = new Vector3(Camera.main.transform.position.x, Camera.main.transform.position.y + 55f, 21);
 				myAnimator.SetTrigger("SweepDown");
 			}else if(transition == 5) {
 				transform.position = new Vector3(Camera.main.transform.position.x, Camera.main.transform.position.y, 21);
