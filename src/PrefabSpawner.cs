@@ -73,6 +73,11 @@ public class PrefabSpawner : MonoBehaviour {
                     setColors[i] = (setColors[i] + 1) % 4;
                 }
             }
+            // The sequence wraps, so the last color also differs from the first.
+            while (setColors[19] == setColors[0] || setColors[19] == setColors[18])
+            {
+                setColors[19] = (setColors[19] + 1) % 4;
+            }
         }
     }
     // Update this is called once per frame
