@@ -44,10 +44,8 @@ public class Checkpoint : MonoBehaviour
 					if (control.getStunned () && NetworkManager.playersIControl [control.playerNum])
 					{
 						AchievementTracker.CompleteAchievement ("stuns");
+						EOSAchievementManager.SendStat ("stunnedTrophies", 1);
 					}
-					// Sent on every trigger that reaches this point, whether or not the player was
-					// stunned.
-					EOSAchievementManager.SendStat ("stunnedTrophies", 1);
 
 					// In modes other than 4 the first finisher ends the round. checkpointReached
 					// latches so it happens only once.
