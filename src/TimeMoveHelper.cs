@@ -63,6 +63,8 @@ public class TimeMoveHelper : MonoBehaviour
 				if (counter > 5) {
 					Destroy(this);
 				}
+			} else {
+				counter = 0;
 			}
 		}
 	}
