@@ -181,6 +181,34 @@ public class LevelObjectTests : GameTest
 	}
 
 	[Fact]
+	public void FacePlayerKeepsItsAimOnceTheTargetLeavesAndFlipsOnceToStayUpright()
+	{
+		GameObject target = new GameObject("Target");
+		target.transform.position = new Vector3(1, 1, 0);
+		GameObject away = Make("Away", go => { FacePlayer f = go.GetComponent<FacePlayer>(); (f.maxSpeed, f.maxTrackDist, f.targetOverride, f.useRight) = (1000, 5, target, true); }, typeof(FacePlayer));
+		GameObject upright = Make("Upright", go =>
+		{
+			go.transform.rotation = Quaternion.Euler(0, 0, -90);
+			FacePlayer f = go.GetComponent<FacePlayer>();
+			(f.maxSpeed, f.targetOverride, f.keepUpright) = (1000, target, true);
+		}, typeof(FacePlayer));
+		Engine.Step(20);
+		Vector3 aim = away.transform.up;
+		target.transform.position = new Vector3(1, 9, 0);
+		Engine.Step(20);
+		Near(aim, away.transform.up);
+		Engine.Step();
+		Near(aim, away.transform.up);
+
+		target.transform.position = new Vector3(1, 1, 0);
+		Engine.Step(20);
+		Assert.Equal(-1f, upright.transform.localScale.y);
+		Engine.Step();
+		Assert.Equal(-1f, upright.transform.localScale.y);
+		Near(-new Vector3(1, 1, 0).normalized, upright.transform.up);
+	}
+
+	[Fact]
 	public void BreakableTakesAllowedHitsOutsideItsInvulnerabilityThenDropsCountsAndDies()
 	{
 		Counter counter = Make("Counter", null, typeof(Counter)).GetComponent<Counter>();
@@ -400,6 +428,24 @@ public class LevelObjectTests : GameTest
 	}
 
 	[Fact]
+	public void LaserLineFollowsEveryMirrorOfItsChainUpToTheBounceLimit()
+	{
+		Scene(16);
+		LineRenderer line = Beam(new Vector3(0, 1, 0), 1, l => (l.reflectEnabled, l.bounceLimit) = (true, 3)).GetComponent<LineRenderer>();
+		Make("Mirror", go => go.transform.position = new Vector3(5, 1, 0), typeof(BoxCollider));
+		GameObject far = Make("Mirror", go => go.transform.position = new Vector3(-5, 1, 0), typeof(BoxCollider));
+		Engine.Step(3);
+		Assert.Equal(4, line.positionCount);
+		Near(new Vector3(-4.5f, 1, -1), line.GetPosition(2));
+		Near(new Vector3(4.5f, 1, -1), line.GetPosition(3));
+
+		far.transform.position = new Vector3(-7, 1, 0);
+		Engine.Step();
+		Near(new Vector3(-6.5f, 1, -1), line.GetPosition(2));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
 	public void HazardsStunOrKillPlayersWithACooldownArrowsAimKillAndStickAndDestroyersSpareTheirList()
 	{
 		Scene();
@@ -481,6 +527,11 @@ public class LevelObjectTests : GameTest
 		Assert.Equal(-0.05f, platform.transform.position.y, 3);
 		Engine.Step();
 		Near(new Vector3(20, 0, 0), platform.transform.position);
+
+		Engine.LoadNow(10);
+		Make("Gravity", go => go.GetComponent<GravityOverride>().gravityMultiplier = 0.5f, typeof(GravityOverride));
+		Engine.Step();
+		Assert.Equal(gravity * 0.5f, Physics.gravity);
 		Assert.Empty(Engine.Exceptions);
 	}
 
@@ -610,17 +661,22 @@ public class LevelObjectTests : GameTest
 	{
 		Floor(new Vector3(0, -0.5f, 0), new Vector3(4, 1, 1));
 		GameObject walker = Make("Walker", go => { go.transform.position = new Vector3(1, 0.5f, 0); go.GetComponent<Walker>().speed = 5; }, typeof(BoxCollider), typeof(Walker));
+		Floor(new Vector3(20, -0.5f, 0), new Vector3(8, 1, 1));
+		Floor(new Vector3(22.5f, 0.25f, 0), new Vector3(2, 0.5f, 1));
+		GameObject big = Make("Big", go => { go.transform.position = new Vector3(20, 1, 0); go.transform.localScale = new Vector3(2, 2, 1); go.GetComponent<Walker>().speed = 0; }, typeof(BoxCollider), typeof(Walker));
 		Make("Near", go => { go.tag = "Player"; go.transform.position = new Vector3(-3, 0, 0); });
 		Make("Far", go => { go.tag = "Player"; go.transform.position = new Vector3(6, 0, 0); });
 		GameObject chaser = Make("Chaser", go => { go.transform.position = new Vector3(0, 5, 0); go.GetComponent<Chaser>().faceMoveDir = false; go.GetComponent<EnemyScale>().flipXWithMove = true; }, typeof(Chaser), typeof(EnemyScale), typeof(DontRotate));
 		GameObject eye = Child(chaser, "Eye", typeof(EnemyScale));
 		eye.GetComponent<EnemyScale>().lockX = true;
 		GameObject shell = Child(chaser, "Shell", typeof(DontRotateWithParent));
+		GameObject upright = Child(Make("Tilted", go => go.transform.rotation = Quaternion.Euler(0, 0, 30)), "Upright", typeof(DontRotate));
 		chaser.transform.rotation = Quaternion.Euler(0, 0, 30);
 		Engine.Step(10);
 		Assert.Equal(-1f, walker.transform.localScale.x);
 		Assert.InRange(walker.transform.position.x, 1.2f, 1.6f);
 		Assert.Equal(0.5f, walker.transform.position.y, 3);
+		Near(Vector3.up, big.transform.up);
 		Engine.Step(10);
 		Assert.InRange(walker.transform.position.x, 0, 1);
 
@@ -630,6 +686,7 @@ public class LevelObjectTests : GameTest
 		Assert.Equal(-1f, chaser.transform.localScale.x);
 		Assert.Equal(1f, eye.transform.lossyScale.x, 3);
 		Near(Vector3.up, chaser.transform.up);
+		Near(Vector3.up, upright.transform.up);
 		Near(Vector3.one, shell.transform.lossyScale);
 		Assert.Empty(Engine.Exceptions);
 	}
