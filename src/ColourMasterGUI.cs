@@ -74,13 +74,14 @@ public class ColourMasterGUI : MonoBehaviour {
 		currentCooldown = cooldownTime;
 
 		// Using one paint colour also starts the cooldown on every other paint icon that is ready;
-		// the Usable check prevents endless recursion.
+		// the Usable check prevents endless recursion, and an icon with no cooldown is skipped, as
+		// it stays usable.
 		if(function == MasterFunctions.paintBrush)
 		{	
 			ColourMasterGUI[] icons = FindObjectsOfType(typeof(ColourMasterGUI)) as ColourMasterGUI[];
 			foreach(ColourMasterGUI icon in icons)
 			{
-				if(icon.function == function && icon.Usable())
+				if(icon.function == function && icon.cooldownTime > 0 && icon.Usable())
 				{
 					icon.Use();
 				}

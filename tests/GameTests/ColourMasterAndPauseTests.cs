@@ -95,6 +95,22 @@ public class ColourMasterAndPauseTests : GameTest
 	}
 
 	[Fact]
+	public void UsingAPaintIconStartsTheOtherPaintIconsAndOneWithNoCooldownStaysUsable()
+	{
+		ColourMasterGUI Paint(float cooldownTime) => Make("Paint", go => {
+			ColourMasterGUI gui = go.GetComponent<ColourMasterGUI>();
+			gui.function = MasterFunctions.paintBrush;
+			gui.initialCooldownTime = 0;
+			gui.cooldownTime = cooldownTime;
+		}, typeof(ColourMasterGUI)).GetComponent<ColourMasterGUI>();
+		ColourMasterGUI free = Paint(0), timed = Paint(3);
+		Engine.Step();
+		free.Use();
+		Assert.True(free.Usable());
+		Assert.False(timed.Usable());
+	}
+
+	[Fact]
 	public void StartPausesAndResumesBackLeavesForMenuJumpRestartsChallenge()
 	{
 		ChallengeManager challenge = Make("Challenge", null, typeof(TextMesh), typeof(MeshRenderer), typeof(ChallengeManager)).GetComponent<ChallengeManager>();
