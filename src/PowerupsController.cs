@@ -341,10 +341,10 @@ public class PowerupsController: MonoBehaviour
                     {
                         case 1:
                             // returnCount is how many players are closer to the scroll than this
-                            // one. With 4 players, 0 gives 0 (front table), and 1 and 2 give 0.25
-                            // and 0.5 (mid). A count of 3 gives exactly 0.75, which also stays
-                            // mid.
-                            float returnPlace = (float)returnCount / (float)players.Length;
+                            // one, so last place gives 1. With 4 players, 0 gives 0 (front
+                            // table), 1 and 2 give a third and two thirds (mid), and 3 gives 1
+                            // (back).
+                            float returnPlace = (float)returnCount / (float)(players.Length - 1);
                             if (returnPlace < 0.25f)
                             {
                                 currentPowerup = gameManager.frontPowerups[randomChance];
