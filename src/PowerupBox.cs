@@ -70,7 +70,7 @@ public class PowerupBox : MonoBehaviour {
             if (PhotonNetwork.isMasterClient || GameObject.Find("_NetworkManager") == null) {
                 powerupsController.GetAPowerup(playerNum, specificPowerup, 0f, false, -1);
             }
-            if (PhotonNetwork.isMasterClient) {
+            if (PhotonNetwork.isMasterClient || GameObject.Find("_NetworkManager") == null) {
                 if (gameManager.gameMode == 2 || gameManager.gameMode == 3) {
                     // In game modes 2 and 3 the respawn goes to a free box from the controller
                     // rather than this one.
