@@ -75,6 +75,15 @@ public class PowerupAndColourTests : GameTest
 		Assert.True(box.GetComponent<Collider>().enabled);
 		Assert.True(box.GetComponent<Renderer>().enabled);
 
+		// A local game with no network manager and no room: the box still comes back.
+		Object.Destroy(GameObject.Find("_NetworkManager"));
+		PhotonNetwork.offlineMode = false;
+		Engine.Step(50);
+		Engine.SendMessageTo(box.gameObject, "OnTriggerEnter", player.collider);
+		Assert.False(box.GetComponent<Collider>().enabled);
+		Engine.Step(55);
+		Assert.True(box.GetComponent<Collider>().enabled);
+
 		GameManager.instance.powerupPackage = PowerupPackageTypes.pureSkill;
 		PowerupBox late = Box(Vector3.up * 5);
 		Engine.Step(2);
@@ -280,6 +289,14 @@ public class PowerupAndColourTests : GameTest
 		Assert.Equal(PowerupTypes.grayScale, Shown(pc, players[4]));
 		Assert.Equal(PowerupTypes.shakeControls, Shown(pc, players[3]));
 		Assert.Equal(PowerupTypes.speedBoost, Shown(pc, players[1]));
+
+		// With four players left, the last one rolls from the back table.
+		Object.Destroy(players[4].gameObject);
+		pc.specificPowerup = false;
+		Engine.Step(2);
+		pc.GetAPowerup(3, PowerupTypes.nothing);
+		Engine.Step(2);
+		Assert.Equal(PowerupTypes.grayScale, Shown(pc, players[3]));
 		Assert.Empty(Engine.Exceptions);
 	}
 
