@@ -911,7 +911,7 @@ public class CostumesManager : MonoBehaviour
 		}
 		// iAmReady is false until Start finishes, and before then everyone wears costume 0.
 		Costume costume = ((!iAmReady) ? costumes[0] : playerCostumes[player2Num]);
-		color = costume.palette[playerColors[player2Num]];
+		color = costume.palette[(playerColors[player2Num] > -1) ? playerColors[player2Num] : player2Num];
 		int gamePad = ((InputParser.GetGamePad() == -1) ? 0 : InputParser.GetGamePad());
 		if (playerNum == gamePad && GameManager.instance.gameMode == 4)
 		{
@@ -1042,7 +1042,7 @@ public class CostumesManager : MonoBehaviour
 
 	public GameObject GetMyTrail(int playerNum)
 	{
-		return trails[playerColors[playerNum]];
+		return trails[(playerColors[playerNum] > -1) ? playerColors[playerNum] : playerNum];
 	}
 
 	public int GetColorNum(int playerNum)

@@ -303,6 +303,10 @@ public class PlayerTests : GameTest
 		GameObject aura = Make("Aura", go => go.GetComponent<ColoredObject>().lookAt = mc.gameObject, typeof(SpriteRenderer), typeof(ColoredObject));
 		Engine.Step(2);
 		Assert.Equal(Palette(1)[3], aura.GetComponent<SpriteRenderer>().color);
+		costumes.SetColor(2, -1);
+		MovementController slotColoured = Player(2, new Vector3(4, 1, 0));
+		Engine.Step();
+		Assert.Equal(Palette(0)[2], Tint(slotColoured.sprite));
 
 		SetPlayerAppearance appearance = mc.gameObject.AddComponent<SetPlayerAppearance>();
 		appearance.colorNum = 5;
