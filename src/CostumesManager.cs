@@ -1342,7 +1342,7 @@ public class CostumesManager : MonoBehaviour
 					{
 						wantsCharacter[i] = false;
 					}
-					if ((!assignedColours[colourNum][color] && costumes[color].character && !lockedForPlayer[i][color]) || (!costumes[color].character && !wantsCharacter[i]))
+					if ((costumes[color].character && !assignedColours[colourNum][color] && !lockedForPlayer[i][color]) || (!costumes[color].character && !wantsCharacter[i]))
 					{
 						costumeChosen = true;
 						// Offline only: choosing the generic body restores the player's saved

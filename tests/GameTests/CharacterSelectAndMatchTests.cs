@@ -86,6 +86,11 @@ public class CharacterSelectAndMatchTests : GameTest
 		Tap(KeyCode.C);
 		Assert.Equal(CharacterSelectStates.inactive, slot.state);
 		Assert.Equal(-1, slot.currentColour);
+
+		// A request for the tenth colour on slot 1's generic look is answered with a colour it may hold.
+		cm.RequestColor(9, 0, 1, false, false);
+		Engine.Step(2);
+		Assert.InRange(slots[1].currentColour, 0, 8);
 		Assert.Empty(Engine.Exceptions);
 	}
 
