@@ -252,9 +252,7 @@ public class CostumesManager : MonoBehaviour
 					continue;
 				}
 				MovementController movementController = playerObjects[j].GetComponent<MovementController>();
-				// movementController is dereferenced in the same condition before its null check
-				// is reached.
-				if (players != null & (players.Length > movementController.playerNum) && movementController != null)
+				if (movementController != null && players != null & (players.Length > movementController.playerNum))
 				{
 					players[movementController.playerNum] = playerObjects[j];
 				}
