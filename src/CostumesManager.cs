@@ -1671,8 +1671,8 @@ public class CostumesManager : MonoBehaviour
 			{
 				yield break;
 			}
-			// Sends are spaced 0.05 s apart. Colour rows are sent indexed by player slot i, using
-			// assignedColours[i][j].
+			// Sends are spaced 0.05 s apart. Each joined player's colour row of assignedColours is
+			// sent; colour 9 has no row.
 			if (players[i] != null && (bool)players[i].GetComponent<CharacterSelect>() && players[i].GetComponent<CharacterSelect>().state != 0)
 			{
 				yield return new WaitForSeconds(0.05f);
@@ -1690,13 +1690,13 @@ public class CostumesManager : MonoBehaviour
 				{
 					yield break;
 				}
-				for (int j = 0; j < costumes.Length; j++)
+				for (int j = 0; j < costumes.Length && InRange(playerColors[i], assignedColours.Length); j++)
 				{
 					if (!PhotonNetwork.connected || NetworkManager.instance == null || Application.loadedLevel != 3)
 					{
 						yield break;
 					}
-					photonView.RPC("SetAssignedColours", PhotonTargets.Others, i, j, assignedColours[i][j]);
+					photonView.RPC("SetAssignedColours", PhotonTargets.Others, playerColors[i], j, assignedColours[playerColors[i]][j]);
 				}
 			}
 			if (NetworkManager.playersInGame[i])
