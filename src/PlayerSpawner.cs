@@ -20,12 +20,11 @@ public class PlayerSpawner : MonoBehaviour {
 		spawns = new List<GameObject>(GameObject.FindGameObjectsWithTag("Spawnpoint")); //finds all spawn points in the current map
 		GameObject[] allPlayers = GameObject.FindGameObjectsWithTag("Player");
 		
+		PrepareForAnotherGame ();
 		if (spawns.Count > 0 && allPlayers.Length == 0)
 		{
 			SpawnPlayers();
 		}
-		
-		PrepareForAnotherGame ();
 	}
 	
 	public void PrepareForAnotherGame ()

@@ -186,7 +186,7 @@ public abstract class GameTest : IDisposable
 	}
 
 	// A player prefab as "Prefabs/Player": body, input, the Hue skeleton and its death bursts.
-	static GameObject PlayerPrefab()
+	protected static GameObject PlayerPrefab()
 	{
 		GameObject player = new GameObject("Player");
 		player.SetActive(false);

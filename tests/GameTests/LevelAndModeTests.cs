@@ -7,6 +7,23 @@ using Xunit;
 public class LevelAndModeTests : GameTest
 {
 	[Fact]
+	public void ALevelTheGameStartsInSpawnsAndCountsItsPlayers()
+	{
+		Engine.SetScenes(BootScene.Scenes);
+		Engine.LoadNow(10);
+		Spawnpoint(-3, 0);
+		Spawnpoint(3, 0);
+		BootScene.Setup();
+		PlayerSpawner spawner = GameManager.instance.GetComponent<PlayerSpawner>();
+		spawner.playerObject = PlayerPrefab();
+		Engine.Step();
+		// Started in a level, every slot counts as ready and plays; two spawn points take two of them.
+		Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<MovementController>().Length);
+		Assert.Equal(9, spawner.PlayersNum());
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
 	public void RoundStartSpawnsPlayersAndCountsDown()
 	{
 		StartingGrid grid = null;
