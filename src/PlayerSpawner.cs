@@ -195,10 +195,10 @@ public class PlayerSpawner : MonoBehaviour {
 						
 						newPlayer.GetComponent<PlayerInput>().SetLocalNum(localPlayerNum); //associates gamepads with the players they control
 					}
-					// localPlayerNum counts every slot this client controls so gamepad indexes
-					// match slot order.
-					localPlayerNum ++;
 				}
+				// localPlayerNum counts every slot this client controls, tied or not, so gamepad
+				// indexes match slot order.
+				localPlayerNum ++;
 			}
 		}
 	}

@@ -354,6 +354,23 @@ public class LevelAndModeTests : GameTest
 		Assert.Equal(new Vector3(3, 0, 0), players[1].transform.position);
 		Assert.Equal(1, players[1].GetComponent<PhotonView>().instantiationData[0]);
 		Assert.Equal(2, PhotonServer.SentRpcs.Count(r => r.Name == "SyncPlayerNum"));
+
+		// Slot 1 ties with a remote slot: only it spawns again, still on this client's second pad.
+		gm.GeneratePlayList(new[] { 10, 11 });
+		gm.levelCount = 2;
+		gm.updateScore(1, 1);
+		gm.updateScore(2, 1);
+		gm.GetNextLevel();
+		Assert.True(gm.isItTie());
+		foreach (MovementController player in players)
+		{
+			UnityEngine.Object.Destroy(player.gameObject);
+		}
+		Engine.Step();
+		gm.GetComponent<PlayerSpawner>().SpawnPlayers();
+		MovementController tied = Assert.Single(UnityEngine.Object.FindObjectsOfType<MovementController>());
+		Assert.Equal(1, tied.playerNum);
+		Assert.Equal(1, tied.GetComponent<PlayerInput>().GetLocalNum());
 		Assert.Empty(Engine.Exceptions);
 	}
 }
