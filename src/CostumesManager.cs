@@ -252,9 +252,7 @@ public class CostumesManager : MonoBehaviour
 					continue;
 				}
 				MovementController movementController = playerObjects[j].GetComponent<MovementController>();
-				// movementController is dereferenced in the same condition before its null check
-				// is reached.
-				if (players != null & (players.Length > movementController.playerNum) && movementController != null)
+				if (movementController != null && players != null & (players.Length > movementController.playerNum))
 				{
 					players[movementController.playerNum] = playerObjects[j];
 				}
@@ -911,7 +909,7 @@ public class CostumesManager : MonoBehaviour
 		}
 		// iAmReady is false until Start finishes, and before then everyone wears costume 0.
 		Costume costume = ((!iAmReady) ? costumes[0] : playerCostumes[player2Num]);
-		color = costume.palette[playerColors[player2Num]];
+		color = costume.palette[(playerColors[player2Num] > -1) ? playerColors[player2Num] : player2Num];
 		int gamePad = ((InputParser.GetGamePad() == -1) ? 0 : InputParser.GetGamePad());
 		if (playerNum == gamePad && GameManager.instance.gameMode == 4)
 		{
@@ -1042,7 +1040,7 @@ public class CostumesManager : MonoBehaviour
 
 	public GameObject GetMyTrail(int playerNum)
 	{
-		return trails[playerColors[playerNum]];
+		return trails[(playerColors[playerNum] > -1) ? playerColors[playerNum] : playerNum];
 	}
 
 	public int GetColorNum(int playerNum)
@@ -1342,7 +1340,7 @@ public class CostumesManager : MonoBehaviour
 					{
 						wantsCharacter[i] = false;
 					}
-					if ((!assignedColours[colourNum][color] && costumes[color].character && !lockedForPlayer[i][color]) || (!costumes[color].character && !wantsCharacter[i]))
+					if ((costumes[color].character && !assignedColours[colourNum][color] && !lockedForPlayer[i][color]) || (!costumes[color].character && !wantsCharacter[i]))
 					{
 						costumeChosen = true;
 						// Offline only: choosing the generic body restores the player's saved
@@ -1673,8 +1671,8 @@ public class CostumesManager : MonoBehaviour
 			{
 				yield break;
 			}
-			// Sends are spaced 0.05 s apart. Colour rows are sent indexed by player slot i, using
-			// assignedColours[i][j].
+			// Sends are spaced 0.05 s apart. Each joined player's colour row of assignedColours is
+			// sent; colour 9 has no row.
 			if (players[i] != null && (bool)players[i].GetComponent<CharacterSelect>() && players[i].GetComponent<CharacterSelect>().state != 0)
 			{
 				yield return new WaitForSeconds(0.05f);
@@ -1692,13 +1690,13 @@ public class CostumesManager : MonoBehaviour
 				{
 					yield break;
 				}
-				for (int j = 0; j < costumes.Length; j++)
+				for (int j = 0; j < costumes.Length && InRange(playerColors[i], assignedColours.Length); j++)
 				{
 					if (!PhotonNetwork.connected || NetworkManager.instance == null || Application.loadedLevel != 3)
 					{
 						yield break;
 					}
-					photonView.RPC("SetAssignedColours", PhotonTargets.Others, i, j, assignedColours[i][j]);
+					photonView.RPC("SetAssignedColours", PhotonTargets.Others, playerColors[i], j, assignedColours[playerColors[i]][j]);
 				}
 			}
 			if (NetworkManager.playersInGame[i])

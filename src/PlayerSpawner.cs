@@ -20,12 +20,11 @@ public class PlayerSpawner : MonoBehaviour {
 		spawns = new List<GameObject>(GameObject.FindGameObjectsWithTag("Spawnpoint")); //finds all spawn points in the current map
 		GameObject[] allPlayers = GameObject.FindGameObjectsWithTag("Player");
 		
+		PrepareForAnotherGame ();
 		if (spawns.Count > 0 && allPlayers.Length == 0)
 		{
 			SpawnPlayers();
 		}
-		
-		PrepareForAnotherGame ();
 	}
 	
 	public void PrepareForAnotherGame ()
@@ -196,10 +195,10 @@ public class PlayerSpawner : MonoBehaviour {
 						
 						newPlayer.GetComponent<PlayerInput>().SetLocalNum(localPlayerNum); //associates gamepads with the players they control
 					}
-					// localPlayerNum counts every slot this client controls so gamepad indexes
-					// match slot order.
-					localPlayerNum ++;
 				}
+				// localPlayerNum counts every slot this client controls, tied or not, so gamepad
+				// indexes match slot order.
+				localPlayerNum ++;
 			}
 		}
 	}
