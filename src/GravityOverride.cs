@@ -7,12 +7,22 @@ public class GravityOverride : MonoBehaviour {
 	
 	public float gravityMultiplier= 1f;
 	public Vector3 baseGravity ;
+
+	// The first override awake records the unscaled gravity; the ones that come while it is
+	// scaled take the same base, so the multipliers never compound.
+	static int overrides;
+	static Vector3 unscaledGravity;
+
+	void Awake () {
+		if (overrides++ == 0) {
+			unscaledGravity = Physics.gravity;
+		}
+	}
 	
 	// Use this for initialization
 	void Start () {
-		// The gravity at start is saved, so the multiplier always scales that base, never an
-		// already scaled value.
-		baseGravity = Physics.gravity;
+		// The multiplier always scales the unscaled base, never an already scaled value.
+		baseGravity = unscaledGravity;
 		
 	}
 	
@@ -27,6 +37,7 @@ public class GravityOverride : MonoBehaviour {
 	// The base gravity is put back when the override goes with its scene, so the next one starts
 	// from it.
 	void OnDestroy () {
-		Physics.gravity = baseGravity;
+		overrides--;
+		Physics.gravity = unscaledGravity;
 	}
 }

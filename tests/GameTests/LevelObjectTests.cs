@@ -532,6 +532,9 @@ public class LevelObjectTests : GameTest
 		Make("Gravity", go => go.GetComponent<GravityOverride>().gravityMultiplier = 0.5f, typeof(GravityOverride));
 		Engine.Step();
 		Assert.Equal(gravity * 0.5f, Physics.gravity);
+		Make("Gravity", go => go.GetComponent<GravityOverride>().gravityMultiplier = 0.5f, typeof(GravityOverride));
+		Engine.Step(2);
+		Assert.Equal(gravity * 0.5f, Physics.gravity);   // a second override scales the same base
 		Assert.Empty(Engine.Exceptions);
 	}
 
