@@ -65,6 +65,11 @@ public class TimeMoveHelper : MonoBehaviour
 				}
 			} else {
 				counter = 0;
+				// A rider that has stepped onto another mover's platform moves over to that mover.
+				if (transform.parent.gameObject != parent) {
+					OnDestroy ();
+					Start ();
+				}
 			}
 		}
 	}
