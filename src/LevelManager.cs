@@ -70,7 +70,7 @@ public class LevelManager : MonoBehaviour
   {
     this.gameManager = (GameManager) GameManager.instance.GetComponent(typeof (GameManager));
     // The level's transition is used only if GameManager has none yet.
-    if ((UnityEngine.Object) this.gameManager.transition == (UnityEngine.Object) null)
+    if (this.gameManager.transition == null)
       this.gameManager.transition = this.transition;
     this.mainCamera = Camera.main.transform;
     // Clears the player data before Update refills it each frame from live players.
@@ -84,7 +84,7 @@ public class LevelManager : MonoBehaviour
     }
     // Online play and game mode 4 always scroll at onlineScrollSpeed; forceSuddenDeath keeps
     // LateUpdate scrolling even with several players.
-    if ((UnityEngine.Object) NetworkManager.instance != (UnityEngine.Object) null || GameManager.instance.gameMode == 4)
+    if (NetworkManager.instance != null || GameManager.instance.gameMode == 4)
     {
       this.suddenDeathSpeed = this.onlineScrollSpeed;
       this.forceSuddenDeath = true;
@@ -111,12 +111,12 @@ public class LevelManager : MonoBehaviour
     foreach (GameObject player in this.playerList)
     {
       MovementController component = player.GetComponent(typeof (MovementController)) as MovementController;
-      if ((UnityEngine.Object) component != (UnityEngine.Object) null)
+      if (component != null)
         Platform.SetPlayerData(component.playerNum, player.transform.position, player.transform.localScale.y, component.collider, component.GetUpDir());
     }
     if (this.autoZoom)
       this.AutoZoom(this.playerList);
-    if (!this.levelEnd && (UnityEngine.Object) LevelTransition.instance == (UnityEngine.Object) null)
+    if (!this.levelEnd && LevelTransition.instance == null)
     {
       // Knock-out limits are 28 units either side horizontally, 18 below and 23 above. They are
       // skipped when autoZoom is on, since zooming out handles players near the edge instead.
@@ -127,20 +127,20 @@ public class LevelManager : MonoBehaviour
           MovementController component = player.GetComponent<MovementController>();
           if (this.mainCamera.position.x - player.transform.position.x > 28f)
           {
-            if ((UnityEngine.Object) component != (UnityEngine.Object) null)
+            if (component != null)
               component.Kill(player.transform.position + new Vector3(3f, 0.0f, 0.0f), 90f, false, true, false, false);
           }
           else if (this.mainCamera.position.x - player.transform.position.x < -28f)
           {
-            if ((UnityEngine.Object) component != (UnityEngine.Object) null)
+            if (component != null)
               component.Kill(player.transform.position + new Vector3(3f, 0.0f, 0.0f), 270f, false, true, false, false);
           }
           else if (this.mainCamera.position.y - player.transform.position.y > 18f)
           {
-            if ((UnityEngine.Object) component != (UnityEngine.Object) null)
+            if (component != null)
               component.Kill(player.transform.position + new Vector3(0.0f, 4f, 0.0f), 0.0f, true, false, false, false);
           }
-          else if (this.mainCamera.position.y - player.transform.position.y < -23f && (UnityEngine.Object) component != (UnityEngine.Object) null)
+          else if (this.mainCamera.position.y - player.transform.position.y < -23f && component != null)
             component.Kill(player.transform.position + new Vector3(0.0f, 9f, 0.0f), 180f, true, false, false, false);
         }
         int gamePadPlayer = InputParser.GetGamePad() == -1 ? 0 : InputParser.GetGamePad();
@@ -162,7 +162,7 @@ public class LevelManager : MonoBehaviour
           this.levelEnd = true;
           if (this.gameManager.gameMode != 0)
             StatTracker.ModStat("numComplete", 1);
-          this.gameManager.CreateTransition(-5, -1, this.isBowhemoth && (UnityEngine.Object) BowhemothManager.bowhemothManager != (UnityEngine.Object) null ? BowhemothManager.bowhemothManager.Respawn() : "");
+          this.gameManager.CreateTransition(-5, -1, this.isBowhemoth && BowhemothManager.bowhemothManager != null ? BowhemothManager.bowhemothManager.Respawn() : "");
         }
         else if (this.lastStandingWins && this.playerList.Length == 1 && UnityEngine.Object.FindObjectOfType<StartingGrid>().startingTimer <= -1f)
         {
@@ -185,10 +185,10 @@ public class LevelManager : MonoBehaviour
         this.levelTime -= Time.deltaTime;
         // When levelTime reaches zero, only a log line is written.
         if (this.levelTime <= 0.0f)
-          Debug.Log((object) "Pause Timer just got triggered.  What are we doing here?");
+          Debug.Log("Pause Timer just got triggered.  What are we doing here?");
       }
     }
-    if (!((UnityEngine.Object) this.backplane != (UnityEngine.Object) null))
+    if (!(this.backplane != null))
       return;
     if (this.switchTimer <= 0.0f)
     {
@@ -219,7 +219,7 @@ public class LevelManager : MonoBehaviour
     if (this.playerList.Length <= 1 || this.forceSuddenDeath)
     {
       this.suddenDeath = true;
-      if (this.playerList.Length <= 1 && (UnityEngine.Object) NetworkManager.instance != (UnityEngine.Object) null)
+      if (this.playerList.Length <= 1 && NetworkManager.instance != null)
         this.suddenDeathSpeed = this.onlineLastManSpeed;
     }
     else
@@ -236,8 +236,8 @@ public class LevelManager : MonoBehaviour
         bool waypoint = false;
         this.scrollLineOverride = Vector3.zero;
         CameraWaypoint component = this.cameraWaypoint[this.currWaypoint].gameObject.GetComponent<CameraWaypoint>();
-        Debug.Log((object) ("Reached waypoint " + this.cameraWaypoint[this.currWaypoint].name));
-        if ((UnityEngine.Object) component != (UnityEngine.Object) null)
+        Debug.Log("Reached waypoint " + this.cameraWaypoint[this.currWaypoint].name);
+        if (component != null)
           waypoint = this.GetWaypoint(component);
         else
           this.autoScroll = false;
@@ -269,7 +269,7 @@ public class LevelManager : MonoBehaviour
     foreach (GameObject player in this.playerList)
     {
       // Players whose colour number is 9 are ignored by the scroll.
-      if ((bool) (UnityEngine.Object) player && GameManager.instance.GetComponent<CostumesManager>().GetColorNum(player.GetComponent<MovementController>().playerNum) != 9)
+      if (player && GameManager.instance.GetComponent<CostumesManager>().GetColorNum(player.GetComponent<MovementController>().playerNum) != 9)
       {
         Vector3 vector = new Vector3(player.transform.position.x - (this.mainCamera.position.x + scrollLine.x * this.scrollOffset), player.transform.position.y - (this.mainCamera.position.y + scrollLine.y * this.scrollOffset), 0.0f);
         if (this.drawScrollLine)
@@ -287,7 +287,7 @@ public class LevelManager : MonoBehaviour
             // When the scroll line is tilted from scrollDir, the distance along the line is
             // divided by the cosine between them to get travel along scrollDir. For example, at
             // 60° an 8-unit projection becomes 16.
-            this.targetPosition = this.mainCamera.position + this.scrollDir.normalized * (Vector3.Project(vector, scrollLine).magnitude / Mathf.Cos((float) (Math.PI / 180.0) * this.QuickAngle(scrollLine, this.scrollDir)));
+            this.targetPosition = this.mainCamera.position + this.scrollDir.normalized * (Vector3.Project(vector, scrollLine).magnitude / Mathf.Cos(Mathf.Deg2Rad * this.QuickAngle(scrollLine, this.scrollDir)));
           }
           // maxStep is the largest lerpRate step among players ahead; this lets the camera match a
           // leading player faster than the base speed.
@@ -367,7 +367,7 @@ public class LevelManager : MonoBehaviour
 
   private int RandBackColor()
   {
-    if ((UnityEngine.Object) NetworkManager.instance == (UnityEngine.Object) null)
+    if (NetworkManager.instance == null)
     {
       int lastColor = this.lastColor;
       // Redraws from 0 to 3 until the colour differs from the last one. The first call has
@@ -387,7 +387,7 @@ public class LevelManager : MonoBehaviour
     // a digit outside 0 to 3 falls back to a random colour.
     int colorIndex = (int) char.GetNumericValue(this.colorSequence[0]);
     this.colorSequence = this.colorSequence.Substring(1) + this.colorSequence[0].ToString();
-    return colorIndex < 0 || colorIndex > 3 ? ((UnityEngine.Object) NetworkManager.instance != (UnityEngine.Object) null ? this.gameManager.getRandBackColor() : UnityEngine.Random.Range(0, 4)) : colorIndex;
+    return colorIndex < 0 || colorIndex > 3 ? (NetworkManager.instance != null ? this.gameManager.getRandBackColor() : UnityEngine.Random.Range(0, 4)) : colorIndex;
   }
 
   private float BoolToFloat(bool tempBool) => !tempBool ? 0.0f : 1f;
@@ -396,7 +396,7 @@ public class LevelManager : MonoBehaviour
   {
     // Gives the angle in degrees between the two vectors, from 0 to 180. A zero-length vector
     // makes the division NaN, and a NaN angle fails every < or > comparison.
-    return Mathf.Acos((a.x * b.x + a.y * b.y + a.z * b.z) / (Mathf.Sqrt(a.x * a.x + a.y * a.y + a.z * a.z) * Mathf.Sqrt(b.x * b.x + b.y * b.y + b.z * b.z))) * 57.29578f;
+    return Mathf.Acos((a.x * b.x + a.y * b.y + a.z * b.z) / (Mathf.Sqrt(a.x * a.x + a.y * a.y + a.z * a.z) * Mathf.Sqrt(b.x * b.x + b.y * b.y + b.z * b.z))) * Mathf.Rad2Deg;
   }
 
   private void OnGUI()
