@@ -110,9 +110,9 @@ public class LevelManager : MonoBehaviour
     this.playerList = GameObject.FindGameObjectsWithTag("Player");
     foreach (GameObject player in this.playerList)
     {
-      MovementController component = player.GetComponent(typeof (MovementController)) as MovementController;
-      if (component != null)
-        Platform.SetPlayerData(component.playerNum, player.transform.position, player.transform.localScale.y, component.collider, component.GetUpDir());
+      MovementController movementController = player.GetComponent(typeof (MovementController)) as MovementController;
+      if (movementController != null)
+        Platform.SetPlayerData(movementController.playerNum, player.transform.position, player.transform.localScale.y, movementController.collider, movementController.GetUpDir());
     }
     if (this.autoZoom)
       this.AutoZoom(this.playerList);
@@ -124,24 +124,24 @@ public class LevelManager : MonoBehaviour
       {
         foreach (GameObject player in this.playerList)
         {
-          MovementController component = player.GetComponent<MovementController>();
+          MovementController movementController = player.GetComponent<MovementController>();
           if (this.mainCamera.position.x - player.transform.position.x > 28f)
           {
-            if (component != null)
-              component.Kill(player.transform.position + new Vector3(3f, 0.0f, 0.0f), 90f, false, true, false, false);
+            if (movementController != null)
+              movementController.Kill(player.transform.position + new Vector3(3f, 0.0f, 0.0f), 90f, false, true, false, false);
           }
           else if (this.mainCamera.position.x - player.transform.position.x < -28f)
           {
-            if (component != null)
-              component.Kill(player.transform.position + new Vector3(3f, 0.0f, 0.0f), 270f, false, true, false, false);
+            if (movementController != null)
+              movementController.Kill(player.transform.position + new Vector3(3f, 0.0f, 0.0f), 270f, false, true, false, false);
           }
           else if (this.mainCamera.position.y - player.transform.position.y > 18f)
           {
-            if (component != null)
-              component.Kill(player.transform.position + new Vector3(0.0f, 4f, 0.0f), 0.0f, true, false, false, false);
+            if (movementController != null)
+              movementController.Kill(player.transform.position + new Vector3(0.0f, 4f, 0.0f), 0.0f, true, false, false, false);
           }
-          else if (this.mainCamera.position.y - player.transform.position.y < -23f && component != null)
-            component.Kill(player.transform.position + new Vector3(0.0f, 9f, 0.0f), 180f, true, false, false, false);
+          else if (this.mainCamera.position.y - player.transform.position.y < -23f && movementController != null)
+            movementController.Kill(player.transform.position + new Vector3(0.0f, 9f, 0.0f), 180f, true, false, false, false);
         }
         int gamePadPlayer = InputParser.GetGamePad() == -1 ? 0 : InputParser.GetGamePad();
         // This round ends when nobody is left, or only the gamepad player remains.
@@ -195,15 +195,15 @@ public class LevelManager : MonoBehaviour
       // Adds switchRate rather than resetting the timer, so overshoot carries over and the average
       // spawn rate stays steady.
       this.switchTimer += this.switchRate;
-      GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.backplane, new Vector3(this.mainCamera.position.x, this.mainCamera.position.y, 21f), Quaternion.Euler(270f, 0.0f, 0.0f));
+      GameObject newBackplane = UnityEngine.Object.Instantiate<GameObject>(this.backplane, new Vector3(this.mainCamera.position.x, this.mainCamera.position.y, 21f), Quaternion.Euler(270f, 0.0f, 0.0f));
       if (this.colorSequence == "")
-        gameObject.GetComponent<BackPlane>().SetColor(this.RandBackColor());
+        newBackplane.GetComponent<BackPlane>().SetColor(this.RandBackColor());
       else
-        gameObject.GetComponent<BackPlane>().SetColor(this.NextColor());
+        newBackplane.GetComponent<BackPlane>().SetColor(this.NextColor());
       // A larger animationModifier shortens the panel's lifetime and speeds up its animator by the
       // same factor.
-      gameObject.GetComponent<BackPlane>().lifetime /= this.animationModifier;
-      gameObject.GetComponent<Animator>().speed *= this.animationModifier;
+      newBackplane.GetComponent<BackPlane>().lifetime /= this.animationModifier;
+      newBackplane.GetComponent<Animator>().speed *= this.animationModifier;
     }
     else
       this.switchTimer -= Time.deltaTime;
@@ -233,12 +233,12 @@ public class LevelManager : MonoBehaviour
         passedWaypoint = true;
       if (passedWaypoint)
       {
-        bool waypoint = false;
+        bool setsScrollDir = false;
         this.scrollLineOverride = Vector3.zero;
-        CameraWaypoint component = this.cameraWaypoint[this.currWaypoint].gameObject.GetComponent<CameraWaypoint>();
+        CameraWaypoint reachedWaypoint = this.cameraWaypoint[this.currWaypoint].gameObject.GetComponent<CameraWaypoint>();
         Debug.Log("Reached waypoint " + this.cameraWaypoint[this.currWaypoint].name);
-        if (component != null)
-          waypoint = this.GetWaypoint(component);
+        if (reachedWaypoint != null)
+          setsScrollDir = this.GetWaypoint(reachedWaypoint);
         else
           this.autoScroll = false;
         this.catchingUp = true;
@@ -252,7 +252,7 @@ public class LevelManager : MonoBehaviour
             this.useWaypoints = false;
         }
         // A direction override from the waypoint takes priority over aiming at the next waypoint.
-        if (this.useWaypoints && !waypoint)
+        if (this.useWaypoints && !setsScrollDir)
           this.scrollDir = this.cameraWaypoint[this.currWaypoint].position - position;
         scrollLine = this.scrollLineOverride == Vector3.zero ? this.scrollDir.normalized : this.scrollLineOverride.normalized;
       }
@@ -271,23 +271,23 @@ public class LevelManager : MonoBehaviour
       // Players whose colour number is 9 are ignored by the scroll.
       if (player && GameManager.instance.GetComponent<CostumesManager>().GetColorNum(player.GetComponent<MovementController>().playerNum) != 9)
       {
-        Vector3 vector = new Vector3(player.transform.position.x - (this.mainCamera.position.x + scrollLine.x * this.scrollOffset), player.transform.position.y - (this.mainCamera.position.y + scrollLine.y * this.scrollOffset), 0.0f);
+        Vector3 toPlayer = new Vector3(player.transform.position.x - (this.mainCamera.position.x + scrollLine.x * this.scrollOffset), player.transform.position.y - (this.mainCamera.position.y + scrollLine.y * this.scrollOffset), 0.0f);
         if (this.drawScrollLine)
-          UnityEngine.Debug.DrawRay(this.mainCamera.position + scrollLine * this.scrollOffset, vector, UnityEngine.Color.green);
-        this.playerDistances[player.GetComponent<MovementController>().playerNum] = Vector3.Magnitude(Vector3.Project(vector, this.scrollDir));
-        if (this.QuickAngle(scrollLine, vector) < 90f && !this.disableScrollLine)
+          UnityEngine.Debug.DrawRay(this.mainCamera.position + scrollLine * this.scrollOffset, toPlayer, UnityEngine.Color.green);
+        this.playerDistances[player.GetComponent<MovementController>().playerNum] = Vector3.Magnitude(Vector3.Project(toPlayer, this.scrollDir));
+        if (this.QuickAngle(scrollLine, toPlayer) < 90f && !this.disableScrollLine)
         {
           playerAhead = true;
           if (scrollLine.normalized == this.scrollDir.normalized)
           {
-            this.targetPosition = this.mainCamera.position + Vector3.Project(vector, this.scrollDir);
+            this.targetPosition = this.mainCamera.position + Vector3.Project(toPlayer, this.scrollDir);
           }
           else
           {
             // When the scroll line is tilted from scrollDir, the distance along the line is
             // divided by the cosine between them to get travel along scrollDir. For example, at
             // 60° an 8-unit projection becomes 16.
-            this.targetPosition = this.mainCamera.position + this.scrollDir.normalized * (Vector3.Project(vector, scrollLine).magnitude / Mathf.Cos(Mathf.Deg2Rad * this.QuickAngle(scrollLine, this.scrollDir)));
+            this.targetPosition = this.mainCamera.position + this.scrollDir.normalized * (Vector3.Project(toPlayer, scrollLine).magnitude / Mathf.Cos(Mathf.Deg2Rad * this.QuickAngle(scrollLine, this.scrollDir)));
           }
           // maxStep is the largest lerpRate step among players ahead; this lets the camera match a
           // leading player faster than the base speed.
@@ -315,7 +315,7 @@ public class LevelManager : MonoBehaviour
   /// </summary>
   public bool GetWaypoint(CameraWaypoint newWaypoint)
   {
-    bool waypoint = false;
+    bool setsScrollDir = false;
     if (newWaypoint.activateAutoScroll)
       this.TriggerAutoScroll(newWaypoint.activateAutoScroll, newWaypoint.scrollSpeedOverride, newWaypoint.scrollDirOverride);
     else
@@ -323,13 +323,13 @@ public class LevelManager : MonoBehaviour
     if (newWaypoint.scrollDirOverride != Vector3.zero)
     {
       this.scrollDir = newWaypoint.scrollDirOverride;
-      waypoint = true;
+      setsScrollDir = true;
     }
     if (newWaypoint.overrideScrollOffset)
       this.scrollOffset = newWaypoint.newScrollOffset;
     if (newWaypoint.scrollLineOverride != Vector3.zero)
       this.scrollLineOverride = newWaypoint.scrollLineOverride;
-    return waypoint;
+    return setsScrollDir;
   }
 
   public float PlayerDistanceFromScroll(int playerNum) => this.playerDistances[playerNum];
@@ -369,13 +369,13 @@ public class LevelManager : MonoBehaviour
   {
     if (NetworkManager.instance == null)
     {
-      int lastColor = this.lastColor;
+      int color = this.lastColor;
       // Redraws from 0 to 3 until the colour differs from the last one. The first call has
       // lastColor -1, so it always draws at least once.
-      for (; lastColor == this.lastColor; lastColor = UnityEngine.Random.Range(0, 4))
+      for (; color == this.lastColor; color = UnityEngine.Random.Range(0, 4))
         ;
-      this.lastColor = lastColor;
-      return lastColor;
+      this.lastColor = color;
+      return color;
     }
     // Online, the colour comes from GameManager.
     return this.gameManager.getRandBackColor();
@@ -390,7 +390,7 @@ public class LevelManager : MonoBehaviour
     return colorIndex < 0 || colorIndex > 3 ? (NetworkManager.instance != null ? this.gameManager.getRandBackColor() : UnityEngine.Random.Range(0, 4)) : colorIndex;
   }
 
-  private float BoolToFloat(bool tempBool) => !tempBool ? 0.0f : 1f;
+  private float BoolToFloat(bool value) => !value ? 0.0f : 1f;
 
   private float QuickAngle(Vector3 a, Vector3 b)
   {
