@@ -76,7 +76,7 @@ public class AchievementViewer : MonoBehaviour {
 			}
 		}else{
 			if(currDisplay == null && LevelTransition.instance == null) {
-				currDisplay = (GameObject)Instantiate (achievementDisplay);
+				currDisplay = Instantiate (achievementDisplay);
 
 				if(Camera.main != null) {
 					currDisplay.transform.parent = Camera.main.transform;
@@ -128,7 +128,7 @@ public class AchievementViewer : MonoBehaviour {
 			// The unlocks are granted when the notice appears, not when the achievement completes.
 			AchievementTracker.CheckUnlocks(achievements[~index].unlocks);
 
-			currDisplay = (GameObject)Instantiate (achievementDisplay);
+			currDisplay = Instantiate (achievementDisplay);
 			
 			if (Camera.main != null) {
 				currDisplay.transform.parent = Camera.main.transform;
@@ -153,7 +153,7 @@ public class AchievementViewer : MonoBehaviour {
 
 			foreach(SpriteRenderer currRenderer in currDisplay.GetComponentsInChildren<SpriteRenderer>()) {
 				if(currRenderer.name == "AchievementIcon") {
-					Sprite sprite = (Sprite)Resources.Load<Sprite>("Achievements/Icons/Unlock_" + tempStr[1]);
+					Sprite sprite = Resources.Load<Sprite>("Achievements/Icons/Unlock_" + tempStr[1]);
 
 					if(sprite != null) {
 						currRenderer.sprite = sprite;

@@ -30,7 +30,7 @@ public class Counter : MonoBehaviour
 		{
 			if (particle)
 			{
-				GameObject newParticle = ((GameObject)Instantiate (particle, transform.position + Vector3.back, Quaternion.identity));
+				GameObject newParticle = Instantiate (particle, transform.position + Vector3.back, Quaternion.identity);
 				newParticle.transform.parent = Camera.main.transform;
 			}
 			currentCount += i;

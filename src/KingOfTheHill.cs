@@ -76,7 +76,7 @@ public class KingOfTheHill : MonoBehaviour {
 							spawnedMover.playerNum = x;
 							spawnedMover.MoveSpriteInZ(x / 50f);
 							
-							((GameObject)Instantiate(respawnAnimation, spawns[randomSpawn].transform.position, Quaternion.identity)).GetComponent<SpriteRenderer>().color = gameManager.GetComponent<CostumesManager>().GetColor(x);
+							Instantiate(respawnAnimation, spawns[randomSpawn].transform.position, Quaternion.identity).GetComponent<SpriteRenderer>().color = gameManager.GetComponent<CostumesManager>().GetColor(x);
 							
 							// Buffered so clients joining later also learn the player number.
 							spawnedMover.photonView.RPC("SyncPlayerNum", PhotonTargets.OthersBuffered, x, true);
@@ -89,7 +89,7 @@ public class KingOfTheHill : MonoBehaviour {
 							}
 						}
 					} else {
-						spawnedPlayer = Instantiate(playerSpawner.playerObject, spawns[randomSpawn].transform.position, Quaternion.identity) as GameObject;
+						spawnedPlayer = Instantiate(playerSpawner.playerObject, spawns[randomSpawn].transform.position, Quaternion.identity);
 						if(powerupsController.Inversed()){
 							spawnedPlayer.GetComponent<PlayerInput>().ShakeControls();
 						} else{
@@ -99,7 +99,7 @@ public class KingOfTheHill : MonoBehaviour {
 						spawnedMover.playerNum = x;
 						spawnedMover.MoveSpriteInZ(x / 50f);
 						
-						((GameObject)Instantiate(respawnAnimation, spawns[randomSpawn].transform.position, Quaternion.identity)).GetComponent<SpriteRenderer>().color = gameManager.GetComponent<CostumesManager>().GetColor(x);
+						Instantiate(respawnAnimation, spawns[randomSpawn].transform.position, Quaternion.identity).GetComponent<SpriteRenderer>().color = gameManager.GetComponent<CostumesManager>().GetColor(x);
 					}
 					
 					gameManager.playersAlive[x] = true;

@@ -183,7 +183,7 @@ public static class SaveManager
 		GameObject indicatorObject;
 		if (prefab != null)
 		{
-			indicatorObject = (GameObject)UnityEngine.Object.Instantiate(prefab);
+			indicatorObject = UnityEngine.Object.Instantiate(prefab);
 			indicator = indicatorObject.GetComponent<SaveIndicator>();
 		}
 		else
