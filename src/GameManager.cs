@@ -710,7 +710,7 @@ public class GameManager : Photon.MonoBehaviour {
             return UnityEngine.Random.Range(randomArenaRangeLow, randomArenaRangeHigh + 1);
         }
 
-        if (gameMode == 4 && levelCount == lastLevel && levelCount > 1) {
+        if (gameMode == (int)gameModes.RunTeam && levelCount == lastLevel && levelCount > 1) {
             int totalScoreEnemies = 0;
             int localPlayerNum = InputParser.GetGamePad() == -1 ? 0 : InputParser.GetGamePad();
             for (int i = 0; i < 9; i++) {
@@ -1156,7 +1156,7 @@ public class GameManager : Photon.MonoBehaviour {
     }
 
     public bool IsItCMaster() {
-        return gameMode == 4;
+        return gameMode == (int)gameModes.RunTeam;
     }
 
     public bool IsItTheLastLevel() {

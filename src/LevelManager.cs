@@ -84,7 +84,7 @@ public class LevelManager : MonoBehaviour
     }
     // Online play and game mode 4 always scroll at onlineScrollSpeed; forceSuddenDeath keeps
     // LateUpdate scrolling even with several players.
-    if (NetworkManager.instance != null || GameManager.instance.gameMode == 4)
+    if (NetworkManager.instance != null || GameManager.instance.gameMode == (int) gameModes.RunTeam)
     {
       this.suddenDeathSpeed = this.onlineScrollSpeed;
       this.forceSuddenDeath = true;
