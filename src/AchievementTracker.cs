@@ -25,17 +25,17 @@ public static class AchievementTracker {
 			viewer = GameManager.instance.GetComponent<AchievementViewer>();
 
 			if(viewer != null) {
-				bool[] tempBool = SaveManager.LoadBoolArray("Achievements");
+				bool[] savedFlags = SaveManager.LoadBoolArray("Achievements");
 
 				// Saved flags are used by index only when their count matches the viewer's list
 				// exactly, so a reordered or resized list falls to the else branch.
-				if(VerifyAchievements(tempBool)) {
+				if(VerifyAchievements(savedFlags)) {
 					String tempString = "";
 
 					achievements = new AchievementData[viewer.achievements.Length];
 					for(int i = 0; i < viewer.achievements.Length; i++) {
-						achievements[i] = new AchievementData(viewer.achievements[i].key, viewer.achievements[i].checkStat, tempBool[i], viewer.achievements[i].add);
-						tempString += viewer.achievements[i].key + ": " + tempBool[i].ToString() + ", ";
+						achievements[i] = new AchievementData(viewer.achievements[i].key, viewer.achievements[i].checkStat, savedFlags[i], viewer.achievements[i].add);
+						tempString += viewer.achievements[i].key + ": " + savedFlags[i].ToString() + ", ";
 					}
 
 					CheckAllAchievements();
@@ -47,9 +47,9 @@ public static class AchievementTracker {
 
 					// A shorter or longer saved array keeps its flags up to the shorter length;
 					// entries past it start incomplete. An empty array leaves everything false.
-					if(tempBool.Length > 0) { // this will trigger on a new save file from 2.2
-						for(int i = 0; i < Mathf.Min(achievements.Length, tempBool.Length); i++) {
-							achievements[i].isComplete = tempBool[i];
+					if(savedFlags.Length > 0) { // this will trigger on a new save file from 2.2
+						for(int i = 0; i < Mathf.Min(achievements.Length, savedFlags.Length); i++) {
+							achievements[i].isComplete = savedFlags[i];
 						}
 					}
 
@@ -149,17 +149,17 @@ public static class AchievementTracker {
 	/// same stat twice appears twice.
 	/// </summary>
 	public static int[] GetWatchers(string tarKey) {
-		List<int> arr = new List<int> ();
+		List<int> watchers = new List<int> ();
 
 		for(int i = 0; i < achievements.Length; i++) {
 			for(int j = 0; j < achievements[i].checkStat.Length; j++) {
 				if(achievements[i].checkStat[j].key == tarKey) {
-					arr.Add (i);
+					watchers.Add (i);
 				}
 			}
 		}
 
-		return arr.Count > 0 ? arr.ToArray() : new int[0];
+		return watchers.Count > 0 ? watchers.ToArray() : new int[0];
 	}
 
 	/// <summary>
@@ -247,8 +247,8 @@ public static class AchievementTracker {
 		}
 	}
 
-	private static bool VerifyAchievements(bool[] tempData) {
-		if(viewer.achievements.Length == tempData.Length) {
+	private static bool VerifyAchievements(bool[] savedFlags) {
+		if(viewer.achievements.Length == savedFlags.Length) {
 			return true;
 		}
 

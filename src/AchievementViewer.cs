@@ -143,17 +143,17 @@ public class AchievementViewer : MonoBehaviour {
 			}
 
 			// Unlock keys are split on '_'; the first part selects character or art, the second
-			// names the costume and icon. A key without '_' fails at tempStr[1].
-			string[] tempStr = achievements [~index].unlocks [0].Split ('_');
+			// names the costume and icon. A key without '_' fails at unlockParts[1].
+			string[] unlockParts = achievements [~index].unlocks [0].Split ('_');
 			CostumesManager tempCostMan = GetComponent<CostumesManager> ();
 
-			if (tempStr [0] == "CHAR" && tempCostMan.GetCostume (tempStr [1]).character) {
-				SoundManager.PlayVoice ("Select", false, 0, 2, tempStr [1]);
+			if (unlockParts [0] == "CHAR" && tempCostMan.GetCostume (unlockParts [1]).character) {
+				SoundManager.PlayVoice ("Select", false, 0, 2, unlockParts [1]);
 			}
 
 			foreach(SpriteRenderer currRenderer in currDisplay.GetComponentsInChildren<SpriteRenderer>()) {
 				if(currRenderer.name == "AchievementIcon") {
-					Sprite sprite = Resources.Load<Sprite>("Achievements/Icons/Unlock_" + tempStr[1]);
+					Sprite sprite = Resources.Load<Sprite>("Achievements/Icons/Unlock_" + unlockParts[1]);
 
 					if(sprite != null) {
 						currRenderer.sprite = sprite;
@@ -163,8 +163,8 @@ public class AchievementViewer : MonoBehaviour {
 
 			foreach(LocalizedText currLocText in currDisplay.GetComponentsInChildren<LocalizedText>()) {
 				if(currLocText.name == "AchievementName") {
-					if (tempStr [0] == "CHAR") {
-						currLocText.Write (tempCostMan.GetCostumeName (tempStr [1]));
+					if (unlockParts [0] == "CHAR") {
+						currLocText.Write (tempCostMan.GetCostumeName (unlockParts [1]));
 					} else {
 						currLocText.Write ("art");
 					}

@@ -69,9 +69,9 @@ public class DebugMode : MonoBehaviour {
 						GetComponent<LevelManager>().lockCamera = !GetComponent<LevelManager>().lockCamera;
 						break;
 					case 3:
-						Object[] gos = FindObjectsOfType(typeof(Platform));
-						for(int i = 0; i < gos.Length; i++) {
-							((Platform) gos[i]).ChangeColored(true);
+						Object[] platforms = FindObjectsOfType(typeof(Platform));
+						for(int i = 0; i < platforms.Length; i++) {
+							((Platform) platforms[i]).ChangeColored(true);
 						}
 						break;
 					case 4:

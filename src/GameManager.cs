@@ -243,8 +243,8 @@ public class GameManager : Photon.MonoBehaviour {
                     if ( timeOverride ) {
                         timeOverride.blocked = false;
                     }
-                    foreach ( MovementController player2 in FindObjectsOfType<MovementController>() ) {
-                        player2.Kill( player2.transform.position, 0f, false, false, false, false, false );
+                    foreach ( MovementController movementController in FindObjectsOfType<MovementController>() ) {
+                        movementController.Kill( movementController.transform.position, 0f, false, false, false, false, false );
                     }
                 }
             }
