@@ -33,7 +33,7 @@ public class Challenge : MonoBehaviour {
 		// An out-of-range difficulty is replaced by a random one in 0..3, because it indexes
 		// difficultyColors and the three medal slots are tinted from it.
 		if(difficulty < 0 || difficulty > 3){
-			difficulty = (int) UnityEngine.Random.Range(0, 4);
+			difficulty = UnityEngine.Random.Range(0, 4);
 		}
 		if(!initialized){
 			SetUnlocked(unlocked);
@@ -155,7 +155,7 @@ public class Challenge : MonoBehaviour {
 	
 	void SetColor(){
 		if(difficulty < 0 || difficulty > 3){
-			difficulty = (int) UnityEngine.Random.Range(0, 4);
+			difficulty = UnityEngine.Random.Range(0, 4);
 		}
 		// Requires a ChallengeDisplay in the scene with at least four difficultyColors.
 		Color color = FindObjectOfType<ChallengeDisplay>().difficultyColors[difficulty];
