@@ -33,7 +33,7 @@ public class ChallengeManager : MonoBehaviour {
 	void Update() {
 		// Dividing by timeScale counts real time while the game is slowed; below 0.01 the timer
 		// pauses, which avoids division by zero.
-		if (initialized && state == 2 && Time.timeScale > 0.01f) {
+		if (initialized && state == ChallengeState.Active && Time.timeScale > 0.01f) {
 			timer += Time.deltaTime / Time.timeScale;
 			// Capped at 599 so the m:ss display stays within 9:59.
 			if(timer > 599) {
@@ -41,7 +41,7 @@ public class ChallengeManager : MonoBehaviour {
 			}
 		}
 
-		if (textMesh != null && state == 2) {
+		if (textMesh != null && state == ChallengeState.Active) {
 			string seconds = "" + Mathf.FloorToInt(timer % 60);
 			if(seconds.Length == 1) {
 				seconds = "0" + seconds;
@@ -61,7 +61,7 @@ public class ChallengeManager : MonoBehaviour {
 
 			if (Application.loadedLevelName.ToLower () == targetScene.ToLower ()) {
 				if (state == 0) {
-					state = 1;
+					state = ChallengeState.Resetting;
 
 					if (textMesh != null && Camera.main != null) {
 						transform.parent = Camera.main.transform;
