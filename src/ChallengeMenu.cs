@@ -955,8 +955,8 @@ public class ChallengeMenu : MonoBehaviour
         {
             return false;
         }
-        bool stuff = LoadProgress();
-        if (stuff)
+        bool loaded = LoadProgress();
+        if (loaded)
         {
             if (!isSpace)
             {
@@ -1016,7 +1016,7 @@ public class ChallengeMenu : MonoBehaviour
                 }
             }
         }
-        return stuff;
+        return loaded;
     }
 
     /// <summary>
@@ -1414,49 +1414,49 @@ public class ChallengeMenu : MonoBehaviour
     /// </summary>
     private void SetMusic(Vector2 coord)
     {
-        string temp;
+        string song;
         if (!isSpace)
         {
             if (coord.x < 0)
             {
-                temp = "SaturaChill";
+                song = "SaturaChill";
             }
             else if (coord.x < gridSize / 2)
             {
                 if (coord.y < gridSize / 2)
                 {
-                    temp = "ForestChill";
+                    song = "ForestChill";
                 }
                 else
                 {
-                    temp = "PrisonChill";
+                    song = "PrisonChill";
                 }
             }
             else
             {
                 if (coord.y < gridSize / 2)
                 {
-                    temp = "IslandChill";
+                    song = "IslandChill";
                 }
                 else
                 {
-                    temp = "NightmareChill";
+                    song = "NightmareChill";
                 }
             }
         }
         else
         {
-            temp = "SpaceChill";
+            song = "SpaceChill";
         }
-        if (MusicManager.GetWhatIsPlaying() != temp)
+        if (MusicManager.GetWhatIsPlaying() != song)
         {
             if (MusicManager.GetWhatIsPlaying().Contains("Chill"))
             {
-                MusicManager.Play(temp, true, moveCooldown);
+                MusicManager.Play(song, true, moveCooldown);
             }
             else
             {
-                MusicManager.Play(temp, true, 0.0f);
+                MusicManager.Play(song, true, 0.0f);
             }
         }
     }
