@@ -769,7 +769,7 @@ public class LocalizationDictionary
 			// A non-letter first character leaves index at 0. Uses original[0], so Translate must
 			// have already checked that the string is not empty.
 			char firstLetter = char.ToUpper(original[0]);
-			indexString += (firstLetter >= 65 && firstLetter <= 90 ? firstLetter : '0').ToString();
+			indexString += (firstLetter >= 'A' && firstLetter <= 'Z' ? firstLetter : '0').ToString();
 			// Slots 1 to 26 are the letters A to Z; any other first character stays at index 0.
 			for (int i = 1; i <= 26; i++)
 			{
