@@ -31,7 +31,7 @@ public class MenuObjectRunbow : MenuObject
 			{
 				this.gameManager.gameMode = gameMode;
 			}
-			if (gameMode == 4)
+			if (gameMode == (int)gameModes.RunTeam)
 			{
 				GameManager.SetPadCam(true);
 			}
@@ -40,22 +40,22 @@ public class MenuObjectRunbow : MenuObject
 			if (NetworkManager.instance && PhotonNetwork.isMasterClient && UnityEngine.Object.FindObjectOfType<CharacterSelect>())
 			{
 				PhotonView photonView = PhotonView.Get(GameObject.Find("_GameManager"));
-				CharacterSelect[] array = UnityEngine.Object.FindObjectsOfType<CharacterSelect>();
-				foreach (CharacterSelect characterSelect in array)
+				CharacterSelect[] characterSelects = UnityEngine.Object.FindObjectsOfType<CharacterSelect>();
+				foreach (CharacterSelect characterSelect in characterSelects)
 				{
 					// Any state past inactive counts as ready. Unready slots are removed from the
 					// lists on all clients, so stale players do not stay in.
-					bool flag = characterSelect.state > CharacterSelectStates.inactive;
+					bool ready = characterSelect.state > CharacterSelectStates.inactive;
 					photonView.RPC("SetReadyPlayers", PhotonTargets.MasterClient, new object[]
 					{
 						characterSelect.playerNum,
-						flag
+						ready
 					});
-					if (flag)
+					if (ready)
 					{
 						Debug.Log("Calling AddPlayerToLists with parameters: " + characterSelect.playerNum + ", 0, " + NetworkManager.playersControl[characterSelect.playerNum] + "; from MOR.Activate");
 					}
-					if (flag)
+					if (ready)
 					{
 						NetworkManager.instance.photonView.RPC("AddPlayerToLists", PhotonTargets.All, new object[]
 						{
