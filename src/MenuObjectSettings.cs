@@ -9,7 +9,7 @@ public partial class MenuObjectSettings : MenuObject
 	/// </summary>
 	protected override void AtStart()
 	{
-		MenuObjectSettings.difficulty = ((GameManager.instance.gameMode != 4) ? this.defaultDifficulty : this.defaultDifficultyCM);
+		MenuObjectSettings.difficulty = ((GameManager.instance.gameMode != (int)gameModes.RunTeam) ? this.defaultDifficulty : this.defaultDifficultyCM);
 		MenuObjectSettings.rounds = ((GameManager.instance.gameMode != 2) ? this.defaultRounds : 5);
 		MenuObjectSettings.music = this.defaultMusic;
 		MenuObjectSettings.powerups = this.defaultPowerups;
@@ -38,7 +38,7 @@ public partial class MenuObjectSettings : MenuObject
 			// the local GameManager.
 			if (this.backToDefault)
 			{
-				MenuObjectSettings.difficulty = ((GameManager.instance.gameMode != 4) ? this.defaultDifficulty : this.defaultDifficultyCM);
+				MenuObjectSettings.difficulty = ((GameManager.instance.gameMode != (int)gameModes.RunTeam) ? this.defaultDifficulty : this.defaultDifficultyCM);
 				MenuObjectSettings.rounds = ((GameManager.instance.gameMode != 2) ? this.defaultRounds : 5);
 				MenuObjectSettings.music = this.defaultMusic;
 				MenuObjectSettings.powerups = this.defaultPowerups;
@@ -101,7 +101,6 @@ public partial class MenuObjectSettings : MenuObject
 	protected override void Left()
 	{
 		bool updateOthers = false;
-		int num;
 		switch (this.setThis)
 		{
 		case MenuObjectSettings.Settings.difficulty:
@@ -132,7 +131,7 @@ public partial class MenuObjectSettings : MenuObject
 			// Skips locked songs. If no song were unlocked, this loop would never end.
 			do
 			{
-				if (MenuObjectSettings.music != (LevelSongs)0)
+				if (MenuObjectSettings.music != LevelSongs.MainMenuLoop)
 				{
 					MenuObjectSettings.music--;
 				}
@@ -295,8 +294,7 @@ public partial class MenuObjectSettings : MenuObject
 		case MenuObjectSettings.Settings.controls:
 			if (!MenuObjectSettings.controlsType)
 			{
-				num = MenuObjectSettings.controlsPlayer;
-				MenuObjectSettings.controlsPlayer = num - 1;
+				MenuObjectSettings.controlsPlayer--;
 				if (MenuObjectSettings.controlsPlayer == -1)
 				{
 					MenuObjectSettings.controlsPlayer = 8;
@@ -321,7 +319,6 @@ public partial class MenuObjectSettings : MenuObject
 	protected override void Right()
 	{
 		bool updateOthers = false;
-		int num;
 		switch (this.setThis)
 		{
 		case MenuObjectSettings.Settings.difficulty:
@@ -505,8 +502,7 @@ public partial class MenuObjectSettings : MenuObject
 			// flip.
 			if (MenuObjectSettings.controlsType)
 			{
-				num = MenuObjectSettings.controlsPlayer;
-				MenuObjectSettings.controlsPlayer = num + 1;
+				MenuObjectSettings.controlsPlayer++;
 				if (MenuObjectSettings.controlsPlayer == 9)
 				{
 					MenuObjectSettings.controlsPlayer = 0;
@@ -538,7 +534,7 @@ public partial class MenuObjectSettings : MenuObject
 		{
 			do
 			{
-				if (MenuObjectSettings.music != (LevelSongs)0)
+				if (MenuObjectSettings.music != LevelSongs.MainMenuLoop)
 				{
 					MenuObjectSettings.music--;
 				}
