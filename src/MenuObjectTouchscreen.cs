@@ -9,10 +9,9 @@ public class MenuObjectTouchscreen : MonoBehaviour
 	{
 		// Only the volume slider and the gallery screens cache a component, so Touched on those
 		// screens needs the matching component on menuObject.
-		MenuObjectTouchScenes menuObjectTouchScenes = this.screen;
-		if (menuObjectTouchScenes != MenuObjectTouchScenes.VolumeSlider)
+		if (this.screen != MenuObjectTouchScenes.VolumeSlider)
 		{
-			switch (menuObjectTouchScenes)
+			switch (this.screen)
 			{
 			case MenuObjectTouchScenes.GalleryBack:
 			case MenuObjectTouchScenes.GalleryRecords:
