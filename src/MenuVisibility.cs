@@ -77,12 +77,12 @@ public class MenuVisibility : MonoBehaviour
 
 		if (movieName != "")
 		{
-			AudioSource a = GetComponent<AudioSource>();
-			if (!a)
+			AudioSource audioSource = GetComponent<AudioSource>();
+			if (!audioSource)
 			{
-				a = gameObject.AddComponent<AudioSource>();
+				audioSource = gameObject.AddComponent<AudioSource>();
 			}
-			a.spatialBlend = 0;
+			audioSource.spatialBlend = 0;
 		}
 
 		// Volume rules need a MenuObjectSettings on the watched object; without one the threshold
@@ -228,7 +228,7 @@ public class MenuVisibility : MonoBehaviour
 			{
 				// Spawned 2 units toward the camera on z so the particles draw in front of the
 				// item.
-				particles = (GameObject)Instantiate(particlesObject, transform.position + new Vector3(0,0,-2), transform.rotation);
+				particles = Instantiate(particlesObject, transform.position + new Vector3(0,0,-2), transform.rotation);
 			}
 			
 			if (changesColour && sprite)
@@ -293,15 +293,15 @@ public class MenuVisibility : MonoBehaviour
 		}
 		if (visibleInGameModes != null && visibleInGameModes.Length > 0)
 		{
-			bool f = false;
+			bool inGameMode = false;
 			foreach (int m in visibleInGameModes)
 			{
 				if (m == gameManager.gameMode)
 				{
-					f = true;
+					inGameMode = true;
 				}
 			}
-			on &= f;
+			on &= inGameMode;
 		}
 		
 		if (hideWithDlc != DownloadableContent.none && UnlockTracker.dlcs.Contains(hideWithDlc))
