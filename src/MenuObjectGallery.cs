@@ -103,7 +103,7 @@ public class MenuObjectGallery : MenuObject {
 
 			// Spawned far below the view at y -100. Music is muted for the playback and restored
 			// from preAnimaticVol when it is destroyed.
-			animatic = (GameObject)Instantiate (Resources.Load<GameObject>("Gallery/Animatics/"+galleryItemName[1]), new Vector3(0, -100, -6.5f), Quaternion.identity);
+			animatic = Instantiate (Resources.Load<GameObject>("Gallery/Animatics/"+galleryItemName[1]), new Vector3(0, -100, -6.5f), Quaternion.identity);
 			preAnimaticVol = MusicManager.GetVolume();
 			MusicManager.SetVolume(0);
 

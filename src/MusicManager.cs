@@ -113,7 +113,7 @@ public static class MusicManager {
 	}
 
 	private static MusicPlayer InitPlayer() {
-		GameObject playerObject = (GameObject) MonoBehaviour.Instantiate(Resources.Load<GameObject> ("Music/_MusicPlayer"));
+		GameObject playerObject = MonoBehaviour.Instantiate(Resources.Load<GameObject> ("Music/_MusicPlayer"));
 		MonoBehaviour.DontDestroyOnLoad(playerObject);
 		return playerObject.GetComponent<MusicPlayer>();
 	}
