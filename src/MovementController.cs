@@ -299,15 +299,15 @@ public class MovementController : Photon.MonoBehaviour {
                     // Boost speed ramps in and out over the first and last boostSmooth fraction of
                     // the boost, and sits at full speed in between. boostSmooth is clamped to 0 to
                     // 0.5 so the two ramps cannot overlap past the midpoint. For example, with
-                    // boostSmooth 0.25 and a 0.5 s boost, at 0.05 s half = 0.1 and
+                    // boostSmooth 0.25 and a 0.5 s boost, at 0.05 s progress = 0.1 and
                     // SmoothStep(0.1/0.25 = 0.4) is about 0.35. From 0.125 s to 0.375 s the speed
                     // factor is 1.
                     if (boostSmooth != 0)
                     {
-                        float half = (initBoostTime - boostTime) / (initBoostTime);
+                        float progress = (initBoostTime - boostTime) / (initBoostTime);
                         boostSmooth = Mathf.Clamp(boostSmooth, 0, 0.5f);
 
-                        speed = Mathf.Min(Mathf.SmoothStep(0, 1, half / (boostSmooth)), Mathf.SmoothStep(0, 1, (1 - half) / boostSmooth));
+                        speed = Mathf.Min(Mathf.SmoothStep(0, 1, progress / (boostSmooth)), Mathf.SmoothStep(0, 1, (1 - progress) / boostSmooth));
                     }
 
                     // A mostly horizontal boost follows the ground tangent. The tangent
@@ -1957,14 +1957,14 @@ public class MovementController : Photon.MonoBehaviour {
                     usePos.z -= 6;
 
                     GameObject[] depGOs = new GameObject[2] { (GameObject)Instantiate(deathParticles1, usePos, Quaternion.identity), (GameObject)Instantiate(deathParticles2, usePos, Quaternion.identity) };
-                    GameObject gameManager = this.gameManager.gameObject;
+                    GameObject gameManagerObject = gameManager.gameObject;
                     foreach(GameObject dgo in depGOs)
                     {
                         dgo.transform.Rotate(Vector3.right, 270);
                         dgo.transform.Rotate(Vector3.up, angleOfEffect);
                         dgo.transform.parent = screenCam;
                         dgo.GetComponent<ParticleSystem>().Stop();
-                        dgo.GetComponent<ParticleSystem>().startColor = gameManager.GetComponent<CostumesManager>().GetColor(playerNum);
+                        dgo.GetComponent<ParticleSystem>().startColor = gameManagerObject.GetComponent<CostumesManager>().GetColor(playerNum);
                     }
                 
                 
@@ -2461,14 +2461,14 @@ public class MovementController : Photon.MonoBehaviour {
     /// <summary>
     /// Shifts in world z and adds to the current position, so repeated calls accumulate.
     /// </summary>
-    public void MoveSpriteInZ(float num)
+    public void MoveSpriteInZ(float zOffset)
     {
         foreach(MeshRenderer m in GetComponentsInChildren<MeshRenderer>())
         {
             if(m.gameObject.name == "ValSprite" || m.gameObject.name == "HueSprite")
             {
                 m.transform.position = m.transform.position + new Vector3(0
-                  , 0, num);
+                  , 0, zOffset);
             }
         }
     }
@@ -2552,7 +2552,7 @@ public class MovementController : Photon.MonoBehaviour {
             animSetter.MimicryOverride(tempPlayerNum);
         }
         myAnimation = sprite.GetComponent<SkeletonAnimation>();
-        int tempTanumNum = animController.GetInteger("tauntNum");
+        int tauntNum = animController.GetInteger("tauntNum");
         animController = sprite.GetComponent<Animator>();
 
         //initialize costume
@@ -2561,7 +2561,7 @@ public class MovementController : Photon.MonoBehaviour {
         //if taunting, then taunt!
         if(isTaunting)
         {
-            animController.SetInteger("tauntNum", tempTanumNum);
+            animController.SetInteger("tauntNum", tauntNum);
             animController.SetTrigger("taunt");
         }
     }
