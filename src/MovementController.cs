@@ -527,7 +527,7 @@ public class MovementController : Photon.MonoBehaviour {
             {
                 if (myRigidbody.velocity.magnitude < .01f)
                 {
-                    transform.position -= (Vector3)upDir * .05f;
+                    transform.position -= upDir * .05f;
                 }
             }
             UpdateState();
@@ -2355,7 +2355,7 @@ public class MovementController : Photon.MonoBehaviour {
             isBounced = true;
             isGrounded = false;
             animController.SetTrigger("jump");
-            ((SkeletonAnimation)sprite.GetComponent<SkeletonAnimation>()).GetComponent<AnimationSetter>().ForceUpdate();
+            sprite.GetComponent<SkeletonAnimation>().GetComponent<AnimationSetter>().ForceUpdate();
         }
         if (resetAttack)
         {
@@ -2372,7 +2372,7 @@ public class MovementController : Photon.MonoBehaviour {
         isGrounded = false;
         jumpRemaining = true;
         animController.SetTrigger("jump");
-        ((SkeletonAnimation)sprite.GetComponent<SkeletonAnimation>()).GetComponent<AnimationSetter>().ForceUpdate();
+        sprite.GetComponent<SkeletonAnimation>().GetComponent<AnimationSetter>().ForceUpdate();
         if (currPunch != null)
         {
             Destroy(currPunch);
