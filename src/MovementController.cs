@@ -718,7 +718,7 @@ public class MovementController : Photon.MonoBehaviour {
                     if (!outOfScreen)
                     {
                         outOfScreen = true;
-                        cursor = (GameObject)Instantiate(outOfScreenCursor, transform.position - new Vector3(0, 0, 6), transform.rotation);
+                        cursor = Instantiate(outOfScreenCursor, transform.position - new Vector3(0, 0, 6), transform.rotation);
                         cursor.GetComponent<LookAtPlayer>().Initialize(gameObject);
                         cursor.GetComponent<ColoredObject>().Initialize(gameObject);
                         cursor.GetComponent<ColoredObject>().ChangeColor(costumesManager.GetColor(playerNum));
@@ -857,7 +857,7 @@ public class MovementController : Photon.MonoBehaviour {
                         {
                             // Parenting briefly places the dust in the player's rotated frame. It
                             // is then detached so it stays where it was spawned.
-                            GameObject smoke = (GameObject)Instantiate(runningParticles, transform.position + new Vector3(-0.5f * Mathf.Sign(moveDir.x) * (lookingRight ? 1 : -1), -0.25f), Quaternion.identity);
+                            GameObject smoke = Instantiate(runningParticles, transform.position + new Vector3(-0.5f * Mathf.Sign(moveDir.x) * (lookingRight ? 1 : -1), -0.25f), Quaternion.identity);
                             smoke.transform.parent = transform;
                             smoke.transform.localRotation = Quaternion.identity;
                             smoke.transform.localPosition = new Vector3(-0.5f * Mathf.Sign(moveDir.x) * (QuickAngle(Vector3.up, upDir) > 95 ? -1 : 1), -0.25f);
@@ -979,7 +979,7 @@ public class MovementController : Photon.MonoBehaviour {
             }
 
             //create punch object
-            currPunch = (GameObject)Instantiate(punchObj, new Vector3(transform.position.x, transform.position.y, transform.position.z), Quaternion.identity);
+            currPunch = Instantiate(punchObj, new Vector3(transform.position.x, transform.position.y, transform.position.z), Quaternion.identity);
 
             // Attack 3 marks the player airborne at once, so it is not grounded for the checks
             // below.
@@ -1083,7 +1083,7 @@ public class MovementController : Photon.MonoBehaviour {
             }
             else if (NetworkManager.instance != null)
             {
-                GameObject particle = (GameObject)Instantiate(punchObj.GetComponent<Punch>().particle, transform.position - Vector3.forward * 5.5f + Vector3.right * UnityEngine.Random.Range(-.5f,.5f) + Vector3.up * UnityEngine.Random.Range(-.5f, .5f), Quaternion.identity);   
+                GameObject particle = Instantiate(punchObj.GetComponent<Punch>().particle, transform.position - Vector3.forward * 5.5f + Vector3.right * UnityEngine.Random.Range(-.5f,.5f) + Vector3.up * UnityEngine.Random.Range(-.5f, .5f), Quaternion.identity);   
             }
             return true;
         }
@@ -1178,7 +1178,7 @@ public class MovementController : Photon.MonoBehaviour {
         if (Mathf.Abs(newBoostDir.y) < 0.1f)
         {
             //too flat
-            GameObject smoke = (GameObject)Instantiate(runningParticles, transform.position + new Vector3((lookingRight ? 1 : -1) * -1.5f, 1.2f), Quaternion.identity);
+            GameObject smoke = Instantiate(runningParticles, transform.position + new Vector3((lookingRight ? 1 : -1) * -1.5f, 1.2f), Quaternion.identity);
             smoke.transform.parent = transform;
             smoke.transform.localRotation = Quaternion.identity;
             smoke.transform.localPosition = new Vector3(-1.5f * (lookingRight ? 1 : -1), 0.75f);
@@ -1197,7 +1197,7 @@ public class MovementController : Photon.MonoBehaviour {
             Destroy(ps.gameObject);
         }
 
-        GameObject p = (GameObject)Instantiate(boostParticles, transform.position + -Vector3.forward * 4.9f + upDir * 0.4f, Quaternion.identity);
+        GameObject p = Instantiate(boostParticles, transform.position + -Vector3.forward * 4.9f + upDir * 0.4f, Quaternion.identity);
         p.transform.parent = transform;
         p.transform.localRotation = Quaternion.LookRotation(new Vector3(boostDir.x, boostDir.y, 0) * -1, Vector3.forward);
         currBoost = p;
@@ -1230,7 +1230,7 @@ public class MovementController : Photon.MonoBehaviour {
             hasBoost = false;
 
             PowerupsController powerups = GameObject.Find("_LevelManager").GetComponent<PowerupsController>();
-            GameObject p = (GameObject)Instantiate(gameManager.gameObject.GetComponent<CostumesManager>().GetMyTrail(playerNum), transform.position + new Vector3(powerups.runningHorizontalOffset, powerups.runningVerticalOffset, 0), Quaternion.identity);
+            GameObject p = Instantiate(gameManager.gameObject.GetComponent<CostumesManager>().GetMyTrail(playerNum), transform.position + new Vector3(powerups.runningHorizontalOffset, powerups.runningVerticalOffset, 0), Quaternion.identity);
             p.transform.parent = transform;
             p.GetComponent<ParticleDeath>().Initialize(boostTime, true);
         }
@@ -1479,7 +1479,7 @@ public class MovementController : Photon.MonoBehaviour {
                                 {
                                     //Create particle effect
 
-                                    GameObject particles = (GameObject)Instantiate(landingParticles, landHit.point - Vector3.forward * 5.6f, Quaternion.LookRotation(Vector3.forward, landHit.normal));
+                                    GameObject particles = Instantiate(landingParticles, landHit.point - Vector3.forward * 5.6f, Quaternion.LookRotation(Vector3.forward, landHit.normal));
                                 }
 
                                 // Landings that are nearly flush (under 10 degrees) zero vertical
@@ -1838,7 +1838,7 @@ public class MovementController : Photon.MonoBehaviour {
         {
             dying = true;
 
-            GameObject spawnedGhost = (GameObject)Instantiate(ghost, transform.position, transform.rotation);
+            GameObject spawnedGhost = Instantiate(ghost, transform.position, transform.rotation);
 
             GameObject currSprite = null;
 
@@ -1956,7 +1956,7 @@ public class MovementController : Photon.MonoBehaviour {
 
                     usePos.z -= 6;
 
-                    GameObject[] depGOs = new GameObject[2] { (GameObject)Instantiate(deathParticles1, usePos, Quaternion.identity), (GameObject)Instantiate(deathParticles2, usePos, Quaternion.identity) };
+                    GameObject[] depGOs = new GameObject[2] { Instantiate(deathParticles1, usePos, Quaternion.identity), Instantiate(deathParticles2, usePos, Quaternion.identity) };
                     GameObject gameManagerObject = gameManager.gameObject;
                     foreach(GameObject dgo in depGOs)
                     {
@@ -2168,7 +2168,7 @@ public class MovementController : Photon.MonoBehaviour {
                     if (!outOfScreen)
                     {
                         outOfScreen = true;
-                        cursor = (GameObject)Instantiate(outOfScreenCursor, transform.position - new Vector3(0, 0, 6), transform.rotation);
+                        cursor = Instantiate(outOfScreenCursor, transform.position - new Vector3(0, 0, 6), transform.rotation);
                         cursor.GetComponent<LookAtPlayer>().Initialize(gameObject);
                         cursor.GetComponent<ColoredObject>().Initialize(gameObject);
                         cursor.GetComponent<ColoredObject>().ChangeColor(costumesManager.GetColor(playerNum));
@@ -2322,7 +2322,7 @@ public class MovementController : Photon.MonoBehaviour {
 
         if (poof && FindObjectOfType<KingOfTheHill>())
         {
-            GameObject respawn = (GameObject)Instantiate(FindObjectOfType<KingOfTheHill>().respawnAnimation, transform.position, Quaternion.identity);
+            GameObject respawn = Instantiate(FindObjectOfType<KingOfTheHill>().respawnAnimation, transform.position, Quaternion.identity);
             if (!costumesManager)
             {
                 costumesManager = GameObject.Find("_GameManager").GetComponent<CostumesManager>();

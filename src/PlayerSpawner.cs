@@ -133,7 +133,7 @@ public class PlayerSpawner : MonoBehaviour {
                             }
                         }
 
-                        GameObject newPlayer = (GameObject)Instantiate(playerObject, spawns[spawnOrder].transform.position, Quaternion.identity);
+                        GameObject newPlayer = Instantiate(playerObject, spawns[spawnOrder].transform.position, Quaternion.identity);
                         MovementController mc = newPlayer.GetComponent<MovementController>();
                         mc.playerNum = i;
                         mc.MoveSpriteInZ(i / 50.0f);

@@ -436,7 +436,7 @@ public class Punch : MonoBehaviour {
 				visualHolder.transform.localPosition = Vector3.zero;
 				visualHolder.transform.localRotation = Quaternion.identity;
 				
-				currVisual = (GameObject)Instantiate(attackType[atkNum].visual, Vector3.zero, Quaternion.identity);
+				currVisual = Instantiate(attackType[atkNum].visual, Vector3.zero, Quaternion.identity);
 				currVisual.transform.parent = visualHolder.transform;
 				// visualOrigin is divided by the holder scale so the offset is in unscaled units.
 				currVisual.transform.localPosition = Vector3.Scale(attackType[atkNum].visualOrigin, new Vector3(1/visualHolder.transform.localScale.x, 1/visualHolder.transform.localScale.y, 1/visualHolder.transform.localScale.z));
@@ -451,7 +451,7 @@ public class Punch : MonoBehaviour {
 				
 				
 			} else {
-				currVisual = (GameObject)Instantiate(groundPoundVOverride, Vector3.zero, Quaternion.identity);
+				currVisual = Instantiate(groundPoundVOverride, Vector3.zero, Quaternion.identity);
 				currVisual.transform.rotation = Quaternion.LookRotation (Vector3.forward, playerController.GetUpDir());
 				currVisual.transform.localPosition = playerController.RelToWorld(groundPoundVOriginOverride) + transform.position;
 				currVisual.transform.localScale = new Vector3(groundPoundVScaleOverride.x, groundPoundVScaleOverride.y, 1);
