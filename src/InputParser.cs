@@ -43,12 +43,12 @@ public static class InputParser
   public static float GetHorizontal(int player, bool overridePause = false, bool noKeyboard = false)
   {
     // The pause flag and overridePause are not consulted here, only in the all-player overloads.
-    return (float) (InputParser.BoolToInt(CustomInput.Get(player, CustomInput.InputIndex.Right, false, noKeyboard)) - InputParser.BoolToInt(CustomInput.Get(player, CustomInput.InputIndex.Left, false, noKeyboard)));
+    return InputParser.BoolToInt(CustomInput.Get(player, CustomInput.InputIndex.Right, false, noKeyboard)) - InputParser.BoolToInt(CustomInput.Get(player, CustomInput.InputIndex.Left, false, noKeyboard));
   }
 
   public static float GetVertical(int player, bool overridePause = false, bool noKeyboard = false)
   {
-    return (float) (InputParser.BoolToInt(CustomInput.Get(player, CustomInput.InputIndex.Up, false, noKeyboard)) - InputParser.BoolToInt(CustomInput.Get(player, CustomInput.InputIndex.Down, false, noKeyboard)));
+    return InputParser.BoolToInt(CustomInput.Get(player, CustomInput.InputIndex.Up, false, noKeyboard)) - InputParser.BoolToInt(CustomInput.Get(player, CustomInput.InputIndex.Down, false, noKeyboard));
   }
 
   public static bool GetJump(int player, bool overridePause = false)
@@ -127,7 +127,7 @@ public static class InputParser
     return CustomInput.GetDown(player, CustomInput.InputIndex.Taunt, true);
   }
 
-  public static bool GetMenuBackUp(int player, bool Taunt = false)
+  public static bool GetMenuBackUp(int player, bool overridePause = false)
   {
     return CustomInput.GetUp(player, CustomInput.InputIndex.Taunt, true);
   }
@@ -341,14 +341,14 @@ public static class InputParser
   public static bool GetTouching(bool overridePause = false)
   {
     // Touch counts only while a "_PadCamera" object exists in the scene.
-    return Input.GetMouseButton(0) && (bool) (UnityEngine.Object) GameObject.Find("_PadCamera");
+    return Input.GetMouseButton(0) && (bool) GameObject.Find("_PadCamera");
   }
 
   public static Vector3 GetTouchPos(bool overridePause = false)
   {
-    GameObject gameObject = GameObject.Find("_PadCamera");
+    GameObject padCamera = GameObject.Find("_PadCamera");
     // Without "_PadCamera" this falls back to (0, 0, -10) instead of a converted mouse position.
-    return (UnityEngine.Object) gameObject != (UnityEngine.Object) null ? gameObject.GetComponent<Camera>().ScreenToWorldPoint(Input.mousePosition) : new Vector3(0.0f, 0.0f, -10f);
+    return padCamera != null ? padCamera.GetComponent<Camera>().ScreenToWorldPoint(Input.mousePosition) : new Vector3(0.0f, 0.0f, -10f);
   }
 
   /// <summary>
