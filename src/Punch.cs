@@ -71,11 +71,11 @@ public class Punch : MonoBehaviour {
 
 	// Use this for initialization
 	private void Start () {
-		GameObject temp = GameObject.Find("_LevelManager");
+		GameObject levelManager = GameObject.Find("_LevelManager");
 		collider = GetComponent<Collider>();
 		rigidbody = GetComponent<Rigidbody>();
-		if (temp) {
-			powerupController = temp.GetComponent<PowerupsController>();
+		if (levelManager) {
+			powerupController = levelManager.GetComponent<PowerupsController>();
 		}
 		// Records where the attacker stood at spawn; super punch knockback later uses this
 		// position rather than the current one.
@@ -369,9 +369,9 @@ public class Punch : MonoBehaviour {
 		if (playerController.IsInvuln()) {
 			return true;
 		}
-		HitPlayer[] tempOther = target.GetComponentsInChildren<HitPlayer>();
-		for (int i = 0; i < tempOther.Length; i++) {
-			HitPlayer checkpointShield = tempOther[i];
+		HitPlayer[] hitPlayers = target.GetComponentsInChildren<HitPlayer>();
+		for (int i = 0; i < hitPlayers.Length; i++) {
+			HitPlayer checkpointShield = hitPlayers[i];
 			if (checkpointShield.isShield && checkpointShield.shieldActive) {
 				// A shield blocks when the direction from the target's centre to the attacker lies
 				// within shieldAngle degrees of the direction to the shield.
