@@ -215,23 +215,23 @@ public class PlayerInput : MonoBehaviour {
 	/// name; if none exist the defaults (no limit, no runner, no shaking) stay.
 	/// </summary>
 	private void CheckChallenges () {
-		GameObject temp = GameObject.Find("JumpLimit");
-		if (temp != null) {
-			jumpLimit = temp.GetComponent<JumpLimit>().jumpLimit;
-			temp = null;
+		GameObject challenge = GameObject.Find("JumpLimit");
+		if (challenge != null) {
+			jumpLimit = challenge.GetComponent<JumpLimit>().jumpLimit;
+			challenge = null;
 		}
-		temp = GameObject.Find("InfiniteRunner");
-		if (temp != null) {
+		challenge = GameObject.Find("InfiniteRunner");
+		if (challenge != null) {
 			// Only the sign of runDir is kept, so walking is forced at full speed to the right (1)
 			// or left (-1); a runDir of 0 gives 0, which leaves normal walking on.
-			infiniteRunner = Mathf.Clamp(temp.GetComponent<InfiniteRunner>().runDir, -1, 1);
-			temp = null;
+			infiniteRunner = Mathf.Clamp(challenge.GetComponent<InfiniteRunner>().runDir, -1, 1);
+			challenge = null;
 		}
-		temp = GameObject.Find("ForceShaken");
-		if (temp != null) {
-			shakenTimes = temp.GetComponent<ForceShaken>().shakenFrequency;
+		challenge = GameObject.Find("ForceShaken");
+		if (challenge != null) {
+			shakenTimes = challenge.GetComponent<ForceShaken>().shakenFrequency;
 			shakenTimer = shakenTimes.x;
-			temp = null;
+			challenge = null;
 		}
 		
 		challengesChecked = true;
