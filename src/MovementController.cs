@@ -299,15 +299,15 @@ public class MovementController : Photon.MonoBehaviour {
                     // Boost speed ramps in and out over the first and last boostSmooth fraction of
                     // the boost, and sits at full speed in between. boostSmooth is clamped to 0 to
                     // 0.5 so the two ramps cannot overlap past the midpoint. For example, with
-                    // boostSmooth 0.25 and a 0.5 s boost, at 0.05 s half = 0.1 and
+                    // boostSmooth 0.25 and a 0.5 s boost, at 0.05 s progress = 0.1 and
                     // SmoothStep(0.1/0.25 = 0.4) is about 0.35. From 0.125 s to 0.375 s the speed
                     // factor is 1.
                     if (boostSmooth != 0)
                     {
-                        float half = (initBoostTime - boostTime) / (initBoostTime);
+                        float progress = (initBoostTime - boostTime) / (initBoostTime);
                         boostSmooth = Mathf.Clamp(boostSmooth, 0, 0.5f);
 
-                        speed = Mathf.Min(Mathf.SmoothStep(0, 1, half / (boostSmooth)), Mathf.SmoothStep(0, 1, (1 - half) / boostSmooth));
+                        speed = Mathf.Min(Mathf.SmoothStep(0, 1, progress / (boostSmooth)), Mathf.SmoothStep(0, 1, (1 - progress) / boostSmooth));
                     }
 
                     // A mostly horizontal boost follows the ground tangent. The tangent
@@ -527,7 +527,7 @@ public class MovementController : Photon.MonoBehaviour {
             {
                 if (myRigidbody.velocity.magnitude < .01f)
                 {
-                    transform.position -= (Vector3)upDir * .05f;
+                    transform.position -= upDir * .05f;
                 }
             }
             UpdateState();
@@ -718,7 +718,7 @@ public class MovementController : Photon.MonoBehaviour {
                     if (!outOfScreen)
                     {
                         outOfScreen = true;
-                        cursor = (GameObject)Instantiate(outOfScreenCursor, transform.position - new Vector3(0, 0, 6), transform.rotation);
+                        cursor = Instantiate(outOfScreenCursor, transform.position - new Vector3(0, 0, 6), transform.rotation);
                         cursor.GetComponent<LookAtPlayer>().Initialize(gameObject);
                         cursor.GetComponent<ColoredObject>().Initialize(gameObject);
                         cursor.GetComponent<ColoredObject>().ChangeColor(costumesManager.GetColor(playerNum));
@@ -857,7 +857,7 @@ public class MovementController : Photon.MonoBehaviour {
                         {
                             // Parenting briefly places the dust in the player's rotated frame. It
                             // is then detached so it stays where it was spawned.
-                            GameObject smoke = (GameObject)Instantiate(runningParticles, transform.position + new Vector3(-0.5f * Mathf.Sign(moveDir.x) * (lookingRight ? 1 : -1), -0.25f), Quaternion.identity);
+                            GameObject smoke = Instantiate(runningParticles, transform.position + new Vector3(-0.5f * Mathf.Sign(moveDir.x) * (lookingRight ? 1 : -1), -0.25f), Quaternion.identity);
                             smoke.transform.parent = transform;
                             smoke.transform.localRotation = Quaternion.identity;
                             smoke.transform.localPosition = new Vector3(-0.5f * Mathf.Sign(moveDir.x) * (QuickAngle(Vector3.up, upDir) > 95 ? -1 : 1), -0.25f);
@@ -979,7 +979,7 @@ public class MovementController : Photon.MonoBehaviour {
             }
 
             //create punch object
-            currPunch = (GameObject)Instantiate(punchObj, new Vector3(transform.position.x, transform.position.y, transform.position.z), Quaternion.identity);
+            currPunch = Instantiate(punchObj, new Vector3(transform.position.x, transform.position.y, transform.position.z), Quaternion.identity);
 
             // Attack 3 marks the player airborne at once, so it is not grounded for the checks
             // below.
@@ -1083,7 +1083,7 @@ public class MovementController : Photon.MonoBehaviour {
             }
             else if (NetworkManager.instance != null)
             {
-                GameObject particle = (GameObject)Instantiate(punchObj.GetComponent<Punch>().particle, transform.position - Vector3.forward * 5.5f + Vector3.right * UnityEngine.Random.Range(-.5f,.5f) + Vector3.up * UnityEngine.Random.Range(-.5f, .5f), Quaternion.identity);   
+                GameObject particle = Instantiate(punchObj.GetComponent<Punch>().particle, transform.position - Vector3.forward * 5.5f + Vector3.right * UnityEngine.Random.Range(-.5f,.5f) + Vector3.up * UnityEngine.Random.Range(-.5f, .5f), Quaternion.identity);   
             }
             return true;
         }
@@ -1178,7 +1178,7 @@ public class MovementController : Photon.MonoBehaviour {
         if (Mathf.Abs(newBoostDir.y) < 0.1f)
         {
             //too flat
-            GameObject smoke = (GameObject)Instantiate(runningParticles, transform.position + new Vector3((lookingRight ? 1 : -1) * -1.5f, 1.2f), Quaternion.identity);
+            GameObject smoke = Instantiate(runningParticles, transform.position + new Vector3((lookingRight ? 1 : -1) * -1.5f, 1.2f), Quaternion.identity);
             smoke.transform.parent = transform;
             smoke.transform.localRotation = Quaternion.identity;
             smoke.transform.localPosition = new Vector3(-1.5f * (lookingRight ? 1 : -1), 0.75f);
@@ -1197,7 +1197,7 @@ public class MovementController : Photon.MonoBehaviour {
             Destroy(ps.gameObject);
         }
 
-        GameObject p = (GameObject)Instantiate(boostParticles, transform.position + -Vector3.forward * 4.9f + upDir * 0.4f, Quaternion.identity);
+        GameObject p = Instantiate(boostParticles, transform.position + -Vector3.forward * 4.9f + upDir * 0.4f, Quaternion.identity);
         p.transform.parent = transform;
         p.transform.localRotation = Quaternion.LookRotation(new Vector3(boostDir.x, boostDir.y, 0) * -1, Vector3.forward);
         currBoost = p;
@@ -1230,7 +1230,7 @@ public class MovementController : Photon.MonoBehaviour {
             hasBoost = false;
 
             PowerupsController powerups = GameObject.Find("_LevelManager").GetComponent<PowerupsController>();
-            GameObject p = (GameObject)Instantiate(gameManager.gameObject.GetComponent<CostumesManager>().GetMyTrail(playerNum), transform.position + new Vector3(powerups.runningHorizontalOffset, powerups.runningVerticalOffset, 0), Quaternion.identity);
+            GameObject p = Instantiate(gameManager.gameObject.GetComponent<CostumesManager>().GetMyTrail(playerNum), transform.position + new Vector3(powerups.runningHorizontalOffset, powerups.runningVerticalOffset, 0), Quaternion.identity);
             p.transform.parent = transform;
             p.GetComponent<ParticleDeath>().Initialize(boostTime, true);
         }
@@ -1479,7 +1479,7 @@ public class MovementController : Photon.MonoBehaviour {
                                 {
                                     //Create particle effect
 
-                                    GameObject particles = (GameObject)Instantiate(landingParticles, landHit.point - Vector3.forward * 5.6f, Quaternion.LookRotation(Vector3.forward, landHit.normal));
+                                    GameObject particles = Instantiate(landingParticles, landHit.point - Vector3.forward * 5.6f, Quaternion.LookRotation(Vector3.forward, landHit.normal));
                                 }
 
                                 // Landings that are nearly flush (under 10 degrees) zero vertical
@@ -1838,7 +1838,7 @@ public class MovementController : Photon.MonoBehaviour {
         {
             dying = true;
 
-            GameObject spawnedGhost = (GameObject)Instantiate(ghost, transform.position, transform.rotation);
+            GameObject spawnedGhost = Instantiate(ghost, transform.position, transform.rotation);
 
             GameObject currSprite = null;
 
@@ -1956,15 +1956,15 @@ public class MovementController : Photon.MonoBehaviour {
 
                     usePos.z -= 6;
 
-                    GameObject[] depGOs = new GameObject[2] { (GameObject)Instantiate(deathParticles1, usePos, Quaternion.identity), (GameObject)Instantiate(deathParticles2, usePos, Quaternion.identity) };
-                    GameObject gameManager = this.gameManager.gameObject;
+                    GameObject[] depGOs = new GameObject[2] { Instantiate(deathParticles1, usePos, Quaternion.identity), Instantiate(deathParticles2, usePos, Quaternion.identity) };
+                    GameObject gameManagerObject = gameManager.gameObject;
                     foreach(GameObject dgo in depGOs)
                     {
                         dgo.transform.Rotate(Vector3.right, 270);
                         dgo.transform.Rotate(Vector3.up, angleOfEffect);
                         dgo.transform.parent = screenCam;
                         dgo.GetComponent<ParticleSystem>().Stop();
-                        dgo.GetComponent<ParticleSystem>().startColor = gameManager.GetComponent<CostumesManager>().GetColor(playerNum);
+                        dgo.GetComponent<ParticleSystem>().startColor = gameManagerObject.GetComponent<CostumesManager>().GetColor(playerNum);
                     }
                 
                 
@@ -2168,7 +2168,7 @@ public class MovementController : Photon.MonoBehaviour {
                     if (!outOfScreen)
                     {
                         outOfScreen = true;
-                        cursor = (GameObject)Instantiate(outOfScreenCursor, transform.position - new Vector3(0, 0, 6), transform.rotation);
+                        cursor = Instantiate(outOfScreenCursor, transform.position - new Vector3(0, 0, 6), transform.rotation);
                         cursor.GetComponent<LookAtPlayer>().Initialize(gameObject);
                         cursor.GetComponent<ColoredObject>().Initialize(gameObject);
                         cursor.GetComponent<ColoredObject>().ChangeColor(costumesManager.GetColor(playerNum));
@@ -2322,7 +2322,7 @@ public class MovementController : Photon.MonoBehaviour {
 
         if (poof && FindObjectOfType<KingOfTheHill>())
         {
-            GameObject respawn = (GameObject)Instantiate(FindObjectOfType<KingOfTheHill>().respawnAnimation, transform.position, Quaternion.identity);
+            GameObject respawn = Instantiate(FindObjectOfType<KingOfTheHill>().respawnAnimation, transform.position, Quaternion.identity);
             if (!costumesManager)
             {
                 costumesManager = GameObject.Find("_GameManager").GetComponent<CostumesManager>();
@@ -2355,7 +2355,7 @@ public class MovementController : Photon.MonoBehaviour {
             isBounced = true;
             isGrounded = false;
             animController.SetTrigger("jump");
-            ((SkeletonAnimation)sprite.GetComponent<SkeletonAnimation>()).GetComponent<AnimationSetter>().ForceUpdate();
+            sprite.GetComponent<SkeletonAnimation>().GetComponent<AnimationSetter>().ForceUpdate();
         }
         if (resetAttack)
         {
@@ -2372,7 +2372,7 @@ public class MovementController : Photon.MonoBehaviour {
         isGrounded = false;
         jumpRemaining = true;
         animController.SetTrigger("jump");
-        ((SkeletonAnimation)sprite.GetComponent<SkeletonAnimation>()).GetComponent<AnimationSetter>().ForceUpdate();
+        sprite.GetComponent<SkeletonAnimation>().GetComponent<AnimationSetter>().ForceUpdate();
         if (currPunch != null)
         {
             Destroy(currPunch);
@@ -2461,14 +2461,14 @@ public class MovementController : Photon.MonoBehaviour {
     /// <summary>
     /// Shifts in world z and adds to the current position, so repeated calls accumulate.
     /// </summary>
-    public void MoveSpriteInZ(float num)
+    public void MoveSpriteInZ(float zOffset)
     {
         foreach(MeshRenderer m in GetComponentsInChildren<MeshRenderer>())
         {
             if(m.gameObject.name == "ValSprite" || m.gameObject.name == "HueSprite")
             {
                 m.transform.position = m.transform.position + new Vector3(0
-                  , 0, num);
+                  , 0, zOffset);
             }
         }
     }
@@ -2552,7 +2552,7 @@ public class MovementController : Photon.MonoBehaviour {
             animSetter.MimicryOverride(tempPlayerNum);
         }
         myAnimation = sprite.GetComponent<SkeletonAnimation>();
-        int tempTanumNum = animController.GetInteger("tauntNum");
+        int tauntNum = animController.GetInteger("tauntNum");
         animController = sprite.GetComponent<Animator>();
 
         //initialize costume
@@ -2561,7 +2561,7 @@ public class MovementController : Photon.MonoBehaviour {
         //if taunting, then taunt!
         if(isTaunting)
         {
-            animController.SetInteger("tauntNum", tempTanumNum);
+            animController.SetInteger("tauntNum", tauntNum);
             animController.SetTrigger("taunt");
         }
     }

@@ -71,11 +71,11 @@ public class Punch : MonoBehaviour {
 
 	// Use this for initialization
 	private void Start () {
-		GameObject temp = GameObject.Find("_LevelManager");
+		GameObject levelManager = GameObject.Find("_LevelManager");
 		collider = GetComponent<Collider>();
 		rigidbody = GetComponent<Rigidbody>();
-		if (temp) {
-			powerupController = temp.GetComponent<PowerupsController>();
+		if (levelManager) {
+			powerupController = levelManager.GetComponent<PowerupsController>();
 		}
 		// Records where the attacker stood at spawn; super punch knockback later uses this
 		// position rather than the current one.
@@ -369,9 +369,9 @@ public class Punch : MonoBehaviour {
 		if (playerController.IsInvuln()) {
 			return true;
 		}
-		HitPlayer[] tempOther = target.GetComponentsInChildren<HitPlayer>();
-		for (int i = 0; i < tempOther.Length; i++) {
-			HitPlayer checkpointShield = tempOther[i];
+		HitPlayer[] hitPlayers = target.GetComponentsInChildren<HitPlayer>();
+		for (int i = 0; i < hitPlayers.Length; i++) {
+			HitPlayer checkpointShield = hitPlayers[i];
 			if (checkpointShield.isShield && checkpointShield.shieldActive) {
 				// A shield blocks when the direction from the target's centre to the attacker lies
 				// within shieldAngle degrees of the direction to the shield.
@@ -436,7 +436,7 @@ public class Punch : MonoBehaviour {
 				visualHolder.transform.localPosition = Vector3.zero;
 				visualHolder.transform.localRotation = Quaternion.identity;
 				
-				currVisual = (GameObject)Instantiate(attackType[atkNum].visual, Vector3.zero, Quaternion.identity);
+				currVisual = Instantiate(attackType[atkNum].visual, Vector3.zero, Quaternion.identity);
 				currVisual.transform.parent = visualHolder.transform;
 				// visualOrigin is divided by the holder scale so the offset is in unscaled units.
 				currVisual.transform.localPosition = Vector3.Scale(attackType[atkNum].visualOrigin, new Vector3(1/visualHolder.transform.localScale.x, 1/visualHolder.transform.localScale.y, 1/visualHolder.transform.localScale.z));
@@ -451,7 +451,7 @@ public class Punch : MonoBehaviour {
 				
 				
 			} else {
-				currVisual = (GameObject)Instantiate(groundPoundVOverride, Vector3.zero, Quaternion.identity);
+				currVisual = Instantiate(groundPoundVOverride, Vector3.zero, Quaternion.identity);
 				currVisual.transform.rotation = Quaternion.LookRotation (Vector3.forward, playerController.GetUpDir());
 				currVisual.transform.localPosition = playerController.RelToWorld(groundPoundVOriginOverride) + transform.position;
 				currVisual.transform.localScale = new Vector3(groundPoundVScaleOverride.x, groundPoundVScaleOverride.y, 1);
