@@ -284,10 +284,10 @@ public class CharacterSelect : MonoBehaviour {
                 break;
 
             case CharacterSelectStates.characterSelect:
-                // prevC becomes the requested costume; prevC2 keeps the costume held now so the
-                // host can free it.
+                // prevC becomes the requested costume; heldCostume keeps the costume held now so
+                // the host can free it.
                 int prevC = currentCostume;
-                int prevC2 = currentCostume;
+                int heldCostume = currentCostume;
                 bool changeHue = true;
                 if (owned) {
                     for (int i = 0; i < controllerAppearance.Length; i++) {
@@ -348,7 +348,7 @@ public class CharacterSelect : MonoBehaviour {
                     waitingForACostume = true;
                     // The current costume is freed before the request, so the host never holds two
                     // looks for this slot at once.
-                    costumesManagerPhotonView.RPC("FreeColor", PhotonTargets.MasterClient, currentColour, prevC2, playerNum);
+                    costumesManagerPhotonView.RPC("FreeColor", PhotonTargets.MasterClient, currentColour, heldCostume, playerNum);
                     RequestColor ( currentColour, prevC, false, changeHue );
                     SetCooldown( countdownTime );
                 }
@@ -376,7 +376,7 @@ public class CharacterSelect : MonoBehaviour {
                         changeHue = true;
                     }
                     waitingForACostume = true;
-                    costumesManagerPhotonView.RPC("FreeColor", PhotonTargets.MasterClient, currentColour, prevC2, playerNum);
+                    costumesManagerPhotonView.RPC("FreeColor", PhotonTargets.MasterClient, currentColour, heldCostume, playerNum);
                     RequestColor ( currentColour, prevC, true, changeHue );
                     SetCooldown( countdownTime );
                 }

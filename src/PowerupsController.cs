@@ -606,11 +606,11 @@ public class PowerupsController: MonoBehaviour
                 // order whatever order FindGameObjectsWithTag returned.
                 for (int i = 0; i < players.Length; i++)
                 {
-                    int val1 = players[i].GetComponent<MovementController>().playerNum;
+                    int playerNumI = players[i].GetComponent<MovementController>().playerNum;
                     for (int j = 0; j < i; j++)
                     {
-                        int val2 = players[j].GetComponent<MovementController>().playerNum;
-                        if (val1 < val2)
+                        int playerNumJ = players[j].GetComponent<MovementController>().playerNum;
+                        if (playerNumI < playerNumJ)
                         {
                             GameObject temp =players[i];
                             players[i] = players[j];
@@ -883,9 +883,9 @@ public class PowerupsController: MonoBehaviour
                 // clears it.
                 if (!inversed && !stopTimeScaling)
                 {
-                    GameObject particles3 = Instantiate(cameraInverseParticleObject, Camera.main.transform.position + new Vector3(0, 0, 1), Quaternion.identity);
+                    GameObject particlesInverse = Instantiate(cameraInverseParticleObject, Camera.main.transform.position + new Vector3(0, 0, 1), Quaternion.identity);
 
-                    particles3.transform.parent = Camera.main.transform;
+                    particlesInverse.transform.parent = Camera.main.transform;
 
 
                     yield return new WaitForSeconds(0.8f);
