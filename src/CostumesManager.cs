@@ -211,7 +211,7 @@ public class CostumesManager : MonoBehaviour
 
 	private void OnLevelWasLoaded(int level)
 	{
-		if ((bool)NetworkManager.instance && NetworkManager.instance.publicGame && (bool)GameManager.instance)
+		if (NetworkManager.instance && NetworkManager.instance.publicGame && GameManager.instance)
 		{
 			GameManager.instance.currentMusic = LevelSongs.MainLoop.ToString();
 		}
@@ -345,9 +345,9 @@ public class CostumesManager : MonoBehaviour
 	{
 		// A closed room means the lobby has already started or timed out, so this client leaves
 		// for the online menu instead of joining the selection.
-		if ((bool)NetworkManager.instance && !PhotonNetwork.room.open)
+		if (NetworkManager.instance && !PhotonNetwork.room.open)
 		{
-			if ((bool)NetworkManager.instance)
+			if (NetworkManager.instance)
 			{
 				MenuObjectRunbow goBackToOnlineMenu = NetworkManager.instance.goBackToOnlineMenu;
 				NetworkManager.instance.Disconnect();
@@ -373,7 +373,7 @@ public class CostumesManager : MonoBehaviour
 		}
 		// The viewID check restricts this to the scene's networked view. Non-master clients reset
 		// their counters and ask the master for the full state.
-		if ((NetworkManager.tryingToConnect || (bool)NetworkManager.instance) && (bool)photonView && photonView.viewID > 900)
+		if ((NetworkManager.tryingToConnect || NetworkManager.instance) && photonView && photonView.viewID > 900)
 		{
 			NetworkManager networkManager = NetworkManager.instance;
 			if (!networkManager && GameObject.Find("_NetworkManager") != null)
@@ -385,7 +385,7 @@ public class CostumesManager : MonoBehaviour
 				selecting = 0;
 				playersReady = 0;
 				photonView.RPC("SendEverything", PhotonTargets.MasterClient);
-				if ((bool)networkManager)
+				if (networkManager)
 				{
 					gameManager.gameMode = networkManager.myGameMode;
 				}
@@ -393,7 +393,7 @@ public class CostumesManager : MonoBehaviour
 			else
 			{
 				GameManager.instance.SendGameMode();
-				if ((bool)networkManager)
+				if (networkManager)
 				{
 					networkManager.Open();
 				}
@@ -409,7 +409,7 @@ public class CostumesManager : MonoBehaviour
 			GameObject passwordObject = GameObject.Find("Password");
 			GameObject timerObject = GameObject.Find("Timer");
 			GameObject waitingObject = GameObject.Find("Waiting");
-			if ((bool)passwordObject && (bool)networkManager)
+			if (passwordObject && networkManager)
 			{
 				if (networkManager.publicGame)
 				{
@@ -420,10 +420,10 @@ public class CostumesManager : MonoBehaviour
 					passwordObject.GetComponent<TextMesh>().text = networkManager.getPassword();
 				}
 			}
-			if ((bool)timerObject)
+			if (timerObject)
 			{
 				onlineTimerText = timerObject.GetComponent<TextMesh>();
-				if ((bool)onlineTimerText)
+				if (onlineTimerText)
 				{
 					foreach (Transform timerChild in onlineTimerText.transform)
 					{
@@ -431,10 +431,10 @@ public class CostumesManager : MonoBehaviour
 					}
 				}
 			}
-			if ((bool)waitingObject)
+			if (waitingObject)
 			{
 				waitingForPlayers = GameObject.Find("Waiting").GetComponent<Renderer>();
-				if ((bool)waitingForPlayers)
+				if (waitingForPlayers)
 				{
 					waitingForPlayers.enabled = false;
 					foreach (Transform waitingChild in waitingForPlayers.transform)
@@ -572,11 +572,11 @@ public class CostumesManager : MonoBehaviour
 			{
 				if (InputParser.GetMenuBackDown() || touchBackStart)
 				{
-					if ((bool)GameObject.Find("HoldB"))
+					if (GameObject.Find("HoldB"))
 					{
 						holdB = GameObject.Find("HoldB").GetComponent<Animator>();
 					}
-					if ((bool)holdB)
+					if (holdB)
 					{
 						holdB.SetBool("holdingB", true);
 					}
@@ -597,7 +597,7 @@ public class CostumesManager : MonoBehaviour
 				}
 				if (InputParser.GetMenuBackUp() || touchBackEnd)
 				{
-					if ((bool)holdB)
+					if (holdB)
 					{
 						holdB.SetBool("holdingB", false);
 					}
@@ -652,7 +652,7 @@ public class CostumesManager : MonoBehaviour
 					CssSelect(notEnoughPlayers);
 				}
 			}
-			else if ((bool)NetworkManager.instance && NetworkManager.instance.publicGame)
+			else if (NetworkManager.instance && NetworkManager.instance.publicGame)
 			{
 				if (startedAsPrivate)
 				{
@@ -674,7 +674,7 @@ public class CostumesManager : MonoBehaviour
 				if (playersInGameCount < minOnlinePlayers || PhotonNetwork.room.playerCount < 2)
 				{
 					onlineTimer = float.PositiveInfinity;
-					if ((bool)waitingForPlayers)
+					if (waitingForPlayers)
 					{
 						waitingForPlayers.enabled = true;
 						foreach (Transform waitingChild in waitingForPlayers.transform)
@@ -682,7 +682,7 @@ public class CostumesManager : MonoBehaviour
 							waitingChild.GetComponent<Renderer>().enabled = true;
 						}
 					}
-					if ((bool)onlineTimerText)
+					if (onlineTimerText)
 					{
 						foreach (Transform timerChild in onlineTimerText.transform)
 						{
@@ -692,7 +692,7 @@ public class CostumesManager : MonoBehaviour
 				}
 				else
 				{
-					if ((bool)waitingForPlayers)
+					if (waitingForPlayers)
 					{
 						waitingForPlayers.enabled = false;
 						foreach (Transform waitingChild in waitingForPlayers.transform)
@@ -743,7 +743,7 @@ public class CostumesManager : MonoBehaviour
 					{
 						onlineTimer -= Time.deltaTime;
 					}
-					if ((bool)onlineTimerText)
+					if (onlineTimerText)
 					{
 						onlineTimerText.text = Mathf.RoundToInt(Mathf.Max(0f, onlineTimer)).ToString();
 						foreach (Transform timerChild in onlineTimerText.transform)
@@ -827,7 +827,7 @@ public class CostumesManager : MonoBehaviour
 		{
 			childVisibility.enabled = visible;
 		}
-		if ((bool)menuObject.GetComponent<Collider>())
+		if (menuObject.GetComponent<Collider>())
 		{
 			menuObject.GetComponent<Collider>().enabled = visible;
 		}
@@ -925,7 +925,7 @@ public class CostumesManager : MonoBehaviour
 			foreach (GameObject playerObject in playerObjects)
 			{
 				MovementController movementController = playerObject.GetComponent<MovementController>();
-				if ((bool)movementController && movementController.playerNum == playerNum)
+				if (movementController && movementController.playerNum == playerNum)
 				{
 					movementController.setColor(color);
 					animation.gameObject.GetComponent<AnimationSetter>().DressUpAll(costume, false, superPunch);
@@ -1281,7 +1281,7 @@ public class CostumesManager : MonoBehaviour
 	public void IWantOut()
 	{
 		gameManager.BackToMenu();
-		if ((bool)NetworkManager.instance)
+		if (NetworkManager.instance)
 		{
 			NetworkManager.instance.Disconnect();
 		}
@@ -1326,7 +1326,7 @@ public class CostumesManager : MonoBehaviour
 				{
 					done = true;
 				}
-				if ((bool)characterSelect && characterSelect.state == CharacterSelectStates.characterSelect && !costumeChosen)
+				if (characterSelect && characterSelect.state == CharacterSelectStates.characterSelect && !costumeChosen)
 				{
 					// Character costumes have a single colour slot, so their uniqueness is tracked
 					// in column 0 of the colour dimension, assignedColours[0][costume].
@@ -1443,7 +1443,7 @@ public class CostumesManager : MonoBehaviour
 			photonView.RPC("SetPlayerColors", PhotonTargets.Others, i, colourNum);
 			playerCostumes[i] = costumes[color];
 			photonView.RPC("SetAppearance", PhotonTargets.Others, i, costumes[color].code, costumes[color].femaleSkeleton);
-			if (players[i] != null && (bool)players[i].GetComponent<CharacterSelect>())
+			if (players[i] != null && players[i].GetComponent<CharacterSelect>())
 			{
 				players[i].GetComponent<CharacterSelect>().photonView.RPC("AppearanceApproved", PhotonTargets.AllBuffered, colourNum, color);
 			}
@@ -1673,7 +1673,7 @@ public class CostumesManager : MonoBehaviour
 			}
 			// Sends are spaced 0.05 s apart. Each joined player's colour row of assignedColours is
 			// sent; colour 9 has no row.
-			if (players[i] != null && (bool)players[i].GetComponent<CharacterSelect>() && players[i].GetComponent<CharacterSelect>().state != 0)
+			if (players[i] != null && players[i].GetComponent<CharacterSelect>() && players[i].GetComponent<CharacterSelect>().state != 0)
 			{
 				yield return new WaitForSeconds(0.05f);
 				if (!PhotonNetwork.connected || NetworkManager.instance == null || Application.loadedLevel != 3)
@@ -1717,7 +1717,7 @@ public class CostumesManager : MonoBehaviour
 			{
 				yield break;
 			}
-			if (players[k] != null && (bool)players[k].GetComponent<CharacterSelect>())
+			if (players[k] != null && players[k].GetComponent<CharacterSelect>())
 			{
 				characterSelect = players[k].GetComponent<CharacterSelect>();
 				characterSelect.photonView.RPC("UpdateState", PhotonTargets.Others, (int)characterSelect.state);
