@@ -83,7 +83,7 @@ public class CharacterSelect : MonoBehaviour {
         }
 
         var gp = InputParser.GetGamePad() == -1 ? 0 : InputParser.GetGamePad();
-        if (playerNum == gp && gameManager.gameMode == 4) {
+        if (playerNum == gp && gameManager.gameMode == (int)gameModes.RunTeam) {
             currentColour = playerNum;
             costumesManager.SetColor(playerNum, 9, true);
             costumesManager.SetReadyPlayers(playerNum, true);
@@ -494,8 +494,8 @@ public class CharacterSelect : MonoBehaviour {
                 int gamePad = InputParser.GetGamePad() == -1 ? 0 : InputParser.GetGamePad();
                 if ( owned && InputParser.GetMenuBackDown( controllerNum ) && currentColour != -1 && cooldownTimer == 0 ) {
                     // The slot made ready automatically in game mode 4 in Start cannot back out.
-                    if (!(playerNum == gamePad && gameManager.gameMode == 4)) {
-                        if (gameManager.gameMode == 4 && playerNum == InputParser.GetGamePad()) {
+                    if (!(playerNum == gamePad && gameManager.gameMode == (int)gameModes.RunTeam)) {
+                        if (gameManager.gameMode == (int)gameModes.RunTeam && playerNum == InputParser.GetGamePad()) {
                             costumesManager.IWantOut();
                         } else {
                             costumesManagerPhotonView.RPC( "RequestBack", PhotonTargets.MasterClient,  playerNum );

@@ -88,7 +88,7 @@ public class ColoredObject : MonoBehaviour
 		int gamePadNumber = InputParser.GetGamePad()==-1 ? 0 : InputParser.GetGamePad();
 		// In game mode 4 the object belonging to the local gamepad player keeps its current
 		// colour; every other case is tinted.
-		if(playerNum != gamePadNumber || GameManager.instance.gameMode!=4)
+		if(playerNum != gamePadNumber || GameManager.instance.gameMode!=(int)gameModes.RunTeam)
 		{
 			// Only alpha is reduced, by transparency; for example alpha 1 with transparency 0.3
 			// gives 0.7.
@@ -114,7 +114,7 @@ public class ColoredObject : MonoBehaviour
 		int gamePadNumber = InputParser.GetGamePad()==-1 ? 0 : InputParser.GetGamePad();
 		// Same mode 4 rule as ChangeColor: the local gamepad player's object stays grey once
 		// GoWhite has been called.
-		if(playerNum != gamePadNumber || GameManager.instance.gameMode != 4)
+		if(playerNum != gamePadNumber || GameManager.instance.gameMode != (int)gameModes.RunTeam)
 		{
 			white = false;
 		}

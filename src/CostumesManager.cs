@@ -555,7 +555,7 @@ public class CostumesManager : MonoBehaviour
 				// A gamepad value of -1 is treated as pad 0. This mapping is repeated wherever
 				// mode 4 special-cases the local pad.
 				int gamePad = ((InputParser.GetGamePad() == -1) ? 0 : InputParser.GetGamePad());
-				if (GameManager.instance.gameMode == 4 && gamePad == i)
+				if (GameManager.instance.gameMode == (int)gameModes.RunTeam && gamePad == i)
 				{
 					continue;
 				}
@@ -563,7 +563,7 @@ public class CostumesManager : MonoBehaviour
 				{
 					playersReady++;
 				}
-				else if (characterSelects[i].state != 0)
+				else if (characterSelects[i].state != CharacterSelectStates.inactive)
 				{
 					selecting++;
 				}
@@ -911,7 +911,7 @@ public class CostumesManager : MonoBehaviour
 		Costume costume = ((!iAmReady) ? costumes[0] : playerCostumes[player2Num]);
 		color = costume.palette[(playerColors[player2Num] > -1) ? playerColors[player2Num] : player2Num];
 		int gamePad = ((InputParser.GetGamePad() == -1) ? 0 : InputParser.GetGamePad());
-		if (playerNum == gamePad && GameManager.instance.gameMode == 4)
+		if (playerNum == gamePad && GameManager.instance.gameMode == (int)gameModes.RunTeam)
 		{
 			color = costumes[0].palette[9];
 		}
@@ -1046,7 +1046,7 @@ public class CostumesManager : MonoBehaviour
 	public int GetColorNum(int playerNum)
 	{
 		int gamePad = ((InputParser.GetGamePad() == -1) ? 0 : InputParser.GetGamePad());
-		if (playerNum == gamePad && GameManager.instance.gameMode == 4)
+		if (playerNum == gamePad && GameManager.instance.gameMode == (int)gameModes.RunTeam)
 		{
 			return 9;
 		}
@@ -1084,7 +1084,7 @@ public class CostumesManager : MonoBehaviour
 			}
 		}
 		int gamePad = ((InputParser.GetGamePad() == -1) ? 0 : InputParser.GetGamePad());
-		if (playerNum == gamePad && GameManager.instance.gameMode == 4)
+		if (playerNum == gamePad && GameManager.instance.gameMode == (int)gameModes.RunTeam)
 		{
 			return playerCostumes[0].palette[9];
 		}
@@ -1099,7 +1099,7 @@ public class CostumesManager : MonoBehaviour
 	public string GetColorName(int playerNum)
 	{
 		int gamePad = ((InputParser.GetGamePad() == -1) ? 0 : InputParser.GetGamePad());
-		if (playerNum == gamePad && GameManager.instance.gameMode == 4)
+		if (playerNum == gamePad && GameManager.instance.gameMode == (int)gameModes.RunTeam)
 		{
 			return colorNames[9];
 		}
@@ -1673,7 +1673,7 @@ public class CostumesManager : MonoBehaviour
 			}
 			// Sends are spaced 0.05 s apart. Each joined player's colour row of assignedColours is
 			// sent; colour 9 has no row.
-			if (players[i] != null && players[i].GetComponent<CharacterSelect>() && players[i].GetComponent<CharacterSelect>().state != 0)
+			if (players[i] != null && players[i].GetComponent<CharacterSelect>() && players[i].GetComponent<CharacterSelect>().state != CharacterSelectStates.inactive)
 			{
 				yield return new WaitForSeconds(0.05f);
 				if (!PhotonNetwork.connected || NetworkManager.instance == null || Application.loadedLevel != 3)
