@@ -103,13 +103,13 @@ public class ColourMaster : MonoBehaviour
 						default:
 							if((int)(desiredObject.function) > 0)
 							{
-								selectedFunction = (MasterFunctions)desiredObject.function;
+								selectedFunction = desiredObject.function;
 								
 								// Icons with a colour number are paint blobs and get the blob
 								// reticle; all others get the plain one.
 								GameObject movingIconPrefab = desiredObject.colorNum > -1 ? blobReticle : reticle;
 
-								movingIcon = Instantiate(movingIconPrefab, hit.collider.transform.position, hit.collider.transform.rotation) as GameObject;
+								movingIcon = Instantiate(movingIconPrefab, hit.collider.transform.position, hit.collider.transform.rotation);
 								movingIconSpriteRenderer = movingIcon.GetComponentInChildren<SpriteRenderer>();
 								
 								selectedObject = desiredObject;
@@ -265,7 +265,7 @@ public class ColourMaster : MonoBehaviour
 			}
 			if(canPlace)
 			{
-				GameObject bomb = Instantiate(bombPrefab, position, transform.rotation) as GameObject;
+				GameObject bomb = Instantiate(bombPrefab, position, transform.rotation);
 				// The bomb fuse is set to twice bombDelay; with the default of 5 that is 10
 				// seconds.
 				bomb.GetComponent<Bomb>().detonationTime = bombDelay*2f;
@@ -282,7 +282,7 @@ public class ColourMaster : MonoBehaviour
 					GameObject.Destroy(player);
 				}
 			}
-			GameObject newPlayer = Instantiate(playerPrefab, position, Quaternion.identity) as GameObject;
+			GameObject newPlayer = Instantiate(playerPrefab, position, Quaternion.identity);
 			newPlayer.GetComponent<MovementController>().playerNum = InputParser.GetGamePad();
 			newPlayer.AddComponent<Suicide>().seconds = grayManTime;
 			// Platforms cache a player list, so they are refreshed after the new fighter spawns.
@@ -297,21 +297,21 @@ public class ColourMaster : MonoBehaviour
 		case MasterFunctions.paintBrush:
 			SoundManager.Play("Colourmaster/PaintBlob", false);
 			// The blob is placed one unit further forward than the drop point.
-			GameObject paintBrushObject = Instantiate(paintBrushPrefab, position+Vector3.forward, Quaternion.identity) as GameObject;
+			GameObject paintBrushObject = Instantiate(paintBrushPrefab, position+Vector3.forward, Quaternion.identity);
 			paintBrushObject.GetComponentInChildren<BackPlane>().SetColor(selectedObject.colorNum);
 			selectedObject.Use();
 			break;
 
 		case MasterFunctions.lightning:
 			GameObject.Find("_LevelManager").GetComponent<PowerupsController>().GetAPowerup(InputParser.GetGamePad(), PowerupTypes.lightning, lightningDelay, true);
-			GameObject lightningParticleController = Instantiate(lightningParticleObject, Camera.main.transform.position+new Vector3(0,0,1), Quaternion.identity) as GameObject;
+			GameObject lightningParticleController = Instantiate(lightningParticleObject, Camera.main.transform.position+new Vector3(0,0,1), Quaternion.identity);
 			lightningParticleController.transform.parent = Camera.main.transform;
 			selectedObject.Use();
 			break;
 			
 		case MasterFunctions.blackWhite:
 			GameObject.Find("_LevelManager").GetComponent<PowerupsController>().GetAPowerup(InputParser.GetGamePad(), PowerupTypes.grayScale, blackWhiteDelay, true);
-			GameObject grayScaleParticleController = Instantiate(grayscaleParticleObject, Camera.main.transform.position+new Vector3(0,0,1), Quaternion.identity) as GameObject;
+			GameObject grayScaleParticleController = Instantiate(grayscaleParticleObject, Camera.main.transform.position+new Vector3(0,0,1), Quaternion.identity);
 			grayScaleParticleController.transform.parent = Camera.main.transform;
 			selectedObject.Use();
 			break;
@@ -321,7 +321,7 @@ public class ColourMaster : MonoBehaviour
 			{
 				GameObject.Find("_LevelManager").GetComponent<PowerupsController>().GetAPowerup(player.GetComponent<MovementController>().playerNum, PowerupTypes.shakeControls, reverseControlsDelay, true);
 			}
-			GameObject controlSwapParticleController = Instantiate(controlsSwapParticleObject, Camera.main.transform.position+new Vector3(0,0,1), Quaternion.identity) as GameObject;
+			GameObject controlSwapParticleController = Instantiate(controlsSwapParticleObject, Camera.main.transform.position+new Vector3(0,0,1), Quaternion.identity);
 			controlSwapParticleController.transform.parent = Camera.main.transform;
 			selectedObject.Use();
 			break;

@@ -179,7 +179,7 @@ public class StartingGrid : MonoBehaviour {
 
                                 // z of -2.1 keeps the scorecards in front of the scoreboard
                                 // background.
-                                GameObject scoreBoardNode = (GameObject)Instantiate(scorecardPrefab, scoreBoardPos + new Vector3(xSpacing, ySpacing, -2.1f), transform.rotation);
+                                GameObject scoreBoardNode = Instantiate(scorecardPrefab, scoreBoardPos + new Vector3(xSpacing, ySpacing, -2.1f), transform.rotation);
                                 scoreBoardNode.transform.parent = scoreBoard.transform;
                                 scoreText[i] = scoreBoardNode.GetComponent<TextMesh>();
 
@@ -302,7 +302,7 @@ public class StartingGrid : MonoBehaviour {
                         // second even after a long frame.
                         startingTimer = prevNumber;
 
-                        countdownObject = (GameObject)Instantiate(countdownPrefab, scoreBoardPos + new Vector3(0, -10.936f, -3), transform.rotation);
+                        countdownObject = Instantiate(countdownPrefab, scoreBoardPos + new Vector3(0, -10.936f, -3), transform.rotation);
                         TextMesh countdownText = countdownObject.GetComponent<TextMesh>();
                         countdownText.text = Mathf.Ceil(startingTimer).ToString();
 
@@ -315,7 +315,7 @@ public class StartingGrid : MonoBehaviour {
                     }
                     else
                     {
-                        countdownObject = (GameObject)Instantiate(goPrefab, scoreBoardPos + new Vector3(0, -10.936f, -3), transform.rotation);
+                        countdownObject = Instantiate(goPrefab, scoreBoardPos + new Vector3(0, -10.936f, -3), transform.rotation);
                         LocalizedText explanationText = countdownObject.GetComponent<LocalizedText>();
                         TextMesh countdownText = countdownObject.GetComponent<TextMesh>();
 
