@@ -1630,15 +1630,15 @@ public class CostumesManager : MonoBehaviour
 		{
 			yield break;
 		}
-		float tempCounter = 0f;
+		float waitedSeconds = 0f;
 		// Only one full-state send runs at a time. Later requests wait in 0.5 s steps, and after
 		// 10 s the flag is forced clear. Every yield re-checks the connection and that level 3 is
 		// still loaded.
 		while (sendingEverything)
 		{
 			yield return new WaitForSeconds(0.5f);
-			tempCounter += 0.5f;
-			if (tempCounter > 10f)
+			waitedSeconds += 0.5f;
+			if (waitedSeconds > 10f)
 			{
 				sendingEverything = false;
 			}
