@@ -257,8 +257,7 @@ public class NetworkManager : MonoBehaviour
 
 		if (instance && Application.loadedLevel < GameManager.instance.randomRunEasyLow && Time.timeSinceLevelLoad > 1800f)
 		{
-			GameManager gm = GameManager.instance;
-			gm.SetErrorMessage("connected without playing for too long");
+			GameManager.instance.SetErrorMessage("connected without playing for too long");
 			Disconnect();
 		}
 
@@ -276,8 +275,7 @@ public class NetworkManager : MonoBehaviour
 				{
 					waiting = false;
 					waitingTime = 0f;
-					GameManager gm = GameManager.instance;
-					gm.SetErrorMessage("connection failed");
+					GameManager.instance.SetErrorMessage("connection failed");
 					Disconnect();
 				}
 			}
@@ -288,8 +286,7 @@ public class NetworkManager : MonoBehaviour
 			if (waitingTime > 11f)
 			{
 				waitingTime = 0f;
-				GameManager gm = GameManager.instance;
-				gm.SetErrorMessage("connection failed");
+				GameManager.instance.SetErrorMessage("connection failed");
 				tryingToConnect = false;
 				disconnecting = false;
 				if (instance)
@@ -386,8 +383,7 @@ public class NetworkManager : MonoBehaviour
 					{
 						if (numberOfPlayers < 2 && Application.loadedLevel > 3)
 						{
-							GameManager gm = GameManager.instance;
-							gm.SetErrorMessage("too many players disconnected");
+							GameManager.instance.SetErrorMessage("too many players disconnected");
 							Disconnect();
 						}
 					}
@@ -496,8 +492,7 @@ public class NetworkManager : MonoBehaviour
 
 					if ((GameManager.instance.gameMode == 2 || GameManager.instance.gameMode == 3) && (numberOfPlayers < 2 && Application.loadedLevel > 3))
 					{
-						GameManager gm = GameManager.instance;
-						gm.SetErrorMessage("too many players disconnected");
+						GameManager.instance.SetErrorMessage("too many players disconnected");
 						Disconnect();
 					}
 				}
@@ -848,8 +843,7 @@ public class NetworkManager : MonoBehaviour
 		if (!found | tooManyPlayers)
 		{
 			Debug.Log("found " + found + ", i " + i + ", tooManyPlayers " + tooManyPlayers);
-			GameManager gm = GameManager.instance;
-			gm.SetErrorMessage(newErrorMessage);
+			GameManager.instance.SetErrorMessage(newErrorMessage);
 			Disconnect();
 		}
 	}
@@ -1106,16 +1100,14 @@ public class NetworkManager : MonoBehaviour
 
 	void OnPhotonCreateRoomFailed()
 	{
-		GameManager gm = GameManager.instance;
-		gm.SetErrorMessage("failed to create a game");
+		GameManager.instance.SetErrorMessage("failed to create a game");
 	}
 
 	void OnPhotonJoinRoomFailed()
 	{
 		if (!publicGame)
 		{
-			GameManager gm = GameManager.instance;
-			gm.SetErrorMessage("no game found");
+			GameManager.instance.SetErrorMessage("no game found");
 			Disconnect();
 		}
 	}
@@ -1139,8 +1131,7 @@ public class NetworkManager : MonoBehaviour
 		}
 		else
 		{
-			GameManager gm = GameManager.instance;
-			gm.SetErrorMessage("failed to connect");
+			GameManager.instance.SetErrorMessage("failed to connect");
 			Disconnect();
 			GameManager.instance.GoingBackInMenus();
 			goBackToOnlineMenu.UnTrigger();
@@ -1151,8 +1142,7 @@ public class NetworkManager : MonoBehaviour
 	void OnConnectionFail(DisconnectCause cause)
 	{
 		Debug.Log("An existing connection failed because " + cause);
-		GameManager gm = GameManager.instance;
-		gm.SetErrorMessage("connection failed");
+		GameManager.instance.SetErrorMessage("connection failed");
 		StartCoroutine("WaitAndDisconnect");
 	}
 
