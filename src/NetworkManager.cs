@@ -396,12 +396,11 @@ public class NetworkManager : MonoBehaviour
 						{
 							if (prop["players"] != null)
 							{
-								Hashtable photonCustomProperties = new Hashtable()
+								Hashtable customRoomProperties = new Hashtable()
 							{
 								{ "players", numberOfPlayers },
 								{ "maxp", Mathf.Min(4, 9 - numberOfPlayers) },
 							};
-								Hashtable customRoomProperties = photonCustomProperties;
 								if (customRoomProperties != null)
 								{
 									prop.Merge(customRoomProperties);
@@ -565,12 +564,11 @@ public class NetworkManager : MonoBehaviour
 			if ((int)PhotonNetwork.room.customProperties["players"] + localPlayersNum <= 9)
 			{
 				Hashtable prop = PhotonNetwork.room.customProperties;
-				Hashtable photonCustomProperties = new Hashtable()
+				Hashtable customRoomProperties = new Hashtable()
 							{
 								{ "players", (int)prop["players"] + localPlayersNum },
 								{ "maxp", Mathf.Min(4, 9 - (int)prop["players"] - localPlayersNum) },
 							};
-				Hashtable customRoomProperties = photonCustomProperties;
 				prop.Merge(customRoomProperties);
 				PhotonNetwork.room.SetCustomProperties(prop);
 			}
@@ -592,12 +590,11 @@ public class NetworkManager : MonoBehaviour
 				{
 					if (prop["players"] != null)
 					{
-						Hashtable photonCustomProperties = new Hashtable()
+						Hashtable customRoomProperties = new Hashtable()
 							{
 								{ "players", (int)prop["players"] - localPlayersNum },
 								{ "maxp", Mathf.Min(4, 9 - (int)prop["players"] + localPlayersNum) },
 							};
-						Hashtable customRoomProperties = photonCustomProperties;
 						if (customRoomProperties != null)
 						{
 							prop.Merge(customRoomProperties);
@@ -673,11 +670,10 @@ public class NetworkManager : MonoBehaviour
 		if (instance && PhotonNetwork.isMasterClient)
 		{
 			Hashtable prop = PhotonNetwork.room.customProperties;
-			Hashtable photonCustomProperties = new Hashtable()
+			Hashtable customRoomProperties = new Hashtable()
 			{
 				{ "mode", LobbyName(myLobbyType)},
 			};
-			Hashtable customRoomProperties = photonCustomProperties;
 			prop.Merge(customRoomProperties);
 			PhotonNetwork.room.SetCustomProperties(prop);
 			photonView.RPC("PublicGame", PhotonTargets.Others);
@@ -784,13 +780,12 @@ public class NetworkManager : MonoBehaviour
 			myPassword = publicGame ? "" : CreatePassword();
 		}
 		string[] lobbyProperties = new string[] { "mode", "maxp", "players" };
-		Hashtable photonCustomProperties = new Hashtable()
+		Hashtable customRoomProperties = new Hashtable()
 		{
 			{ "mode", LobbyName(myLobbyType)},
 			{ "maxp", 4},
 			{ "players", localPlayersNum},
 		};
-		Hashtable customRoomProperties = photonCustomProperties;
 		RoomOptions options = new RoomOptions()
 		{
 			customRoomPropertiesForLobby = lobbyProperties,
