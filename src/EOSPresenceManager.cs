@@ -161,11 +161,11 @@ public static class EOSPresenceManager
         // A payload with no space leaves strs[1] missing, and a non-numeric room type makes
         // int.Parse throw.
         var strs = data.JoinInfo.ToString().Split(' ');
-        var convert = int.Parse(strs[1]);
-        Debug.Log(convert);
+        var roomType = int.Parse(strs[1]);
+        Debug.Log(roomType);
         // Game state is reset before the network join starts.
         GameManager.instance.RestartAllVariables();
-        Object.FindObjectOfType<NetworkManager>().JoinEpicGame(strs[0], convert);
+        Object.FindObjectOfType<NetworkManager>().JoinEpicGame(strs[0], roomType);
     }
 
     private static void InviteAccepted(ref OnCustomInviteAcceptedCallbackInfo inviteInfo)
@@ -193,10 +193,10 @@ public static class EOSPresenceManager
 
 
         var strs = inviteInfo.Payload.ToString().Split(' ');
-        var convert = int.Parse(strs[1]);
-        Debug.Log(convert);
+        var roomType = int.Parse(strs[1]);
+        Debug.Log(roomType);
         GameManager.instance.RestartAllVariables();
-        Object.FindObjectOfType<NetworkManager>().JoinEpicGame(strs[0], convert);
+        Object.FindObjectOfType<NetworkManager>().JoinEpicGame(strs[0], roomType);
         // Finalized as successful only after the join call returns without throwing.
         options.ProcessingResult = Result.Success;
         invitesInterface.FinalizeInvite(ref options);
