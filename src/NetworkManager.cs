@@ -579,7 +579,7 @@ public class NetworkManager : MonoBehaviour
 		}
 	}
 
-	public void Leave(int joiningPlayersNum)
+	public void Leave(int leavingPlayersNum)
 	{
 		if (PhotonNetwork.room != null)
 		{
