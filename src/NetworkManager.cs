@@ -765,8 +765,7 @@ public class NetworkManager : MonoBehaviour
 
 	void JoinLobby()
 	{
-		string uName = "runbow";
-		myLobby = new TypedLobby(uName, LobbyType.Default);
+		myLobby = new TypedLobby("runbow", LobbyType.Default);
 		PhotonNetwork.JoinLobby(myLobby);
 	}
 
