@@ -257,8 +257,7 @@ public class NetworkManager : MonoBehaviour
 
 		if (instance && Application.loadedLevel < GameManager.instance.randomRunEasyLow && Time.timeSinceLevelLoad > 1800f)
 		{
-			GameManager gm = GameManager.instance;
-			gm.SetErrorMessage("connected without playing for too long");
+			GameManager.instance.SetErrorMessage("connected without playing for too long");
 			Disconnect();
 		}
 
@@ -276,8 +275,7 @@ public class NetworkManager : MonoBehaviour
 				{
 					waiting = false;
 					waitingTime = 0f;
-					GameManager gm = GameManager.instance;
-					gm.SetErrorMessage("connection failed");
+					GameManager.instance.SetErrorMessage("connection failed");
 					Disconnect();
 				}
 			}
@@ -288,8 +286,7 @@ public class NetworkManager : MonoBehaviour
 			if (waitingTime > 11f)
 			{
 				waitingTime = 0f;
-				GameManager gm = GameManager.instance;
-				gm.SetErrorMessage("connection failed");
+				GameManager.instance.SetErrorMessage("connection failed");
 				tryingToConnect = false;
 				disconnecting = false;
 				if (instance)
@@ -386,8 +383,7 @@ public class NetworkManager : MonoBehaviour
 					{
 						if (numberOfPlayers < 2 && Application.loadedLevel > 3)
 						{
-							GameManager gm = GameManager.instance;
-							gm.SetErrorMessage("too many players disconnected");
+							GameManager.instance.SetErrorMessage("too many players disconnected");
 							Disconnect();
 						}
 					}
@@ -400,12 +396,11 @@ public class NetworkManager : MonoBehaviour
 						{
 							if (prop["players"] != null)
 							{
-								Hashtable photonCustomProperties = new Hashtable()
+								Hashtable customRoomProperties = new Hashtable()
 							{
 								{ "players", numberOfPlayers },
 								{ "maxp", Mathf.Min(4, 9 - numberOfPlayers) },
 							};
-								Hashtable customRoomProperties = photonCustomProperties;
 								if (customRoomProperties != null)
 								{
 									prop.Merge(customRoomProperties);
@@ -496,8 +491,7 @@ public class NetworkManager : MonoBehaviour
 
 					if ((GameManager.instance.gameMode == 2 || GameManager.instance.gameMode == 3) && (numberOfPlayers < 2 && Application.loadedLevel > 3))
 					{
-						GameManager gm = GameManager.instance;
-						gm.SetErrorMessage("too many players disconnected");
+						GameManager.instance.SetErrorMessage("too many players disconnected");
 						Disconnect();
 					}
 				}
@@ -570,12 +564,11 @@ public class NetworkManager : MonoBehaviour
 			if ((int)PhotonNetwork.room.customProperties["players"] + localPlayersNum <= 9)
 			{
 				Hashtable prop = PhotonNetwork.room.customProperties;
-				Hashtable photonCustomProperties = new Hashtable()
+				Hashtable customRoomProperties = new Hashtable()
 							{
 								{ "players", (int)prop["players"] + localPlayersNum },
 								{ "maxp", Mathf.Min(4, 9 - (int)prop["players"] - localPlayersNum) },
 							};
-				Hashtable customRoomProperties = photonCustomProperties;
 				prop.Merge(customRoomProperties);
 				PhotonNetwork.room.SetCustomProperties(prop);
 			}
@@ -586,7 +579,7 @@ public class NetworkManager : MonoBehaviour
 		}
 	}
 
-	public void Leave(int joiningPlayersNum)
+	public void Leave(int leavingPlayersNum)
 	{
 		if (PhotonNetwork.room != null)
 		{
@@ -597,12 +590,11 @@ public class NetworkManager : MonoBehaviour
 				{
 					if (prop["players"] != null)
 					{
-						Hashtable photonCustomProperties = new Hashtable()
+						Hashtable customRoomProperties = new Hashtable()
 							{
 								{ "players", (int)prop["players"] - localPlayersNum },
 								{ "maxp", Mathf.Min(4, 9 - (int)prop["players"] + localPlayersNum) },
 							};
-						Hashtable customRoomProperties = photonCustomProperties;
 						if (customRoomProperties != null)
 						{
 							prop.Merge(customRoomProperties);
@@ -678,11 +670,10 @@ public class NetworkManager : MonoBehaviour
 		if (instance && PhotonNetwork.isMasterClient)
 		{
 			Hashtable prop = PhotonNetwork.room.customProperties;
-			Hashtable photonCustomProperties = new Hashtable()
+			Hashtable customRoomProperties = new Hashtable()
 			{
 				{ "mode", LobbyName(myLobbyType)},
 			};
-			Hashtable customRoomProperties = photonCustomProperties;
 			prop.Merge(customRoomProperties);
 			PhotonNetwork.room.SetCustomProperties(prop);
 			photonView.RPC("PublicGame", PhotonTargets.Others);
@@ -774,8 +765,7 @@ public class NetworkManager : MonoBehaviour
 
 	void JoinLobby()
 	{
-		string uName = "runbow";
-		myLobby = new TypedLobby(uName, LobbyType.Default);
+		myLobby = new TypedLobby("runbow", LobbyType.Default);
 		PhotonNetwork.JoinLobby(myLobby);
 	}
 
@@ -789,13 +779,12 @@ public class NetworkManager : MonoBehaviour
 			myPassword = publicGame ? "" : CreatePassword();
 		}
 		string[] lobbyProperties = new string[] { "mode", "maxp", "players" };
-		Hashtable photonCustomProperties = new Hashtable()
+		Hashtable customRoomProperties = new Hashtable()
 		{
 			{ "mode", LobbyName(myLobbyType)},
 			{ "maxp", 4},
 			{ "players", localPlayersNum},
 		};
-		Hashtable customRoomProperties = photonCustomProperties;
 		RoomOptions options = new RoomOptions()
 		{
 			customRoomPropertiesForLobby = lobbyProperties,
@@ -848,8 +837,7 @@ public class NetworkManager : MonoBehaviour
 		if (!found | tooManyPlayers)
 		{
 			Debug.Log("found " + found + ", i " + i + ", tooManyPlayers " + tooManyPlayers);
-			GameManager gm = GameManager.instance;
-			gm.SetErrorMessage(newErrorMessage);
+			GameManager.instance.SetErrorMessage(newErrorMessage);
 			Disconnect();
 		}
 	}
@@ -1106,16 +1094,14 @@ public class NetworkManager : MonoBehaviour
 
 	void OnPhotonCreateRoomFailed()
 	{
-		GameManager gm = GameManager.instance;
-		gm.SetErrorMessage("failed to create a game");
+		GameManager.instance.SetErrorMessage("failed to create a game");
 	}
 
 	void OnPhotonJoinRoomFailed()
 	{
 		if (!publicGame)
 		{
-			GameManager gm = GameManager.instance;
-			gm.SetErrorMessage("no game found");
+			GameManager.instance.SetErrorMessage("no game found");
 			Disconnect();
 		}
 	}
@@ -1139,8 +1125,7 @@ public class NetworkManager : MonoBehaviour
 		}
 		else
 		{
-			GameManager gm = GameManager.instance;
-			gm.SetErrorMessage("failed to connect");
+			GameManager.instance.SetErrorMessage("failed to connect");
 			Disconnect();
 			GameManager.instance.GoingBackInMenus();
 			goBackToOnlineMenu.UnTrigger();
@@ -1151,8 +1136,7 @@ public class NetworkManager : MonoBehaviour
 	void OnConnectionFail(DisconnectCause cause)
 	{
 		Debug.Log("An existing connection failed because " + cause);
-		GameManager gm = GameManager.instance;
-		gm.SetErrorMessage("connection failed");
+		GameManager.instance.SetErrorMessage("connection failed");
 		StartCoroutine("WaitAndDisconnect");
 	}
 
