@@ -77,7 +77,7 @@ public class BowhemothManager : MonoBehaviour {
 		timer += Time.deltaTime;
 
 		if(transform.parent == null && !waitForRespawn && !leaving) {
-			transform.parent = ((Camera)Camera.main).transform;
+			transform.parent = Camera.main.transform;
 		}
 		transform.localPosition = Vector3.up * 12f + Vector3.right * 21;
 
@@ -154,7 +154,7 @@ public class BowhemothManager : MonoBehaviour {
 
 	void OnGUI() {
 		if(currAlpha > 0) {
-			GUI.color = (Color)(Color.white * currAlpha);
+			GUI.color = Color.white * currAlpha;
 			GUI.DrawTexture(new Rect(0, 0, Screen.width, Screen.height), fadeBlack);
 		}
 	}

@@ -20,7 +20,7 @@ public class Cannon : MonoBehaviour
 		if (Input.GetKeyDown (KeyCode.Alpha3) && timer <= 0)
 		{
 			// launchedObject needs a Rigidbody, or the velocity change fails.
-			Rigidbody newObject = ((GameObject)Instantiate (launchedObject, transform.position + transform.up * 2, transform.rotation)).GetComponent<Rigidbody> ();
+			Rigidbody newObject = Instantiate (launchedObject, transform.position + transform.up * 2, transform.rotation).GetComponent<Rigidbody> ();
 			newObject.velocity += transform.up * strength;
 			timer = cooldownSeconds;
 		}

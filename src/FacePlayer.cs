@@ -172,7 +172,7 @@ public class FacePlayer : MonoBehaviour {
             }
             else
             {
-                return (lastTarget = target - (origin + (Vector3)transform.parent.position)) * Mathf.Sign(transform.localScale.y);
+                return (lastTarget = target - (origin + transform.parent.position)) * Mathf.Sign(transform.localScale.y);
             }
         }
         else {

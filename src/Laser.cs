@@ -66,7 +66,7 @@ public class Laser : MonoBehaviour
         
         // Replaces the prefab reference with a parented instance, so every later use of sparks
         // refers to this laser's own copy.
-        sparks = Instantiate(sparks) as GameObject;
+        sparks = Instantiate(sparks);
         sparks.transform.parent = transform;
         visible = false;
         ParticleSystem[] particleSystems = sparks.GetComponentsInChildren<ParticleSystem>();

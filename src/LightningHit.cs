@@ -37,7 +37,7 @@ public class LightningHit : MonoBehaviour {
                         }
                         GameObject electrifiedPrefab = GameManager.instance.GetComponent<CostumesManager>().GetCostume(hitID).femaleSkeleton ? powerupController.electrifiedValObject : powerupController.electrifiedHueObject;
 
-                        GameObject electrified = (GameObject)Instantiate(electrifiedPrefab, hitObject.transform.position + new Vector3(0.15f, 0.15f, -8.5f), Quaternion.identity);
+                        GameObject electrified = Instantiate(electrifiedPrefab, hitObject.transform.position + new Vector3(0.15f, 0.15f, -8.5f), Quaternion.identity);
                         electrified.transform.parent = hitObject.transform;
                         if (hitObject.GetComponent<MovementController>().IsLookingRight())
                         {

@@ -31,7 +31,7 @@ public class PinbowBall : MonoBehaviour
     {
         if (Input.GetKeyDown(KeyCode.Alpha5))
         {
-            GameObject splash = Instantiate(splashObject, transform.position + new Vector3(0, 0, .9f), Quaternion.identity) as GameObject;
+            GameObject splash = Instantiate(splashObject, transform.position + new Vector3(0, 0, .9f), Quaternion.identity);
             splash.GetComponent<BackPlane>().SetColor(color);
             Destroy(gameObject);
         }

@@ -116,7 +116,7 @@ public class Walker : MonoBehaviour {
 				movement += Move ();
 			}		
 			if (!isGrounded) {
-				movement += -(Vector3)upDir * fallVel * Time.deltaTime;
+				movement += -upDir * fallVel * Time.deltaTime;
 			} else if (ledgeJump && !CheckLedge(1)) {
 				Jump ();
 			}
@@ -226,7 +226,7 @@ public class Walker : MonoBehaviour {
 		// Ray starts one half height above centre so it still finds ground the walker has sunk
 		// into; it reaches 4 half heights.
 		if (Physics.Raycast (center + size.y * transform.up, -transform.up, out leftLedge, 4 * size.y, mask)) {
-			return ((Vector3)leftLedge.point + ((Vector3)newGroundAngle).normalized * size.y) - (Vector3)center;
+			return (leftLedge.point + newGroundAngle.normalized * size.y) - center;
 		}
 		return Vector3.zero;
 	}
@@ -306,7 +306,7 @@ public class Walker : MonoBehaviour {
 	
 	Vector3 RelToWorld(Vector2 rel){
 		//Angle between upDir and normal up
-		float theta = Mathf.Acos(((Vector2)upDir).y / Mathf.Sqrt(upDir.x * upDir.x + upDir.y * upDir.y)) * Mathf.Sign(-((Vector2)upDir).x);
+		float theta = Mathf.Acos(upDir.y / Mathf.Sqrt(upDir.x * upDir.x + upDir.y * upDir.y)) * Mathf.Sign(-upDir.x);
 		
 		return new Vector3(rel.x * Mathf.Cos(theta) - rel.y * Mathf.Sin(theta), rel.x * Mathf.Sin(theta) + rel.y * Mathf.Cos(theta), 0);
 	}
