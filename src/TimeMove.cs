@@ -85,7 +85,7 @@ public class TimeMove : MonoBehaviour {
 				previous = movements.Length;
 				// Degrees to radians, giving the start angle of the circle from the downward
 				// direction; the sign is flipped when the centre is to the right.
-				angle = (0.0174532925f) * Vector3.Angle (Vector3.down, movements [0].circularMovement.centrePoint);
+				angle = Mathf.Deg2Rad * Vector3.Angle (Vector3.down, movements [0].circularMovement.centrePoint);
 				if (movements [0].circularMovement.centrePoint.x > 0) 
 					angle = -angle;
 			}
@@ -119,7 +119,7 @@ public class TimeMove : MonoBehaviour {
 						}
 						
 						if (movements [current].function == MovementFunction.circular) {
-							angle = (0.0174532925f) * Vector3.Angle (Vector3.down, movements [current].circularMovement.centrePoint);
+							angle = Mathf.Deg2Rad * Vector3.Angle (Vector3.down, movements [current].circularMovement.centrePoint);
 							if (movements [current].circularMovement.centrePoint.x > 0) 
 								angle = -angle;
 						}
