@@ -279,11 +279,11 @@ public class Breakable : MonoBehaviour
 	{
 		// Requires a SkeletonAnimation on the target renderer's object; Start calls this only when
 		// forceColor is not clear.
-		SkeletonAnimation animation = targetRenderer.GetComponent<SkeletonAnimation> ();
-		animation.skeleton.R = forceColor.r;
-		animation.skeleton.G = forceColor.g;
-		animation.skeleton.B = forceColor.b;
-		animation.skeleton.A = forceColor.a;
+		SkeletonAnimation targetAnimation = targetRenderer.GetComponent<SkeletonAnimation> ();
+		targetAnimation.skeleton.R = forceColor.r;
+		targetAnimation.skeleton.G = forceColor.g;
+		targetAnimation.skeleton.B = forceColor.b;
+		targetAnimation.skeleton.A = forceColor.a;
 	}
 
 	//detect hitfromabove

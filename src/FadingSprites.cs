@@ -86,8 +86,8 @@ public class FadingSprites : MonoBehaviour
             {
                 // stringColours needs an entry for every sprite index while a LocalizedText child
                 // exists.
-                Color tmpColor = new Color(stringColours[currentSprite].r, stringColours[currentSprite].g, stringColours[currentSprite].b, transparency);
-                myText.GetComponent<TextMesh>().color = tmpColor;
+                Color textColor = new Color(stringColours[currentSprite].r, stringColours[currentSprite].g, stringColours[currentSprite].b, transparency);
+                myText.GetComponent<TextMesh>().color = textColor;
             }
         }
     }

@@ -328,10 +328,10 @@ public class Laser : MonoBehaviour
         }
         if (destroyBreakable && hit.collider.tag == "Breakable")
         {
-            Ball breakable = hit.collider.gameObject.GetComponent<Ball>();
-            if (breakable != null)
+            Ball ball = hit.collider.gameObject.GetComponent<Ball>();
+            if (ball != null)
             {
-                breakable.damage();
+                ball.damage();
             }
             else
             {
@@ -403,14 +403,14 @@ public class Laser : MonoBehaviour
     {
         // Reads the first character as a digit; non-digits give -1 and, like digits above 3, pick
         // a random colour.
-        int a = (int)char.GetNumericValue(colorSequence[0]);
-        if (a < 0 || a > 3)
+        int colorDigit = (int)char.GetNumericValue(colorSequence[0]);
+        if (colorDigit < 0 || colorDigit > 3)
         {
             laserInt = Random.Range(0, 4);
         }
         else
         {
-            laserInt = a;
+            laserInt = colorDigit;
         }
         laserColor = GameManager.instance.getColor(laserInt, ColourPalette.shuffle);
         line.SetColors(new Color(laserColor.r, laserColor.g, laserColor.b, laserAlpha), new Color(laserColor.r, laserColor.g, laserColor.b, laserAlpha));

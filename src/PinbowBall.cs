@@ -52,13 +52,13 @@ public class PinbowBall : MonoBehaviour
 
         // Ignores collisions with every enabled collider on Color Platform objects, rechecked each
         // frame so newly enabled ones are included.
-        foreach (GameObject c in GameObject.FindGameObjectsWithTag("Color Platform"))
+        foreach (GameObject colorPlatform in GameObject.FindGameObjectsWithTag("Color Platform"))
         {
-            foreach (Collider b in c.GetComponents<Collider>())
+            foreach (Collider platformCollider in colorPlatform.GetComponents<Collider>())
             {
-                if (b.enabled)
+                if (platformCollider.enabled)
                 {
-                    Physics.IgnoreCollision(GetComponent<Collider>(), b);
+                    Physics.IgnoreCollision(GetComponent<Collider>(), platformCollider);
                 }
             }
         }

@@ -90,12 +90,12 @@ public class Portal : MonoBehaviour {
                 }
                 SoundManager.Play("Environment/PortalSound");
                 MovementController movControl;
-                foreach (GameObject obj in objectsIn)
+                foreach (GameObject occupant in objectsIn)
                 {
-                    if (obj != null)
+                    if (occupant != null)
                     {
-                        obj.transform.position = exit.gameObject.transform.position;
-                        movControl = obj.GetComponent<MovementController>();
+                        occupant.transform.position = exit.gameObject.transform.position;
+                        movControl = occupant.GetComponent<MovementController>();
                         if(movControl != null && !movControl.GetIsRemote())
                         {
                             StatTracker.ModStat("numPortal", 1);

@@ -78,11 +78,11 @@ public class SpringJump : MonoBehaviour {
 			if (collision.gameObject.tag == "Player") {
 				// Velocity is set, not added, so the incoming speed never stacks with the launch.
 				collision.rigidbody.velocity = appliedForce;
-				MovementController p = (MovementController)collision.gameObject.GetComponent (typeof(MovementController));
+				MovementController player = (MovementController)collision.gameObject.GetComponent (typeof(MovementController));
 				if(bouncePlayer)
-					p.Bounce ();
+					player.Bounce ();
 				if(stasisLength > 0)
-					p.LaunchPad(stasisLength);
+					player.LaunchPad(stasisLength);
 				playSound ();
 				if (springAnimator) {
 					springAnimator.SetBool("bounce", true);
@@ -117,11 +117,11 @@ public class SpringJump : MonoBehaviour {
 			}
 			if (collision.gameObject.tag == "Player") {
 				collision.GetComponent<Rigidbody>().velocity = appliedForce;
-				MovementController p = (MovementController)collision.gameObject.GetComponent (typeof(MovementController));
+				MovementController player = (MovementController)collision.gameObject.GetComponent (typeof(MovementController));
 				if(bouncePlayer)
-					p.Bounce ();
+					player.Bounce ();
 				if(stasisLength > 0)
-					p.LaunchPad(stasisLength);
+					player.LaunchPad(stasisLength);
 				playSound ();
 				if (springAnimator) {
 					springAnimator.SetBool("bounce", true);

@@ -489,11 +489,11 @@ public class TriggerScript : MonoBehaviour
         {
             if (usableByObjects != null && usableByObjects.Length > 0)
             {
-                foreach (var item in usableByObjects)
+                foreach (var usableObject in usableByObjects)
                 {
                     // Instantiated copies get the "(Clone)" suffix, so spawned copies of a listed
                     // prefab are accepted too.
-                    if (otherObject.name == item.name || otherObject.name == item.name + "(Clone)")
+                    if (otherObject.name == usableObject.name || otherObject.name == usableObject.name + "(Clone)")
                     {
                         return true;
                     }
