@@ -7,10 +7,10 @@ using UnityEngine;
 /// </summary>
 public class LookAtPlayer : MonoBehaviour
 {
-    bool initialized1 = false;
+    bool initialized = false;
     public GameObject hueFace;
     public GameObject valFace;
-    bool initialized2 = false;
+    bool placed = false;
     GameObject player;
     GameObject followerObject;
     /// <summary>
@@ -59,7 +59,7 @@ public class LookAtPlayer : MonoBehaviour
         {
             meshie.enabled = false;
         }
-        initialized1 = true;
+        initialized = true;
     }
 
     // Update is called once per frame
@@ -71,7 +71,7 @@ public class LookAtPlayer : MonoBehaviour
         {
             Destroy(gameObject);
         }
-        if(initialized1 && initialized2)
+        if(initialized && placed)
         {
             // Objects named OOSArrow also wait for the portrait animation to finish initializing
             // before showing.
@@ -83,11 +83,11 @@ public class LookAtPlayer : MonoBehaviour
                 followerObject.GetComponent<MeshRenderer>().enabled = true;
             }
         }
-        // initialized2 is set after the showing block, so meshes turn on one frame after the first
+        // placed is set after the showing block, so meshes turn on one frame after the first
         // placement.
-        if(initialized1 && player)
+        if(initialized && player)
         {
-            initialized2 = true;
+            placed = true;
             // The first pass snaps to the edge the player is beyond; the four clamps after it keep
             // corners inside the box.
             if (player.transform.position.x < Camera.main.transform.position.x + leftLimit)

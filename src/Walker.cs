@@ -27,7 +27,7 @@ public class Walker : MonoBehaviour {
 	public Vector3 upDir = Vector3.up;
 	private LayerMask mask;
 
-	private BoxCollider tempCollider;
+	private BoxCollider boxCollider;
 	private Vector3 center;
 	private Vector3 size;
 	
@@ -39,10 +39,10 @@ public class Walker : MonoBehaviour {
 	void Start () {
 		// Bit mask of both platform layers; every raycast below only sees these layers.
 		mask = (1 << LayerMask.NameToLayer("Platform")) + (1 << LayerMask.NameToLayer("PlatformNoPlayer"));
-		tempCollider = (BoxCollider)GetComponent<Collider>();
-		center = tempCollider.bounds.center;
+		boxCollider = (BoxCollider)GetComponent<Collider>();
+		center = boxCollider.bounds.center;
 		// Half extents in world units, so size.x is the distance from centre to side edge.
-		size = Vector3.Scale(tempCollider.size, transform.localScale) / 2;
+		size = Vector3.Scale(boxCollider.size, transform.localScale) / 2;
 		// Absolute values because a negative localScale.x marks facing left and would flip the
 		// extents.
 		size = new Vector3(Mathf.Abs(size.x), Mathf.Abs(size.y), Mathf.Abs(size.z));
@@ -99,7 +99,7 @@ public class Walker : MonoBehaviour {
 		if(breakable == null || breakable.health > 0){
 			Vector3 movement = Vector3.zero;
 			
-			center = tempCollider.bounds.center;
+			center = boxCollider.bounds.center;
 			// Skipped while rising so the ground rays do not catch the surface just left and
 			// cancel the jump.
 			if (!jumping) {
