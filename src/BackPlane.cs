@@ -108,18 +108,18 @@ public class BackPlane : MonoBehaviour {
 		}
 	}
 	
-	public void SetColor(int i){
+	public void SetColor(int colorNumber){
 		if (palette == ColourPalette.original || (palette == ColourPalette.waterfall && GameManager.instance.gameMode == 4)) {
 			palette = ColourPalette.shuffle;
 		}
 		// Only colour numbers 0 to 3 are taken as given; anything else picks a random colour.
-		if (i < 4 && i >= 0){
+		if (colorNumber < 4 && colorNumber >= 0){
 			if(!gameManager) {
 				gameManager = GameManager.instance;
 			}
 
-			backNumber = i;
-			backColor = gameManager.getColor (i, palette);
+			backNumber = colorNumber;
+			backColor = gameManager.getColor (colorNumber, palette);
 			if (GetComponent<Renderer> ()) {
 				GetComponent<Renderer> ().material.color = backColor;
 			}

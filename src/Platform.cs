@@ -482,9 +482,9 @@ public class Platform : MonoBehaviour
     /// Returns whether the player is inside the expanded bounds and away from the edge. Past the
     /// edge it makes the outer collider passable and returns false.
     /// </summary>
-    bool TestBounds(int i)
+    bool TestBounds(int playerNum)
     {
-        bool boundValue = platBounds.Contains(playerData[i].position);
+        bool boundValue = platBounds.Contains(playerData[playerNum].position);
         if (showJumpableRay)
         {
             Debug.DrawRay(platBounds.center - platBounds.extents.x * Vector3.right - platBounds.extents.y * Vector3.up, platBounds.size.x * Vector3.right, Color.green);
@@ -500,24 +500,24 @@ public class Platform : MonoBehaviour
             {
                 // The edge band is extents minus 3.2 (10 × 0.32) plus 0.4. Example: with extents.x
                 // = 10, anything more than 7.2 from the center is treated as past the edge.
-                if (colliders[leftMost].enabled && platBounds.center.x - (platBounds.extents.x - (10 * 0.32f)) - 0.4f > playerData[i].position.x)
+                if (colliders[leftMost].enabled && platBounds.center.x - (platBounds.extents.x - (10 * 0.32f)) - 0.4f > playerData[playerNum].position.x)
                 {
-                    Physics.IgnoreCollision(playerData[i].collider, colliders[leftMost], true);
+                    Physics.IgnoreCollision(playerData[playerNum].collider, colliders[leftMost], true);
                     boundValue = false;
 
                 }
-                else if (colliders[rightMost].enabled && platBounds.center.x + (platBounds.extents.x - (10 * 0.32f)) + 0.4f < playerData[i].position.x)
+                else if (colliders[rightMost].enabled && platBounds.center.x + (platBounds.extents.x - (10 * 0.32f)) + 0.4f < playerData[playerNum].position.x)
                 {
-                    Physics.IgnoreCollision(playerData[i].collider, colliders[rightMost], true);
+                    Physics.IgnoreCollision(playerData[playerNum].collider, colliders[rightMost], true);
                     boundValue = false;
                 }
             }
             else if (colliders[0].enabled)
             {
-                if (Mathf.Abs(platBounds.center.x - playerData[i].position.x) > platBounds.extents.x - (10 * 0.32f) + 0.4f)
+                if (Mathf.Abs(platBounds.center.x - playerData[playerNum].position.x) > platBounds.extents.x - (10 * 0.32f) + 0.4f)
                 {
 
-                    Physics.IgnoreCollision(playerData[i].collider, colliders[0], true);
+                    Physics.IgnoreCollision(playerData[playerNum].collider, colliders[0], true);
                     boundValue = false;
                 }
             }
@@ -530,7 +530,7 @@ public class Platform : MonoBehaviour
     /// vector from the platform face to the player's feet is at least 90°, meaning the feet are
     /// below the surface.
     /// </summary>
-    bool TestJumpable(int i, BoxCollider checkCollider)
+    bool TestJumpable(int playerNum, BoxCollider checkCollider)
     {
         Vector3 platNormal;
         Vector3 center = checkCollider.bounds.center;
@@ -554,17 +554,17 @@ public class Platform : MonoBehaviour
         platNormal = Vector3.Scale(platNormal, Vector3.up + Vector3.right);
         if (showJumpableRay)
         {
-            Debug.DrawRay(center - platNormal.normalized * extents.y, RelDir(platNormal * 10, playerData[i].upDir), QuickAngle(RelDir(platNormal, playerData[i].upDir), playerData[i].position - (Vector3.up * playerData[i].height / 2) - (center - platNormal.normalized * extents.y)) >= 90f ? Color.green : Color.red);
-            Debug.DrawLine(center - RelDir(platNormal, playerData[i].upDir) * extents.y, playerData[i].position - playerData[i].upDir * playerData[i].height / 2, Color.blue);
+            Debug.DrawRay(center - platNormal.normalized * extents.y, RelDir(platNormal * 10, playerData[playerNum].upDir), QuickAngle(RelDir(platNormal, playerData[playerNum].upDir), playerData[playerNum].position - (Vector3.up * playerData[playerNum].height / 2) - (center - platNormal.normalized * extents.y)) >= 90f ? Color.green : Color.red);
+            Debug.DrawLine(center - RelDir(platNormal, playerData[playerNum].upDir) * extents.y, playerData[playerNum].position - playerData[playerNum].upDir * playerData[playerNum].height / 2, Color.blue);
         }
         
         if (!useRightForNormal)
         {
-            return (QuickAngle(RelDir(platNormal, playerData[i].upDir), playerData[i].position - (playerData[i].upDir * playerData[i].height / 2) - (center - RelDir(platNormal, playerData[i].upDir) * extents.y)) >= 90f);
+            return (QuickAngle(RelDir(platNormal, playerData[playerNum].upDir), playerData[playerNum].position - (playerData[playerNum].upDir * playerData[playerNum].height / 2) - (center - RelDir(platNormal, playerData[playerNum].upDir) * extents.y)) >= 90f);
         }
 
         //Less-generalized code to fight floating point errors
-        return (QuickAngle(RelDir(platNormal, playerData[i].upDir), playerData[i].position - (playerData[i].upDir * playerData[i].height / 2) - (center - RelDir(platNormal, playerData[i].upDir) * extents.x)) >= 90f);
+        return (QuickAngle(RelDir(platNormal, playerData[playerNum].upDir), playerData[playerNum].position - (playerData[playerNum].upDir * playerData[playerNum].height / 2) - (center - RelDir(platNormal, playerData[playerNum].upDir) * extents.x)) >= 90f);
     }
 
     void ToggleCollider(Collider targetCollider, bool state)
@@ -610,20 +610,20 @@ public class Platform : MonoBehaviour
         playerData = new PlayerData[9];
     }
 
-    public static void ClearPlayerData(int i)
+    public static void ClearPlayerData(int playerNum)
     {
-        playerData[i] = null;
+        playerData[playerNum] = null;
     }
 
-    public static void SetPlayerData(int i, Vector3 newPosition, float newHeight, Collider newCollider, Vector3 newUpDir)
+    public static void SetPlayerData(int playerNum, Vector3 newPosition, float newHeight, Collider newCollider, Vector3 newUpDir)
     {
-        if(playerData[i] == null)
+        if(playerData[playerNum] == null)
         {
-            playerData[i] = new PlayerData(newPosition, newHeight, newCollider, newUpDir);
+            playerData[playerNum] = new PlayerData(newPosition, newHeight, newCollider, newUpDir);
         }
         else
         {
-            playerData[i].Set(newPosition, newHeight, newCollider, newUpDir);
+            playerData[playerNum].Set(newPosition, newHeight, newCollider, newUpDir);
         }
     }
 
