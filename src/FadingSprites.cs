@@ -59,7 +59,7 @@ public class FadingSprites : MonoBehaviour
                         state = 2;
                         // Wraps to 0 after the last sprite; a caption missing for an index leaves
                         // the previous text.
-                        currentSprite = currentSprite + 1;
+                        currentSprite++;
                         if (currentSprite == sprites.Length)
                         {
                             currentSprite = 0;

@@ -53,9 +53,9 @@ public class ForceZone : MonoBehaviour {
 			// playerCheck holds one entry per player numbered 0 to 8, so force is applied once per
 			// player per physics step however many colliders overlap; playerNum 9 would overflow
 			// the array.
-			if(tempPlayer != null && tempPlayer.playerNum <= 9 && !playerCheck[(tempPlayer).playerNum]){
+			if(tempPlayer != null && tempPlayer.playerNum <= 9 && !playerCheck[tempPlayer.playerNum]){
 				other.GetComponent<Rigidbody>().AddForce((Vector3)force + (overRideGravity ? -Physics.gravity : Vector3.zero), forceMode);
-				playerCheck[(tempPlayer).playerNum] = true;
+				playerCheck[tempPlayer.playerNum] = true;
 				if(alignPlayer){
 					tempPlayer.SetUp(-force, 30);
 				} else{
