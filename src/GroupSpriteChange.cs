@@ -16,14 +16,14 @@ public class GroupSpriteChange : MonoBehaviour {
     {
         // One index is picked from the first group's length and applied to all groups, so each
         // group needs at least that many sprites to stay matched.
-        int randomCode = Random.Range(0, spriteGroups[0].sprites.Length);
+        int spriteIndex = Random.Range(0, spriteGroups[0].sprites.Length);
         // Only pairs present in both arrays are set; extra groups or renderers are ignored.
         for (int i = 0; i < Mathf.Min(spriteGroups.Length, gameObjects.Length); i++)
         {
-            if (spriteGroups[i].sprites[randomCode] == null) { Debug.Log("C"); }
-            if (gameObjects[i] != null && spriteGroups[i] != null && spriteGroups[i].sprites[randomCode] != null)
+            if (spriteGroups[i].sprites[spriteIndex] == null) { Debug.Log("C"); }
+            if (gameObjects[i] != null && spriteGroups[i] != null && spriteGroups[i].sprites[spriteIndex] != null)
             {
-                gameObjects[i].sprite = spriteGroups[i].sprites[randomCode];
+                gameObjects[i].sprite = spriteGroups[i].sprites[spriteIndex];
             }
         }
 	}
