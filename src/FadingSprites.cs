@@ -59,7 +59,7 @@ public class FadingSprites : MonoBehaviour
                         state = 2;
                         // Wraps to 0 after the last sprite; a caption missing for an index leaves
                         // the previous text.
-                        currentSprite = currentSprite + 1;
+                        currentSprite++;
                         if (currentSprite == sprites.Length)
                         {
                             currentSprite = 0;
@@ -86,8 +86,8 @@ public class FadingSprites : MonoBehaviour
             {
                 // stringColours needs an entry for every sprite index while a LocalizedText child
                 // exists.
-                Color tmpColor = new Color(stringColours[currentSprite].r, stringColours[currentSprite].g, stringColours[currentSprite].b, transparency);
-                myText.GetComponent<TextMesh>().color = tmpColor;
+                Color textColor = new Color(stringColours[currentSprite].r, stringColours[currentSprite].g, stringColours[currentSprite].b, transparency);
+                myText.GetComponent<TextMesh>().color = textColor;
             }
         }
     }
