@@ -29,7 +29,7 @@ public class BackPlane : MonoBehaviour {
 	void Start () {
 		// The original palette, and waterfall in game mode 4, are replaced with shuffle. The same
 		// check repeats in Update and both SetColor overloads.
-		if (palette == ColourPalette.original || (palette == ColourPalette.waterfall && GameManager.instance.gameMode == 4)) {
+		if (palette == ColourPalette.original || (palette == ColourPalette.waterfall && GameManager.instance.gameMode == (int)gameModes.RunTeam)) {
 			palette = ColourPalette.shuffle;
 		}
 
@@ -49,7 +49,7 @@ public class BackPlane : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if (!initialized) {
-			if (palette == ColourPalette.original || (palette == ColourPalette.waterfall && GameManager.instance.gameMode == 4)) {
+			if (palette == ColourPalette.original || (palette == ColourPalette.waterfall && GameManager.instance.gameMode == (int)gameModes.RunTeam)) {
 				palette = ColourPalette.shuffle;
 			}
 			// An unset colour is all-zero, so the colour is picked in Update until one is
@@ -84,7 +84,7 @@ public class BackPlane : MonoBehaviour {
 	///////////////////////////////
 
 	public void SetColor(){
-		if (palette == ColourPalette.original || (palette == ColourPalette.waterfall && GameManager.instance.gameMode == 4)) {
+		if (palette == ColourPalette.original || (palette == ColourPalette.waterfall && GameManager.instance.gameMode == (int)gameModes.RunTeam)) {
 			palette = ColourPalette.shuffle;
 		}
 
@@ -109,7 +109,7 @@ public class BackPlane : MonoBehaviour {
 	}
 	
 	public void SetColor(int colorNumber){
-		if (palette == ColourPalette.original || (palette == ColourPalette.waterfall && GameManager.instance.gameMode == 4)) {
+		if (palette == ColourPalette.original || (palette == ColourPalette.waterfall && GameManager.instance.gameMode == (int)gameModes.RunTeam)) {
 			palette = ColourPalette.shuffle;
 		}
 		// Only colour numbers 0 to 3 are taken as given; anything else picks a random colour.

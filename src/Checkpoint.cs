@@ -25,7 +25,7 @@ public class Checkpoint : MonoBehaviour
 			if (other.tag == "Player")
 			{
 				// In mode 4 the player on this client's gamepad cannot trigger the checkpoint.
-				if (gameManager.gameMode != 4 || other.GetComponent<MovementController> ().playerNum != gamePad)
+				if (gameManager.gameMode != (int)gameModes.RunTeam || other.GetComponent<MovementController> ().playerNum != gamePad)
 				{
 					SoundManager.Play ("GUI/Win", false, 1, true);
 					levelManager.checkpointReached = true;
@@ -49,7 +49,7 @@ public class Checkpoint : MonoBehaviour
 
 					// In modes other than 4 the first finisher ends the round. checkpointReached
 					// latches so it happens only once.
-					if (gameManager.gameMode != 4)
+					if (gameManager.gameMode != (int)gameModes.RunTeam)
 					{
 						checkpointReached = true;
 

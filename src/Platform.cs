@@ -77,7 +77,7 @@ public class Platform : MonoBehaviour
     {
         // Without parentheses this reads original OR (waterfall AND game mode 4), so the original
         // palette is always replaced by shuffle.
-        if (palette == ColourPalette.original || palette == ColourPalette.waterfall && GameManager.instance.gameMode == 4) {
+        if (palette == ColourPalette.original || palette == ColourPalette.waterfall && GameManager.instance.gameMode == (int)gameModes.RunTeam) {
             palette = ColourPalette.shuffle;
         }
 

@@ -31,7 +31,7 @@ public class Portal : MonoBehaviour {
         myPlatform = GetComponent<Platform>();
         // Game mode 4 removes the color platforms. currentColour then stays at its default, and
         // the later GetColorNum calls use the destroyed component.
-        if (GameManager.instance.gameMode == 4)
+        if (GameManager.instance.gameMode == (int)gameModes.RunTeam)
         {
             Destroy(myPlatform);
             Destroy(exit.GetComponent<Platform>());
@@ -66,7 +66,7 @@ public class Portal : MonoBehaviour {
             }
         }
         RaycastHit hit;
-        if(GameManager.instance.gameMode != 4)
+        if(GameManager.instance.gameMode != (int)gameModes.RunTeam)
         {
             if (Physics.Raycast(transform.position, Vector3.forward, out hit, 30, mask))
             {
