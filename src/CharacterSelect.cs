@@ -130,7 +130,7 @@ public class CharacterSelect : MonoBehaviour {
                 // When neither the old nor the new costume is a named character, the dress-up
                 // animation timer is overridden; prevCostume and currentCostume must be valid
                 // indexes into costumes before this runs.
-                bool overrideTimer = !costumesManager.costumes[prevCostume].character && !costumesManager.costumes[currentCostume].character ? true : false;
+                bool overrideTimer = !costumesManager.costumes[prevCostume].character && !costumesManager.costumes[currentCostume].character;
                 Color col = costumesManager.GetColor(playerNum);
                 skeletonAnimation.skeleton.R = col.r;
                 skeletonAnimation.skeleton.G = col.g;
@@ -599,7 +599,7 @@ public class CharacterSelect : MonoBehaviour {
         // is computed from the old costume before currentCostume is replaced.
         if ( costumesManager && ownershipChecked ) {
             waitingForACostume = false;
-            bool overrideTimer = !costumesManager.costumes[currentCostume].character && !costumesManager.costumes[newCostume].character ? true : false;
+            bool overrideTimer = !costumesManager.costumes[currentCostume].character && !costumesManager.costumes[newCostume].character;
             currentColour = newColour;
             currentCostume = newCostume;
             SwitchSprite(costumesManager.costumes[newCostume].femaleSkeleton);

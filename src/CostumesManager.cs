@@ -815,7 +815,7 @@ public class CostumesManager : MonoBehaviour
 
 	private void CssSelect(MenuObject menuObject, bool visible = false, bool selected = false)
 	{
-		if (!(menuObject != null))
+		if (menuObject == null)
 		{
 			return;
 		}

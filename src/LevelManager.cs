@@ -188,7 +188,7 @@ public class LevelManager : MonoBehaviour
           Debug.Log("Pause Timer just got triggered.  What are we doing here?");
       }
     }
-    if (!(this.backplane != null))
+    if (this.backplane == null)
       return;
     if (this.switchTimer <= 0.0f)
     {

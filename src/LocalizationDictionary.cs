@@ -781,10 +781,9 @@ public class LocalizationDictionary
 		// return 0 and the indexer throws.
 		if (jeer || cheer)
 			original = indexes[index].words[UnityEngine.Random.Range(0, indexes[index].words.Count)].original;
-		Word trans = new Word();
 		// Linear search by exact, case-sensitive match on original; the first match wins when
 		// there are duplicates.
-		trans = indexes[index].words.Find(x => x.original == original);
+		Word trans = indexes[index].words.Find(x => x.original == original);
 		if (trans != null)
 		{
 			// A Language value not handled in the switch, such as none, falls through and returns
