@@ -100,7 +100,7 @@ public static class EOSManager
 
         if(AllInterfacesReady() && !EOSPresenceManager.GetInitialized())
         {
-            EOSPresenceManager.Initiailize(platformInterface);
+            EOSPresenceManager.Initialize(platformInterface);
         }
         
 

@@ -11,7 +11,7 @@ using Epic.OnlineServices.UserInfo;
 using Result = Epic.OnlineServices.Result;
 
 /// <summary>
-/// Static holder for the presence and custom-invite interfaces; usable only after Initiailize
+/// Static holder for the presence and custom-invite interfaces; usable only after Initialize
 /// succeeds with a non-null platform interface, otherwise the interface fields stay null.
 /// </summary>
 public static class EOSPresenceManager 
@@ -24,7 +24,7 @@ public static class EOSPresenceManager
     
 
 
-    public static void Initiailize(PlatformInterface pInterface) 
+    public static void Initialize(PlatformInterface pInterface) 
     {
         // A null platform leaves initialized false, so later update calls retry initialization
         // instead of using null interfaces.
@@ -57,7 +57,7 @@ public static class EOSPresenceManager
     {
         if(!initialized)
         {
-            Initiailize(EOSManager.GetPlatformInterface());
+            Initialize(EOSManager.GetPlatformInterface());
         }
 
         // Join info and the invite payload share the format "<photonConnectID> <roomType>", e.g.
@@ -80,7 +80,7 @@ public static class EOSPresenceManager
     {
         if (!initialized)
         {
-            Initiailize(EOSManager.GetPlatformInterface());
+            Initialize(EOSManager.GetPlatformInterface());
         }
 
         // This string is what JoinGamePressed parses: the first token is the connect ID and the
